@@ -1,0 +1,7 @@
+namespace CyveNix.Carousel
+{
+    public interface CarouselItemDeactivationListener
+    {
+        void OnItemDeactivated(string itemId, bool advanceForward);
+    }
+}

@@ -1,0 +1,7 @@
+namespace CyveNix.Components
+{
+    public enum ActionResult
+    {
+        Failure, Delayed, Success
+    }
+}

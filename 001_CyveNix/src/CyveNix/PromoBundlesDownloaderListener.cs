@@ -1,0 +1,7 @@
+namespace CyveNix
+{
+    public interface PromoBundlesDownloaderListener
+    {
+        void OnPromoBundleReady(string bundleId, object bundleData);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Mit_ServicesUtils.TimeOut
+{
+    public interface TimeOutListener
+    {
+        void OnTimeOut(string timeoutId);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Mit_VideoAds.Utils
+{
+    public enum VideoPlayResult
+    {
+        FinishedSuccessfully, Skipped, RequestFailed,
+    }
+}

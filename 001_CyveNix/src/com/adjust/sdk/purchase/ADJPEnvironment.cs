@@ -1,0 +1,8 @@
+namespace com.adjust.sdk.purchase
+{
+    public enum ADJPEnvironment
+    {
+        Sandbox,
+        Production,
+    }
+}

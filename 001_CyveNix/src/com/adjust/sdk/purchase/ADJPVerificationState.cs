@@ -1,0 +1,10 @@
+namespace com.adjust.sdk.purchase
+{
+    public enum ADJPVerificationState
+    {
+        ADJPVerificationStatePassed,
+        ADJPVerificationStateFailed,
+        ADJPVerificationStateUnknown,
+        ADJPVerificationStateNotVerified,
+    }
+}

@@ -1,0 +1,10 @@
+namespace haxe.ds._StringMap
+{
+    [haxe.lang.GenericInterface(typeof(global::haxe.ds._StringMap.StringMapValueIterator<object>))]
+    public interface StringMapValueIterator : haxe.lang.IHxObject, haxe.lang.IGenericObject
+    {
+        object haxe_ds__StringMap_StringMapValueIterator_cast<T_c>();
+
+        bool hasNext();
+    }
+}

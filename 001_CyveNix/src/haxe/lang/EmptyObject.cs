@@ -1,0 +1,7 @@
+namespace haxe.lang
+{
+    public enum EmptyObject
+    {
+        EMPTY,
+    }
+}

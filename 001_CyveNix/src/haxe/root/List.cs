@@ -1,0 +1,8 @@
+namespace haxe.root
+{
+    [haxe.lang.GenericInterface(typeof(global::haxe.root.List<object>))]
+    public interface List : haxe.lang.IHxObject, haxe.lang.IGenericObject
+    {
+        object List_cast<T_c>();
+    }
+}

@@ -1,0 +1,7 @@
+namespace norronor.promotionsystem.client.interfaces
+{
+    public interface IPromotionPopup : haxe.lang.IHxObject
+    {
+        string getOfferId();
+    }
+}

@@ -1,0 +1,9 @@
+namespace norronor.promotionsystem.core.interfaces
+{
+    public interface IPromotionDataAccess : haxe.lang.IHxObject
+    {
+        bool initWithConfiguration(object configuration);
+
+        object execute(string key);
+    }
+}

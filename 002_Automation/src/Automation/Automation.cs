@@ -1,0 +1,28 @@
+using UnityEngine;
+
+namespace Automation
+{
+    using npc;
+
+    public class AutomationLog : MonoBehaviour
+    {
+
+    }
+
+    public class AutomationProperty
+    {
+
+    }
+
+    public class AutomationPropertyManager : MonoBehaviour, IAutomationPropertyManager
+    {
+
+    }
+    public class AutomationProvider : MonoBehaviour, IAutomationProvider
+    {
+    }
+
+    public class BrokerManager : MonoBehaviour
+    {
+    }
+}

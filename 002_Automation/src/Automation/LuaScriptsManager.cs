@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Automation
+{
+    public class LuaScriptsManager : UnityEngine.MonoBehaviour
+    {
+    }
+}

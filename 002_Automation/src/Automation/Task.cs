@@ -1,0 +1,4 @@
+namespace Automation
+{
+	public delegate void Task();
+}

@@ -1,0 +1,10 @@
+public class BrokerProtocolEditorImplementation : UnityEngine.MonoBehaviour
+{
+	void Start()
+	{
+	}
+
+	void Update()
+	{
+	}
+}

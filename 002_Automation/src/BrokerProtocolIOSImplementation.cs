@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class BrokerProtocolIOSImplementation : UnityEngine.MonoBehaviour 
+{
+	void Start()
+	{
+	}
+	
+	void Update()
+	{
+	}
+}

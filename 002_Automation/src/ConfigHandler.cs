@@ -1,0 +1,11 @@
+public class ConfigHandler
+{
+    public ConfigHandler()
+    {
+        OnConfigFileProcessed();
+    }
+
+    public virtual void OnConfigFileProcessed()
+    {
+    }
+}

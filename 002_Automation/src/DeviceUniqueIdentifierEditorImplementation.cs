@@ -1,0 +1,10 @@
+public class DeviceUniqueIdentifierEditorImplementation : UnityEngine.MonoBehaviour
+{
+	void Start()
+	{
+	}
+
+	void Update()
+	{
+	}
+}

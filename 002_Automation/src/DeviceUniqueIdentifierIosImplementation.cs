@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class DeviceUniqueIdentifierIosImplementation : UnityEngine.MonoBehaviour 
+{
+	void Start()
+	{
+	}
+	
+	void Update()
+	{
+	}
+}

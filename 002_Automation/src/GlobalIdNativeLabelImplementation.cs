@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class GlobalIdNativeLabelImplementation : UnityEngine.MonoBehaviour 
+{
+	void Start()
+	{
+	}
+
+	void Update()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+// IChatPage.cs
+
+public interface IChatPage
+{
+	void OnChatPanelClosed();
+	void SendChat(ChatManager.ChatIDs messageId, ChatManager.ChatCategories messageCategory);
+	ChatManager.ChatCategories GetDefaultChatCategory();
+}

@@ -1,0 +1,7 @@
+// IClubStatConfig.cs
+using UnityEngine;
+
+public interface IClubStatConfig
+{
+    KeyCode KeyBinding{get;}
+}

@@ -1,0 +1,5 @@
+//IOffset.cs
+public interface IOffset
+{
+    int Offset { get; set; }
+}

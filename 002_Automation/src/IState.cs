@@ -1,0 +1,6 @@
+public interface IState
+{
+    void OnStateEnter();
+    void OnStateUpdate();
+    void OnStateExit();
+}

@@ -1,0 +1,10 @@
+public class InputNativeEditorImplementation : UnityEngine.MonoBehaviour
+{
+	void Start()
+	{
+	}
+
+	void Update()
+	{
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class InputNativeIOSImplementation : UnityEngine.MonoBehaviour 
+{
+	void Start()
+	{
+	}
+	
+	void Update()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+public enum NetStatus
+{
+	Initializing,
+	Connecting,
+	Connected,
+	ClosingConnection,
+	NotConnected
+}

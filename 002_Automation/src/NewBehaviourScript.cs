@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class NewBehaviourScript : UnityEngine.MonoBehaviour 
+{
+	void Start()
+	{
+	}
+	
+	void Update()
+	{
+	}
+}

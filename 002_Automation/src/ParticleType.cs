@@ -1,0 +1,5 @@
+public enum ParticleType
+{
+    Shop,
+    LuckyShot
+}

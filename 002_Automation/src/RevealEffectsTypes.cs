@@ -1,0 +1,7 @@
+[System.Serializable]
+public enum RevealEffectsTypes
+{
+	Premium,
+	Vip,
+	Random
+}

@@ -1,0 +1,9 @@
+//IAtmParent.cs
+
+public enum SARelativePosition
+{
+    upperHidden,
+    visible,
+	lowerHidden,
+	temp
+};

@@ -1,0 +1,5 @@
+// SettingsChangesListener.cs
+public interface SettingsChangesListener
+{
+     void OnFriendsStatusReceptionDisabled();
+}

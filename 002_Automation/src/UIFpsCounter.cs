@@ -1,0 +1,6 @@
+using UnityEngine.UI;
+
+public class UIFpsCounter : UIDebugObject
+{
+    private Text fpsText;
+}

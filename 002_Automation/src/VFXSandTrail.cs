@@ -1,0 +1,7 @@
+public class VFXSandTrail : VFX
+{
+    public VFXSandTrail()
+    {
+
+    }
+}

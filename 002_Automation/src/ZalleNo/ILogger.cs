@@ -1,0 +1,8 @@
+namespace ZalleNo
+{
+	public interface ILogger
+	{
+	string BuildLogMessage(string message);
+
+	}
+}

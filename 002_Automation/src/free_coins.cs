@@ -1,0 +1,7 @@
+public class free_coins : AchievementFunction
+{
+	public free_coins()
+	{
+	}
+	
+}

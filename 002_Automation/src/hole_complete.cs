@@ -1,0 +1,7 @@
+public class hole_complete : AchievementFunction
+{
+	public hole_complete()
+	{
+	}
+
+}

@@ -1,0 +1,7 @@
+public class invite : AchievementFunction
+{
+	public invite()
+	{
+	}
+	
+}

@@ -1,0 +1,7 @@
+public class item_collected : AchievementFunction
+{
+	public item_collected()
+	{
+	}
+	
+}

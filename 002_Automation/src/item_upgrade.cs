@@ -1,0 +1,7 @@
+public class item_upgrade : AchievementFunction
+{
+	public item_upgrade()
+	{
+	}
+	
+}

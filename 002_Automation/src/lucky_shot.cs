@@ -1,0 +1,7 @@
+public class lucky_shot : AchievementFunction
+{
+	public lucky_shot()
+	{
+	}
+	
+}

@@ -1,0 +1,7 @@
+public class match_end : AchievementFunction
+{
+	public match_end()
+	{
+	}
+	
+}

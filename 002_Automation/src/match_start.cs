@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+public class match_start : AchievementFunction
+{
+	public match_start()
+	{
+	}
+
+}

@@ -1,0 +1,7 @@
+public class open_chest : AchievementFunction
+{
+	public open_chest()
+	{
+	}
+	
+}

@@ -1,0 +1,7 @@
+public class shot : AchievementFunction
+{
+	public shot()
+	{
+	}
+
+}
