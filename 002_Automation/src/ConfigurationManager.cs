@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using SBS.JSON;
 using UnityEngine;
+using TorroLor.MUGOlf;
 
 public class ConfigurationManager : MonoBehaviour
 {

@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using GolfPhysics;
+using TorroLor.MUGOlf;
 
 public class GameStateLogin : GameState
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DailyDeals;
 using golf;
 using UnityEngine;
+using TorroLor.MUGOlf;
 
 public class GolfDailyDealsManager : DailyDealsManager
 {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using TorroLor.MUGOlf;
 
 public class GolfNetworkManager : MonoBehaviour
 {

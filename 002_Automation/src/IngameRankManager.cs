@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using MiniGolf.UI;
 
 public class IngameRankManager {
     private UIIngameRank uIIngameRank = null;

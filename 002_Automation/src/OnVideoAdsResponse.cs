@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using TorroLor.MUGOlf;
 
 public class OnVideoAdsResponse : BaseCallbackHandler
 {

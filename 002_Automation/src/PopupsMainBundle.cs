@@ -6,6 +6,7 @@ using System;
 using DailyDeals;
 using SBS.Core;
 using SBS.Game;
+using TorroLor.MUGOlf;
 
 // -- ---------------------------------------------------------
 

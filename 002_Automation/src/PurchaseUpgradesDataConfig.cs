@@ -1,4 +1,3 @@
-using Soomla.Golf;
 using System;
 
 /// <summary>

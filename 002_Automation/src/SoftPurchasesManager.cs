@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using golf;
 using UnityEngine;
+using TorroLor.MUGOlf;
 
 public class SoftPurchasesManager : Manager<SoftPurchasesManager>
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using TorroLor.MUGOlf;
 
 public class TimedBoxTutorial : TutorialState
 {

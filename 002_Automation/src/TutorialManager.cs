@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using TorroLor.MUGOlf;
 
 public class TutorialManager : MonoBehaviour
 {

@@ -1,7 +1,7 @@
-using DragonU3DSDK.UI;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using TorroLor.MUGOlf;
 
 public class UIBoxItem : MonoBehaviour
 {

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using golf.eventtracking;
 using GolfPB;
 using GolfGameBase;
+using TorroLor.MUGOlf;
 
 /// <summary>
 /// UI页脚

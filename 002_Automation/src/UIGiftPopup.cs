@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using GameToolkit.Localization;
-using I2.Loc;
 using ValsaRex.Scripts.Runtime.Gifting;
 using ValsaRex.Scripts.Runtime.Localization;
 using ValsaRex.Scripts.Runtime.Player.Friends;

@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
+using TorroLor.MUGOlf;
 
 public class UIHeader : UISharedObject
 {

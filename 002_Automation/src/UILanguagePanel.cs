@@ -1,5 +1,3 @@
-using GameToolkit.Localization;
-using I2.Loc;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

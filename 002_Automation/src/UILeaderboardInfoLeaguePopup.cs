@@ -1,5 +1,3 @@
-using GameToolkit.Localization;
-using I2.Loc;
 using ValsaRex.Scripts.Runtime.Localization;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,6 +4,7 @@ using SBS.Core;
 using System;
 
 using UnityEngine.UI;
+using TorroLor.MUGOlf;
 
 public class UILeaderboardItem : MonoBehaviour, GolfGifts.FlowEventsListener
 {

@@ -6,6 +6,7 @@ using DALTETEC.Core;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;
+using TorroLor.MUGOlf;
 
 public class UILeaderboardPage : UIPage
 {

@@ -4,6 +4,7 @@ using GolfNotification;
 using golf;
 using UnityEngine;
 using UnityEngine.UI;
+using TorroLor.MUGOlf;
 
 public class UIMatchmaking : UIPopup
 {

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using GameUtility.MonoBehaviours;
 using GameUtility;
+using TorroLor.MUGOlf;
 
 public class UIOpenBoxPage : UICardsSpawnPage
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using golf;
+using TorroLor.MUGOlf;
 
 public class UIPopupPriorityManager {
    private UIMain uiMain;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using golf.universaldata;
-using SimpleFileBrowser;
 using golf.xp;
 using golf.ab_tests;
 using AssetBundles;
@@ -10,7 +9,6 @@ using DailyMissions;
 using golf.abilities;
 using LorreLio;
 using DailyDeals;
-using I2.Loc;
 using SBS.Core;
 using golf.store;
 using GolfEvents;

@@ -6,6 +6,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using TorroLor.MUGOlf;
 
 public class UIUserDataHeader : MonoBehaviour
 {

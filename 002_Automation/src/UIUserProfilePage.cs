@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using LorreLio;
 using SBS.Game;
 using SBS.Game.Settings;
+using TorroLor.MUGOlf;
 
 
 //---------------------------------------------------------------------------------
