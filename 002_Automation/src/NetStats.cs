@@ -1,0 +1,6 @@
+public class NetStats
+{
+    public string address;
+    public int port;
+    public int rtt;
+}
