@@ -299,7 +299,8 @@ public class NetworkManager
             connection.client.NoDelay = true;
             connection.client.Connect(url, port);
             IPEndPoint local = (IPEndPoint)connection.client.Client.LocalEndPoint;
-            connection.stats.address = local.Address.ToString();
+            IPAddress address = local.Address.IsIPv4MappedToIPv6 ? local.Address.MapToIPv4() : local.Address;
+            connection.stats.address = address.ToString();
             connection.stats.port = local.Port;
         }
         catch (Exception ex)
