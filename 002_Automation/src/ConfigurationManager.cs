@@ -250,7 +250,7 @@ public class ConfigurationManager : MonoBehaviour
 			int currentDefaultVersion = DEFAULT_LATEST;
 			int currentStoredVersion = PlayerPrefs.GetInt(latestVersionId, DEFAULT_LATEST);
 
-			if ((GolfNetworkManager.Instance.CurrentServerData.Category == EServerCategory.SelfHosted)) {
+			if ((GolfNetworkManager.Instance.CurrentServerData.Category == ServerData.ServerCategory.Local)) {
 				currentDefaultVersion = DEFAULT_LATEST_LOCAL;
 				currentStoredVersion = DEFAULT_LATEST_LOCAL;
 			}
@@ -622,7 +622,7 @@ public class ConfigurationManager : MonoBehaviour
           GolfTriggeredPromotions.Instance.OnConfigDataParsed();
         }
         UIManager.Instance.Hide<UIWaitingPopup>();
-        if (GolfNetworkManager.Instance.CurrentServerData.Category == EServerCategory.SelfHosted) {
+        if (GolfNetworkManager.Instance.CurrentServerData.Category == ServerData.ServerCategory.Local) {
             PlayerPrefs.SetInt(latestVersionId, 0);
         } else {
             PlayerPrefs.SetInt(latestVersionId, latestConfigVersion);

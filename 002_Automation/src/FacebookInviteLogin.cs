@@ -41,8 +41,8 @@ public class FacebookInviteLogin : Manager<FacebookInviteLogin>
 
     public void OnMatchWon(int level)
     {
-        bool userIsGuest = LoginManager.Instance.PlayerLoginData.realm == golf.create_session.realm_enum.guest;
-        bool userTokenNull = LoginDataPersistence.GetSavedToken(golf.create_session.realm_enum.fb) == string.Empty;
+        bool userIsGuest = LoginManager.Instance.PlayerLoginData.realm == golf.create_session.realm_enum.Guest;
+        bool userTokenNull = LoginDataPersistence.GetSavedToken(golf.create_session.realm_enum.Facebook) == string.Empty;
 
         if(userIsGuest && userTokenNull)
         {

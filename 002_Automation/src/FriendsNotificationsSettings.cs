@@ -47,11 +47,11 @@ public class FriendsNotificationsSettings {
 			bool enabled = settingsList[i].value.bool_value;
 			switch(settingsList[i].name) {
 
-			case setting.setting_enum.send_your_status:
+			case setting.setting_enum.disable_friends_status_to_me:
 				Update_ReceiveFriendsStatus(!enabled);
 				break;
 
-			case setting.setting_enum.show_your_status:
+			case setting.setting_enum.disable_my_status_to_friends:
 				Update_SendMyStatus(!enabled);
 				break;
 			}

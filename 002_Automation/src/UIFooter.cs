@@ -294,7 +294,7 @@ public class UIFooter : UISharedObject, IPromoBadgeListener {
 			return;
 		}
 
-		var isUserLogged = LoginManager.Instance.PlayerLoginData.realm == golf.create_session.realm_enum.REALM_FACEBOOK;
+		var isUserLogged = LoginManager.Instance.PlayerLoginData.realm == golf.create_session.realm_enum.Facebook;
 
 		if (!isUserLogged)
 		{

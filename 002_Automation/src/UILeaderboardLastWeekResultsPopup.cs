@@ -252,14 +252,14 @@ public class UILeaderboardLastWeekResultsPopup : UIPopup
 		entries.Clear();
 		entriesTemp.Clear();
 
-		leaderboard_result.result_type leaderboardType = leaderboard_result.result_type.local;
+		leaderboard_result.result_type leaderboardType = leaderboard_result.result_type.LT_COUNTRY;
 
 		if(leaderboardCategory == UILeaderboardPage.LeaderboardCategories.League)
-			leaderboardType =  leaderboard_result.result_type.league;
+			leaderboardType =  leaderboard_result.result_type.LT_LEAGUE;
 		else if (leaderboardCategory == UILeaderboardPage.LeaderboardCategories.World)
-			leaderboardType = leaderboard_result.result_type.worldwide;
+			leaderboardType = leaderboard_result.result_type.LT_WORLD;
 		else if (leaderboardCategory == UILeaderboardPage.LeaderboardCategories.Friends)
-			leaderboardType = leaderboard_result.result_type.facebook;
+			leaderboardType = leaderboard_result.result_type.LT_FRIENDS;
 
 		bool noresult = false;
 

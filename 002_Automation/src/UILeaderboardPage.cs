@@ -125,7 +125,7 @@ public class UILeaderboardPage : UIPage
         header.SetupLayout(UIHeader.Layout.ShowPageName);
         header.SetPageDescriptionText(LocalizationManager.Instance.GetLocaleString("menu_leaderboards"));
 
-        var isLoggedWithFacebook = (LoginManager.Instance.PlayerLoginData.realm == create_session.realm_enum.FACEBOOK);
+        var isLoggedWithFacebook = (LoginManager.Instance.PlayerLoginData.realm == create_session.realm_enum.Facebook);
 
         BtFriendsTab.Button.gameObject.SetActive(ConfigurationManager.Instance.LeaderboardsConfigs.IsLeaderboardFriendsEnabled());
         BtWorldTab.Button.gameObject.SetActive(ConfigurationManager.Instance.LeaderboardsConfigs.IsLeaderboardWorldEnabled());
@@ -267,7 +267,7 @@ public class UILeaderboardPage : UIPage
                 }
             }
 
-            bool isLoggedWithFacebook = (LoginManager.Instance.PlayerLoginData.realm == create_session.realm_enum.FACEBOOK);
+            bool isLoggedWithFacebook = (LoginManager.Instance.PlayerLoginData.realm == create_session.realm_enum.Facebook);
             if (leaderboardsData.user_friends_leaderboard.Count > 0 && isLoggedWithFacebook)
             {
                 int userPlace = (int)leaderboardsData.user_friends_leaderboard[0].rank;
@@ -343,7 +343,7 @@ public class UILeaderboardPage : UIPage
         if (exiting)
             return;
 
-        var isLoggedWithFacebook = (LoginManager.Instance.PlayerLoginData.realm == create_session.realm_enum.FACEBOOK);
+        var isLoggedWithFacebook = (LoginManager.Instance.PlayerLoginData.realm == create_session.realm_enum.Facebook);
 
         if (!isLoggedWithFacebook)
         {

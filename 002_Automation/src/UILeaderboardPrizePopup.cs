@@ -115,7 +115,7 @@ public class UILeaderboardPrizePopup : UIPopup
 			bool hardCurrency = false;
 			int amount = (int)awardInfo.amount;
 
-			if (awardInfo.type == leaderboard_award.result_type.hard)
+			if (awardInfo.type == leaderboard_award.result_type.PREMIUM)
 			{
 				hardCurrency = true;
 			}

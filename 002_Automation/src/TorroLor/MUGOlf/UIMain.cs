@@ -228,7 +228,7 @@ namespace TorroLor.MUGOlf
 
         public void OnBtGiftingRelease()
         {
-            bool realmIsFacebookGolf = LoginManager.Instance.PlayerLoginData.realm == golf.create_session.realm_enum.FACEBOOK_GOLF;
+            bool realmIsFacebookGolf = LoginManager.Instance.PlayerLoginData.realm == golf.create_session.realm_enum.Facebook;
             if (!realmIsFacebookGolf)
             {
                 UIManager.Instance.Show<UIFacebookInviteLoginPopup>();
