@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using golf;
-using golf.dto;
 
 using Dalvitix_ServicesUtils.TimeOut;
 using UnityEngine;

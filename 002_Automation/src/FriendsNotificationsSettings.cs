@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using golf;
-using golf.dto;
 
 public class FriendsNotificationsSettings {
 

@@ -336,6 +336,11 @@ public class GolfNetworkManager : MonoBehaviour
         return client_version;
     }
 
+    void Update()
+    {
+        networkMng.Update();
+    }
+
     void OnApplicationPause(bool paused)
     {
         if (LoginManager.Instance != null && LoginManager.Instance.GetState() == LoginManager.State.WaitingLogin)

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using golf.eventtracking;
 using GolfPB;
 using GolfGameBase;
 using TorroLor.MUGOlf;

@@ -1,16 +1,11 @@
 using UnityEngine;
-using golf.universaldata;
-using golf.xp;
-using golf.ab_tests;
 using AssetBundles;
 using UnityEngine.UI;
 using Karamucho;
 using DailyMissions;
-using golf.abilities;
 using LorreLio;
 using DailyDeals;
 using SBS.Core;
-using golf.store;
 using GolfEvents;
 using DailyMissions.Views;
 using UI.Dispensers;

@@ -1,4 +1,3 @@
-using golf.shop;
 using UnityEngine;
 using UnityEngine.UI;
 
