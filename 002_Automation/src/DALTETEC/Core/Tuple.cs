@@ -1,0 +1,17 @@
+namespace DALTETEC.Core
+{
+    /// <summary>
+    /// A pair of values.
+    /// </summary>
+    public class Tuple<T1, T2>
+    {
+        public T1 First;
+        public T2 Second;
+
+        public Tuple(T1 first, T2 second)
+        {
+            First = first;
+            Second = second;
+        }
+    }
+}
