@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
-using SBS.JSON;
+using DALTETEC.JSON;
 using UnityEngine;
 
 public class ConfigurationManager : MonoBehaviour

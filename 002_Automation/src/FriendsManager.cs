@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using golf;
 using golf.dto;
 
-using Dalvitix_ServicesUtils.TimeOut;
+using Mit_ServicesUtils.TimeOut;
 using UnityEngine;
 
 using GolfNotification;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using DailyDeals;
-using SBS.Core;
+using DALTETEC.Core;
 using SBS.Game;
 
 // -- ---------------------------------------------------------

@@ -578,7 +578,7 @@ public class UICustomizationTabsPage : UIPage
 
         while (time <= EnterAnimationTime)
         {
-            float newHeight = SBS.Math.SBSEasing.EaseOutCubic(time, finalHeight, -animOffset, EnterAnimationTime);
+            float newHeight = DALTETEC.Math.DALTETECEasing.EaseOutCubic(time, finalHeight, -animOffset, EnterAnimationTime);
             TabsSelectorTransform.sizeDelta = new Vector2(initialTabSectionSize.x, newHeight);
             time += Time.deltaTime;
             yield return null;

@@ -1,4 +1,4 @@
-using MiniJSON;
+using DALTETEC.JSON;
 using UnityEngine;
 using UnityEngine.UI;
 

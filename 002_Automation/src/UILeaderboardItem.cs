@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SBS.Core;
+using DALTETEC.Core;
 using System;
 
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SBS.Core;
+using DALTETEC.Core;
 
 public class UILeaderboardPrizeItem : MonoBehaviour
 {

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using SBS.Core;
+using DALTETEC.Core;
 
 public class UILuckyShotButton : MonoBehaviour
 {

@@ -291,7 +291,7 @@ public class UITierItem : MonoBehaviour, AssetBundleDownloadsManager.IListener
 		
 		string prizeText = "$";
 
-		prizeText = prizeText.Replace("$", SBS.Core.StringUtils.FormatGroupSeparator(InternalTierConfig.GetPrize(0)));
+		prizeText = prizeText.Replace("$", DALTETEC.Core.StringUtils.FormatGroupSeparator(InternalTierConfig.GetPrize(0)));
 
 		
 		if(TfPrizeValue != null)
@@ -309,12 +309,12 @@ public class UITierItem : MonoBehaviour, AssetBundleDownloadsManager.IListener
 		}
 
 		TfFeeLabel.text = LocalizationManager.Instance.GetLocaleString("tier_fee") + ": ";
-		TfFeeValue.text = SBS.Core.StringUtils.FormatGroupSeparator(InternalTierConfig.GetFee());
+		TfFeeValue.text = DALTETEC.Core.StringUtils.FormatGroupSeparator(InternalTierConfig.GetFee());
 
         if (TfOnlineLabel != null)
         {
             TfOnlineLabel.text = LocalizationManager.Instance.GetLocaleString("tier_players_online") + ": ";
-            TfOnlineValue.text = SBS.Core.StringUtils.FormatGroupSeparator(InternalTierConfig.GetTierDisplayPopulation());
+            TfOnlineValue.text = DALTETEC.Core.StringUtils.FormatGroupSeparator(InternalTierConfig.GetTierDisplayPopulation());
         }
 
 		bool comingSoon = IsComingSoon();

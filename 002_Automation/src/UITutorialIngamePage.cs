@@ -11,7 +11,7 @@ using golf.abilities;
 using LorreLio;
 using DailyDeals;
 using I2.Loc;
-using SBS.Core;
+using DALTETEC.Core;
 using golf.store;
 using GolfEvents;
 using DailyMissions.Views;
