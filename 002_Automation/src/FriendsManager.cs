@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using golf;
 
-using Dalvitix_ServicesUtils.TimeOut;
+using Mit_ServicesUtils.TimeOut;
 using UnityEngine;
 
 using GolfNotification;

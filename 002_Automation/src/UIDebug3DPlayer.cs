@@ -1,3 +1,7 @@
+<<<<<<< HEAD
+=======
+using DALTETEC.JSON;
+>>>>>>> fw
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,7 +5,7 @@ using Karamucho;
 using DailyMissions;
 using LorreLio;
 using DailyDeals;
-using SBS.Core;
+using DALTETEC.Core;
 using GolfEvents;
 using DailyMissions.Views;
 using UI.Dispensers;
