@@ -1,8 +1,6 @@
-using Dxx.Util;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GolfPhysics;
 using TorroLor.MUGOlf;
 
 public class GameStateLogin : GameState

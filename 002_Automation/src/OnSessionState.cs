@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DailyDeals;
 using golf;
-using Golf21.UI;
 using UnityEngine;
 
 public class OnSessionState : BaseCallbackHandler

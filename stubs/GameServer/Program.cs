@@ -346,6 +346,7 @@ public static class Program
     {
         session_state state = new session_state();
         state.user_id = user.Id;
+        state.session_id = Guid.NewGuid().ToString("N");
         state.user_display_name = user.DisplayName;
         state.authentication_token = user.Token;
         state.using_alternate_token = usedAlternateToken;

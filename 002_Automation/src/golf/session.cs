@@ -59,12 +59,15 @@ namespace golf
         }
 
         public string user_id;
+        public string session_id;
         public string user_display_name;
         public string authentication_token;
         public bool using_alternate_token;
         public string alternate_token;
         public ulong soft_currency;
         public ulong hard_currency;
+        public List<product> user_products = new List<product>();
+        public List<tier_info> tiers_info = new List<tier_info>();
         public server_props server_props;
         public lucky_shot_status lucky_shot_status;
         public List<setting> settings = new List<setting>();
@@ -103,6 +106,13 @@ namespace golf
     // Passed whole to GolfABTests.TreatABTestData; no member is read yet.
     public class user_abtest
     {
+    }
+
+    // Players in a tier, for the tier cards' population.
+    public class tier_info
+    {
+        public int tier_id;
+        public int population;
     }
 
     public class lucky_shot_status

@@ -1,0 +1,9 @@
+// What a price is paid in.
+public class CostData
+{
+    public enum CurrencyTypes
+    {
+        SoftCurrency,
+        HardCurrency
+    }
+}
