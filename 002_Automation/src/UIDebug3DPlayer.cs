@@ -1,7 +1,3 @@
-<<<<<<< HEAD
-=======
-using DALTETEC.JSON;
->>>>>>> fw
 using UnityEngine;
 using UnityEngine.UI;
 
