@@ -446,3 +446,12 @@ namespace UnityEngine
         public AndroidJavaClass(string className) : base(className) { }
     }
 }
+
+namespace UnityEngine
+{
+    public partial class UnityException : Exception
+    {
+        public UnityException() { }
+        public UnityException(string message) : base(message) { }
+    }
+}
