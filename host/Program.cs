@@ -1,0 +1,219 @@
+// The start: does what the Unity engine does when the game is launched. It creates the root objects
+// of the boot scene (the game's own manager components, with the values the scene's inspector gives
+// them), runs the player loop, and passes on what a player or the system does, read from standard
+// input one command per line:
+//   tap TYPE.METHOD        the button handler a prefab wires, on the active component of TYPE
+//   drag x0 y0 x1 y1       pointer down, moved over frames, up (screen pixels)
+//   key escape             the back key
+//   wait SECONDS           run frames for that much game time
+//   pause SECONDS          the application goes to the background for that long and comes back
+//   quit                   (also at the end of input)
+// Settings: the game server's port (first argument, or GOLF_SERVER_PORT; default 7777) and
+// GOLF_TIME_SCALE, game seconds run per real second (default 10; networking needs some real time).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+
+public static class Program
+{
+    // The boot scene: root objects and their components, in the order the scene holds them.
+    private static readonly string[][] BootScene =
+    {
+        new[] { "GameManager", "GameManager", "Preloader", "LoginManager", "PlayerData" },
+        new[] { "NetworkManager", "GolfNetworkManager" },
+        new[] { "ConfigurationManager", "ConfigurationManager", "LocalizationManager" },
+        new[] { "TimeManager", "TimeManager", "GameConstants" },
+        new[] { "UIManager", "UIManager" },
+        new[] { "GameplayManagers", "StageManager", "CameraManager", "CameraPlanesManager", "InputsManager", "InputProvider",
+                "EffectsManager", "MovingOBJManager", "GameAudioManager", "UIParticlesManager" },
+        new[] { "EconomyManagers", "ClubsManager", "BallPowerManager", "BoxesManager", "DealsManager", "GolfDailyDealsManager",
+                "SoftPurchasesManager", "LuckyShotManager", "FreeCoinsDataHandler", "CustomizationDataHolder",
+                "CharacterCustomizationManager", "CustomizationDownloadsManager", "AchievementsManager", "TutorialManager" },
+        new[] { "SocialManagers", "FriendsManager", "LeaderboardsManager", "GolfGifts", "GolfNotification.NotificationsManager" },
+        new[] { "Services", "GolfFacebook", "GolfInApps", "GolfVideoAds", "GolfAnalytics", "GolfAdjust", "GolfABTests",
+                "GolfPromotions", "GolfPromoBadgeManager", "GolfNewsfeed", "GolfGDPR", "GolfRateIt" },
+    };
+
+    private static float realSecondsPerFrame;
+
+    public static int Main(string[] args)
+    {
+        string portSetting = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("GOLF_SERVER_PORT");
+        int port = string.IsNullOrEmpty(portSetting) ? 7777 : int.Parse(portSetting);
+        string scaleSetting = Environment.GetEnvironmentVariable("GOLF_TIME_SCALE");
+        float timeScale = string.IsNullOrEmpty(scaleSetting) ? 10f : float.Parse(scaleSetting, CultureInfo.InvariantCulture);
+        realSecondsPerFrame = PlayerLoop.FrameTime / timeScale;
+
+        LoadBootScene(port);
+
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
+            {
+                continue;
+            }
+            Debug.Log("> " + line.Trim());
+            if (words[0] == "quit")
+            {
+                break;
+            }
+            Command(words);
+        }
+
+        Application.Quit();
+        return 0;
+    }
+
+    private static void LoadBootScene(int port)
+    {
+        Assembly game = typeof(GameStateHandler).Assembly;
+        List<GameObject> roots = new List<GameObject>();
+        foreach (string[] root in BootScene)
+        {
+            GameObject go = new GameObject(root[0]);
+            go.SetActive(false);
+            roots.Add(go);
+            foreach (string name in root.Skip(1))
+            {
+                Type type = game.GetType(name);
+                if (type == null || !typeof(Component).IsAssignableFrom(type))
+                {
+                    Debug.LogWarning("Boot scene: " + name + " is not in the game yet");
+                    continue;
+                }
+                SetInspectorValues(go.AddComponent(type), port);
+            }
+        }
+        foreach (GameObject go in roots)
+        {
+            go.SetActive(true);
+        }
+    }
+
+    private static void SetInspectorValues(Component component, int port)
+    {
+        Type type = component.GetType();
+        if (type.Name == "GolfNetworkManager")
+        {
+            // One entry per server category, in the order the game indexes them; every game server is
+            // this machine's stand-in, and the Local one is the default of the LIVE build set.
+            FieldInfo listField = type.GetField("serverDataList");
+            Type serverType = listField.FieldType.GetGenericArguments()[0];
+            Type categories = serverType.GetNestedType("ServerCategory");
+            System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(listField.FieldType);
+            foreach (object category in Enum.GetValues(categories))
+            {
+                object server = Activator.CreateInstance(serverType);
+                Set(server, "Category", category);
+                Set(server, "Url", "127.0.0.1");
+                Set(server, "ServerPort", port);
+                Set(server, "DisplayName", category.ToString());
+                Set(server, "Id", ((int)category).ToString());
+                if (category.ToString() == "Local")
+                {
+                    FieldInfo set1 = serverType.GetField("DefaultForSet1");
+                    set1.SetValue(server, Enum.Parse(set1.FieldType, "LIVE"));
+                }
+                list.Add(server);
+            }
+            listField.SetValue(component, list);
+        }
+        else if (type.Name == "ConfigurationManager")
+        {
+            // The configuration files the build ships (Resources/).
+            Set(component, "TestConfigurationFile", Resources.Load<TextAsset>("GameConfiguration"));
+            Set(component, "TestValueMapFile", Resources.Load<TextAsset>("ValueMap"));
+            Set(component, "TestLocalizationFile", Resources.Load<TextAsset>("translations"));
+            Set(component, "TestTreatABTestConfigFile", Resources.Load<TextAsset>("TreatABTestConfiguration"));
+        }
+    }
+
+    private static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    private static void Command(string[] words)
+    {
+        switch (words[0])
+        {
+            case "tap":
+                Tap(words[1]);
+                Frame();
+                break;
+            case "drag":
+                float[] p = words.Skip(1).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
+                const int steps = 10;
+                for (int i = 0; i <= steps; i++)
+                {
+                    Input.SetPointer(Vector3.Lerp(new Vector3(p[0], p[1], 0f), new Vector3(p[2], p[3], 0f), i / (float)steps), i == 0 ? 1 : 2);
+                    Frame();
+                }
+                Input.SetPointer(new Vector3(p[2], p[3], 0f), 3);
+                Frame();
+                break;
+            case "key":
+                Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                Frame();
+                break;
+            case "wait":
+                RunFor(float.Parse(words[1], CultureInfo.InvariantCulture));
+                break;
+            case "pause":
+                PlayerLoop.SendApplicationMessage("OnApplicationPause", true);
+                Time.PassPaused(float.Parse(words[1], CultureInfo.InvariantCulture));
+                PlayerLoop.SendApplicationMessage("OnApplicationPause", false);
+                Frame();
+                break;
+            default:
+                Debug.LogWarning("Unknown command: " + string.Join(" ", words));
+                break;
+        }
+    }
+
+    private static void Tap(string target)
+    {
+        int dot = target.LastIndexOf('.');
+        string typeName = target.Substring(0, dot);
+        string methodName = target.Substring(dot + 1);
+        MonoBehaviour component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
+            .FirstOrDefault(c => c.GetType().Name == typeName || c.GetType().FullName == typeName);
+        if (component == null)
+        {
+            Debug.LogWarning("tap: no active " + typeName);
+            return;
+        }
+        MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .First(m => m.Name == methodName && m.GetParameters().All(a => a.HasDefaultValue));
+        try
+        {
+            method.Invoke(component, method.GetParameters().Select(a => a.DefaultValue).ToArray());
+        }
+        catch (TargetInvocationException e)
+        {
+            Debug.LogException(e.InnerException);
+        }
+    }
+
+    private static void RunFor(float seconds)
+    {
+        float end = Time.unscaledTime + seconds;
+        while (Time.unscaledTime < end)
+        {
+            Frame();
+        }
+    }
+
+    private static void Frame()
+    {
+        PlayerLoop.RunFrame();
+        Input.EndFrame();
+        Thread.Sleep(TimeSpan.FromSeconds(realSecondsPerFrame));
+    }
+}
