@@ -70,7 +70,7 @@ public static class Program
         return 0;
     }
 
-    private static void LoadBootScene(int port)
+    public static void LoadBootScene(int port)
     {
         Assembly game = typeof(GameStateHandler).Assembly;
         List<GameObject> roots = new List<GameObject>();
