@@ -20,9 +20,11 @@ using UnityEngine;
 
 public static class Program
 {
-    // The boot scene: root objects and their components, in the order the scene holds them.
+    // The boot scene: root objects and their components. A reference the scene's inspector sets is
+    // found among the objects already awake, so the referenced ones come first.
     private static readonly string[][] BootScene =
     {
+        new[] { "Elements3D", "Elements3D" },
         new[] { "GameManager", "GameManager", "Preloader", "LoginManager", "PlayerData" },
         new[] { "NetworkManager", "GolfNetworkManager" },
         new[] { "ConfigurationManager", "ConfigurationManager", "LocalizationManager" },

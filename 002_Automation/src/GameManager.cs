@@ -18,6 +18,8 @@ public class GameManager : MonoBehaviour
 
     public static GameManager Instance;
 
+    public Elements3D Elements3DRef;
+
     public GameStateHandler State { get; private set; }
 
     public GameState.GameStateTypes CurrentGameState
