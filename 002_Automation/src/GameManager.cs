@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 // The game's root object: holds the game-state machine and the flags of the session and the match.
@@ -65,5 +66,10 @@ public class GameManager : MonoBehaviour
         IsFriendMatch = false;
         SelectedGameplayType = GameplayTypes.none;
         CurrentSelectedTierId = 0;
+    }
+
+    public string GetTimeString(TimeSpan time)
+    {
+        return UIUtils.SecondsToTimeStringShort(time);
     }
 }
