@@ -126,6 +126,10 @@ public static class Program
             }
             listField.SetValue(component, list);
         }
+        else if (type.Name == "PlayerData")
+        {
+            Set(component, "defaultAvatarSprite", Resources.Load<Sprite>("avatars/default"));
+        }
         else if (type.Name == "ConfigurationManager")
         {
             // The configuration files the build ships (Resources/).
