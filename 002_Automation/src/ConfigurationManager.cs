@@ -371,6 +371,8 @@ public class ConfigurationManager : MonoBehaviour
 		else
 		{
 			valueMapError = true;
+			valueMapDownloaded = true;
+			ProcessConfigFile(true);
 		}
 
         valueMapDownloaded = true;
@@ -392,6 +394,8 @@ public class ConfigurationManager : MonoBehaviour
 		else
 		{
 			gameConfigError = true;
+			gameConfigDownloaded = true;
+			ProcessConfigFile(true);
 		}
 
         gameConfigDownloaded = true;
@@ -424,6 +428,11 @@ public class ConfigurationManager : MonoBehaviour
 		{
 			kPromo.Value.Downloaded = true;
 		}
+
+		if (ThereArePromoErrors())
+		{
+			ProcessConfigFile(true);
+		}
 	}
 
 	private IEnumerator LoadTreatABTestConfigFile(int latestConfigVersion)
@@ -442,6 +451,8 @@ public class ConfigurationManager : MonoBehaviour
 		else
 		{
 			treatABTestConfigError = true;
+			treatABTestConfigDownloaded = true;
+			ProcessConfigFile(true);
 		}
 
 		treatABTestConfigDownloaded = true;
@@ -463,6 +474,8 @@ public class ConfigurationManager : MonoBehaviour
         else
         {
             localizationError = true;
+            localizationDownloaded = true;
+            ProcessConfigFile(true);
         }
 
         localizationDownloaded = true;
@@ -597,8 +610,8 @@ public class ConfigurationManager : MonoBehaviour
         }
 		else
 		{
-			ProceedWithoutDownloading(true);
 			latestConfigVersion = DEFAULT_LATEST;
+			ProceedWithoutDownloading(true);
             return;
 		}
         

@@ -547,7 +547,7 @@ public class GolfNetworkManager : MonoBehaviour
 
         GameManager.Instance.ResetAll();
 
-        defaultServerCategory = (ServerData.ServerCategory)Enum.Parse(typeof(ServerData.ServerCategory), BuildConfigurationHandling.ServerData.GetCurrentKey());
+        if (!Enum.TryParse(BuildConfigurationHandling.ServerData.GetCurrentKey(), out defaultServerCategory)) defaultServerCategory = category;
         switch (defaultServerCategory)
         {
             case ServerData.ServerCategory.Staging: CurrentServerData = serverDataList[0]; break;
@@ -558,6 +558,7 @@ public class GolfNetworkManager : MonoBehaviour
             case ServerData.ServerCategory.Gentile: CurrentServerData = serverDataList[5]; break;
             case ServerData.ServerCategory.Live: CurrentServerData = serverDataList[6]; break;
             case ServerData.ServerCategory.Lorledor: CurrentServerData = serverDataList[7]; break;            
+            case ServerData.ServerCategory.Test: CurrentServerData = serverDataList[8]; break;
             default:
                 defaultServerCategory = serverDataList[2].Category;
                 CurrentServerData = serverDataList[2];

@@ -69,6 +69,7 @@ public static class Program
             port = int.Parse(portSetting);
         }
 
+        ConfigStandIn.Start();
         TcpListener listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         Log("game server stand-in listening on 127.0.0.1:" + port);
@@ -364,6 +365,8 @@ public static class Program
         state.user_xp = user.Xp;
         state.country_code = user.CountryCode;
         state.current_league = user.League;
+        state.latest_configuration = ConfigStandIn.LatestVersion();
+        state.user_abtests = ConfigStandIn.AbTests();
         return state;
     }
 

@@ -100,9 +100,11 @@ namespace golf
     {
     }
 
-    // Passed whole to GolfABTests.TreatABTestData; no member is read yet.
+    // The group the user is in for one A/B test.
     public class user_abtest
     {
+        public string abtest_name;
+        public string group_name;
     }
 
     public class lucky_shot_status

@@ -1,0 +1,11 @@
+public enum BoxCategory
+{
+    free,
+    common,
+    premium,
+    vip,
+    tutorial,
+    timedCommon,
+    timedPremium,
+    timedVip
+}

@@ -1,0 +1,8 @@
+public enum BuildConfigurationPredefinedSet
+{
+    EDITOR,
+    DEVELOPMENT,
+    TEST_BUNDLES,
+    TEST_CONFIG,
+    LIVE
+}

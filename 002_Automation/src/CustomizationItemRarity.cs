@@ -1,0 +1,7 @@
+public enum CustomizationItemRarity
+{
+    common,
+    premium,
+    vip,
+    legendary
+}
