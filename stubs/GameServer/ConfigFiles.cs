@@ -25,7 +25,15 @@ public static class ConfigStandIn
 
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-        listener.Start();
+        try
+        {
+            listener.Start();
+        }
+        catch (HttpListenerException e)
+        {
+            Console.WriteLine("configuration files not served, port " + port + ": " + e.Message);
+            return;
+        }
         Console.WriteLine("configuration files served on http://127.0.0.1:" + port + "/ from " + folder);
 
         Thread thread = new Thread(() => Serve(listener));

@@ -69,10 +69,10 @@ public static class Program
             port = int.Parse(portSetting);
         }
 
-        ConfigStandIn.Start();
         TcpListener listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         Log("game server stand-in listening on 127.0.0.1:" + port);
+        ConfigStandIn.Start();
 
         while (true)
         {

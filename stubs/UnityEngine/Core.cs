@@ -139,7 +139,8 @@ namespace UnityEngine
         static string root = Environment.GetEnvironmentVariable("GOLF_DATA") ?? Path.Combine(AppContext.BaseDirectory, "GolfData");
         /// <summary>The folder that holds the game's local data (persistent data, caches); a setting of the host.</summary>
         public static string DataRoot { get { return root; } set { root = value; } }
-        public static string persistentDataPath { get { return Path.Combine(root, "persistent"); } }
+        /// <summary>Exists, as on a device.</summary>
+        public static string persistentDataPath { get { return Directory.CreateDirectory(Path.Combine(root, "persistent")).FullName; } }
         public static string temporaryCachePath { get { return Path.Combine(root, "cache"); } }
         public static string dataPath { get { return Path.Combine(root, "data"); } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
