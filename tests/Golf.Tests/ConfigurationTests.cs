@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class ConfigurationTests
+{
+    static string RepoDir()
+    {
+        string dir = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(dir, "Golf.csproj"))) dir = Path.GetDirectoryName(dir);
+        return dir;
+    }
+
+    /// <summary>Starts the game's configuration as the boot scene does, with the config URL pointing at a local folder.</summary>
+    static ConfigurationManager StartConfiguration(string configFolder)
+    {
+        Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-config-tests", Guid.NewGuid().ToString("N"));
+        PlayerPrefs.Reload();
+        Resources.Folder = Path.Combine(RepoDir(), "002_Automation", "Resources");
+        GolfABTests.Instance.TreatABTestData(new List<golf.user_abtest>());
+        if (UIManager.Instance == null) new GameObject("UIManager").AddComponent<UIManager>();
+
+        GameObject netGo = new GameObject("GolfNetworkManager");
+        netGo.SetActive(false);
+        GolfNetworkManager net = netGo.AddComponent<GolfNetworkManager>();
+        net.serverDataList = new List<ServerData>();
+        foreach (ServerData.ServerCategory category in Enum.GetValues(typeof(ServerData.ServerCategory)))
+        {
+            net.serverDataList.Add(new ServerData { Category = category, Url = "127.0.0.1", DefaultForSet1 = category == ServerData.ServerCategory.Development ? BuildConfigurationPredefinedSet.LIVE : BuildConfigurationPredefinedSet.EDITOR });
+        }
+        netGo.SetActive(true);
+        BuildConfigurationHandling.ConfigurationData.SetCustomData(new Uri(configFolder).AbsoluteUri);
+
+        GameObject go = new GameObject("ConfigurationManager");
+        go.SetActive(false);
+        ConfigurationManager config = go.AddComponent<ConfigurationManager>();
+        config.TestConfigurationFile = Resources.Load<TextAsset>("GameConfiguration");
+        config.TestValueMapFile = Resources.Load<TextAsset>("ValueMap");
+        config.TestLocalizationFile = Resources.Load<TextAsset>("translations");
+        config.TestTreatABTestConfigFile = Resources.Load<TextAsset>("TreatABTestConfiguration");
+        typeof(ConfigurationManager).GetField("PromoSystems", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(config, new ConfigurationManager.PromoSystemData[0]);
+        go.SetActive(true);
+        Assert.True(ServerStandIn.RunFramesUntil(() => config.DataReady && !ConfigurationManager.IsUploadingConfig));
+        return config;
+    }
+
+    /// <summary>A served configuration folder: latest.txt and, when given, that version's files (the built-in ones, the general sheet edited).</summary>
+    static string ServeVersion(int version, bool withFiles, string maxPromoPopups)
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "golf-config-served", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(folder, version.ToString()));
+        File.WriteAllText(Path.Combine(folder, "latest.txt"), version.ToString());
+        if (withFiles)
+        {
+            string resources = Path.Combine(RepoDir(), "002_Automation", "Resources");
+            foreach (string file in new[] { "ValueMap.json", "translations.xml", "TreatABTestConfiguration.xml" })
+                File.Copy(Path.Combine(resources, file), Path.Combine(folder, version.ToString(), file));
+            string json = File.ReadAllText(Path.Combine(resources, "GameConfiguration.json"))
+                .Replace("\"maxPromoPopupsPerSession\":{\"_value\":\"1\"}", "\"maxPromoPopupsPerSession\":{\"_value\":\"" + maxPromoPopups + "\"}");
+            File.WriteAllText(Path.Combine(folder, version.ToString(), "GameConfiguration.json"), json);
+        }
+        return folder;
+    }
+
+    [Fact]
+    public void NoServedConfigurationLoadsTheBuiltInFilesIntoEveryHandler()
+    {
+        ConfigurationManager config = StartConfiguration(Path.Combine(Path.GetTempPath(), "golf-config-nothing-served"));
+
+        Assert.Equal(31, config.GetUsedConfigurationVersion());
+        Assert.Equal(4, config.TiersConfigs.TiersConfigByID.Count);
+        Assert.Equal(2, config.TiersConfigs.GetTierConfig(3).Environment);
+        Assert.Equal(new[] { 50, 100, 200, 400 }, config.ClubConfigs.ClubConfigsById[1001].UpgradeCosts);
+        Assert.Equal(CustomizationItemRarity.premium, config.ClubConfigs.ClubConfigsById[1002].Rarity);
+        Assert.Equal(BoxCategory.timedPremium, config.BoxesConfigs.GetTimedBoxConfig(202).Category);
+        Assert.Equal(3, config.ProductsDataConfigs.GetProductData("golden_shot_0").Amount);
+        Assert.Equal(300, config.XpProgressionConfigs.progressDictionary[3].XpNeededForNextLevel);
+        Assert.Equal(2, config.LeaderboardsConfigs.GetLeagueIdFromLevel(6));
+        Assert.Equal(CostData.CurrencyTypes.HardCurrency, config.LeaderboardsConfigs.GetLeaderboardLeaguePrizeType(2, 1));
+        Assert.Equal(6, config.StageDownloadHelperConfigs.GetHolesToDownloadForLevel(3).Count);
+        Assert.Equal(3, config.StageDownloadHelperConfigs.GetHolesToDownloadForLevel(2).Count);
+        Assert.Equal("Español", config.LanguagesConfigs.GetLanguageData("es", "languageName"));
+        Assert.Equal(1f, config.AccuracyConfigurationHandler.GetAccuracyFeatureByTier(5).RandomMax);
+    }
+
+    [Fact]
+    public void ANewerServedVersionIsDownloadedSavedAndParsed()
+    {
+        ConfigurationManager config = StartConfiguration(ServeVersion(40, true, "3"));
+
+        Assert.Equal(40, config.GetUsedConfigurationVersion());
+        Assert.Equal(3, config.GetMaxPromoPopupsPerSession());
+        Assert.Contains("\"_value\":\"3\"", File.ReadAllText(Path.Combine(Application.persistentDataPath, "GameConfiguration.json")));
+    }
+
+    [Fact]
+    public void AFailedDownloadFallsBackToTheBuiltInFilesAndKeepsTheOldVersion()
+    {
+        ConfigurationManager config = StartConfiguration(ServeVersion(41, false, null));
+
+        Assert.Equal(31, config.GetUsedConfigurationVersion());
+        Assert.Equal(1, config.GetMaxPromoPopupsPerSession());
+        Assert.Equal(4, config.TiersConfigs.TiersConfigByID.Count);
+    }
+
+    [Fact]
+    public void TierFeeAndPrizesFollowTheUsersAbTestGroup()
+    {
+        ConfigurationManager config = StartConfiguration(Path.Combine(Path.GetTempPath(), "golf-config-nothing-served"));
+        TierConfig rush = config.TiersConfigs.GetTierConfig(2);
+        Assert.Equal(50, rush.GetFee());
+
+        GolfABTests.Instance.TreatABTestData(new List<golf.user_abtest> { new golf.user_abtest { abtest_name = "tier_fees", group_name = "low_fees" } });
+        Assert.Equal(30, rush.GetFee());
+        Assert.Equal(120, rush.GetPrize(0));
+        Assert.Equal(50, config.TiersConfigs.GetTierConfig(1).GetFee());
+
+        GolfABTests.Instance.TreatABTestData(new List<golf.user_abtest> { new golf.user_abtest { abtest_name = "tier_fees", group_name = "control" } });
+        Assert.Equal(50, rush.GetFee());
+    }
+
+    [Fact]
+    public void ChangingLanguageReloadsTextsAndIsSaved()
+    {
+        StartConfiguration(Path.Combine(Path.GetTempPath(), "golf-config-nothing-served"));
+        int notified = 0;
+        Action onChange = () => notified++;
+        LocalizationManager.changeLanguageDelegate += onChange;
+
+        Assert.Equal("Play", LocalizationManager.Instance.GetLocaleString("menu_play"));
+        LocalizationManager.Instance.ChangeLanguage("es");
+        LocalizationManager.changeLanguageDelegate -= onChange;
+
+        Assert.Equal("Jugar", LocalizationManager.Instance.GetLocaleString("menu_play"));
+        Assert.Equal("es", LocalizationManager.Instance.SavedLangId);
+        Assert.Equal(1, notified);
+        Assert.False(LocalizationManager.Instance.LanguageIsDefined("de", false));
+        Assert.Equal("no_such_key", LocalizationManager.Instance.GetLocaleString("no_such_key"));
+    }
+}
