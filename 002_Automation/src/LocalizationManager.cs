@@ -99,7 +99,10 @@ public class LocalizationManager
 
         currentLangId = ResolveLangId(SavedLangId);
         Debug.Log("LocalizationManager: " + textsByLanguage.Count + " languages, using " + currentLangId);
-        NotifyLanguageChanged();
+        if (changeLanguageDelegate != null)
+        {
+            changeLanguageDelegate();
+        }
     }
 
     public void ChangeLanguage(string langId)
@@ -108,7 +111,14 @@ public class LocalizationManager
         PlayerPrefs.Save();
         currentLangId = ResolveLangId(langId);
         Debug.Log("LocalizationManager: language changed to " + currentLangId);
-        NotifyLanguageChanged();
+        if (changeLanguageDelegate != null)
+        {
+            changeLanguageDelegate();
+        }
+        if (UIManager.Instance != null)
+        {
+            UIManager.Instance.BroadcastMessage("OnChangeLanguage", SendMessageOptions.DontRequireReceiver);
+        }
     }
 
     private string ResolveLangId(string langId)
@@ -130,18 +140,6 @@ public class LocalizationManager
             case SystemLanguage.Spanish: return "es";
             case SystemLanguage.Portuguese: return "pt";
             default: return DEFAULT_LANG;
-        }
-    }
-
-    private void NotifyLanguageChanged()
-    {
-        if (changeLanguageDelegate != null)
-        {
-            changeLanguageDelegate();
-        }
-        if (UIManager.Instance != null)
-        {
-            UIManager.Instance.BroadcastMessage("OnChangeLanguage", SendMessageOptions.DontRequireReceiver);
         }
     }
 }
