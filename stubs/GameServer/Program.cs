@@ -72,6 +72,7 @@ public static class Program
         TcpListener listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         Log("game server stand-in listening on 127.0.0.1:" + port);
+        ConfigStandIn.Start();
 
         while (true)
         {
@@ -365,6 +366,8 @@ public static class Program
         state.user_xp = user.Xp;
         state.country_code = user.CountryCode;
         state.current_league = user.League;
+        state.latest_configuration = ConfigStandIn.LatestVersion();
+        state.user_abtests = ConfigStandIn.AbTests();
         return state;
     }
 

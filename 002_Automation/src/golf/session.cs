@@ -103,9 +103,11 @@ namespace golf
     {
     }
 
-    // Passed whole to GolfABTests.TreatABTestData; no member is read yet.
+    // The group the user is in for one A/B test.
     public class user_abtest
     {
+        public string abtest_name;
+        public string group_name;
     }
 
     // Players in a tier, for the tier cards' population.
