@@ -107,7 +107,7 @@ public class UICustomizationTabsPage : UIPage
         {
             UIManager.Instance.Show<UIFooter>();
         }
-        footer.SelectButton(FooterButtonIds.Customize);
+        footer.SelectButton(FooterButtonIds.CUSTOMIZATION);
         footer.HideFreeRewards();
 
         for (int i = 0; i < EquippedClubs.Count; i++)

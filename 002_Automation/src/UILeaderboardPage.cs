@@ -119,7 +119,7 @@ public class UILeaderboardPage : UIPage
         backGround.SkipAnimation = true;
         uiManager.Show<UISharedBackground>();
         
-        footer.SelectButton(FooterButtonIds.Leaderboard);
+        footer.SelectButton(FooterButtonIds.LEADERBOARDS);
 
         footer.HideFreeRewards();
 

@@ -205,7 +205,14 @@ namespace UnityEngine
             string file = FindFile(path);
             if (file != null && (type == typeof(TextAsset) || type == typeof(Object))) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
             if (type == typeof(GameObject) || type == typeof(Object)) return file == null && type == typeof(Object) ? null : Prefab(path);
-            if (typeof(Component).IsAssignableFrom(type)) return Prefab(path).AddComponent(type);
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject prefab = Prefab(path);
+                prefab.AddComponent<RectTransform>();
+                Component component = prefab.AddComponent(type);
+                AddOutlinedChildren(prefab, path);
+                return component;
+            }
             if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
             if (type == typeof(Sprite) || type == typeof(Texture2D) || type == typeof(Texture) || type == typeof(Material) || type == typeof(AudioClip))
             {
@@ -215,7 +222,8 @@ namespace UnityEngine
             }
             return null;
         }
-        /// <summary>A prefab is not written: a blank, inactive placeholder object stands for it.</summary>
+        /// <summary>A prefab is not written: a blank, inactive placeholder object stands for it (for a component's
+        /// prefab a RectTransform one, as UI prefabs have, with the children its outline lists).</summary>
         static GameObject Prefab(string path)
         {
             GameObject go = new GameObject(Path.GetFileName(path));

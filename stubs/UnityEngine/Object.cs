@@ -372,18 +372,20 @@ namespace UnityEngine
 
     public partial class MonoBehaviour : Behaviour
     {
-        internal bool awoken, started, onEnabled;
+        internal bool awoken, started, onEnabled, filled;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         public bool useGUILayout { get; set; }
 
-        internal void ResetLifecycle() { awoken = started = onEnabled = false; }
+        internal void ResetLifecycle() { awoken = started = onEnabled = filled = false; }
 
         internal void Activate()
         {
             if (!awoken)
             {
                 awoken = true;
-                SerializedFields.FillReferences(this);
+                // As a loaded scene or prefab has every reference set before any Awake, the hierarchy's are filled first.
+                foreach (MonoBehaviour mb in gameObject.GetComponentsInChildren<MonoBehaviour>(true))
+                    if (!mb.filled) { mb.filled = true; SerializedFields.FillReferences(mb); }
                 PlayerLoop.behaviours.Add(this);
                 PlayerLoop.Call(this, "Awake");
             }
@@ -448,6 +450,7 @@ namespace UnityEngine
         {
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = type.Name;
+            SerializedFields.FillPlainFields(so);
             PlayerLoop.Call(so, "Awake");
             PlayerLoop.Call(so, "OnEnable");
             return so;

@@ -282,6 +282,7 @@ namespace UnityEngine
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; }
+        public void SampleAnimation(GameObject go, float time) { }
     }
 
     public partial class AnimationState
@@ -299,14 +300,29 @@ namespace UnityEngine
 
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
-    /// <summary>Legacy animation: clips play in no time and report themselves finished.</summary>
+    /// <summary>Legacy animation: a clip plays for its length (a blank clip in no time). As in the engine, where
+    /// the animation is evaluated after Update, it still reports itself playing in the first Update after its
+    /// length has passed, and finished from then on.</summary>
     public partial class Animation : Behaviour, IEnumerable
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-        public AnimationClip clip { get; set; }
+        AnimationClip clipValue;
+        string playing;
+        float playStart;
+        int playFrame;
+        public AnimationClip clip { get { return clipValue ?? (clipValue = new AnimationClip { name = name }); } set { clipValue = value; } }
         public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
-        public bool isPlaying { get { return false; } }
+        public bool isPlaying
+        {
+            get
+            {
+                if (playing == null) return false;
+                if (Time.frameCount == playFrame) return true;
+                float length = playing == clip.name ? clip.length : this[playing].length;
+                return Time.time - Time.deltaTime - playStart <= length;
+            }
+        }
         public AnimationState this[string name]
         {
             get
@@ -316,19 +332,19 @@ namespace UnityEngine
                 return s;
             }
         }
-        public bool Play() { return true; }
-        public bool Play(string animation) { return true; }
-        public bool Play(PlayMode mode) { return true; }
-        public bool Play(string animation, PlayMode mode) { return true; }
-        public void CrossFade(string animation) { }
-        public void CrossFade(string animation, float fadeLength) { }
+        public bool Play() { return Play(clip.name); }
+        public bool Play(string animation) { playing = animation; playStart = Time.time; playFrame = Time.frameCount; return true; }
+        public bool Play(PlayMode mode) { return Play(); }
+        public bool Play(string animation, PlayMode mode) { return Play(animation); }
+        public void CrossFade(string animation) { Play(animation); }
+        public void CrossFade(string animation, float fadeLength) { Play(animation); }
         public AnimationState PlayQueued(string animation) { return this[animation]; }
-        public void Stop() { }
-        public void Stop(string name) { }
+        public void Stop() { playing = null; }
+        public void Stop(string name) { if (playing == name) playing = null; }
         public void Rewind() { }
         public void Rewind(string name) { }
         public void Sample() { }
-        public bool IsPlaying(string name) { return false; }
+        public bool IsPlaying(string name) { return playing == name && isPlaying; }
         public void AddClip(AnimationClip clip, string newName) { this[newName].clip = clip; }
         public void RemoveClip(string clipName) { states.Remove(clipName); }
         public AnimationClip GetClip(string name) { AnimationState s; return states.TryGetValue(name, out s) ? s.clip : null; }

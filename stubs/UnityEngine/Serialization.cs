@@ -30,10 +30,21 @@ namespace UnityEngine
             {
                 object value = f.GetValue(owner);
                 if (value is Object && (Object)value != null) continue;
-                if (value != null && !(value is Object)) continue;
+                if (value != null && !(value is Object) && !(value is ICollection && ((ICollection)value).Count == 0 && !(value is string))) continue;
                 object filled = Blank(f.FieldType, f.Name, owner, 0);
                 if (filled != null) f.SetValue(owner, filled);
             }
+        }
+
+        /// <summary>The serializable plain fields (strings, arrays, lists, [Serializable] classes) of an asset, created empty.</summary>
+        internal static void FillPlainFields(Object owner)
+        {
+            foreach (FieldInfo f in Serialized(owner.GetType()))
+                if (f.GetValue(owner) == null && !typeof(Object).IsAssignableFrom(f.FieldType))
+                {
+                    object filled = Blank(f.FieldType, f.Name, null, 0);
+                    if (filled != null) f.SetValue(owner, filled);
+                }
         }
 
         static bool IsSerializableClass(Type t)
@@ -45,8 +56,21 @@ namespace UnityEngine
         static object Blank(Type type, string name, MonoBehaviour owner, int depth)
         {
             if (type == typeof(string)) return "";
-            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+            Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+            Component[] found = element != null && owner != null && typeof(Component).IsAssignableFrom(element) && !IsEngineType(element)
+                ? owner.gameObject.GetComponentsInChildren(element, true).Where(c => c != owner).ToArray() : new Component[0];
+            if (type.IsArray)
+            {
+                Array array = Array.CreateInstance(element, found.Length);
+                Array.Copy(found, array, found.Length);
+                return array;
+            }
+            if (element != null)
+            {
+                IList list = (IList)Activator.CreateInstance(type);
+                foreach (Component c in found) list.Add(c);
+                return list;
+            }
             if (typeof(Object).IsAssignableFrom(type)) return Placeholder(type, name, owner);
             if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(type) && !type.IsAbstract) return Activator.CreateInstance(type);
             if (IsSerializableClass(type) && depth < 4)

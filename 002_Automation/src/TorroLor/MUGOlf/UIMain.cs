@@ -79,7 +79,7 @@ namespace TorroLor.MUGOlf
             this.UIUserElement.Initialize();
             this.FreeCoinsButton.SetupFreeCoins();
             this.boxesBar.Setup(false);
-            uiFooter.SelectButton(FooterButtonIds.Home);
+            uiFooter.SelectButton(FooterButtonIds.HOME);
             uiHeader.UpdateCurrency();
             uiHeader.SetupLayout(UIHeader.Layout.AllButtons);
             TimedBoxTutorial.OnMainEntered();

@@ -19,7 +19,7 @@ namespace TorroLor.MUGOlf
             }
             shopPopup.ToggleAddedFooter(false);
             UIManager.Instance.Show<UIShopPopup>();
-            this.uiFooter.SelectButton(FooterButtonIds.Shop);
+            this.uiFooter.SelectButton(FooterButtonIds.STORE);
         }
 
         protected override void InvokeHideEnd()

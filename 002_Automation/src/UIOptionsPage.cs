@@ -1,0 +1,59 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The options page opened from the header: sound and music switches, language, credits.
+/// </summary>
+public class UIOptionsPage : UIPage
+{
+    [SerializeField] private Text tfSoundLabel;
+    [SerializeField] private Text tfMusicLabel;
+    [SerializeField] private Text tfLanguageLabel;
+    [SerializeField] private Text tfCreditsLabel;
+    [SerializeField] private UIToggleGameObjectSwapper soundToggle;
+    [SerializeField] private UIToggleGameObjectSwapper musicToggle;
+
+    protected override void InvokeShowStart()
+    {
+        base.InvokeShowStart();
+
+        LocalizationManager localization = LocalizationManager.Instance;
+        UIHeader header = UIManager.Instance.Show<UIHeader>();
+        header.SetupLayout(UIHeader.Layout.ShowPageName);
+        header.SetPageDescriptionText(localization.GetLocaleString("menu_options"));
+
+        tfSoundLabel.text = localization.GetLocaleString("options_sound");
+        tfMusicLabel.text = localization.GetLocaleString("options_music");
+        tfLanguageLabel.text = localization.GetLocaleString("options_language");
+        tfCreditsLabel.text = localization.GetLocaleString("options_credits");
+        soundToggle.SetToggle(GameAudioManager.Instance.SoundsEnabled);
+        musicToggle.SetToggle(GameAudioManager.Instance.MusicEnabled);
+    }
+
+    public void Signal_OnSoundRelease()
+    {
+        soundToggle.OnToggleClick();
+        GameAudioManager.Instance.SoundsEnabled = soundToggle.IsOn;
+    }
+
+    public void Signal_OnMusicRelease()
+    {
+        musicToggle.OnToggleClick();
+        GameAudioManager.Instance.MusicEnabled = musicToggle.IsOn;
+    }
+
+    public void Signal_OnLanguageRelease()
+    {
+        UIManager.Instance.Show<UILanguagePanel>();
+    }
+
+    public void Signal_OnCreditsRelease()
+    {
+        UIManager.Instance.Show<UICredits>();
+    }
+
+    public void Signal_OnBackRelease()
+    {
+        OnBackButton();
+    }
+}
