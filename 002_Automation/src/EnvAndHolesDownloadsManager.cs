@@ -85,7 +85,7 @@ public class EnvAndHolesDownloadsManager : AssetBundleDownloadsManager
         List<string> bundleNames = new List<string>();
 
         var envConfig = ConfigurationManager.Instance.HolesConfigs.GetEnvConfig(envId);
-        if (envConfig != null && envConfig.DownloadRule != BundleDownloadRule.AlwaysLocal)
+        if (envConfig != null && envConfig.DownloadRule != BundleDownloadRule.Local)
         {
             String sceneName = envConfig.SceneName.ToLowerInvariant();
             bundleNames.Add(sceneName + "/" + sceneName);
@@ -112,7 +112,7 @@ public class EnvAndHolesDownloadsManager : AssetBundleDownloadsManager
         List<string> bundleNames = new List<string>();
 
         var envConfig = ConfigurationManager.Instance.HolesConfigs.GetEnvConfig(envId);
-        if (envConfig != null && envConfig.DownloadRule != BundleDownloadRule.AlwaysLocal)
+        if (envConfig != null && envConfig.DownloadRule != BundleDownloadRule.Local)
         {
             bundleNames.Add("shared");
             String envBundleName = envConfig.SceneName.ToLowerInvariant();
@@ -243,7 +243,7 @@ public class EnvAndHolesDownloadsManager : AssetBundleDownloadsManager
     {
         var envConfig = ConfigurationManager.Instance.HolesConfigs.GetEnvConfig(envId);
         if (envConfig != null
-            && envConfig.DownloadRule != BundleDownloadRule.AlwaysLocal)
+            && envConfig.DownloadRule != BundleDownloadRule.Local)
         {
             List<String> bundles = GetSharedBundleNames(envId);
             for (int i = 0, count = bundles.Count; i < count; ++i)
@@ -262,7 +262,7 @@ public class EnvAndHolesDownloadsManager : AssetBundleDownloadsManager
     {
         var envConfig = ConfigurationManager.Instance.HolesConfigs.GetEnvConfig(envId);
         if (envConfig != null
-            && envConfig.DownloadRule != BundleDownloadRule.AlwaysLocal)
+            && envConfig.DownloadRule != BundleDownloadRule.Local)
         {
             List<String> bundles = GetSharedBundleNames(envId);
             for (int i = 0, count = bundles.Count; i < count; ++i)
@@ -299,7 +299,7 @@ public class EnvAndHolesDownloadsManager : AssetBundleDownloadsManager
     {
         var envConfig = ConfigurationManager.Instance.HolesConfigs.GetEnvConfig(envId);
         if (envConfig != null
-            && envConfig.DownloadRule != BundleDownloadRule.AlwaysLocal)
+            && envConfig.DownloadRule != BundleDownloadRule.Local)
         {
             List<string> bundles = GetBundleNames(envId, holesList);
             for (int i = 0, count = bundles.Count; i < count; ++i)
@@ -318,7 +318,7 @@ public class EnvAndHolesDownloadsManager : AssetBundleDownloadsManager
     {
         var envConfig =ConfigurationManager.Instance.HolesConfigs.GetEnvConfig(envId);
         if (envConfig != null
-            && envConfig.DownloadRule != BundleDownloadRule.AlwaysLocal)
+            && envConfig.DownloadRule != BundleDownloadRule.Local)
         {
             List<string> bundles = GetBundleNames(envId, holesList);
             if (bundles.Count == 0) return 1;
@@ -371,7 +371,7 @@ public class EnvAndHolesDownloadsManager : AssetBundleDownloadsManager
     {
         var envConfig = ConfigurationManager.Instance.HolesConfigs.GetEnvConfig(envId);
         if (envConfig != null
-            && envConfig.DownloadRule != BundleDownloadRule.AlwaysLocal)
+            && envConfig.DownloadRule != BundleDownloadRule.Local)
         {
             List<string> bundles = GetBundleNames(envId, holesList);
             for (int i = 0, count = bundles.Count; i < count; ++i)

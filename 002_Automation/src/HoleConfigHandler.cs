@@ -170,7 +170,7 @@ public class HoleConfigHandler : ConfigHandler
 
         var config = new EnvironmentConfig(row.GetInt("id", 0),
             row.GetString("sceneName"),
-                string.IsNullOrEmpty(bundle) || bundle.Equals(ConfigurationRow.DEFAULT_STRING_VALUE) ? AssetBundles.BundleDownloadRule.EXCLUDED : row.GetEnum<AssetBundles.BundleDownloadRule>("bundle"));
+                string.IsNullOrEmpty(bundle) || bundle.Equals(ConfigurationRow.DEFAULT_STRING_VALUE) ? AssetBundles.BundleDownloadRule.Local : row.GetEnum<AssetBundles.BundleDownloadRule>("bundle"));
 
         return config;
     }

@@ -189,7 +189,7 @@ public class UITierItem : MonoBehaviour, AssetBundleDownloadsManager.IListener
         }
 
 
-        if (envConfig.DownloadRule != DownloadRule.OnSend)
+        if (envConfig.DownloadRule != AssetBundles.BundleDownloadRule.Local)
         {
             List<int> neededHoles = GetHolesRequired();
 
@@ -247,7 +247,7 @@ public class UITierItem : MonoBehaviour, AssetBundleDownloadsManager.IListener
 
         bundleName = string.Empty;
         EnvironmentConfig envConfig = ConfigurationManager.Instance.HolesConfigs.GetEnvConfig(InternalTierConfig.Environment);
-        if (envConfig.DownloadRule != DownloadRule.OnSend)
+        if (envConfig.DownloadRule != AssetBundles.BundleDownloadRule.Local)
         {
             List<int> neededHoles = GetHolesRequired();
 
