@@ -48,7 +48,7 @@ public class User
     public List<int> AchievementsToCollect = new List<int>();
 }
 
-public static class Program
+public static partial class Program
 {
     private static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions
     {
@@ -114,19 +114,15 @@ public static class Program
                 lock (stateLock)
                 {
                     replies = Handle(request, ref user);
+                    if (user != null)
+                    {
+                        connections[user] = stream;
+                    }
                 }
 
                 foreach (req reply in replies)
                 {
-                    byte[] json = JsonSerializer.SerializeToUtf8Bytes(reply, jsonOptions);
-                    byte[] frame = new byte[4 + json.Length];
-                    frame[0] = (byte)(json.Length >> 24);
-                    frame[1] = (byte)(json.Length >> 16);
-                    frame[2] = (byte)(json.Length >> 8);
-                    frame[3] = (byte)json.Length;
-                    Buffer.BlockCopy(json, 0, frame, 4, json.Length);
-                    stream.Write(frame, 0, frame.Length);
-                    Log("send " + (user != null ? user.Id : peer) + " " + reply.type + " " + Encoding.UTF8.GetString(json));
+                    Send(stream, user != null ? user.Id : peer, reply);
                 }
             }
         }
@@ -136,6 +132,14 @@ public static class Program
         }
         finally
         {
+            lock (stateLock)
+            {
+                if (user != null && connections.ContainsKey(user) && connections[user] == stream)
+                {
+                    connections.Remove(user);
+                    LeaveQueue(user);
+                }
+            }
             client.Close();
         }
     }
@@ -302,9 +306,9 @@ public static class Program
                 break;
 
             default:
-                // Reported only (minimize, time-out state, camera, perks, queue, match messages, rooms...):
-                // the stand-in has no answer for them yet.
-                return replies;
+                // Queue and match messages (MatchMaking.cs); the rest (minimize, time-out state, camera,
+                // perks, rooms...) are reported only.
+                return HandleMatch(request, user);
         }
 
         replies.Add(reply);

@@ -12,6 +12,26 @@ namespace golf
         public uint id;
         public string user_id;
         public string display_name;
+        public bool is_bot;
+    }
+
+    public class players_found
+    {
+        public int tier_id;
+        public List<golf_player> players = new List<golf_player>();
+    }
+
+    public class match_start
+    {
+        public uint match_id;
+        public int tier_id;
+        public List<int> holes = new List<int>();
+        public List<golf_player> players = new List<golf_player>();
+    }
+
+    public class next_hole
+    {
+        public int hole_id;
     }
 
     public class ownership_info
@@ -21,6 +41,11 @@ namespace golf
             MIDDLE = 2,
             HARD = 3
         }
+
+        public uint player_id;
+        public level_type level;
+        public int hole_id;
+        public int record_id = -1;
     }
 
     public class change_ownership

@@ -72,7 +72,11 @@ namespace golf
             video_ads_reset_progressive_response_data,
             video_ads_response_data,
             video_ads_token_request_data,
-            video_ads_token_response_data
+            video_ads_token_response_data,
+            PLAYERS_FOUND,
+            MATCH_START,
+            NEXT_HOLE,
+            OWNERSHIP_INFO
         }
 
         public type_enum type;
@@ -110,6 +114,10 @@ namespace golf
 
         // match
         public enter_game_queue enter_game_queue_data;
+        public players_found players_found_data;
+        public match_start match_start_data;
+        public next_hole next_hole_data;
+        public ownership_info ownership_info_data;
         public shot_taken shot_taken_data;
         public stop_moving stop_moving_data;
         public hole_completed hole_completed_data;

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class MovingElementTriggerData
+{
+    public int TriggerId;
+    public MonkeyMovingObstacleData[] MovingObstacleDataArray;
+}

@@ -1,0 +1,39 @@
+using golf;
+
+public class OnMatchStart : BaseCallbackHandler
+{
+    #region Constructors
+
+    public OnMatchStart()
+    {
+        RegisterEvent(req.type_enum.MATCH_START, ReceiveMatchStart);
+        RegisterEvent(req.type_enum.NEXT_HOLE, ReceiveNextHole);
+        RegisterEvent(req.type_enum.OWNERSHIP_INFO, ReceiveOwnershipInfo);
+    }
+
+    #endregion
+
+    #region Private Methods
+
+    private void ReceiveMatchStart(object sender, NetworkEventHandler.OnMessageReceivedEventArgs e)
+    {
+        GameManager.Instance.StartGame(e.response.match_start_data);
+    }
+
+    private void ReceiveNextHole(object sender, NetworkEventHandler.OnMessageReceivedEventArgs e)
+    {
+        StageManager.Instance.LoadNextHole();
+    }
+
+    private void ReceiveOwnershipInfo(object sender, NetworkEventHandler.OnMessageReceivedEventArgs e)
+    {
+        ownership_info data = e.response.ownership_info_data;
+        GolfPlayer bot = GameManager.Instance.GetPlayerById(data.player_id);
+        if (bot != null)
+        {
+            bot.EnableBotAI(data.level, (int)data.player_id, data.hole_id, data.record_id);
+        }
+    }
+
+    #endregion
+}

@@ -1,0 +1,271 @@
+// Game-server stand-in, queue and match part: players queued for a tier are put in one match (when a
+// player waits alone for BotWaitSeconds, bot opponents fill the match and the player's client plays
+// them); the match gets its holes, its players are sent players-found, game-starting and match-start
+// (and the ownership of each bot, with its level); each player's shots and stops are relayed to the
+// others; hole-completed messages decide the next hole (classic: once everybody finished it) and the
+// end, where each player gets its rank.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using golf;
+
+public static class MatchSettings
+{
+    public static readonly int MaxPlayers = 4;
+    public static readonly float BotWaitSeconds = float.Parse(Environment.GetEnvironmentVariable("GOLF_BOT_WAIT_SECONDS") ?? "3", System.Globalization.CultureInfo.InvariantCulture);
+    public static readonly int BotOpponents = int.Parse(Environment.GetEnvironmentVariable("GOLF_BOT_OPPONENTS") ?? "1");
+    public static readonly ownership_info.level_type BotLevel = ownership_info.level_type.HARD;
+    // Holes of a match, by tier (the game's configuration names them); other tiers use DefaultHoles.
+    public static readonly Dictionary<int, int[]> HolesByTier = new Dictionary<int, int[]>();
+    public static readonly int[] DefaultHoles = { 1, 2, 3 };
+    // Tiers played as rush (each player goes on alone); the others are classic.
+    public static readonly HashSet<int> RushTiers = new HashSet<int> { 2 };
+}
+
+public class MatchSeat
+{
+    public uint PlayerId;
+    public User User;
+    public string DisplayName;
+    public int HolesCompleted;
+    public int TotalPoints;
+}
+
+public class Match
+{
+    public uint Id;
+    public int TierId;
+    public bool IsRush;
+    public List<int> Holes = new List<int>();
+    public List<MatchSeat> Seats = new List<MatchSeat>();
+    public int CurrentHoleIndex;
+    public bool Ended;
+}
+
+public static partial class Program
+{
+    private static readonly Dictionary<User, NetworkStream> connections = new Dictionary<User, NetworkStream>();
+    private static readonly Dictionary<int, List<User>> queuesByTier = new Dictionary<int, List<User>>();
+    private static readonly Dictionary<User, Match> matchesByUser = new Dictionary<User, Match>();
+    private static readonly List<Timer> botTimers = new List<Timer>();
+    private static uint nextMatchId = 1;
+    private static uint nextPlayerId = 1;
+
+    private static void Send(NetworkStream stream, string to, req reply)
+    {
+        byte[] json = JsonSerializer.SerializeToUtf8Bytes(reply, jsonOptions);
+        byte[] frame = new byte[4 + json.Length];
+        frame[0] = (byte)(json.Length >> 24);
+        frame[1] = (byte)(json.Length >> 16);
+        frame[2] = (byte)(json.Length >> 8);
+        frame[3] = (byte)json.Length;
+        Buffer.BlockCopy(json, 0, frame, 4, json.Length);
+        lock (stream)
+        {
+            stream.Write(frame, 0, frame.Length);
+        }
+        Log("send " + to + " " + reply.type + " " + Encoding.UTF8.GetString(json));
+    }
+
+    // Sends to a user outside of its own request's replies. Runs under stateLock.
+    private static void Push(User user, req message)
+    {
+        NetworkStream stream;
+        if (user != null && connections.TryGetValue(user, out stream))
+        {
+            try
+            {
+                Send(stream, user.Id, message);
+            }
+            catch (Exception ex)
+            {
+                Log("push to " + user.Id + " failed: " + ex.Message);
+            }
+        }
+    }
+
+    // Runs under stateLock.
+    private static List<req> HandleMatch(req request, User user)
+    {
+        List<req> replies = new List<req>();
+        Match match;
+        matchesByUser.TryGetValue(user, out match);
+        switch (request.type)
+        {
+            case req.type_enum.ENTER_GAME_QUEUE:
+                EnterQueue(user, request.enter_game_queue_data.tier_id);
+                break;
+            case req.type_enum.LEAVE_GAME_QUEUE:
+                LeaveQueue(user);
+                break;
+            case req.type_enum.SHOT_TAKEN:
+                if (match != null)
+                {
+                    request.shot_taken_data.rtt = 0;
+                    RelayToOthers(match, user, request);
+                }
+                break;
+            case req.type_enum.STOP_MOVING:
+                if (match != null)
+                {
+                    RelayToOthers(match, user, request);
+                }
+                break;
+            case req.type_enum.HOLE_COMPLETED:
+                if (match != null)
+                {
+                    OnHoleCompleted(match, request.hole_completed_data);
+                }
+                break;
+            case req.type_enum.CHANGE_OWNERSHIP:
+                Log("bot " + request.change_ownership_data.player_id + " plays record " + request.change_ownership_data.record_id + " on hole " + request.change_ownership_data.hole_id);
+                break;
+        }
+        return replies;
+    }
+
+    private static void EnterQueue(User user, int tierId)
+    {
+        LeaveQueue(user);
+        matchesByUser.Remove(user);
+        List<User> queue;
+        if (!queuesByTier.TryGetValue(tierId, out queue))
+        {
+            queue = new List<User>();
+            queuesByTier.Add(tierId, queue);
+        }
+        queue.Add(user);
+
+        if (queue.Count >= MatchSettings.MaxPlayers || (queue.Count > 1 && MatchSettings.BotOpponents == 0))
+        {
+            StartMatch(tierId, 0);
+            return;
+        }
+
+        if (queue.Count == 1 && MatchSettings.BotOpponents > 0)
+        {
+            Timer timer = null;
+            timer = new Timer(_ =>
+            {
+                lock (stateLock)
+                {
+                    botTimers.Remove(timer);
+                    List<User> waiting;
+                    if (queuesByTier.TryGetValue(tierId, out waiting) && waiting.Contains(user))
+                    {
+                        StartMatch(tierId, waiting.Count == 1 ? MatchSettings.BotOpponents : 0);
+                    }
+                }
+            }, null, (int)(MatchSettings.BotWaitSeconds * 1000), Timeout.Infinite);
+            botTimers.Add(timer);
+        }
+    }
+
+    private static void LeaveQueue(User user)
+    {
+        foreach (List<User> queue in queuesByTier.Values)
+        {
+            queue.Remove(user);
+        }
+    }
+
+    private static void StartMatch(int tierId, int bots)
+    {
+        List<User> queue = queuesByTier[tierId];
+        Match match = new Match();
+        match.Id = nextMatchId++;
+        match.TierId = tierId;
+        match.IsRush = MatchSettings.RushTiers.Contains(tierId);
+        int[] holes;
+        match.Holes.AddRange(MatchSettings.HolesByTier.TryGetValue(tierId, out holes) ? holes : MatchSettings.DefaultHoles);
+
+        foreach (User human in queue.Take(MatchSettings.MaxPlayers).ToList())
+        {
+            match.Seats.Add(new MatchSeat { PlayerId = nextPlayerId++, User = human, DisplayName = human.DisplayName });
+            queue.Remove(human);
+            matchesByUser[human] = match;
+        }
+        for (int i = 0; i < bots; i++)
+        {
+            uint botId = nextPlayerId++;
+            match.Seats.Add(new MatchSeat { PlayerId = botId, DisplayName = "Guest_" + (9000 + botId) });
+        }
+        Log("match " + match.Id + " tier " + tierId + (match.IsRush ? " rush" : " classic") + " holes " + string.Join(",", match.Holes) + " players " + string.Join(",", match.Seats.Select(s => s.PlayerId + (s.User == null ? "(bot)" : "(" + s.User.Id + ")"))));
+
+        List<golf_player> players = match.Seats.Select(s => new golf_player { id = s.PlayerId, user_id = s.User != null ? s.User.Id : string.Empty, display_name = s.DisplayName, is_bot = s.User == null }).ToList();
+        User botOwner = match.Seats[0].User;
+        foreach (MatchSeat seat in match.Seats.Where(s => s.User != null))
+        {
+            Push(seat.User, new req { type = req.type_enum.PLAYERS_FOUND, players_found_data = new players_found { tier_id = tierId, players = players } });
+            Push(seat.User, new req { type = req.type_enum.GAME_STARTING, game_starting_data = new game_starting() });
+            Push(seat.User, new req { type = req.type_enum.MATCH_START, match_start_data = new match_start { match_id = seat.PlayerId, tier_id = tierId, holes = match.Holes, players = players } });
+        }
+        foreach (MatchSeat bot in match.Seats.Where(s => s.User == null))
+        {
+            Push(botOwner, new req { type = req.type_enum.OWNERSHIP_INFO, ownership_info_data = new ownership_info { player_id = bot.PlayerId, level = MatchSettings.BotLevel, hole_id = match.Holes[0] } });
+        }
+    }
+
+    private static void RelayToOthers(Match match, User from, req message)
+    {
+        foreach (MatchSeat seat in match.Seats)
+        {
+            if (seat.User != null && seat.User != from)
+            {
+                Push(seat.User, message);
+            }
+        }
+    }
+
+    private static void OnHoleCompleted(Match match, hole_completed data)
+    {
+        MatchSeat seat = match.Seats.FirstOrDefault(s => s.PlayerId == data.player_id);
+        if (seat == null || match.Ended || seat.HolesCompleted >= match.Holes.Count)
+        {
+            return;
+        }
+        seat.HolesCompleted++;
+        seat.TotalPoints += data.points;
+        Log("match " + match.Id + " player " + seat.PlayerId + " completed hole " + data.hole_id + " with " + data.points + " points (" + seat.HolesCompleted + "/" + match.Holes.Count + ")");
+
+        if (match.Seats.All(s => s.HolesCompleted >= match.Holes.Count))
+        {
+            EndMatch(match);
+        }
+        else if (!match.IsRush && match.Seats.All(s => s.HolesCompleted > match.CurrentHoleIndex))
+        {
+            match.CurrentHoleIndex++;
+            foreach (MatchSeat human in match.Seats.Where(s => s.User != null))
+            {
+                Push(human.User, new req { type = req.type_enum.NEXT_HOLE, next_hole_data = new next_hole { hole_id = match.Holes[match.CurrentHoleIndex] } });
+            }
+        }
+    }
+
+    private static void EndMatch(Match match)
+    {
+        match.Ended = true;
+        List<MatchSeat> ranked = match.Seats.OrderByDescending(s => s.HolesCompleted).ThenBy(s => s.TotalPoints).ToList();
+        Log("match " + match.Id + " ended: " + string.Join(", ", ranked.Select((s, i) => (i + 1) + ". " + s.PlayerId + " (" + s.TotalPoints + ")")));
+        for (int i = 0; i < ranked.Count; i++)
+        {
+            MatchSeat seat = ranked[i];
+            if (seat.User == null)
+            {
+                continue;
+            }
+            seat.User.GamesPlayed++;
+            if (i == 0)
+            {
+                seat.User.GamesWon++;
+            }
+            matchesByUser.Remove(seat.User);
+            update_user_stats stats = new update_user_stats { rank = i + 1, timed_bag_info = new timed_bag_info() };
+            Push(seat.User, new req { type = req.type_enum.update_user_stats_data, update_user_stats_data = stats });
+        }
+    }
+}
