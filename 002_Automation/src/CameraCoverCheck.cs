@@ -59,7 +59,7 @@ public class CameraCoverCheck : MonoBehaviour
     {
         if (GameManager.Instance)
         {
-            if (GameManager.Instance.CurrentGameState == GameState.GameStateTypes.Login || GameManager.Instance.CurrentGameState == GameState.GameStateTypes.LoggingIn || GameManager.Instance.CurrentGameState == GameState.GameStateTypes.Reward) //we only check this while player playing, other wise return
+            if (GameManager.Instance.CurrentGameState == GameState.GameStateTypes.Login || GameManager.Instance.CurrentGameState == GameState.GameStateTypes.Login || GameManager.Instance.CurrentGameState == GameState.GameStateTypes.Reward) //we only check this while player playing, other wise return
             {
                 return;
             }

@@ -117,7 +117,7 @@ public class CameraManager : Manager<CameraManager> {
         gameCamera.InitializeGameplayCamera(GameplayMainTarget);
          
         if(InputsManager.Instance != null) {
-            if (InputsManager.Instance.CurrentInputType == InputsManager.InputTypes.UNIVERSAL_INPUT) {
+            if (InputsManager.Instance.CurrentInputType == InputsManager.CameraInputType.Circle) {
                 currentCamRotationSettings = RotationSettings[0];
                 gameCamera.CameraRotator.SetDefaultParameter(currentCamRotationSettings);
             } else {

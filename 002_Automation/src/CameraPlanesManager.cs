@@ -155,7 +155,7 @@ public class CameraPlanesManager : MonoBehaviour
         {
             if( kPlane.Status != CameraPlaneData.PlaneStatuses.Crossed )
             {
-                return;
+                continue;
             }
 
             kPlane.Status = CameraPlaneData.PlaneStatuses.Validated;

@@ -19,7 +19,7 @@ public class GameCamera : MonoBehaviour
 
         if (GameManager.Instance)
         {
-            if (GameManager.Instance.SelectedGameplayType == GameManager.GameplayTypes.rush || GameManager.Instance.SelectedGameplayType == GameManager.GameplayTypes.versus)
+            if (GameManager.Instance.SelectedGameplayType != GameManager.GameplayTypes.none)
             {
                 TargetPlayer = target;
                 CameraPosition.Target = TargetPlayer.transform;

@@ -896,6 +896,7 @@ public class GolfPlayer : MonoBehaviour
             //We want to send OnHoleCompleted only for the holes we actually Shot
             if (lastShootTakenHoleId == hole.Id)
             {
+                currentPoints = shotsCount;
                 OnHoleCompleted.Send(ID, currentPoints, hole.Id);
             }
         }

@@ -134,7 +134,7 @@ public class InputBall : MonoBehaviour, IInputReceiver {
 
         float screenDistance = Vector2.Distance(ballScreenPoint, touchScreenPoint);
 
-        if (screenDistance < currentTouchBallAreaRadius && thePlayer.SpeedCheckForStopForSergio()) {
+        if (screenDistance < currentTouchBallAreaRadius && thePlayer.SpeedCheckForStopForGartenor()) {
             thePlayer.StopMoving(false, false);
         }
 

@@ -13,17 +13,18 @@ public class MonkeyAgent : FSM
         protected float time;
         public StateAction(MonkeyAgent owner) : base(owner) { }
         protected abstract void ComputeTime();
-        protected virtual void ChecksToExitUpdate()
+        protected virtual bool ChecksToExitUpdate()
         {
-            if (owner == null) { return; }
-            if (owner.player == null) { return; }
-            if (owner.Record == null) { return; }
-            if (owner.hole == null) { return; }
-            if (owner.movingElementTriggers == null) { return; }
+            if (owner == null) { return true; }
+            if (owner.player == null) { return true; }
+            if (owner.Record == null) { return true; }
+            if (owner.hole == null) { return true; }
+            if (owner.movingElementTriggers == null) { return true; }
             if (!owner.player.BotCanShoot())
             {
-                return;
+                return true;
             }
+            return false;
         }
         protected virtual void ChecksToDiscardFromTesting() { }
         protected virtual void SaveSurvivalShot(Vector3 dir, float force) { }
@@ -35,9 +36,9 @@ public class MonkeyAgent : FSM
         }
         public override void OnStateUpdate()
         {
-            ChecksToExitUpdate();
+            bool exitUpdate = ChecksToExitUpdate();
             time -= Time.deltaTime;
-            if (owner.Record == null) { return; }
+            if (exitUpdate || owner.Record == null) { return; }
             if (time <= 0)
             {
                 int recordLength = owner.Record.Path.OriginalShotsCount;
@@ -303,7 +304,7 @@ public class MonkeyAgent : FSM
                         time += GameManager.COUNTDOWN_DURATION_MS * 0.001f + 0.3f;
                     }
                 }
-                else if (gameMode == GameManager.GameplayTypes.classic)
+                else if (gameMode == GameManager.GameplayTypes.standard)
                 {
                     time = UnityEngine.Random.Range(monkeyConfigs.MinReactionTimeInClassic, monkeyConfigs.MaxReactionTimeInClassic);
                     if (owner.shotIndex == 0 && owner.firstTimePlaying)
@@ -326,12 +327,11 @@ public class MonkeyAgent : FSM
                 }
             }
         }
-        protected override void ChecksToExitUpdate()
+        protected override bool ChecksToExitUpdate()
         {
-            base.ChecksToExitUpdate();
-            if (GameManager.Instance.CurrentGameState == GameManager.GameStates.ChooseGameType && !isPlaying)
+            if (GameManager.Instance.CurrentGameState == GameState.GameStateTypes.Menu && !isPlaying)
             {
-                return;
+                return true;
             }
             else if (!isPlaying)
             {
@@ -339,6 +339,7 @@ public class MonkeyAgent : FSM
                 isPlaying = true;
                 OnStateEnter();
             }
+            return base.ChecksToExitUpdate();
         }
     }
     private class StateActionTesting : StateAction
@@ -348,15 +349,16 @@ public class MonkeyAgent : FSM
         {
             time = 0;
         }
-        protected override void ChecksToExitUpdate()
+        protected override bool ChecksToExitUpdate()
         {
-            base.ChecksToExitUpdate();
+            if (base.ChecksToExitUpdate()) { return true; }
             if (owner.isInHole)
             {
                 owner.enabled = false;
                 owner.player.enabled = false;
-                return;
+                return true;
             }
+            return false;
         }
         protected override void ChecksToDiscardFromTesting()
         {

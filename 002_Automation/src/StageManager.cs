@@ -95,9 +95,8 @@ public class StageManager : MonoBehaviour
 
     public void UnloadHolesRef()
     {
-        for (int i = 0; i < holeInstancesById.Count; ++i)
+        foreach (Hole CurHole in holeInstancesById.Values)
         {
-            Hole CurHole = holeInstancesById[i];
             if (CurHole == null)
             {
                 continue;
@@ -219,8 +218,8 @@ private IEnumerator LoadDelayed(string env, params int[] holes)
 
 	EnvironmentConfig envConfig = ConfigurationManager.Instance.HolesConfigs.GetEnvConfig (env);
 	float bundleProgressWeight = 0.0f;
-    bool hasExternalScene = EnvAndHolesDownloadsManager.Get().HasBundles(envConfig.ID, holesList);
-    bool hasExternalMonkey = MonkeyDatabasesDownloadManager.Get().HasBundles(envConfig.ID, holesList);
+    bool hasExternalScene = envConfig != null && EnvAndHolesDownloadsManager.Get().HasBundles(envConfig.ID, holesList);
+    bool hasExternalMonkey = envConfig != null && MonkeyDatabasesDownloadManager.Get().HasBundles(envConfig.ID, holesList);
 
     if (hasExternalScene || hasExternalMonkey)
     {
