@@ -22,7 +22,7 @@ public class OnMatchStart : BaseCallbackHandler
 
     private void ReceiveNextHole(object sender, NetworkEventHandler.OnMessageReceivedEventArgs e)
     {
-        StageManager.Instance.LoadNextHole();
+        GameManager.Instance.OnNextHole();
     }
 
     private void ReceiveOwnershipInfo(object sender, NetworkEventHandler.OnMessageReceivedEventArgs e)

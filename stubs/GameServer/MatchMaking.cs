@@ -101,6 +101,10 @@ public static partial class Program
                 break;
             case req.type_enum.LEAVE_GAME_QUEUE:
                 LeaveQueue(user);
+                if (match != null)
+                {
+                    LeaveRunningMatch(match, user);
+                }
                 break;
             case req.type_enum.SHOT_TAKEN:
                 if (match != null)
@@ -173,6 +177,19 @@ public static partial class Program
         }
     }
 
+    // The leaver's seat (and the bots its client played) leave; the others go on without them.
+    private static void LeaveRunningMatch(Match match, User user)
+    {
+        matchesByUser.Remove(user);
+        bool ownedBots = match.Seats.First(s => s.User != null) == match.Seats.First(s => s.User == user);
+        match.Seats.RemoveAll(s => s.User == user || (ownedBots && s.User == null));
+        Log("match " + match.Id + ": " + user.Id + " left");
+        if (!match.Ended && match.Seats.Count > 0 && match.Seats.All(s => s.HolesCompleted >= match.Holes.Count))
+        {
+            EndMatch(match);
+        }
+    }
+
     private static void StartMatch(int tierId, int bots)
     {
         List<User> queue = queuesByTier[tierId];
@@ -235,6 +252,10 @@ public static partial class Program
         if (match.Seats.All(s => s.HolesCompleted >= match.Holes.Count))
         {
             EndMatch(match);
+        }
+        else if (match.IsRush && seat.User != null && seat.HolesCompleted < match.Holes.Count)
+        {
+            Push(seat.User, new req { type = req.type_enum.NEXT_HOLE, next_hole_data = new next_hole { hole_id = match.Holes[seat.HolesCompleted] } });
         }
         else if (!match.IsRush && match.Seats.All(s => s.HolesCompleted > match.CurrentHoleIndex))
         {
