@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using golf;
+using Xunit;
+
+public class MatchTests
+{
+    sealed class Client
+    {
+        public readonly NetworkManager Network = new NetworkManager();
+        public readonly List<req> Received = new List<req>();
+
+        public Client(int port)
+        {
+            bool connected = false;
+            Network.RegisterToEvent(NetworkManager.EventType.ConnectionSuccess, (sender, e) => connected = true);
+            foreach (req.type_enum type in new[] { req.type_enum.SESSION_STATE, req.type_enum.PLAYERS_FOUND, req.type_enum.MATCH_START, req.type_enum.OWNERSHIP_INFO, req.type_enum.SHOT_TAKEN, req.type_enum.NEXT_HOLE, req.type_enum.update_user_stats_data })
+            {
+                Network.RegisterToEventByType(NetworkManager.EventType.MessageReceived, type, (sender, e) => Received.Add(e.response));
+            }
+            Network.InitializeConnection(NetworkManager.ConnectionType.Tcp, port, "127.0.0.1", true);
+            Assert.True(ServerStandIn.RunFramesUntil(() => { Network.Update(); return connected; }));
+            Send(new req { type = req.type_enum.REQ_CREATE_SESSION, create_session_data = new create_session { realm = create_session.realm_enum.Guest } });
+            Assert.NotNull(WaitFor(req.type_enum.SESSION_STATE));
+        }
+
+        public void Send(req request)
+        {
+            Network.SendRequest(NetworkManager.ConnectionType.Tcp, request);
+        }
+
+        public req WaitFor(req.type_enum type, float seconds = 5f)
+        {
+            ServerStandIn.RunFramesUntil(() => { Network.Update(); return Received.Exists(r => r.type == type); }, seconds);
+            return Received.Find(r => r.type == type);
+        }
+    }
+
+    static ServerStandIn StartServer()
+    {
+        Environment.SetEnvironmentVariable("GOLF_BOT_WAIT_SECONDS", "0.3");
+        return new ServerStandIn();
+    }
+
+    static req EnterQueue(int tierId)
+    {
+        return new req { type = req.type_enum.ENTER_GAME_QUEUE, enter_game_queue_data = new enter_game_queue { tier_id = tierId } };
+    }
+
+    [Fact]
+    public void TwoPlayersQueuedForATierPlayOneMatchAndSeeEachOthersShots()
+    {
+        using (ServerStandIn server = StartServer())
+        {
+            Client a = new Client(server.Port);
+            Client b = new Client(server.Port);
+            a.Send(EnterQueue(1));
+            b.Send(EnterQueue(1));
+
+            match_start startA = a.WaitFor(req.type_enum.MATCH_START).match_start_data;
+            match_start startB = b.WaitFor(req.type_enum.MATCH_START).match_start_data;
+            Assert.Equal(2, a.Received.Find(r => r.type == req.type_enum.PLAYERS_FOUND).players_found_data.players.Count);
+            Assert.Equal(startA.holes, startB.holes);
+            Assert.NotEqual(startA.match_id, startB.match_id);
+
+            a.Send(new req { type = req.type_enum.SHOT_TAKEN, shot_taken_data = new shot_taken { match_id = startA.match_id, position = new vector(), velocity = new vector { x = 3 } } });
+            Assert.Equal(startA.match_id, b.WaitFor(req.type_enum.SHOT_TAKEN).shot_taken_data.match_id);
+            a.Network.CloseConnections();
+            b.Network.CloseConnections();
+        }
+    }
+
+    [Fact]
+    public void APlayerAloneGetsABotWhoseOwnershipComesToItsClient()
+    {
+        using (ServerStandIn server = StartServer())
+        {
+            Client a = new Client(server.Port);
+            a.Send(EnterQueue(2));
+
+            List<golf_player> players = a.WaitFor(req.type_enum.PLAYERS_FOUND).players_found_data.players;
+            golf_player bot = players.Find(p => p.is_bot);
+            Assert.Equal(2, players.Count);
+            Assert.Equal(bot.id, a.WaitFor(req.type_enum.OWNERSHIP_INFO).ownership_info_data.player_id);
+            a.Network.CloseConnections();
+        }
+    }
+
+    [Fact]
+    public void APlayerWhoLeftTheQueueIsNotPutInAMatch()
+    {
+        using (ServerStandIn server = StartServer())
+        {
+            Client a = new Client(server.Port);
+            a.Send(EnterQueue(3));
+            a.Send(new req { type = req.type_enum.LEAVE_GAME_QUEUE });
+
+            Assert.Null(a.WaitFor(req.type_enum.PLAYERS_FOUND, 1f));
+            a.Network.CloseConnections();
+        }
+    }
+
+    [Fact]
+    public void ClassicHolesGoOnWhenEveryoneFinishedAndTheEndRanksByPoints()
+    {
+        using (ServerStandIn server = StartServer())
+        {
+            Client a = new Client(server.Port);
+            a.Send(EnterQueue(1));
+            match_start start = a.WaitFor(req.type_enum.MATCH_START).match_start_data;
+            uint botId = start.players.Find(p => p.is_bot).id;
+
+            foreach (int hole in start.holes)
+            {
+                a.Send(new req { type = req.type_enum.HOLE_COMPLETED, hole_completed_data = new hole_completed { player_id = start.match_id, points = 2, hole_id = hole } });
+                Assert.Null(a.WaitFor(req.type_enum.NEXT_HOLE, 0.2f));
+                a.Send(new req { type = req.type_enum.HOLE_COMPLETED, hole_completed_data = new hole_completed { player_id = botId, points = 3, hole_id = hole } });
+                if (hole != start.holes[start.holes.Count - 1])
+                {
+                    Assert.NotNull(a.WaitFor(req.type_enum.NEXT_HOLE));
+                    a.Received.RemoveAll(r => r.type == req.type_enum.NEXT_HOLE);
+                }
+            }
+            Assert.Equal(1, a.WaitFor(req.type_enum.update_user_stats_data).update_user_stats_data.rank);
+            a.Network.CloseConnections();
+        }
+    }
+}
