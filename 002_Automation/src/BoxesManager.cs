@@ -9,6 +9,7 @@ public class TimedBox
     public enum TimedBoxState
     {
         collected,
+        locked,
         waiting,
         ready
     }
@@ -240,6 +241,7 @@ public class BoxesManager : Manager<BoxesManager>
             AreTimedBoxesEnabled = false;
             return;
         }
+        AreTimedBoxesEnabled = true;
 
         /*
          * If there are user timed boxes, set up the status in each slot
@@ -614,7 +616,7 @@ public class BoxesManager : Manager<BoxesManager>
     private void StartTimer(int seconds)
     {
         TimerStarted = true;
-        timerDelay = Time.deltaTime + 1f;
+        timerDelay = Time.time + 1f;
         CurrentTimedBoxTimer = seconds;
     }
 

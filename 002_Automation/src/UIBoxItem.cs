@@ -81,7 +81,7 @@ public class UIBoxItem : MonoBehaviour
             return;
         }
         this.localTimedBox = timedBox;
-        this.LockedState.SetActive(currentState == TimedBox.TimedBoxState.collected);
+        this.LockedState.SetActive(timedBox.state == TimedBox.TimedBoxState.locked);
         string text = (this.localTimedBox.state != TimedBox.TimedBoxState.locked) ? "timed_bag_open" : "menu_locked";
         this.tfFooter.text = LocalizationManager.Instance.GetLocaleString(text).ToUpper();
         this.tfPayToOpenButtonCostValue.text = this.localTimedBox.timedBoxConfig.MaxPriceToOpen().ToString();
@@ -191,7 +191,7 @@ public class UIBoxItem : MonoBehaviour
     {
         switch (currentState)
         {
-            case TimedBox.TimedBoxState.collected:
+            case TimedBox.TimedBoxState.locked:
                 this.HandleInfoRelease();
                 break;
             case TimedBox.TimedBoxState.ready:

@@ -180,6 +180,7 @@ namespace golf
         public enum status_enum
         {
             collected,
+            locked,
             waiting,
             ready
         }
