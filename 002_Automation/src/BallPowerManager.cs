@@ -85,7 +85,7 @@ public class BallPowerManager : Manager<BallPowerManager>
         if (!EquippedBallPowersDataById.ContainsKey(id))
         {
             BallPowerData data = BallPowersDataById[id];
-            if (data.Quantity >= 0)
+            if (data.Quantity > 0)
             {
                 EquippedBallPowersDataById.Add(id, BallPowersDataById[id]);
                 data.IsEquipped = true;

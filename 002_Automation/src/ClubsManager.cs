@@ -525,7 +525,7 @@ public class ClubsManager : Manager<ClubsManager>, AssetBundleDownloadsManager.I
         Manager<DealsManager>.Instance.RequestCardUpdate(club);
 
         int upgradesCountOfRarity = Manager<ClubsManager>.Instance.GetClubsUpgradeCountByCategory(club.Config.Rarity);
-        Manager<CharacterCustomizationManager>.Instance.SendItemUpgradeAchievementEvent(PlayerCustomizationDataManager.CustomizationCategory.BALL, club.Config.Id, club.getCurrentLevel(), club.Config.Rarity, upgradesCountOfRarity);
+        Manager<CharacterCustomizationManager>.Instance.SendItemUpgradeAchievementEvent(PlayerCustomizationDataManager.CustomizationCategory.CLUB, club.Config.Id, club.getCurrentLevel(), club.Config.Rarity, upgradesCountOfRarity);
 
         if (OnClubDataUpdate != null)
         {

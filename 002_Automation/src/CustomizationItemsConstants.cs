@@ -1,0 +1,4 @@
+public static class CustomizationItemsConstants
+{
+    public const int BALL_CUSTOMIZATIONTYPEID = CustomizationItemType.ball;
+}
