@@ -152,6 +152,7 @@ public class UICustomizationClubsSectionSimple : UIScrollableArea
         instance.transform.SetParent(itemsContainer);
         instance.Setup(allItemData[phase], false, false);
         instance.OnClick = null;
+        instance.OnUpgradeClick = null;
         instance.OnClick += OnClubReleased;
         instance.OnUpgradeClick += ClubUpgraded;
         instance.IndexInScroller = it;

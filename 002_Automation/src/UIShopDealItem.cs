@@ -44,7 +44,7 @@ public class UIShopDealItem : UIShopPurchaseItem
 		clubItem.SetupForDeal(club, false, true);
 		TfProductPrice.text = StringUtils.FormatGroupSeparator(price);
 		ProductCurrencyIcon.sprite = DatabaseHandler.GetDatabaseOfType<SpriteDatabase>().Get<Sprite>(purchase.PurchaseCurrency == "cash" ? "sp_HardCurrency_1" : "sp_SoftCurrency_1");
-		StarParticle.gameObject.SetActive (clubRarityData.Rarity != ClubConstants.ClubRarity.COMMON && !SoldOutPanel.gameObject.activeInHierarchy);
+		StarParticle.gameObject.SetActive (clubRarityData.Rarity != CustomizationItemRarity.common && !SoldOutPanel.gameObject.activeInHierarchy);
 
         if (updateBuyableGfx)
             UpdateBuyableGfx(this.buyable);

@@ -93,6 +93,7 @@ namespace golf
         public bool is_client_update_available;
         public daily_bonus_enum daily_bonus_type;
         public int daily_bonus_quantity;
+        public customization_info equipped_items;
     }
 
     // Passed whole to ServerData.SetProps; no member is read yet.
