@@ -1,0 +1,31 @@
+// Stands in for the Unity engine: the members the economy code (customization rendering) calls.
+// Drawing is a no-op here, as for every renderer of the stand-in.
+namespace UnityEngine
+{
+    public enum LineTextureMode
+    {
+        Stretch,
+        Tile,
+        DistributePerSegment,
+        RepeatPerSegment
+    }
+
+    public partial class TrailRenderer
+    {
+        public LineTextureMode textureMode { get; set; }
+        public float minVertexDistance { get; set; } = 0.1f;
+    }
+
+    public static partial class Graphics
+    {
+        public static void DrawTexture(Rect screenRect, Texture texture, Rect sourceRect, int leftBorder, int rightBorder, int topBorder, int bottomBorder, Material mat) { }
+    }
+
+    public static class GL
+    {
+        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
+        public static void PushMatrix() { }
+        public static void PopMatrix() { }
+        public static void LoadPixelMatrix(float left, float right, float bottom, float top) { }
+    }
+}
