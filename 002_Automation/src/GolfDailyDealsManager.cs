@@ -103,7 +103,7 @@ public class GolfDailyDealsManager : DailyDealsManager
                 return false;
             }
 
-            Manager<SoftPurchasesManager>.Instance.RequestSoftPurchase(dealId, 1, false);
+            Manager<SoftPurchasesManager>.Instance.RequestSoftPurchase(dealId, 1, false, true);
             return true;
         }
         return false;

@@ -24,9 +24,13 @@ namespace golf
         public List<shop_card> cards = new List<shop_card>();
     }
 
-    // Kept whole by ShopCard.serverData; no member is read yet.
     public class shop_card
     {
+        public int product_id;
+        public int remaining;
+        public int max_buyable;
+        public List<int> costs = new List<int>();
+        public List<string> currencies = new List<string>();
     }
 
     public class shop_deal_status

@@ -52,10 +52,16 @@ namespace DailyDeals
         }
     }
 
+    // The server's golf bag deals (two cards or more) show as banners and combined offers, its
+    // club crates (one card) as basic offers.
     public enum DailyDealType
     {
-        SMALL,
-        BIG,
-        MEDIUM
+        Daily,
+        TwoCards,
+        OneCard,
+        Reduction25_Bundle2,
+        Combined = TwoCards,
+        Banner = TwoCards,
+        Basic = OneCard
     }
 }
