@@ -31,6 +31,7 @@ public class OnGetFreeCoins : BaseCallbackHandler
 
     private void Receive(object sender, NetworkEventHandler.OnMessageReceivedEventArgs e)
     {
+        FreeCoinsDataHandler.Instance.UpdateData(e.response.collect_free_bonus_result_data.next_bonus);
         Manager<BoxesManager>.Instance.OnFreeChestResponse(e.response.collect_free_bonus_result_data);
     }
 

@@ -107,13 +107,27 @@ namespace golf
         public string purchase_id;
     }
 
-    // Filled and read by the store validation (GolfServerInappValidator); no member is used yet.
     public class validate_transaction
     {
+        public string product_id;
+        public string transaction_id;
+        public string receipt;
+        public string deal_id;
     }
 
     public class validate_transaction_result
     {
+        public enum result_enum
+        {
+            VALID,
+            INVALID
+        }
+
+        public result_enum result;
+        public string product_id;
+        public string transaction_id;
+        public string deal_id;
+        public List<user_info_update> product_updates = new List<user_info_update>();
     }
 
     public class item_won
@@ -163,7 +177,8 @@ namespace golf
     {
         public enum game_type_enum
         {
-            Daily
+            Daily,
+            Coins
         }
 
         public game_type_enum game_type;
@@ -177,6 +192,9 @@ namespace golf
     public class free_bonus
     {
         public List<item_won> items_won = new List<item_won>();
+        public int coins_seconds_remaining;
+        public int chest_seconds_remaining;
+        public int coins_amount;
     }
 
     public class user_timed_bag

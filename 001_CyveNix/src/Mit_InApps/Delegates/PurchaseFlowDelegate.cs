@@ -1,0 +1,9 @@
+using Mit_InApps.Utils;
+
+namespace Mit_InApps.Delegates
+{
+    public interface PurchaseFlowDelegate
+    {
+        void OnPurchaseFinished(InAppPurchase purchase);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Mit_InApps.Delegates
+{
+    public interface StoreSettingsDelegate
+    {
+        void OnStoreInitialized(bool success);
+    }
+}
