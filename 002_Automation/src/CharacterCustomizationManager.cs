@@ -38,7 +38,7 @@ public class CharacterCustomizationManager : Manager<CharacterCustomizationManag
             ClubConfig clubConfig = null;
             if (ConfigurationManager.Instance.ClubConfigs.ClubConfigsById != null)
             {
-                ConfigurationManager.Instance.ClubConfigs.ClubConfigsById.TryGetValue(config.Id, out clubConfig);
+                ConfigurationManager.Instance.ClubConfigs.ClubConfigsById.TryGetValue(config.ID, out clubConfig);
             }
 
             CharacterCustomizationModelSO model = ScriptableObject.CreateInstance<CharacterCustomizationModelSO>();
@@ -78,7 +78,7 @@ public class CharacterCustomizationManager : Manager<CharacterCustomizationManag
                 types.Add(typeId, type);
             }
 
-            string groupTag = string.IsNullOrEmpty(config.GroupTag) ? model.UIGroup.ToString() : config.GroupTag;
+            string groupTag = model.UIGroup.ToString();
             CustomizationItemData.ItemGroup group;
             if (!groups.TryGetValue(groupTag, out group))
             {
@@ -88,15 +88,13 @@ public class CharacterCustomizationManager : Manager<CharacterCustomizationManag
 
             CustomizationItemData item = new CustomizationItemData
             {
-                ID = config.Id,
+                ID = config.ID,
                 Tag = config.Tag,
                 Rarity = config.Rarity,
                 Type = type,
                 Group = group,
                 AvailableForCharacters = character,
-                Model = model,
-                MinClientVersion = config.MinClientVersion,
-                MaxClientVersion = config.MaxClientVersion
+                Model = model
             };
             if (config.IsDefault && group.DefaultItem == null)
             {

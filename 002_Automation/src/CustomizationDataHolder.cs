@@ -46,12 +46,15 @@ public class CustomizationDataHolder : Manager<CustomizationDataHolder>
         {
             equippedClubs.AddRange(data.equipped_items.clubs);
         }
-        foreach (TerrainType terrain in System.Enum.GetValues(typeof(TerrainType)))
+        // Nothing equipped yet: the first owned club of each terrain.
+        bool noneEquipped = equippedClubs.Count == 0;
+        List<TerrainType> terrains = new List<TerrainType>();
+        foreach (Club club in clubs.GetClubList())
         {
-            Club equipped = equippedClubs.Count > 0 ? null : clubs.GetEquippedClubForTerrainType(terrain);
-            if (equipped != null && equipped.IsOwned() && !equippedClubs.Contains(equipped.ID))
+            if (noneEquipped && club.IsOwned() && !terrains.Contains(club.Terrain))
             {
-                equippedClubs.Add(equipped.ID);
+                terrains.Add(club.Terrain);
+                equippedClubs.Add(club.ID);
             }
         }
         clubs.EquipClubs(equippedClubs);

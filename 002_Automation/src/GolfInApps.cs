@@ -19,7 +19,7 @@ public class GolfInApps : MonoBehaviour, StoreSettingsDelegate, LoadProductsList
     [SerializeField]
     private string productIdHeader = "com.golf.";
     [SerializeField]
-    private string goldenShotProductId = "golden_shot";
+    private string goldenShotProductId = "golden_shot_0";
 
     private StoreImplementation store;
     private GolfServerInappValidator validator;

@@ -1,0 +1,63 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Shop tile of the progressive video reward: the prize of the next video and a watch button,
+/// or the cooldown until the rewards start again.
+/// </summary>
+public class UIShopFreeReward : UIShopPurchaseItem
+{
+    [SerializeField]
+    private Text tfPrize;
+    [SerializeField]
+    private Image prizeIcon;
+    [SerializeField]
+    private Button btWatch;
+    [SerializeField]
+    private CountdownShower countdown;
+
+    public bool isPrizeAvailable;
+
+    public override void Setup(ProductData purchase)
+    {
+        base.Setup(purchase);
+        countdown.OnTimeEnd -= OnCooldownEnd;
+        countdown.OnTimeEnd += OnCooldownEnd;
+        UpdateItem();
+    }
+
+    public void UpdateItem()
+    {
+        GolfVideoAds videoAds = GolfVideoAds.Instance;
+        golf.video_progressive data = videoAds.ProgressiveVideoAdsCurrent;
+        isPrizeAvailable = videoAds.ShouldShowVideoButtonForProgressiveRewards && data != null
+            && data.prize_index >= 1 && data.prize_index <= data.prize_list.Count && data.given_items.Count != data.prize_list.Count;
+        btWatch.interactable = isPrizeAvailable;
+        countdown.gameObject.SetActive(!isPrizeAvailable && videoAds.ProgressiveVideoAdsCooldown > 0);
+        if (isPrizeAvailable)
+        {
+            golf.item_won prize = data.prize_list[data.prize_index - 1];
+            tfPrize.text = "x" + prize.quantity;
+            prizeIcon.sprite = DatabaseHandler.GetDatabaseOfType<SpriteDatabase>().Get<Sprite>(ProductIdsMapper.ProductIsHardCurrency(prize.items_id) ? "sp_HardCurrency_1" : "sp_SoftCurrency_1");
+        }
+        else if (videoAds.ProgressiveVideoAdsCooldown > 0)
+        {
+            countdown.SetRemainigTime(videoAds.ProgressiveVideoAdsCooldown);
+        }
+    }
+
+    // The cooldown is over: the server starts the rewards again.
+    void OnCooldownEnd()
+    {
+        OnVideoAdsResponse.Send("progressiveReward");
+    }
+
+    public void Signal_OnWatchRelease()
+    {
+        if (isPrizeAvailable)
+        {
+            btWatch.interactable = false;
+            GolfVideoAds.Instance.RequestRewardedVideo();
+        }
+    }
+}
