@@ -29,16 +29,16 @@ public class UIClubItem : MonoBehaviour
     public int IndexInScroller;
     public Club ClubObj;
 
-    private bool hideEquippedMark;
     private bool forDeal;
     private bool waitingUpgrade;
     private UICardClubItem cardClubItem;
 
-    public void Setup(Club club, bool hideEquippedMark = false, bool forDeal = false)
+    // setActive: draw the tile selected.
+    public void Setup(Club club, bool setActive = false, bool forDeal = false)
     {
         ClubObj = club;
-        this.hideEquippedMark = hideEquippedMark;
         this.forDeal = forDeal;
+        SetSelected(setActive);
         if (club == null)
         {
             return;
@@ -64,7 +64,7 @@ public class UIClubItem : MonoBehaviour
             tfUpgradeCost.text = club.UpgradeCost.ToString();
             upgradeCurrencyIcon.sprite = DatabaseHandler.GetDatabaseOfType<SpriteDatabase>().Get<Sprite>(club.CostType == CostData.CurrencyTypes.HardCurrency ? "sp_HardCurrency_1" : "sp_SoftCurrency_1");
         }
-        UpdateEquippedStatus(!hideEquippedMark);
+        UpdateEquippedStatus(true);
     }
 
     public void SetupForCard(UICardClubItem card)
@@ -75,9 +75,9 @@ public class UIClubItem : MonoBehaviour
         transform.localScale = Vector3.one;
     }
 
-    public void SetupForDeal(Club club, bool hideEquippedMark, bool forDeal)
+    public void SetupForDeal(Club club, bool setActive, bool forDeal)
     {
-        Setup(club, hideEquippedMark, forDeal);
+        Setup(club, setActive, forDeal);
     }
 
     // An equipped-bag slot whose terrain the player has not unlocked yet.
@@ -127,7 +127,7 @@ public class UIClubItem : MonoBehaviour
             SetExp(Mathf.RoundToInt(Mathf.Lerp(from, to, t)));
             yield return null;
         }
-        Setup(ClubObj, hideEquippedMark, forDeal);
+        Setup(ClubObj, selectedObj.activeSelf, forDeal);
     }
 
     public void Signal_OnClick()
@@ -174,7 +174,7 @@ public class UIClubItem : MonoBehaviour
         waitingUpgrade = false;
         GameAudioManager.Instance.PlaySound("menu_upgrade", false);
         UIManager.Instance.Get<UIHeader>().UpdateCurrency();
-        Setup(club, hideEquippedMark, forDeal);
+        Setup(club, selectedObj.activeSelf, forDeal);
         if (OnUpgradeClick != null)
         {
             OnUpgradeClick(this);
@@ -186,7 +186,7 @@ public class UIClubItem : MonoBehaviour
     {
         if (ClubObj != null)
         {
-            Setup(Manager<ClubsManager>.Instance.GetClub(ClubObj.ID), hideEquippedMark, forDeal);
+            Setup(Manager<ClubsManager>.Instance.GetClub(ClubObj.ID), selectedObj.activeSelf, forDeal);
         }
     }
 }

@@ -88,6 +88,10 @@ public class UIShopBoxInfoPopup : UIPopup, IDealsListener, GolfDailyDealsManager
 
     public void OnDealCardUpdated(string id, DailyOffer card)
     {
+        if (offer != null && id == offer.offerData.offerID && !card.GetCanBeBought())
+        {
+            UIManager.Instance.Hide<UIShopBoxInfoPopup>();
+        }
     }
 
     // The chest bought is opened right away.

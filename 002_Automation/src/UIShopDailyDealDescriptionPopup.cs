@@ -193,6 +193,7 @@ public class UIShopDailyDealDescriptionPopup : UIPopup, IDealsListener, GolfDail
     }
 
     public void OnDealCardUpdated(string id, DailyOffer card) {
+        if (id != DailyDeal.offerData.offerID) return;
         List<golf.user_info_update> list = new List<golf.user_info_update>();
         foreach (OfferItemData item in card.offerData.items) {
             golf.user_info_update user_info_update = new golf.user_info_update();
