@@ -67,7 +67,7 @@ public class LuckyShotConfigHandler : ConfigHandler
                 string[] arrSplit_1 = keyAmount.Split(',');
                 string[] arrSplit_2 = SpriteIDs.Split(',');
 
-                if (arrSplit_1.Length != arrSplit_0.Length && arrSplit_2.Length != arrSplit_0.Length)
+                if (arrSplit_1.Length != arrSplit_0.Length || arrSplit_2.Length != arrSplit_0.Length)
                 {
                     throw new UnityEngine.UnityException("Amount and Type are not of the same count!");
                 }

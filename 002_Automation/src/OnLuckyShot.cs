@@ -6,6 +6,7 @@ public class OnLuckyShot : BaseCallbackHandler
 
     public OnLuckyShot()
     {
+        RegisterEvent(req.type_enum.LUCKY_SHOT_RESPONSE, Receive);
     }
 
     #endregion

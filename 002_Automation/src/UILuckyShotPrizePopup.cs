@@ -144,7 +144,7 @@ public class UILuckyShotPrizePopup : UIPopup
 
     public static void Setup(string _title, string _descr, ProductData product, bool _updateWallet)
     {
-        isSoftOrHardCurrency = true;
+        isSoftOrHardCurrency = ProductIdsMapper.ProductIsSoftCurrency(product.ProductId) || ProductIdsMapper.ProductIsHardCurrency(product.ProductId);
         title = _title;
         amount = product.Amount;
         isHardCurrency = product.ShopSection.ToLower().Contains("hardcurrency");

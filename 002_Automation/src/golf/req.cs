@@ -35,6 +35,7 @@ namespace golf
             CAMERA_INFO,
             CHANGE_OWNERSHIP,
             LUCKY_SHOT_REQUEST,
+            LUCKY_SHOT_RESPONSE,
             ROOM_INVITE_REQUEST,
             ROOM_INVITE_RESPONSE,
             ROOM_LEAVE,
@@ -148,5 +149,9 @@ namespace golf
         public video_ads_reset_progressive_response video_ads_reset_progressive_response_data;
         public video_ads_token_request video_ads_token_request_data;
         public video_ads_token_response video_ads_token_response_data;
+
+        // lucky shot
+        public lucky_shot_request lucky_shot_request_data;
+        public lucky_shot_status lucky_shot_status_data;
     }
 }

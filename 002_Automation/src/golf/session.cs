@@ -109,6 +109,21 @@ namespace golf
     public class lucky_shot_status
     {
         public vector light_direction;
+        public bool free_shot_available;
+        public int seconds_to_free_shot;
+        public int free_prize_set_id;
+        public int prize_set_id;
+        public List<int> won_prizes = new List<int>();
+        public bool has_badge;
+        public int last_area = -1;
+        public List<item_won> items_won = new List<item_won>();
+    }
+
+    // area: the disc the ball stopped in (-1: only the status is asked for); free: the free shot.
+    public class lucky_shot_request
+    {
+        public int area = -1;
+        public bool free;
     }
 
     public class vector

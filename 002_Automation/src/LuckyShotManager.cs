@@ -1,0 +1,165 @@
+using System.Collections.Generic;
+using golf;
+using TorroLor.MUGOlf;
+using UnityEngine;
+
+/// <summary>
+/// The lucky (golden) shot: its status from the server (free shot and its timer, prize sets, prizes
+/// already won), the lucky-shot game, the disc the ball stops in sent to the server, and the prize
+/// it answers with shown and credited.
+/// </summary>
+public class LuckyShotManager : MonoBehaviour
+{
+    public static LuckyShotManager Instance;
+
+    private lucky_shot_status status = new lucky_shot_status();
+    private bool playing;
+    private bool shotIsFree;
+    private bool waitingResult;
+
+    void Awake()
+    {
+        Instance = this;
+    }
+
+    public bool IsFreeShotAvailable
+    {
+        get { return status.free_shot_available; }
+    }
+
+    public bool LuckyShotButtonHasBadge
+    {
+        get { return status.has_badge; }
+    }
+
+    public float TimeReceivedToNextShot { get; private set; }
+
+    // Premium prizes not won yet.
+    public int AvailablePrizes
+    {
+        get
+        {
+            int available = 0;
+            foreach (int won in status.won_prizes)
+            {
+                if (won == 0)
+                {
+                    available++;
+                }
+            }
+            return available;
+        }
+    }
+
+    public void OnSessionStateReceived(lucky_shot_status data)
+    {
+        if (data == null)
+        {
+            return;
+        }
+        status = data;
+        TimeReceivedToNextShot = data.seconds_to_free_shot;
+    }
+
+    public void OnStatusReceived(lucky_shot_status data)
+    {
+        OnSessionStateReceived(data);
+        if (waitingResult && data.last_area >= 0)
+        {
+            waitingResult = false;
+            GivePrize(data);
+        }
+        else if (!playing)
+        {
+            UIMain.OnLuckyShotUpdateResponse();
+        }
+    }
+
+    public void StartGameLuckyShot()
+    {
+        playing = true;
+        GameManager.Instance.SelectedGameplayType = GameManager.GameplayTypes.luckyshot;
+        GameManager.Instance.State.ChangeState(GameState.GameStateTypes.PlayingLuckyShot);
+        UILuckyShotInGamePage page = UIManager.Instance.Show<UILuckyShotInGamePage>();
+        LuckyShotConfigHandler.LuckyShotPrizeConfig freePrizes = ConfigurationManager.Instance.LuckyShotConfigs.GetGoldenShotPrizesConfig(status.free_prize_set_id);
+        if (freePrizes != null)
+        {
+            page.SetupPrizes(status.free_prize_set_id, new List<int>(new int[freePrizes.PrizesList.Count]));
+        }
+        page.SetupPrizes(status.prize_set_id, status.won_prizes);
+        GameManager.Instance.ThePlayer.Stopped -= OnBallStopped;
+        GameManager.Instance.ThePlayer.Stopped += OnBallStopped;
+        shotIsFree = IsFreeShotAvailable;
+    }
+
+    public void RestartGoldenShot()
+    {
+        shotIsFree = IsFreeShotAvailable;
+        GameManager.Instance.ThePlayer.MoveToSpawnPoint();
+        GameManager.Instance.SetPlayerEnabled(true);
+    }
+
+    public void EndGameLuckyShot()
+    {
+        playing = false;
+        waitingResult = false;
+        GameManager.Instance.ThePlayer.Stopped -= OnBallStopped;
+        OnLuckyShot.UpdateRequest();
+    }
+
+    public void OnDisconnectReceived()
+    {
+        waitingResult = false;
+    }
+
+    void OnBallStopped()
+    {
+        if (!playing || waitingResult)
+        {
+            return;
+        }
+        GolfPlayer player = GameManager.Instance.ThePlayer;
+        int area = GetArea(player.BallRigidbody.position, player.CurrentHole.GetHolePos());
+        waitingResult = area >= 0;
+        UIManager.Instance.Get<UILuckyShotInGamePage>().SetPrizeAchieved(area);
+        OnLuckyShot.SendShot(area, shotIsFree);
+    }
+
+    // The disc (0 = the centre one) the ball stopped in, by its distance to the hole; -1 outside all.
+    public static int GetArea(Vector3 ball, Vector3 hole)
+    {
+        LuckyShotConfigHandler discs = ConfigurationManager.Instance.LuckyShotConfigs;
+        float distance = Vector2.Distance(new Vector2(ball.x, ball.z), new Vector2(hole.x, hole.z));
+        for (int i = 0; i < discs.GetGoldenShotDiscCount(); i++)
+        {
+            LuckyShotConfigHandler.LuckyShotDiscConfig disc = discs.GetGoldenShotDiscConfig(i + 1);
+            if (disc != null && distance >= disc.DiscInnerRadius && distance < disc.DiscOuterRadius + disc.AdditionalOuterRadius)
+            {
+                return i;
+            }
+        }
+        return -1;
+    }
+
+    void GivePrize(lucky_shot_status result)
+    {
+        foreach (item_won item in result.items_won)
+        {
+            bool hard = ProductIdsMapper.ProductIsHardCurrency(item.items_id);
+            if (hard || ProductIdsMapper.ProductIsSoftCurrency(item.items_id))
+            {
+                UILuckyShotPrizePopup.Setup(LocalizationManager.Instance.GetLocaleString("lucky_shot_prize_title"), string.Empty, item.quantity, hard, result.last_area, true);
+                UIManager.Instance.Show<UILuckyShotPrizePopup>();
+            }
+            else
+            {
+                BoxConfig box = ConfigurationManager.Instance.BoxesConfigs.GetBoxConfig(item.items_id);
+                TimedBoxConfig timedBox = ConfigurationManager.Instance.BoxesConfigs.GetTimedBoxConfig(item.items_id);
+                BoxCategory category = box != null ? box.Category : timedBox != null ? timedBox.Category : BoxCategory.common;
+                Manager<BoxesManager>.Get().OpenBox(category, UIOpenBoxPage.FromPrizeSituation.GoldenShot);
+                Manager<BoxesManager>.Get().OnProgressiveChestResponse(new List<item_won>(result.items_won.FindAll(i => i != item)));
+                return;
+            }
+        }
+    }
+}
