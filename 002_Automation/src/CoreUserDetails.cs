@@ -69,6 +69,6 @@ public class CoreUserDetails
 
     public CoreUserDetails Clone()
     {
-        return (new CoreUserDetails(Id, DisplayName));
+        return (new CoreUserDetails(Id, DisplayNameRaw));
     }
 }

@@ -61,7 +61,7 @@ public class FriendsNotificationsSettings {
 		this.ShouldReceiveFriendsStatus = value;
 		PlayerPrefs.SetInt(pprefsKey_receiveFriendsStatus, value ? 1 : 0);
 
-		if(listener != null) this.listener.OnFriendsStatusReceptionDisabled();
+		if(listener != null && !value) this.listener.OnFriendsStatusReceptionDisabled();
 
 	}
 

@@ -285,7 +285,7 @@ public class UIGiftPopup : UIPopup, GolfGifts.FlowEventsListener
             if (isOn3)
                 totSelected++;
 
-            pair.Value.value = isOn2;
+            pair.Value.value = isOn3;
         }
 
         var atLeastOneSelected = isOn2 && savedFriendInviteDictionary.Count > 0;

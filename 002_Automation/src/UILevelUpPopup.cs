@@ -37,7 +37,7 @@ public class UILevelUpPopup : UIPopup {
         int levelUpReward    = (int)ConfigurationManager.Instance.XpProgressionConfigs.progressDictionary[levelUpValue - 1].SoftCurrencyAward;
         int levelUpRewardHard = ConfigurationManager.Instance.XpProgressionConfigs.progressDictionary[levelUpValue - 1].HardCurrencyAward;
         levelUpRewardAmount  = levelUpReward > 0 ? levelUpReward : levelUpRewardHard;
-        isHardCurrency       = levelUpRewardHard > 0;
+        isHardCurrency       = levelUpReward <= 0 && levelUpRewardHard > 0;
         SetupPanel();
     }
 

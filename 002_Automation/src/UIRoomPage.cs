@@ -114,7 +114,7 @@ public class UIRoomPage : UIPage, IChatPage
 
 		for (int i = 0; i < playerInfoItems.Length; i++)
 		{
-			playerInfoItems[i].ToggleVisibility(visible: true);
+			playerInfoItems[i].ToggleVisibility(enabled: true);
 		}
 
 		FriendsChallenges.ChallengeTierInfo currentTierInfo = FriendsManager.Instance.Challenges.GetCurrentTierInfo();
@@ -448,7 +448,7 @@ public class UIRoomPage : UIPage, IChatPage
         {
             player.Status = UIPlayerInfoItem.Status.Reward;
         }
-        else if (newStatus == Seat.State.Invited)
+        else if (newStatus == Seat.State.Reserved)
         {
             player.Status = UIPlayerInfoItem.Status.Invited;
         }
@@ -483,7 +483,7 @@ public class UIRoomPage : UIPage, IChatPage
             if (newPlayer != null)
             {
                 newPlayer.IsHost = seat.UserId == FriendsManager.Instance.Challenges.RoomHostId;
-                if (seat.CurrentState == Seat.State.Invited)
+                if (seat.CurrentState == Seat.State.Reserved)
                 {
                     newPlayer.RankData = null;
                 }
@@ -514,7 +514,7 @@ public class UIRoomPage : UIPage, IChatPage
         {
             this.newUsers.Add(UIRoomPage.emptyPlayer);
         }
-        this.usersInRoom = this.newUsers;
+        this.usersInRoom = new List<UIPlayerInfoItem.Data>(this.newUsers);
 
         MatchResultsData matchResults = FriendsManager.Instance.Challenges.GetLastMatchResults();
 
@@ -612,7 +612,7 @@ public class UIRoomPage : UIPage, IChatPage
         for (int i = 0; i < this.usersInRoom.Count; i++)
         {
             if (this.usersInRoom[i].Status == UIPlayerInfoItem.Status.Default
-                || this.usersInRoom[i].Status == UIPlayerInfoItem.Status.Host)
+                || this.usersInRoom[i].IsHost)
             {
 				count++;
             }
@@ -725,11 +725,11 @@ public class UIRoomPage : UIPage, IChatPage
 	IEnumerator RewardCoroutine()
 	{
 		foreach (UIPlayerInfoItem player in playerInfoItems)
-			player.ToggleVisibility(visible: false);
+			player.ToggleVisibility(enabled: false);
 		yield return null;
 		foreach (UIPlayerInfoItem player in playerInfoItems)
 		{
-			player.ToggleVisibility(visible: true);
+			player.ToggleVisibility(enabled: true);
 			player.PlayRewardAnim();
 			GameAudioManager.Instance.PlaySound("menu_rew_players", false);
 			yield return new WaitForSeconds(.15f);

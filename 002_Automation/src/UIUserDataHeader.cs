@@ -174,11 +174,11 @@ public class UIUserDataHeader : MonoBehaviour
 		}
 		if (TfUserRank != null && TfUserRank.IsActive())
 		{
-			TfUserRank.text = PlayerData.Instance.BuildUserRank(PlayerData.Instance.ActivityDetails.Level);
+			TfUserRank.text = PlayerData.Instance.BuildUserRank(activityDetails.Level);
 		}
 		if(TfXp != null && ExpBar != null)
 		{
-			int xpNeededForNextLevel = ConfigurationManager.Instance.XpProgressionConfigs.progressDictionary[PlayerData.Instance.ActivityDetails.Level].XpNeededForNextLevel;
+			int xpNeededForNextLevel = ConfigurationManager.Instance.XpProgressionConfigs.progressDictionary[activityDetails.Level].XpNeededForNextLevel;
 			float progress = (float)activityDetails.Xp / (float)xpNeededForNextLevel;
 			if(TfXp.IsActive())
 			{

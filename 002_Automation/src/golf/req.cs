@@ -72,7 +72,13 @@ namespace golf
             video_ads_reset_progressive_response_data,
             video_ads_response_data,
             video_ads_token_request_data,
-            video_ads_token_response_data
+            video_ads_token_response_data,
+            FRIEND_ONLINE,
+            RECENTLY_ONLINE_FRIENDS,
+            CHAT_MESSAGE,
+            SEND_GIFTS_REQUEST,
+            SEND_GIFTS_RESPONSE,
+            COLLECT_GIFT_REQUEST
         }
 
         public type_enum type;
@@ -148,5 +154,13 @@ namespace golf
         public video_ads_reset_progressive_response video_ads_reset_progressive_response_data;
         public video_ads_token_request video_ads_token_request_data;
         public video_ads_token_response video_ads_token_response_data;
+
+        // social
+        public friend_online friend_online_data;
+        public friends_list recently_online_friends_data;
+        public chat_message chat_message_data;
+        public send_gifts send_gifts_data;
+        public send_gifts_result send_gifts_result_data;
+        public collect_gift collect_gift_data;
     }
 }

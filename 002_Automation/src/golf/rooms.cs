@@ -44,6 +44,8 @@ namespace golf
 
         public response_to_enum type;
         public result_enum result;
+        public string room_pid;
+        public string host_id;
     }
 
     public class room_start_match_request

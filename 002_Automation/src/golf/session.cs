@@ -93,6 +93,11 @@ namespace golf
         public bool is_client_update_available;
         public daily_bonus_enum daily_bonus_type;
         public int daily_bonus_quantity;
+        public List<gift> gifts = new List<gift>();
+        public List<string> gifted_today = new List<string>();
+        public leaderboards_status leaderboards_status;
+        public facebook_prize facebook_login_prize;
+        public facebook_prize facebook_referral_prize;
     }
 
     // Passed whole to ServerData.SetProps; no member is read yet.

@@ -41,7 +41,7 @@ namespace TorroLor.MUGOlf
         {
             GameActivityUserDetails gameActivityUserDetails = new GameActivityUserDetails();
             gameActivityUserDetails.OnUserInfoResponse(userData);
-            var coreDetails = new CoreUserDetails(userID: userData.user_id, name: userData.display_name);
+            var coreDetails = new CoreUserDetails(userId: userData.user_id, displayName: userData.display_name);
             this.UserDataHeader.FillData(gameActivityUserDetails, coreDetails);
             this.UserDataContent.FillData(gameActivityUserDetails, userData.equipped_items);
         }
