@@ -27,6 +27,7 @@ public class OnLeaderboard : BaseCallbackHandler
 
     private void Receive(object sender, NetworkEventHandler.OnMessageReceivedEventArgs e)
     {
+        Manager<LeaderboardsManager>.Instance.SaveLeaderboardData(e.response.leaderboard_data);
         UIManager.Instance.Get<UILeaderboardPage>().LeaderboardDataResponse(e.response.leaderboard_data);
     }
 

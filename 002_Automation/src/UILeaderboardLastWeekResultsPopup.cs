@@ -184,7 +184,7 @@ public class UILeaderboardLastWeekResultsPopup : UIPopup
 		else
 		{
 			go.transform.localPosition = ScrollerController.IdxToLocalPosition(index);
-			go.GetComponent<UILeaderboardItem>().SetData(scrollerEntries[index]);
+			go.GetComponent<UILeaderboardItem>().SetData(scrollerEntries[index], leaderboardCategory == UILeaderboardPage.LeaderboardCategories.Friends);
 			if (!go.activeSelf) go.SetActive(true);
 		}
 	}
@@ -439,8 +439,8 @@ public class UILeaderboardLastWeekResultsPopup : UIPopup
 			}
 			else
 			{
-				playerLeaderboardItem.SetData(entries[playerIdx]);
-				playerLeaderboardItemTop.SetData(entries[playerIdx]);
+				playerLeaderboardItem.SetData(entries[playerIdx], leaderboardCategory == UILeaderboardPage.LeaderboardCategories.Friends);
+				playerLeaderboardItemTop.SetData(entries[playerIdx], leaderboardCategory == UILeaderboardPage.LeaderboardCategories.Friends);
 				PlayerLeaderboardItemParent.gameObject.SetActive(true);
 			}
 

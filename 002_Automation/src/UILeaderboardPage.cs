@@ -928,7 +928,7 @@ public class UILeaderboardPage : UIPage
                 {
                     FriendData friendInfo = friendInfos[i];
 
-                    var id = (friendInfo.CoreDetails.Id != string.Empty) ? friendInfo.CoreDetails.Id : friendInfo.CoreDetails.Id;
+                    var id = (friendInfo.CoreDetails.Id != string.Empty) ? friendInfo.CoreDetails.Id : friendInfo.StatusDetails.FacebookId;
 
                     if ((!digestedFriendsEntries.ContainsKey(id)))
                     {
@@ -1091,6 +1091,7 @@ public class UILeaderboardPage : UIPage
 
     protected override void Update()
     {
+        base.Update();
         if (TimeManager.time - competitionEndUpdateTimer > 1f)
         {
             competitionEndUpdateTimer = TimeManager.time;

@@ -108,8 +108,8 @@ public class UIUserElement : MonoBehaviour
 				aux -= TimeManager.deltaTime;
 				float newValue = DALTETEC.Math.DALTETECEasing.EaseInCubic(animTime - aux, normalValue, (float)xpReward / (float)xpNeededForNextLevel, animTime);
 				ExpFill.fillAmount = newValue;
-				float exp = DALTETEC.Math.DALTETECEasing.EaseInCubic(animTime - aux, xpAux, -xpAux, animTime);
-				tfExp.text = Mathf.Clamp((int)exp, 0, xpAux).ToString();
+				float exp = DALTETEC.Math.DALTETECEasing.EaseInCubic(animTime - aux, xpReward, -xpReward, animTime);
+				tfExp.text = Mathf.Clamp((int)exp, 0, xpReward).ToString();
 				//Animate Fx
 				XpFxRectTransform.anchoredPosition = CirclePosition(60, newValue, 270);
 				yield return null;
