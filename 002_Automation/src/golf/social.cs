@@ -46,6 +46,7 @@ namespace golf
         public bool success;
         public List<string> recipients = new List<string>();
         public List<gift> inbox = new List<gift>();
+        public int collected_soft_currency;
     }
 
     public class collect_gift
