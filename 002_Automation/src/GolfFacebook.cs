@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using FacebookStandIn;
+using UnityEngine;
+
+// The game's Facebook facade: sign-in with its token, permissions, friend invites.
+public class GolfFacebook
+{
+    private static readonly string[] LoginPermissions = { "public_profile", "user_friends" };
+    private static readonly GolfFacebook instance = new GolfFacebook();
+
+    private readonly HashSet<string> grantedPermissions = new HashSet<string>();
+
+    public static GolfFacebook Instance { get { return instance; } }
+
+    public bool IsLoggedIn { get { return FacebookSdk.IsLoggedIn; } }
+    public string AccessToken { get { return FacebookSdk.AccessToken; } }
+    public bool IsAskingForPendingApprequests { get; private set; }
+
+    public void Login(Action<bool> callback)
+    {
+        FacebookSdk.LogIn(LoginPermissions, (success, token) =>
+        {
+            RefreshPermissionsStatus();
+            callback(success && !string.IsNullOrEmpty(token));
+        });
+    }
+
+    public void RefreshPermissionsStatus()
+    {
+        grantedPermissions.Clear();
+        grantedPermissions.UnionWith(FacebookSdk.GrantedPermissions());
+    }
+
+    public bool CheckPermission(string permission)
+    {
+        return IsLoggedIn && grantedPermissions.Contains(permission);
+    }
+
+    public void RequestPermission(Action onGranted, string permission)
+    {
+        FacebookSdk.RequestPermission(permission, granted =>
+        {
+            RefreshPermissionsStatus();
+            if (granted)
+            {
+                if (permission == "user_friends")
+                {
+                    OnGetFriends.Send();
+                }
+
+                onGranted();
+            }
+        });
+    }
+
+    public void InviteFriends()
+    {
+        IsAskingForPendingApprequests = true;
+        FacebookSdk.AppRequest(LocalizationManager.Instance.GetLocaleString("facebook_invite_message"), sent =>
+        {
+            IsAskingForPendingApprequests = false;
+            Debug.Log("[Facebook] invite " + (sent ? "sent" : "not sent"));
+        });
+    }
+}
