@@ -1,5 +1,4 @@
 using System;
-using GameActivity;
 using UnityEngine;
 
 public static class TEST_UIFriendDetails
