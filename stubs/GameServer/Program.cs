@@ -25,7 +25,7 @@ public static class StandInSettings
     public const float ShopCardsSecondsRemaining = 86400;
 }
 
-public class User
+public partial class User
 {
     public string Id;
     public string Token;
@@ -48,7 +48,7 @@ public class User
     public List<int> AchievementsToCollect = new List<int>();
 }
 
-public static class Program
+public static partial class Program
 {
     private static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions
     {
@@ -114,8 +114,10 @@ public static class Program
                 lock (stateLock)
                 {
                     replies = Handle(request, ref user);
+                    RegisterConnection(user, stream);
                 }
 
+                lock (stateLock)
                 foreach (req reply in replies)
                 {
                     byte[] json = JsonSerializer.SerializeToUtf8Bytes(reply, jsonOptions);
@@ -136,6 +138,11 @@ public static class Program
         }
         finally
         {
+            lock (stateLock)
+            {
+                UnregisterConnection(user, stream);
+            }
+
             client.Close();
         }
     }
@@ -145,6 +152,10 @@ public static class Program
     {
         List<req> replies = new List<req>();
         req reply = new req();
+        if (HandleSocial(request, ref user, replies))
+        {
+            return replies;
+        }
 
         if (request.type == req.type_enum.REQ_CREATE_SESSION)
         {
@@ -174,12 +185,6 @@ public static class Program
                 reply.user_info_response_data = BuildUserData(request.user_info_request_data.user_id);
                 break;
 
-            case req.type_enum.GET_FRIENDS_REQUEST:
-                // No sign-in service here, so nobody has friends.
-                reply.type = req.type_enum.FRIENDS_LIST;
-                reply.friends_list_data = new friends_list();
-                break;
-
             case req.type_enum.LEADERBOARD_REQUEST:
                 reply.type = req.type_enum.LEADERBOARD_RESPONSE;
                 reply.leaderboard_data = BuildLeaderboard(user);
@@ -196,12 +201,6 @@ public static class Program
             case req.type_enum.update_equipped_items_data:
                 user.Equipped = request.update_equipped_items_data;
                 return replies;
-
-            case req.type_enum.upgrade_guest_data_request:
-                user.Realm = create_session.realm_enum.Facebook;
-                reply.type = req.type_enum.upgrade_guest_data_response;
-                reply.upgrade_guest_response_data = new upgrade_guest_result { result = upgrade_guest_result.result_enum.SUCCESS };
-                break;
 
             case req.type_enum.upgrade_product_request:
                 // The client spends the price itself when the upgrade succeeds.
@@ -364,6 +363,7 @@ public static class Program
         state.user_xp = user.Xp;
         state.country_code = user.CountryCode;
         state.current_league = user.League;
+        AddSocialState(user, state);
         return state;
     }
 

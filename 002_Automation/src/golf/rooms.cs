@@ -39,7 +39,8 @@ namespace golf
         public enum result_enum
         {
             Success,
-            StartMatchAborted
+            StartMatchAborted,
+            Fail
         }
 
         public response_to_enum type;
