@@ -442,7 +442,8 @@ public static partial class Program
         return rooms.Values.FirstOrDefault(r => r.Joined.Contains(user.Id));
     }
 
-    private static void BroadcastRoom(RoomState room, int countdown = 0)
+    // Sends the room's state to its members; the requesting user gets it after the answer to its request.
+    private static void BroadcastRoom(RoomState room, int countdown = 0, User requester = null, List<req> replies = null)
     {
         bool allSeatsReady = room.Invited.Count == 0 && room.Joined.Count >= 2;
         foreach (string memberId in room.Joined)
@@ -453,7 +454,7 @@ public static partial class Program
                 continue;
             }
 
-            Push(member, new req
+            req status = new req
             {
                 type = req.type_enum.ROOM_STATUS_CHANGED,
                 room_status_changed_data = new room_status_changed
@@ -468,7 +469,15 @@ public static partial class Program
                     invited_users = new List<string>(room.Invited),
                     playing_users = room.Starting ? room.StartAccepted.ToList() : new List<string>()
                 }
-            });
+            };
+            if (member == requester)
+            {
+                replies.Add(status);
+            }
+            else
+            {
+                Push(member, status);
+            }
         }
     }
 
@@ -509,7 +518,7 @@ public static partial class Program
             });
         }
 
-        BroadcastRoom(room);
+        BroadcastRoom(room, 0, host, replies);
     }
 
     private static void AnswerInvite(User user, room_invite_response data, List<req> replies)
@@ -541,7 +550,7 @@ public static partial class Program
             });
         }
 
-        BroadcastRoom(room);
+        BroadcastRoom(room, 0, user, replies);
     }
 
     private static void LeaveRoomOf(User user)
