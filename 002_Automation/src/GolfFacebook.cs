@@ -4,18 +4,22 @@ using FacebookStandIn;
 using UnityEngine;
 
 // The game's Facebook facade: sign-in with its token, permissions, friend invites.
-public class GolfFacebook
+public class GolfFacebook : MonoBehaviour
 {
     private static readonly string[] LoginPermissions = { "public_profile", "user_friends" };
-    private static readonly GolfFacebook instance = new GolfFacebook();
 
     private readonly HashSet<string> grantedPermissions = new HashSet<string>();
 
-    public static GolfFacebook Instance { get { return instance; } }
+    public static GolfFacebook Instance { get; private set; }
 
     public bool IsLoggedIn { get { return FacebookSdk.IsLoggedIn; } }
     public string AccessToken { get { return FacebookSdk.AccessToken; } }
     public bool IsAskingForPendingApprequests { get; private set; }
+
+    private void Awake()
+    {
+        Instance = this;
+    }
 
     public void Login(Action<bool> callback)
     {

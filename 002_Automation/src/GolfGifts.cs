@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using golf;
+using UnityEngine;
 
 // Gifts between friends: what the player may send or ask for today, the inbox, and the flows
 // (send, request, collect) the server answers.
-public class GolfGifts
+public class GolfGifts : MonoBehaviour
 {
     public interface FlowEventsListener
     {
@@ -34,9 +35,7 @@ public class GolfGifts
         }
     }
 
-    private static readonly GolfGifts instance = new GolfGifts();
-
-    public static GolfGifts Instance { get { return instance; } }
+    public static GolfGifts Instance { get; private set; }
 
     public readonly Listeners<FlowEventsListener> FlowEvents = new Listeners<FlowEventsListener>();
     public readonly Listeners<UiRefreshRequestListener> UiRefreshRequestEvents = new Listeners<UiRefreshRequestListener>();
@@ -45,6 +44,11 @@ public class GolfGifts
     private readonly HashSet<string> giftedToday = new HashSet<string>();
     private readonly HashSet<string> requestedToday = new HashSet<string>();
     private GiftsManager.Flow? currentFlow;
+
+    private void Awake()
+    {
+        Instance = this;
+    }
 
     public void OnSessionStateReceived(session_state data, bool hasAccountChanged)
     {
