@@ -348,6 +348,15 @@ public static partial class Program
             user.PendingReferrals.Clear();
         }
 
+        foreach (setting.setting_enum name in new[] { setting.setting_enum.disable_my_status_to_friends, setting.setting_enum.disable_friends_status_to_me })
+        {
+            if (!user.Settings.Any(s => s.name == name))
+            {
+                user.Settings.Add(new setting { name = name, value = new setting_value { bool_value = false } });
+            }
+        }
+
+        state.settings = user.Settings;
         state.soft_currency = user.SoftCurrency;
         state.hard_currency = user.HardCurrency;
     }
