@@ -414,7 +414,7 @@ public class UIFacebookInviteRewardPopup : UIPopup {
     // Handle Back Button
     //---------------------------------------------------------------------------------
 
-    protected void OnBackButtonAction() {
+    public override void OnBackButton() {
         Signal_OnBackRelease();
     }
 
