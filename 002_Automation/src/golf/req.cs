@@ -77,7 +77,13 @@ namespace golf
             PLAYERS_FOUND,
             MATCH_START,
             NEXT_HOLE,
-            OWNERSHIP_INFO
+            OWNERSHIP_INFO,
+            FRIEND_ONLINE,
+            RECENTLY_ONLINE_FRIENDS,
+            CHAT_MESSAGE,
+            SEND_GIFTS_REQUEST,
+            SEND_GIFTS_RESPONSE,
+            COLLECT_GIFT_REQUEST
         }
 
         public type_enum type;
@@ -161,5 +167,12 @@ namespace golf
         // lucky shot
         public lucky_shot_request lucky_shot_request_data;
         public lucky_shot_status lucky_shot_status_data;
+        // social
+        public friend_online friend_online_data;
+        public friends_list recently_online_friends_data;
+        public chat_message chat_message_data;
+        public send_gifts send_gifts_data;
+        public send_gifts_result send_gifts_result_data;
+        public collect_gift collect_gift_data;
     }
 }

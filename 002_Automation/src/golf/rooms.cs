@@ -39,11 +39,14 @@ namespace golf
         public enum result_enum
         {
             Success,
-            StartMatchAborted
+            StartMatchAborted,
+            Fail
         }
 
         public response_to_enum type;
         public result_enum result;
+        public string room_pid;
+        public string host_id;
     }
 
     public class room_start_match_request
