@@ -1,0 +1,7 @@
+namespace norronor.promotionsystem.core.interfaces
+{
+    public enum PromotionActionDelegateReturnType
+    {
+        Failure, Delayed, Success
+    }
+}

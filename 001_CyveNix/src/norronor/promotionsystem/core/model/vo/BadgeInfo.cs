@@ -1,0 +1,6 @@
+namespace norronor.promotionsystem.core.model.vo
+{
+    public class BadgeInfo
+    {
+    }
+}
