@@ -1,0 +1,12 @@
+using Mit_Goliath_Native;
+
+public partial class GolfAnalytics
+{
+    public void OnSessionStateReceived()
+    {
+        SetUserId(PlayerData.Instance.Id);
+        SetSessionId(PlayerData.Instance.SessionId);
+        GoliathStart();
+        PostClientInitEvent(new ClientInitData { norronorUserId = PlayerData.Instance.Id });
+    }
+}
