@@ -1,0 +1,315 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CyveNix;
+using CyveNix.Components;
+using CyveNix.Components.HaxeImplementation;
+using CyveNix.FoundationData;
+using Dalvitix_ServicesUtils;
+using ElmeMex.CompanyInfo;
+using ElmeMex.Rate.Implementations;
+using ElmeMex.Rate.ManagerDelegate;
+using ElmeMex.Rate.Settings;
+using golf;
+using UnityEngine;
+using Xunit;
+
+public class CyveNixTests
+{
+    const string Config = @"<promotions>
+  <offer id='starter' start='SESSION_STARTED' duration='3600' popup='true'>
+    <badge priority='1' cooldown='5' timer='true'/>
+    <action type='in_app_purchase' parameter='pack1' success='STARTER_BOUGHT'/>
+    <kill products='pack1'/>
+  </offer>
+  <offer id='weekend' startTime='{0}' endTime='{1}'/>
+</promotions>";
+
+    class Actions : PromoActionDelegate
+    {
+        protected override ActionResult ExecuteAction(PromoDefinition.PopupAction action)
+        {
+            return action.Type == ActionTypes.InApp ? ActionResult.Delayed : ActionResult.Success;
+        }
+    }
+
+    class Data : PromoDataAccess
+    {
+        public List<string> Owned = new List<string>();
+        public void SetAbTestData(PromoAbTestData abTestData) { }
+        public string GetClientLanguage() { return "English"; }
+        public string GetCurrentPlatform() { return "Android"; }
+        public string GetStringProperty(string propertyType) { return string.Empty; }
+        public string GetStringProperty(string propertyType, Dictionary<string, object> propertyInfo) { return string.Empty; }
+        public double GetNumberProperty(string propertyType) { return 0; }
+        public string GetGroupForAbTest(string testId) { return string.Empty; }
+        public Dictionary<string, string> GetPromoAbTestEventsFromConfiguration() { return new Dictionary<string, string>(); }
+        public bool PlayerOwnsProduct(string product) { return Owned.Contains(product); }
+    }
+
+    class Lifecycle : PromoLifecycleListener
+    {
+        public List<string> Log = new List<string>();
+        public void NotifyActivation(string promoId, object bundleData) { Log.Add("+" + promoId); }
+        public void NotifyDeactivation(string promoId) { Log.Add("-" + promoId); }
+    }
+
+    readonly double now = Math.Floor(UnixTimeStampUtil.Convert(DateTime.Now));
+    readonly Data data = new Data();
+    readonly Actions actions = new Actions();
+    readonly Lifecycle listener = new Lifecycle();
+    readonly PromoSystemLifecycle lifecycle = new PromoSystemLifecycle(new GolfPromoBundlesDownloader());
+
+    HaxePromoSystem StartPromoSystem(PromoPersistenceDelegate persistence)
+    {
+        HaxePromoSystem system = new HaxePromoSystem("main", string.Format(Config, now + 100, now + 200), actions, persistence, data);
+        lifecycle.SetPromoSystem(system);
+        lifecycle.AddActivationListener(listener);
+        lifecycle.Initialize(now);
+        return system;
+    }
+
+    static GolfPromoPersistenceDelegate FreshPersistence()
+    {
+        return new GolfPromoPersistenceDelegate("test_" + Guid.NewGuid().ToString("N"));
+    }
+
+    [Fact]
+    public void J22_APromoStartsOnItsEventShowsItsPopupAndEndsWhenItsProductIsBought()
+    {
+        HaxePromoSystem system = StartPromoSystem(FreshPersistence());
+        Assert.Empty(listener.Log);
+
+        system.TriggerEvent("SESSION_STARTED");
+        lifecycle.Update(now + 1);
+        Assert.Equal(new[] { "+starter" }, listener.Log);
+        Assert.Equal("starter", system.GetNextShowablePromoPopup());
+        Assert.InRange(system.GetBadgeRemainingTime("starter"), 3598000, 3600000);
+        Assert.Equal("pack1", lifecycle.GetPromoDefinition("starter").GetPopupAction(0).Parameter);
+
+        system.ActivateOfferPopup("starter");
+        system.OnPromoPopupAction("starter", 0);
+        Assert.Equal(string.Empty, system.GetNextShowablePromoPopup());
+        Assert.Single(actions.LoadSavedActions());
+
+        system.OnPurchaseFinished("pack1", true);
+        lifecycle.Update(now + 2);
+        Assert.Equal(new[] { "+starter", "-starter" }, listener.Log);
+        Assert.Empty(actions.LoadSavedActions());
+        Assert.False(system.CanTriggerStartEvent("starter"));
+    }
+
+    [Fact]
+    public void APromoWithATimeWindowLivesInsideItOnly()
+    {
+        StartPromoSystem(FreshPersistence());
+        lifecycle.Update(now + 150);
+        Assert.True(lifecycle.IsPromoActive("weekend"));
+        lifecycle.Update(now + 200);
+        Assert.Equal(new[] { "+weekend", "-weekend" }, listener.Log);
+    }
+
+    [Fact]
+    public void AnOwnedProductKeepsItsPromoFromStarting()
+    {
+        data.Owned.Add("pack1");
+        HaxePromoSystem system = StartPromoSystem(FreshPersistence());
+        system.TriggerEvent("starter_START_EVENT");
+        lifecycle.Update(now + 1);
+        Assert.Empty(listener.Log);
+    }
+
+    [Fact]
+    public void APromoKeepsItsStateAndTimeAfterARestart()
+    {
+        GolfPromoPersistenceDelegate persistence = FreshPersistence();
+        HaxePromoSystem system = StartPromoSystem(persistence);
+        system.TriggerEvent("SESSION_STARTED");
+        system.SaveState();
+
+        HaxePromoSystem restarted = new HaxePromoSystem("main", string.Format(Config, now + 100, now + 200), actions, persistence, data);
+        PromoSystemLifecycle next = new PromoSystemLifecycle(new GolfPromoBundlesDownloader());
+        next.SetPromoSystem(restarted);
+        next.Initialize(now + 600);
+        Assert.True(next.IsPromoActive("starter"));
+        Assert.InRange(restarted.GetBadgeRemainingTime("starter"), 2998000, 3000000);
+
+        persistence.Reset();
+        Assert.False(new HaxePromoSystem("main", string.Format(Config, 0, 0), actions, persistence, data).GetAlivePromos().Any());
+    }
+
+    static session_state Session(string userId)
+    {
+        return new session_state { user_id = userId, authentication_token = "token-" + userId, country_code = "ES" };
+    }
+
+    [Fact]
+    public void J29_ConsentsAreFetchedForTheSessionUserAndAnAnswerIsKeptForThatUser()
+    {
+        File.Delete("mcservices_gdpr.txt");
+        GolfGDPR gdpr = new GameObject("gdpr").AddComponent<GolfGDPR>();
+        string user = "u" + Guid.NewGuid().ToString("N");
+
+        gdpr.OnSessionStateReceived(Session(user));
+        Assert.Equal(GDPR.FetchConsentResult.Success, gdpr.LastFetchResult);
+        Assert.True(gdpr.ShouldAskConsent(GDPR.ConsentType.TargetedAds));
+        Assert.True(gdpr.SetUserAnswer(GDPR.ConsentType.TargetedAds, true));
+
+        gdpr.OnSessionStateReceived(Session(user));
+        Assert.False(gdpr.ShouldAskConsent(GDPR.ConsentType.TargetedAds));
+        Assert.True(gdpr.IsConsentGiven(GDPR.ConsentType.TargetedAds));
+        Assert.True(gdpr.ShouldAskConsent(GDPR.ConsentType.PrivacyPolicy));
+
+        gdpr.OnSessionStateReceived(Session(user + "other"));
+        Assert.True(gdpr.ShouldAskConsent(GDPR.ConsentType.TargetedAds));
+        UnityEngine.Object.DestroyImmediate(gdpr.gameObject);
+    }
+
+    [Fact]
+    public void AFetchWithoutAUserAnswersNoUserId()
+    {
+        GDPR.FetchConsentResult result = GDPR.FetchConsentResult.Success;
+        GDPR.ConsentsResponseCallback callback = (r, consents) => result = r;
+        GDPR.ConsentsResponseListeners += callback;
+        GDPR.ForgetUser();
+        GDPR.FetchCurrentConsents(true);
+        GDPR.ConsentsResponseListeners -= callback;
+        Assert.Equal(GDPR.FetchConsentResult.NoUserId, result);
+    }
+
+    [Fact]
+    public void PrivacyPopupCountersArePerUser()
+    {
+        string user = "p" + Guid.NewGuid().ToString("N");
+        GDPRPersistence.Initialize(user);
+        GDPRPersistence.OnPrivacyPolicyPopupShown();
+        GDPRPersistence.Initialize(user);
+        Assert.Equal(1, GDPRPersistence.NumTimesPrivacyPopupWasSeen);
+        Assert.Equal(1, GDPRPersistence.NumSessionsSinceLastSeenPrivacyPopup);
+        GDPRPersistence.Initialize(user + "other");
+        Assert.Equal(0, GDPRPersistence.NumTimesPrivacyPopupWasSeen);
+    }
+
+    [Fact]
+    public void J30_TheNewsBoardStartsShowsItsUrgentNewsOnceAndItsBoard()
+    {
+        GolfNewsfeed newsfeed = new GameObject("newsfeed").AddComponent<GolfNewsfeed>();
+        PlayerLoop.RunFrame();
+        Assert.True(newsfeed.IsRunning());
+        Assert.Equal(3, newsfeed.UnreadNews);
+
+        newsfeed.OnConnectionStateChanged();
+        Assert.True(newsfeed.ParametersCheckIsAllowed() && newsfeed.AreThereShowableUrgents());
+        Assert.True(newsfeed.ShowUrgentBoard());
+        Assert.True(newsfeed.IsWaitingForUrgentToAppear);
+        PlayerLoop.RunFrame();
+        Assert.True(newsfeed.IsShowingNewsfeed && newsfeed.OneUrgentNewsfeedHasBeenShown);
+        Assert.False(newsfeed.IsWaitingForUrgentToAppear);
+
+        newsfeed.DismissBoard();
+        PlayerLoop.RunFrame();
+        Assert.False(newsfeed.IsShowingNewsfeed || newsfeed.AreThereShowableUrgents());
+        Assert.True(newsfeed.ShowBoard());
+        Assert.Equal(0, newsfeed.UnreadNews);
+        newsfeed.DismissBoard();
+    }
+
+    class RateDelegate : RateManagerDeleagate
+    {
+        public List<string> Calls = new List<string>();
+        public Action Later;
+        public RateSettings GetSettings()
+        {
+            return new RateSettings { QuestionLimitPerVersion = 1, MinimumSessionStarts = 1, MinimumPositiveExperiences = 2 };
+        }
+        public void PopupWillAppearBehaviour() { Calls.Add("will appear"); }
+        public void PopupDidAppearBehaviour() { Calls.Add("did appear"); }
+        public void PopupWillDisappearBehaviour() { Calls.Add("will disappear"); }
+        public void PopupDidDisappearBehaviour() { Calls.Add("did disappear"); }
+        public void ShowRatePopupBehaviour(Action rateBehaviour, Action cancelBehaviour) { Calls.Add("popup"); Later = cancelBehaviour; }
+    }
+
+    [Fact]
+    public void J31_TheRatePopupComesAfterTheConfiguredPositiveExperiencesAndOnlyUpToItsLimit()
+    {
+        File.Delete("mcservices_rate.txt");
+        RateDelegate rateDelegate = new RateDelegate();
+        RateImplementation rate = new GameObject("rate").AddComponent<CApiRateImplementation>();
+        rate.StartWithDelegate(rateDelegate);
+
+        rate.ExperienceCompleted();
+        Assert.False(rate.CanShowRatePopup());
+        rate.ExperienceCompleted();
+        Assert.True(rate.CanShowRatePopup());
+
+        Assert.True(rate.ShowRatePopup());
+        PlayerLoop.RunFrame();
+        Assert.Equal(new[] { "will appear", "did appear", "popup" }, rateDelegate.Calls);
+        rateDelegate.Later();
+        PlayerLoop.RunFrame();
+        Assert.Equal("did disappear", rateDelegate.Calls.Last());
+
+        rate.ExperienceCompleted();
+        rate.ExperienceCompleted();
+        Assert.False(rate.CanShowRatePopup());
+    }
+
+    [Fact]
+    public void J32_EachCompanyPageIsDisplayed()
+    {
+        File.Delete("mcservices_pages.txt");
+        CompanyInfoManager company = new GameObject("company").AddComponent<CompanyInfoManager>();
+        company.DisplayCustomerSupportPage();
+        company.DisplayMoreGamesPage();
+        company.DisplayCorporateInfo();
+        company.DisplayPrivacyPolicy();
+        company.DisplayTermsAndConditions();
+        Assert.Equal(new[] { "customer_support", "more_games", "corporate_info", "privacy_policy", "terms_and_conditions" }, File.ReadAllLines("mcservices_pages.txt"));
+    }
+
+    static GolfAnalytics StartAnalytics(int eventsPerPackage)
+    {
+        GameObject host = new GameObject("analytics");
+        host.SetActive(false);
+        GolfAnalytics analytics = host.AddComponent<GolfAnalytics>();
+        analytics.maxNumberOfEventsPerPackage = eventsPerPackage;
+        analytics.maxTransmissionInterval = 60000;
+        host.SetActive(true);
+        File.Delete(analytics.GetPathForSavedFile());
+        analytics.GoliathStart();
+        return analytics;
+    }
+
+    [Fact]
+    public void J33_AMatchShotIsWrittenWithItsMatchHoleAndShotCount()
+    {
+        GolfAnalytics analytics = StartAnalytics(1);
+        analytics.SetUserId("u1");
+        analytics.OnNextHoleAssigned();
+        analytics.OnMatchShot();
+        analytics.GoliathStop();
+
+        string shot = File.ReadAllLines(analytics.GetPathForSavedFile()).Single(l => l.Contains("\"action\":\"shot\""));
+        Assert.Contains("\"type\":\"client_match\"", shot);
+        Assert.Contains("\"user_id\":\"u1\"", shot);
+        Assert.Contains("\"hole_id\":1", shot);
+        Assert.Contains("\"total_shots\":1", shot);
+
+        File.Delete("adjust_events.log");
+        new GameObject("adjust").AddComponent<GolfAdjust>().OnTutorialCompleted();
+        Assert.Contains("tutorial_completed", File.ReadAllText("adjust_events.log"));
+    }
+
+    [Fact]
+    public void AnalyticsEventsAreWrittenInPackagesOfTheConfiguredSize()
+    {
+        GolfAnalytics analytics = StartAnalytics(3);
+        string file = analytics.GetPathForSavedFile();
+        analytics.OnMatchMakingQuit();
+        Assert.False(File.Exists(file));
+        analytics.OnMatchMakingTimeOut();
+        Assert.Equal(3, File.ReadAllLines(file).Length);
+        analytics.GoliathStop();
+    }
+}
