@@ -90,6 +90,7 @@ public class GolfPromotions : PromoSystemManager
         ShownPanelPromoId = promoId;
         Debug.Log("Promotions: panel of " + promoId + " shown, product " + GetInappProductIdForPromo(promoId)
             + ", ends in " + Mathf.CeilToInt(GetBadgeRemainingTimeForPromo(promoId)) + "s");
+        UIManager.Instance.Show<UIPromoPanel>().Setup(promoId);
     }
 
     protected override void HandlePurchaseFinished(string productId, bool success)
