@@ -1,6 +1,7 @@
 /* Stands in for the native analytics library mcgoliath (Goliath): exports only the functions the game
    calls. Events are kept in packages like the service does and, where the service would send a package,
-   it is appended as JSON lines to a local file (goliath_events.jsonl in the working directory). */
+   it is appended as JSON lines to a local file (goliath_events.jsonl in the working directory). Events not
+   sent yet are serialized to goliath_pending.jsonl at the serialization interval and sent after a restart. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -20,11 +21,12 @@ static int global_count;
 static int max_events = 3, transmission_interval = 2000, serialization_interval = 4000;
 static char *queue[MAX_QUEUE];
 static int queue_count, started;
-static double last_flush_ms;
+static double last_flush_ms, last_serialization_ms;
 static flow_cb on_start, on_stop, on_send_ok, on_send_error;
 static tx_ok_cb on_tx_ok;
 static tx_fail_cb on_tx_fail;
 static const char *events_file = "goliath_events.jsonl";
+static const char *pending_file = "goliath_pending.jsonl";
 
 typedef struct { char type[48]; char *buf; size_t len, cap; } event_t;
 
@@ -89,10 +91,38 @@ static void flush_queue(void)
     }
     fclose(f);
     queue_count = 0;
+    remove(pending_file);
     last_flush_ms = now_ms();
     if (on_tx_ok) on_tx_ok("{\"status\":\"ok\"}", request.buf);
     if (on_send_ok) on_send_ok();
     free(request.buf);
+}
+
+static void serialize_queue(void)
+{
+    int i;
+    FILE *f = fopen(pending_file, "w");
+    if (!f)
+        return;
+    for (i = 0; i < queue_count; i++)
+        fprintf(f, "%s\n", queue[i]);
+    fclose(f);
+    last_serialization_ms = now_ms();
+}
+
+static void load_pending(void)
+{
+    char line[65536];
+    FILE *f = fopen(pending_file, "r");
+    if (!f)
+        return;
+    while (queue_count < MAX_QUEUE && fgets(line, sizeof line, f))
+    {
+        line[strcspn(line, "\n")] = 0;
+        if (*line)
+            queue[queue_count++] = strdup(line);
+    }
+    fclose(f);
 }
 
 static int enqueue(const char *type, const char *params_json)
@@ -127,6 +157,8 @@ static int enqueue(const char *type, const char *params_json)
     if (queue_count == MAX_QUEUE)
         flush_queue();
     queue[queue_count++] = e.buf;
+    if (now_ms() - last_serialization_ms >= serialization_interval)
+        serialize_queue();
     if (started && (queue_count >= max_events || now_ms() - last_flush_ms >= transmission_interval))
         flush_queue();
     return 0;
@@ -178,6 +210,8 @@ void goliathStart(void)
         return;
     started = 1;
     last_flush_ms = now_ms();
+    if (queue_count == 0)
+        load_pending();
     if (on_start) on_start();
     enqueue("session", "{\"action\":\"start\"}");
 }
