@@ -15,7 +15,6 @@ public class GolfPromotions : PromoSystemManager
     }
 
     private PromoExtraData promoExtraData = new PromoExtraData();
-    private bool sessionStateReceived;
 
     public PromoExtraData PromoExtraData
     {
@@ -30,15 +29,10 @@ public class GolfPromotions : PromoSystemManager
     public void TriggerOnSessionStateEvents(bool isFirstTimePlaying)
     {
         DeferPromotionEventsToInitializationEnd();
-        OnSessionStateReceived(!sessionStateReceived);
-        sessionStateReceived = true;
+        OnSessionStateReceived(isFirstTimePlaying);
 
         TriggerPromotionEvent(GolfPromoEventIds.EVENT_SESSION_STARTED);
         TriggerPromotionEvent(GolfPromoEventIds.EVENT_USER_LOGGED_IN);
-        if (isFirstTimePlaying)
-        {
-            TriggerPromotionEvent(GolfPromoEventIds.EVENT_USER_LOGGED_IN_AS_GUEST);
-        }
     }
 
     public void TriggerLevelUpPromotionEvents()
