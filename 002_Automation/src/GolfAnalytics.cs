@@ -115,6 +115,12 @@ public partial class GolfAnalytics : GoliathManager
             ParamsIds.WalletGold, gold, ParamsIds.ItemId, string.Join(",", items));
     }
 
+    public void OnInAppPurchaseFinished(string productId, string transactionId, bool purchased)
+    {
+        Post("in_app_purchase", ParamsIds.ItemId, productId, ParamsIds.PurchaseEventId, transactionId ?? string.Empty,
+            ParamsIds.Purchased, purchased);
+    }
+
     public void OnFooterButtonSendingToShop()
     {
         Post(EventsIds.ShopVisit, ParamsIds.ShopButtonPlacement, "footer");
