@@ -99,7 +99,7 @@ public class FirstGameplayTutorial : TutorialState
             yield return null;
         
         GameManager.Instance.ClearPlayers();
-        GameManager.Instance.ThePlayer.InitializeThePlayer(0, GameManager.Instance.ThePlayer.PlayerDisplayName);
+        GameManager.Instance.ThePlayer.InitializeThePlayer(0, GameManager.Instance.ThePlayer.UserId);
         GameManager.Instance.ThePlayer.SetStartPosition(0);
 
         GameManager.Instance.CurrentSelectedTierId = tutorialTierID;

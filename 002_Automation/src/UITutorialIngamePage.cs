@@ -1,18 +1,9 @@
 using UnityEngine;
 using AssetBundles;
 using UnityEngine.UI;
-using Karamucho;
-using DailyMissions;
 using LorreLio;
 using DailyDeals;
 using DALTETEC.Core;
-using GolfEvents;
-using DailyMissions.Views;
-using UI.Dispensers;
-using ClubConstruction;
-using DailyMissions.Missions;
-using SBS.Game;
-using SBS.Game.Settings;
 
 //--------------------------------------------------------------------------------------
 
