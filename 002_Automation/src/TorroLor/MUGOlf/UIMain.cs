@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TorroLor.MUFramework;
 using UIAnimationClasses;
 
 namespace TorroLor.MUGOlf

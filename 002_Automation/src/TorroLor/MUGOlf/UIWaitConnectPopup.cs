@@ -1,4 +1,3 @@
-using TorroLor.MUFramework;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
