@@ -6,7 +6,7 @@ using UnityEngine;
 /// The A/B test groups the server put this user in (session_state user_abtests),
 /// and which tests the treat configuration (TreatABTestConfiguration.xml) applies
 /// </summary>
-public class GolfABTests
+public class GolfABTests : MonoBehaviour
 {
     public enum AbTests
     {
@@ -14,19 +14,7 @@ public class GolfABTests
         tier_fees
     }
 
-    private static GolfABTests instance;
-
-    public static GolfABTests Instance
-    {
-        get
-        {
-            if (instance == null)
-            {
-                instance = new GolfABTests();
-            }
-            return instance;
-        }
-    }
+    public static GolfABTests Instance;
 
     private const string DEFAULT_CONTROL_GROUP = "control";
 
@@ -34,6 +22,11 @@ public class GolfABTests
     private Dictionary<string, bool> treatedAbTests = new Dictionary<string, bool>();
     private string controlGroupName = DEFAULT_CONTROL_GROUP;
     private string parsedTreatText;
+
+    private void Awake()
+    {
+        Instance = this;
+    }
 
     public string ControlGroupName
     {

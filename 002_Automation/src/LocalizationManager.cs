@@ -7,31 +7,24 @@ using UnityEngine;
 /// <summary>
 /// Texts by key in the chosen language, read from the translations file the configuration saved
 /// </summary>
-public class LocalizationManager
+public class LocalizationManager : MonoBehaviour
 {
     private const string LOCALIZATION_FILE = "translations.xml";
     private const string SAVED_LANG_KEY = "savedLangId";
     private const string SYSTEM_LANG = "system";
     private const string DEFAULT_LANG = "en";
 
-    private static LocalizationManager instance;
-
-    public static LocalizationManager Instance
-    {
-        get
-        {
-            if (instance == null)
-            {
-                instance = new LocalizationManager();
-            }
-            return instance;
-        }
-    }
+    public static LocalizationManager Instance;
 
     public static event Action changeLanguageDelegate;
 
     private Dictionary<string, Dictionary<string, string>> textsByLanguage = new Dictionary<string, Dictionary<string, string>>();
     private string currentLangId = DEFAULT_LANG;
+
+    private void Awake()
+    {
+        Instance = this;
+    }
 
     public string SavedLangId
     {

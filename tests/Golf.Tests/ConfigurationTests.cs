@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -20,8 +19,9 @@ public class ConfigurationTests
         Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-config-tests", Guid.NewGuid().ToString("N"));
         PlayerPrefs.Reload();
         Resources.Folder = Path.Combine(RepoDir(), "002_Automation", "Resources");
-        GolfABTests.Instance.TreatABTestData(new List<golf.user_abtest>());
         if (UIManager.Instance == null) new GameObject("UIManager").AddComponent<UIManager>();
+        if (GolfABTests.Instance == null) new GameObject("Services").AddComponent<GolfABTests>();
+        GolfABTests.Instance.TreatABTestData(new List<golf.user_abtest>());
 
         GameObject netGo = new GameObject("GolfNetworkManager");
         netGo.SetActive(false);
@@ -37,11 +37,11 @@ public class ConfigurationTests
         GameObject go = new GameObject("ConfigurationManager");
         go.SetActive(false);
         ConfigurationManager config = go.AddComponent<ConfigurationManager>();
+        go.AddComponent<LocalizationManager>();
         config.TestConfigurationFile = Resources.Load<TextAsset>("GameConfiguration");
         config.TestValueMapFile = Resources.Load<TextAsset>("ValueMap");
         config.TestLocalizationFile = Resources.Load<TextAsset>("translations");
         config.TestTreatABTestConfigFile = Resources.Load<TextAsset>("TreatABTestConfiguration");
-        typeof(ConfigurationManager).GetField("PromoSystems", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(config, new ConfigurationManager.PromoSystemData[0]);
         go.SetActive(true);
         Assert.True(ServerStandIn.RunFramesUntil(() => config.DataReady && !ConfigurationManager.IsUploadingConfig));
         return config;
