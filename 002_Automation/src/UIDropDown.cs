@@ -11,12 +11,10 @@ public class UIDropDown : MonoBehaviour
     public class Item
     {
         private string text;
-        private string value;
 
-        public Item(string text, string value)
+        public Item(string text)
         {
             this.text = text;
-            this.value = value;
         }
 
         public string GetText()
@@ -44,9 +42,12 @@ public class UIDropDown : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Adds an item showing the text (the value is not shown)
+    /// </summary>
     public void AddItem(string text, string value)
     {
-        items.Add(new Item(text, value));
+        items.Add(new Item(text));
     }
 
     public Item GetItem(int idx)
