@@ -3,3 +3,9 @@ namespace FlyerDefine { }
 namespace GolfPB { }
 namespace GolfGameBase { }
 namespace UIAnimationClasses { }
+namespace TorroLor.MUFramework { }
+namespace SBS.Game { }
+namespace SBS.Game.Settings { }
+namespace mc { }
+namespace GameMessages { }
+namespace COContent { }

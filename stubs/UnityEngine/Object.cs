@@ -384,8 +384,9 @@ namespace UnityEngine
             {
                 awoken = true;
                 // As a loaded scene or prefab has every reference set before any Awake, the hierarchy's are filled first.
-                foreach (MonoBehaviour mb in gameObject.GetComponentsInChildren<MonoBehaviour>(true))
-                    if (!mb.filled) { mb.filled = true; SerializedFields.FillReferences(mb); }
+                MonoBehaviour[] pending;
+                while ((pending = gameObject.GetComponentsInChildren<MonoBehaviour>(true).Where(mb => !mb.filled).ToArray()).Length > 0)
+                    foreach (MonoBehaviour mb in pending) { mb.filled = true; SerializedFields.FillReferences(mb); }
                 PlayerLoop.behaviours.Add(this);
                 PlayerLoop.Call(this, "Awake");
             }
