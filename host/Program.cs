@@ -29,7 +29,7 @@ public static class Program
         new[] { "NetworkManager", "GolfNetworkManager" },
         new[] { "ConfigurationManager", "ConfigurationManager", "LocalizationManager" },
         new[] { "TimeManager", "TimeManager", "GameConstants" },
-        new[] { "UIManager", "UIManager" },
+        new[] { "UIManager", "UIManager", "GolfBackButton" },
         new[] { "GameplayManagers", "StageManager", "CameraManager", "CameraPlanesManager", "InputsManager", "InputProvider",
                 "EffectsManager", "MovingOBJManager", "GameAudioManager", "UIParticlesManager" },
         new[] { "EconomyManagers", "ClubsManager", "BallPowerManager", "BoxesManager", "DealsManager", "GolfDailyDealsManager",
