@@ -22,15 +22,13 @@ public class UILoadingScreen : UIPopup {
         loadingBar = image.First(t => t.name == "LoadingBarFg");
     }
 
-    public override T Show<T>() {
-        base.Show<T>();
+    public override void Show(UIObject obj) {
+        base.Show(obj);
 
         loadingNumText.text  = "0%";
         loadingBar.fillAmount = 0f;
 
         loadingBarGo.SetActive(false);
-
-        return this as T;
     }
 
     public void LoadingUpdate(float value01)

@@ -220,7 +220,9 @@ public static partial class Program
             }
         }
 
-        replies.Add(new req { type = req.type_enum.SESSION_STATE, session_state_data = BuildSessionState(user, usedAlternateToken) });
+        session_state state = BuildSessionState(user, usedAlternateToken);
+        AddUpgradeState(user, data, state);
+        replies.Add(new req { type = req.type_enum.SESSION_STATE, session_state_data = state });
 
         if (!Setting(user, setting.setting_enum.disable_my_status_to_friends))
         {
