@@ -138,6 +138,7 @@ public class UICredits : UIPopup {
     private float Padding = 600.0f;
 
     protected override void InvokeShowStart() {
+        base.InvokeShowStart();
         string main = ConfigurationManager.Instance.CreditsConfigs.CraditsMain;
         string special = ConfigurationManager.Instance.CreditsConfigs.CraditsSpecialThanks;
 
