@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Runtime.InteropServices;
 using golf;
-using brilabex.GolfGame.Utils;
 
 public class GolfPlayer : MonoBehaviour
 {
