@@ -25,7 +25,7 @@ public static class StandInSettings
     public const float ShopCardsSecondsRemaining = 86400;
 }
 
-public class User
+public partial class User
 {
     public string Id;
     public string Token;
@@ -72,6 +72,7 @@ public static partial class Program
         TcpListener listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         Log("game server stand-in listening on 127.0.0.1:" + port);
+        ConfigStandIn.Start();
 
         while (true)
         {
@@ -114,12 +115,10 @@ public static partial class Program
                 lock (stateLock)
                 {
                     replies = Handle(request, ref user);
-                    if (user != null)
-                    {
-                        connections[user] = stream;
-                    }
+                    RegisterConnection(user, stream);
                 }
 
+                lock (stateLock)
                 foreach (req reply in replies)
                 {
                     Send(stream, user != null ? user.Id : peer, reply);
@@ -134,12 +133,9 @@ public static partial class Program
         {
             lock (stateLock)
             {
-                if (user != null && connections.ContainsKey(user) && connections[user] == stream)
-                {
-                    connections.Remove(user);
-                    LeaveQueue(user);
-                }
+                UnregisterConnection(user, stream);
             }
+
             client.Close();
         }
     }
@@ -149,6 +145,10 @@ public static partial class Program
     {
         List<req> replies = new List<req>();
         req reply = new req();
+        if (HandleSocial(request, ref user, replies))
+        {
+            return replies;
+        }
 
         if (request.type == req.type_enum.REQ_CREATE_SESSION)
         {
@@ -178,12 +178,6 @@ public static partial class Program
                 reply.user_info_response_data = BuildUserData(request.user_info_request_data.user_id);
                 break;
 
-            case req.type_enum.GET_FRIENDS_REQUEST:
-                // No sign-in service here, so nobody has friends.
-                reply.type = req.type_enum.FRIENDS_LIST;
-                reply.friends_list_data = new friends_list();
-                break;
-
             case req.type_enum.LEADERBOARD_REQUEST:
                 reply.type = req.type_enum.LEADERBOARD_RESPONSE;
                 reply.leaderboard_data = BuildLeaderboard(user);
@@ -200,12 +194,6 @@ public static partial class Program
             case req.type_enum.update_equipped_items_data:
                 user.Equipped = request.update_equipped_items_data;
                 return replies;
-
-            case req.type_enum.upgrade_guest_data_request:
-                user.Realm = create_session.realm_enum.Facebook;
-                reply.type = req.type_enum.upgrade_guest_data_response;
-                reply.upgrade_guest_response_data = new upgrade_guest_result { result = upgrade_guest_result.result_enum.SUCCESS };
-                break;
 
             case req.type_enum.upgrade_product_request:
                 // The client spends the price itself when the upgrade succeeds.
@@ -350,6 +338,7 @@ public static partial class Program
     {
         session_state state = new session_state();
         state.user_id = user.Id;
+        state.session_id = Guid.NewGuid().ToString("N");
         state.user_display_name = user.DisplayName;
         state.authentication_token = user.Token;
         state.using_alternate_token = usedAlternateToken;
@@ -368,6 +357,9 @@ public static partial class Program
         state.user_xp = user.Xp;
         state.country_code = user.CountryCode;
         state.current_league = user.League;
+        state.latest_configuration = ConfigStandIn.LatestVersion();
+        state.user_abtests = ConfigStandIn.AbTests();
+        AddSocialState(user, state);
         return state;
     }
 
