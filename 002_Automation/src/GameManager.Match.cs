@@ -1,0 +1,270 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+// GameManager's match part: its players, clock, countdown, rank, results, and leaving it.
+public partial class GameManager
+{
+    public const int COUNTDOWN_DURATION_MS = 3000;
+
+    public GolfPlayer ThePlayer;
+    [SerializeField]
+    private GolfPlayer opponentPrefab;
+
+    private List<GolfPlayer> opponents = new List<GolfPlayer>();
+
+    public MatchTime MatchTime { get; private set; }
+    public IngameRankManager RankManager { get; private set; } = new IngameRankManager();
+    public bool IsInCountDown { get; private set; }
+    public bool IsInPauseMenu { get; set; }
+    public bool SuddenDeathTimerEnded { get; set; }
+    public MatchResultsData LastMatchResults { get; private set; }
+    public List<PlayerLeftInfo> PlayerThatHaveLeft = new List<PlayerLeftInfo>();
+
+    public List<GolfPlayer> GetPlayers()
+    {
+        return opponents;
+    }
+
+    public GolfPlayer GetPlayerById(uint id)
+    {
+        if (ThePlayer.ID == id)
+        {
+            return ThePlayer;
+        }
+        return opponents.Find(p => p.ID == id);
+    }
+
+    public void ClearPlayers()
+    {
+        for (int i = 0; i < opponents.Count; i++)
+        {
+            Destroy(opponents[i].gameObject);
+        }
+        opponents.Clear();
+        PlayerThatHaveLeft.Clear();
+    }
+
+    public void SetPlayerEnabled(bool enabled)
+    {
+        ThePlayer.gameObject.SetActive(enabled);
+        for (int i = 0; i < opponents.Count; i++)
+        {
+            opponents[i].gameObject.SetActive(enabled);
+        }
+    }
+
+    public void DisableAllBotAi()
+    {
+        for (int i = 0; i < opponents.Count; i++)
+        {
+            opponents[i].DisableBotAI();
+        }
+    }
+
+    public void ClearStage()
+    {
+        StageManager.Instance.AllHolesLoaded -= OnMatchHolesLoaded;
+        StageManager.Instance.Unload();
+        DisableAllBotAi();
+        ClearPlayers();
+    }
+
+    /// <summary>
+    /// The server put the player in a match: set up its players and load its holes.
+    /// </summary>
+    public void StartGame(golf.match_start match)
+    {
+        ClearPlayers();
+        GolfNetworkManager.Instance.ClientID = match.match_id;
+        for (int i = 0; i < match.players.Count; i++)
+        {
+            golf.golf_player player = match.players[i];
+            if (player.id == match.match_id)
+            {
+                ThePlayer.InitializeThePlayer(player.id, player.user_id);
+                ThePlayer.SetStartPosition(i);
+            }
+            else
+            {
+                GolfPlayer opponent = Instantiate(opponentPrefab, ThePlayer.transform.parent);
+                opponent.InitializeOpponentData(player.id, player.display_name, true, player.user_id);
+                opponent.SetStartPosition(i);
+                opponents.Add(opponent);
+            }
+        }
+        IsStartedPlaying = true;
+        StageManager.Instance.AllHolesLoaded += OnMatchHolesLoaded;
+        StageManager.Instance.Load(match.holes.ToArray());
+    }
+
+    private void OnMatchHolesLoaded(bool success)
+    {
+        StageManager.Instance.AllHolesLoaded -= OnMatchHolesLoaded;
+        if (!success)
+        {
+            return;
+        }
+        UIManager.Instance.Hide<UIMatchmaking>();
+        StartMatch();
+        State.ChangeState(SelectedGameplayType == GameplayTypes.rush ? GameState.GameStateTypes.PlayingRush : GameState.GameStateTypes.PlayingStandard);
+        Manager<MovingOBJManager>.Instance.OnMatchStart(MatchTime);
+        UIManager.Instance.Show<UIIngame>();
+    }
+
+    public void StartMatch()
+    {
+        MatchTime = new MatchTime();
+        MatchTime.Initialize();
+        RankManager.Initialize();
+        SuddenDeathTimerEnded = false;
+        StartCoroutine(CountDown());
+    }
+
+    private IEnumerator CountDown()
+    {
+        IsInCountDown = true;
+        yield return new WaitForSeconds(COUNTDOWN_DURATION_MS * 0.001f);
+        IsInCountDown = false;
+    }
+
+    public float GetMatchTime()
+    {
+        return MatchTime != null ? MatchTime.MatchTimeMS : 0f;
+    }
+
+    public void MovePlayersToStartPositionInCurrentHole()
+    {
+        ThePlayer.MoveToSpawnPoint();
+        for (int i = 0; i < opponents.Count; i++)
+        {
+            opponents[i].MoveToSpawnPoint();
+        }
+    }
+
+    public void UpdateLastMatchResults(int rank, int boxId, List<golf.user_info_update> progressionUpdates)
+    {
+        TierConfig tierConfig = ConfigurationManager.Instance.TiersConfigs.TiersConfigByID[CurrentSelectedTierId];
+        MatchResultsData results = new MatchResultsData();
+        results.TierCfg = tierConfig;
+        results.GamePlayType = SelectedGameplayType;
+        results.PlayerRank = rank;
+        results.WonGame = rank == 1;
+        results.BoxEarned = boxId;
+        results.XpEarned = rank - 1 < tierConfig.RewardXpWin.Length ? tierConfig.RewardXpWin[rank - 1] : 0;
+        results.PrevLevel = PlayerData.Instance.ActivityDetails.Level;
+        results.NewLevel = results.PrevLevel;
+        for (int i = 0; i < progressionUpdates.Count; i++)
+        {
+            if (progressionUpdates[i].type == golf.user_info_update.type_enum.SOFT_CURRENCY)
+            {
+                results.Winnings += progressionUpdates[i].delta_amount;
+            }
+        }
+
+        RankManager.UpdateUsersRank();
+        for (int i = 0; i < RankManager.OrdererPlayers.Count; i++)
+        {
+            GolfPlayer player = RankManager.OrdererPlayers[i];
+            PlayerInRankData playerRank = new PlayerInRankData();
+            playerRank.Player = player;
+            playerRank.PlayerID = player.ID;
+            playerRank.PlayerNickName = player.PlayerDisplayName;
+            playerRank.PlayerLongUserId = player.LongUserId;
+            playerRank.rank = player.IsPlayer() ? rank : i + 1;
+            playerRank.score = player.TotalScore;
+            playerRank.time = player.HoleInTime;
+            results.Ranks.Add(playerRank);
+        }
+        LastMatchResults = results;
+    }
+
+    public void EndGame()
+    {
+        MatchTime.Pause();
+        DisableAllBotAi();
+        State.ChangeState(GameState.GameStateTypes.Reward);
+    }
+
+    /// <summary>
+    /// Leaves the match being formed (queue, players, stage loading).
+    /// </summary>
+    public void LeaveMatch()
+    {
+        IsStartedPlaying = false;
+        ClearStage();
+    }
+
+    public void LeaveMatchDelayed()
+    {
+        OnLeaveGameQueue.Send();
+        float maxWait = ConfigurationManager.Instance.GeneralConfigs.GetFloatValue("maxExitTierTime", .5f);
+        StartCoroutine(LeaveMatchAfter(Mathf.Min(GolfNetworkManager.Instance.GetRawRTT() * 0.001f, maxWait)));
+    }
+
+    private IEnumerator LeaveMatchAfter(float delay)
+    {
+        yield return new WaitForSeconds(delay);
+        if (!IsStartedPlaying)
+        {
+            LeaveMatch();
+        }
+    }
+
+    public void QuitGame(bool leaveMatchOnServer, bool withFade)
+    {
+        if (leaveMatchOnServer)
+        {
+            OnLeaveGameQueue.Send();
+        }
+        if (withFade)
+        {
+            StartCoroutine(QuitGameAfterFade());
+        }
+        else
+        {
+            QuitGameInstantly(false);
+        }
+    }
+
+    private IEnumerator QuitGameAfterFade()
+    {
+        UIManager.Instance.Fader.FadeIn(0.2f, Color.black);
+        yield return new WaitForSeconds(0.2f);
+        QuitGameInstantly(false);
+        UIManager.Instance.Fader.FadeOut(0.2f);
+    }
+
+    /// <summary>
+    /// Back to the menu at once; keepMatchSelection keeps the tier and mode (to play again).
+    /// </summary>
+    public void QuitGameInstantly(bool keepMatchSelection)
+    {
+        StopAllCoroutines();
+        IsInCountDown = false;
+        IsInPauseMenu = false;
+        IsStartedPlaying = false;
+        ClearStage();
+        if (!keepMatchSelection)
+        {
+            SelectedGameplayType = GameplayTypes.none;
+        }
+        State.ChangeState(GameState.GameStateTypes.Menu);
+    }
+
+    /// <summary>
+    /// The server moves the match on: in classic every player goes to the next hole, in rush the player.
+    /// </summary>
+    public void OnNextHole()
+    {
+        ThePlayer.UpdateHoleCounter();
+        if (SelectedGameplayType != GameplayTypes.rush)
+        {
+            for (int i = 0; i < opponents.Count; i++)
+            {
+                opponents[i].UpdateHoleCounter();
+            }
+        }
+        StageManager.Instance.LoadNextHole();
+    }
+}
