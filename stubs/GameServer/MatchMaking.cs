@@ -6,6 +6,7 @@
 // end, where each player gets its rank.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Text;
@@ -19,11 +20,37 @@ public static class MatchSettings
     public static readonly float BotWaitSeconds = float.Parse(Environment.GetEnvironmentVariable("GOLF_BOT_WAIT_SECONDS") ?? "3", System.Globalization.CultureInfo.InvariantCulture);
     public static readonly int BotOpponents = int.Parse(Environment.GetEnvironmentVariable("GOLF_BOT_OPPONENTS") ?? "1");
     public static readonly ownership_info.level_type BotLevel = ownership_info.level_type.HARD;
-    // Holes of a match, by tier (the game's configuration names them); other tiers use DefaultHoles.
-    public static readonly Dictionary<int, int[]> HolesByTier = new Dictionary<int, int[]>();
+    // Holes of a tier whose configuration row can't be read.
     public static readonly int[] DefaultHoles = { 1, 2, 3 };
-    // Tiers played as rush (each player goes on alone); the others are classic.
-    public static readonly HashSet<int> RushTiers = new HashSet<int> { 2 };
+
+    // The tier's holes and whether it is played as rush (each player goes on alone), from the tiers
+    // list of the newest configuration the configuration stand-in serves.
+    public static void ReadTier(int tierId, List<int> holes, out bool isRush)
+    {
+        isRush = false;
+        try
+        {
+            string folder = Environment.GetEnvironmentVariable("GOLF_CONFIG_FOLDER") ?? Path.Combine(AppContext.BaseDirectory, "config");
+            string version = File.ReadAllText(Path.Combine(folder, "latest.txt")).Trim();
+            using (JsonDocument config = JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, version, "GameConfiguration.json"))))
+            {
+                foreach (JsonElement tier in config.RootElement.GetProperty("gameConfig").GetProperty("tiersList").EnumerateArray())
+                {
+                    if (tier.GetProperty("id").GetProperty("_value").GetInt32() == tierId)
+                    {
+                        isRush = tier.GetProperty("gameplayType").GetProperty("_value").GetString() == "rush";
+                        holes.AddRange(tier.GetProperty("holes").GetProperty("_value").GetString().Split(',').Select(int.Parse));
+                        return;
+                    }
+                }
+            }
+        }
+        catch (Exception ex) when (ex is IOException || ex is JsonException || ex is KeyNotFoundException)
+        {
+            Console.WriteLine("tier " + tierId + " not read from the configuration: " + ex.Message);
+        }
+        holes.AddRange(DefaultHoles);
+    }
 }
 
 public class MatchSeat
@@ -196,9 +223,7 @@ public static partial class Program
         Match match = new Match();
         match.Id = nextMatchId++;
         match.TierId = tierId;
-        match.IsRush = MatchSettings.RushTiers.Contains(tierId);
-        int[] holes;
-        match.Holes.AddRange(MatchSettings.HolesByTier.TryGetValue(tierId, out holes) ? holes : MatchSettings.DefaultHoles);
+        MatchSettings.ReadTier(tierId, match.Holes, out match.IsRush);
 
         foreach (User human in queue.Take(MatchSettings.MaxPlayers).ToList())
         {

@@ -125,4 +125,24 @@ public class MatchTests
             a.Network.CloseConnections();
         }
     }
+
+    [Fact]
+    public void TheBotRecordIsChosenByTheParCalibrationOfItsLevel()
+    {
+        MonkeyDatabase database = UnityEngine.ScriptableObject.CreateInstance<MonkeyDatabase>();
+        for (int shots = 2; shots <= 4; shots++)
+        {
+            MonkeyRecord record = new MonkeyRecord { SpawnPointId = 1 };
+            for (int i = 0; i < shots; i++)
+            {
+                record.Path.AddShot(new MonkeyShot());
+            }
+            database.AddRecord(record);
+        }
+        database.SetupRecords();
+
+        Assert.Equal(4, database.GetRandomRecord(0, 3, new[] { new MonkeyBrain.Calibration(1, 1f) }).Path.ShotsCount);
+        Assert.Equal(2, database.GetRandomRecord(0, 3, new[] { new MonkeyBrain.Calibration(0, 0f), new MonkeyBrain.Calibration(-1, 1f) }).Path.ShotsCount);
+        Assert.Null(database.GetRandomRecord(1, 3, new[] { new MonkeyBrain.Calibration(0, 1f) }));
+    }
 }
