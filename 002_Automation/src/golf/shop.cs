@@ -100,7 +100,8 @@ namespace golf
     {
         public enum result_enum
         {
-            SUCCESS
+            SUCCESS,
+            ERROR
         }
 
         public result_enum result;
@@ -165,7 +166,8 @@ namespace golf
     {
         public enum result_enum
         {
-            ok
+            ok,
+            error
         }
 
         public result_enum result;
@@ -223,7 +225,8 @@ namespace golf
     {
         public enum result_enum
         {
-            ok
+            ok,
+            error
         }
 
         public result_enum result;
@@ -239,7 +242,8 @@ namespace golf
     {
         public enum result_enum
         {
-            ok
+            ok,
+            error
         }
 
         public result_enum result;
@@ -255,7 +259,8 @@ namespace golf
     {
         public enum result_enum
         {
-            ok
+            ok,
+            error
         }
 
         public result_enum result;
