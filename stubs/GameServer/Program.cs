@@ -162,6 +162,11 @@ public static class Program
             return replies;
         }
 
+        if (Economy.Handle(request, user, replies))
+        {
+            return replies;
+        }
+
         switch (request.type)
         {
             case req.type_enum.PING:
@@ -203,26 +208,6 @@ public static class Program
                 reply.upgrade_guest_response_data = new upgrade_guest_result { result = upgrade_guest_result.result_enum.SUCCESS };
                 break;
 
-            case req.type_enum.upgrade_product_request:
-                // The client spends the price itself when the upgrade succeeds.
-                reply.type = req.type_enum.upgrade_product_result;
-                reply.upgrade_product_result_data = new upgrade_product_result
-                {
-                    result = upgrade_product_result.result_enum.SUCCESS,
-                    purchase_id = request.upgrade_product_data.id.ToString()
-                };
-                break;
-
-            case req.type_enum.PURCHASE_PRODUCT_REQUEST:
-                // The stand-in has no price list yet, so it knows no product.
-                reply.type = req.type_enum.PURCHASE_PRODUCT_RESULT;
-                reply.purchase_product_result_data = new purchase_product_result
-                {
-                    result = purchase_product_result.result_enum.ERR_UNKNOWN_REQUEST,
-                    purchase_id = request.purchase_product_data.purchase_id
-                };
-                break;
-
             case req.type_enum.SHOP_CARD_REQUEST:
                 reply.type = req.type_enum.SHOP_CARD_DATA;
                 reply.shop_card_data = new shop_cards { seconds_remaining = StandInSettings.ShopCardsSecondsRemaining };
@@ -235,17 +220,6 @@ public static class Program
                     id = request.shop_deal_request_data.id,
                     transaction_id = Guid.NewGuid().ToString("N")
                 };
-                break;
-
-            case req.type_enum.BAG_REQUEST:
-                // Bag contents come from configuration the stand-in does not have: an empty bag.
-                reply.type = req.type_enum.BAG_RESPONSE;
-                reply.bag_response_data = new bag_response { result = bag_response.result_enum.ok };
-                break;
-
-            case req.type_enum.COLLECT_FREE_BONUS_REQUEST:
-                reply.type = req.type_enum.COLLECT_FREE_BONUS_RESULT;
-                reply.collect_free_bonus_result_data = new collect_free_bonus_result { next_bonus = new free_bonus() };
                 break;
 
             case req.type_enum.ACHIEVEMENT_LEVEL_UP_REQUEST:
@@ -270,36 +244,6 @@ public static class Program
                 reply.achievement_level_result_data = new achievement_level_result { achievement_level_id = levelId, success = collected };
                 break;
             }
-
-            case req.type_enum.video_ads_token_request_data:
-                reply.type = req.type_enum.video_ads_token_response_data;
-                reply.video_ads_token_response_data = new video_ads_token_response { token = Guid.NewGuid().ToString("N") };
-                break;
-
-            case req.type_enum.video_ads_end_request:
-                reply.type = req.type_enum.video_ads_response_data;
-                reply.video_ads_response_data = new video_ads_response
-                {
-                    result = video_ads_response.video_result_id.video_success,
-                    placement = video_ads_response.placement_id.placement_progressiveReward,
-                    video_ads_data = BuildVideoAds()
-                };
-                break;
-
-            case req.type_enum.video_ads_reset_progressive_request:
-                reply.type = req.type_enum.video_ads_reset_progressive_response_data;
-                reply.video_ads_reset_progressive_response_data = new video_ads_reset_progressive_response
-                {
-                    placement = video_ads_reset_progressive_response.placement_id.placement_progressiveReward,
-                    result = video_ads_reset_progressive_response.video_result_id.video_success,
-                    video_ads_data = BuildVideoAds()
-                };
-                break;
-
-            case req.type_enum.validate_transaction_request:
-                reply.type = req.type_enum.validate_transaction_response;
-                reply.validate_transaction_response_data = new validate_transaction_result();
-                break;
 
             default:
                 // Reported only (minimize, time-out state, camera, perks, queue, match messages, rooms...):
@@ -364,6 +308,7 @@ public static class Program
         state.user_xp = user.Xp;
         state.country_code = user.CountryCode;
         state.current_league = user.League;
+        Economy.FillSessionState(user, state);
         return state;
     }
 
@@ -443,14 +388,6 @@ public static class Program
             league = user.League,
             country_code = user.CountryCode,
             winnings = user.TotalWinnings
-        };
-    }
-
-    private static video_ads BuildVideoAds()
-    {
-        return new video_ads
-        {
-            video_progressive_reward_data = new video_progressive { cooldown = StandInSettings.ProgressiveVideoCooldownSeconds }
         };
     }
 }

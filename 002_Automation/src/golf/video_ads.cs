@@ -40,7 +40,8 @@ namespace golf
     {
         public enum video_result_id
         {
-            video_success
+            video_success,
+            video_failed
         }
 
         public enum placement_id
@@ -67,7 +68,8 @@ namespace golf
     {
         public enum video_result_id
         {
-            video_success
+            video_success,
+            video_failed
         }
 
         public enum placement_id
