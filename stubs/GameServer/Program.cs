@@ -25,7 +25,7 @@ public static class StandInSettings
     public const float ShopCardsSecondsRemaining = 86400;
 }
 
-public class User
+public partial class User
 {
     public string Id;
     public string Token;
@@ -48,7 +48,7 @@ public class User
     public List<int> AchievementsToCollect = new List<int>();
 }
 
-public static class Program
+public static partial class Program
 {
     private static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions
     {
@@ -72,6 +72,7 @@ public static class Program
         TcpListener listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         Log("game server stand-in listening on 127.0.0.1:" + port);
+        ConfigStandIn.Start();
 
         while (true)
         {
@@ -114,19 +115,13 @@ public static class Program
                 lock (stateLock)
                 {
                     replies = Handle(request, ref user);
+                    RegisterConnection(user, stream);
                 }
 
+                lock (stateLock)
                 foreach (req reply in replies)
                 {
-                    byte[] json = JsonSerializer.SerializeToUtf8Bytes(reply, jsonOptions);
-                    byte[] frame = new byte[4 + json.Length];
-                    frame[0] = (byte)(json.Length >> 24);
-                    frame[1] = (byte)(json.Length >> 16);
-                    frame[2] = (byte)(json.Length >> 8);
-                    frame[3] = (byte)json.Length;
-                    Buffer.BlockCopy(json, 0, frame, 4, json.Length);
-                    stream.Write(frame, 0, frame.Length);
-                    Log("send " + (user != null ? user.Id : peer) + " " + reply.type + " " + Encoding.UTF8.GetString(json));
+                    Send(stream, user != null ? user.Id : peer, reply);
                 }
             }
         }
@@ -136,6 +131,11 @@ public static class Program
         }
         finally
         {
+            lock (stateLock)
+            {
+                UnregisterConnection(user, stream);
+            }
+
             client.Close();
         }
     }
@@ -145,6 +145,10 @@ public static class Program
     {
         List<req> replies = new List<req>();
         req reply = new req();
+        if (HandleSocial(request, ref user, replies))
+        {
+            return replies;
+        }
 
         if (request.type == req.type_enum.REQ_CREATE_SESSION)
         {
@@ -179,12 +183,6 @@ public static class Program
                 reply.user_info_response_data = BuildUserData(request.user_info_request_data.user_id);
                 break;
 
-            case req.type_enum.GET_FRIENDS_REQUEST:
-                // No sign-in service here, so nobody has friends.
-                reply.type = req.type_enum.FRIENDS_LIST;
-                reply.friends_list_data = new friends_list();
-                break;
-
             case req.type_enum.LEADERBOARD_REQUEST:
                 reply.type = req.type_enum.LEADERBOARD_RESPONSE;
                 reply.leaderboard_data = BuildLeaderboard(user);
@@ -201,12 +199,6 @@ public static class Program
             case req.type_enum.update_equipped_items_data:
                 user.Equipped = request.update_equipped_items_data;
                 return replies;
-
-            case req.type_enum.upgrade_guest_data_request:
-                user.Realm = create_session.realm_enum.Facebook;
-                reply.type = req.type_enum.upgrade_guest_data_response;
-                reply.upgrade_guest_response_data = new upgrade_guest_result { result = upgrade_guest_result.result_enum.SUCCESS };
-                break;
 
             case req.type_enum.SHOP_CARD_REQUEST:
                 reply.type = req.type_enum.SHOP_CARD_DATA;
@@ -246,9 +238,9 @@ public static class Program
             }
 
             default:
-                // Reported only (minimize, time-out state, camera, perks, queue, match messages, rooms...):
-                // the stand-in has no answer for them yet.
-                return replies;
+                // Queue and match messages (MatchMaking.cs); the rest (minimize, time-out state, camera,
+                // perks, rooms...) are reported only.
+                return HandleMatch(request, user);
         }
 
         replies.Add(reply);
@@ -290,6 +282,7 @@ public static class Program
     {
         session_state state = new session_state();
         state.user_id = user.Id;
+        state.session_id = Guid.NewGuid().ToString("N");
         state.user_display_name = user.DisplayName;
         state.authentication_token = user.Token;
         state.using_alternate_token = usedAlternateToken;
@@ -308,6 +301,9 @@ public static class Program
         state.user_xp = user.Xp;
         state.country_code = user.CountryCode;
         state.current_league = user.League;
+        state.latest_configuration = ConfigStandIn.LatestVersion();
+        state.user_abtests = ConfigStandIn.AbTests();
+        AddSocialState(user, state);
         Economy.FillSessionState(user, state);
         return state;
     }

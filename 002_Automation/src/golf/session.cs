@@ -59,12 +59,15 @@ namespace golf
         }
 
         public string user_id;
+        public string session_id;
         public string user_display_name;
         public string authentication_token;
         public bool using_alternate_token;
         public string alternate_token;
         public ulong soft_currency;
         public ulong hard_currency;
+        public List<product> user_products = new List<product>();
+        public List<tier_info> tiers_info = new List<tier_info>();
         public server_props server_props;
         public lucky_shot_status lucky_shot_status;
         public List<setting> settings = new List<setting>();
@@ -94,6 +97,11 @@ namespace golf
         public daily_bonus_enum daily_bonus_type;
         public int daily_bonus_quantity;
         public customization_info equipped_items;
+        public List<gift> gifts = new List<gift>();
+        public List<string> gifted_today = new List<string>();
+        public leaderboards_status leaderboards_status;
+        public facebook_prize facebook_login_prize;
+        public facebook_prize facebook_referral_prize;
     }
 
     // Passed whole to ServerData.SetProps; no member is read yet.
@@ -101,9 +109,18 @@ namespace golf
     {
     }
 
-    // Passed whole to GolfABTests.TreatABTestData; no member is read yet.
+    // The group the user is in for one A/B test.
     public class user_abtest
     {
+        public string abtest_name;
+        public string group_name;
+    }
+
+    // Players in a tier, for the tier cards' population.
+    public class tier_info
+    {
+        public int tier_id;
+        public int population;
     }
 
     public class lucky_shot_status
