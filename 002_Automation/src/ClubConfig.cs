@@ -20,4 +20,10 @@ public class ClubConfig
     public CustomizationItemRarity Rarity;
     public PurchaseUpgradesDataConfig ProductData;
     public int[] UpgradeCosts;
+
+    // The last level: one past the card goals of the levels before it.
+    public int MaxLevel
+    {
+        get { return LevelValues != null ? LevelValues.Length + 1 : 1; }
+    }
 }

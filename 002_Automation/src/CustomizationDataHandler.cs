@@ -19,6 +19,9 @@ public class CustomizationDataHandler : ConfigHandler
             item.Rarity = row.GetEnum<CustomizationItemRarity>("rarity");
             item.UpgradePurchaseTag = row.GetString("upgradePurchaseTag");
             item.DealPurchaseTag = row.GetString("dealPurchaseTag");
+            item.Tag = row.GetString("tag");
+            item.Type = row.GetString("type");
+            item.IsDefault = row.GetBool("default");
             items.Add(item.ID, item);
         }
     }

@@ -7,4 +7,7 @@ public class CustomizationItemConfig
     public CustomizationItemRarity Rarity;
     public string UpgradePurchaseTag;
     public string DealPurchaseTag;
+    public string Tag;
+    public string Type;
+    public bool IsDefault;
 }

@@ -29,3 +29,14 @@ namespace UnityEngine
         public static void LoadPixelMatrix(float left, float right, float bottom, float top) { }
     }
 }
+
+namespace UnityEngine
+{
+    public partial class RenderTexture
+    {
+        public bool useMipMap { get; set; }
+        public bool autoGenerateMips { get; set; }
+        public int anisoLevel { get; set; }
+        public void DiscardContents() { }
+    }
+}

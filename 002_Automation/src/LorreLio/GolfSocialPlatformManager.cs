@@ -46,5 +46,13 @@ namespace LorreLio
                 }
             });
         }
+
+        public void UnlockAchievement(string achievementId)
+        {
+            if (implementation.IsLoggedIn)
+            {
+                implementation.UnlockAchievement(achievementId, null);
+            }
+        }
     }
 }
