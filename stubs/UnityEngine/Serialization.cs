@@ -62,7 +62,7 @@ namespace UnityEngine
             if (type.IsArray)
             {
                 Array array = Array.CreateInstance(element, found.Length);
-                Array.Copy(found, array, found.Length);
+                if (found.Length > 0) Array.Copy(found, array, found.Length);
                 return array;
             }
             if (element != null)
