@@ -425,6 +425,21 @@ public static class Economy
         return null;
     }
 
+    // The winner of a match gets a common timed bag, or is told the slots were full.
+    public static timed_bag_info MatchBag(User user, bool won)
+    {
+        timed_bag_info info = new timed_bag_info();
+        if (!won)
+        {
+            return info;
+        }
+        EconomyState s = State(user);
+        var bag = Row("timedBagsList", "category", "timedCommon") ?? Rows("timedBagsList").FirstOrDefault();
+        info.new_user_timed_bag = bag != null ? AddTimedBag(s, Int(bag, "id")) : null;
+        info.would_have_won_timed_bag = info.new_user_timed_bag == null;
+        return info;
+    }
+
     static user_timed_bag SlotBag(EconomyState s, int slot)
     {
         return slot >= 1 && slot <= s.Slots.Length ? s.Slots[slot - 1] : null;
