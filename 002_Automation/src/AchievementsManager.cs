@@ -105,6 +105,7 @@ public class AchievementsManager : MonoBehaviour
 		}
 		AchiServerSynchReq();
 		initialized = true;
+		LoadLatestAchievements();
 		
 		foreach(KeyValuePair<int,Achievement> pair in m_kAchievements)
 		{

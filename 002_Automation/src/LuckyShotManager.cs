@@ -123,6 +123,12 @@ public class LuckyShotManager : MonoBehaviour
         waitingResult = area >= 0;
         UIManager.Instance.Get<UILuckyShotInGamePage>().SetPrizeAchieved(area);
         OnLuckyShot.SendShot(area, shotIsFree);
+
+        Dictionary<string, object> achievementData = new Dictionary<string, object>();
+        achievementData.Add("luckyShot", 1);
+        achievementData.Add("area", area);
+        achievementData.Add("free", shotIsFree ? 1 : 0);
+        AchievementsManager.Instance.AchievementEvent<lucky_shot>(achievementData);
     }
 
     // The disc (0 = the centre one) the ball stopped in, by its distance to the hole; -1 outside all.

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using TorroLor.MUGOlf;
 using UnityEngine;
 using UnityEngine.UI;
@@ -63,5 +64,9 @@ public class UIShopFreeCoins : UIShopPurchaseItem
         UIManager.Instance.Show<UICurrencyFeedback>().AddCurrency(from, amount, UICurrency.CurrencyTypes.Soft, transform.position);
         UIManager.Instance.Get<UIHeader>().UpdateCurrency();
         btCollect.interactable = false;
+
+        Dictionary<string, object> achievementData = new Dictionary<string, object>();
+        achievementData.Add("freeCoins", amount);
+        AchievementsManager.Instance.AchievementEvent<free_coins>(achievementData);
     }
 }
