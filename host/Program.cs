@@ -35,7 +35,8 @@ public static class Program
         new[] { "EconomyManagers", "ClubsManager", "BallPowerManager", "BoxesManager", "DealsManager", "GolfDailyDealsManager",
                 "SoftPurchasesManager", "LuckyShotManager", "FreeCoinsDataHandler", "CustomizationDataHolder",
                 "CharacterCustomizationManager", "CustomizationDownloadsManager", "AchievementsManager", "TutorialManager" },
-        new[] { "SocialManagers", "FriendsManager", "LeaderboardsManager", "GolfGifts", "GolfNotification.NotificationsManager" },
+        new[] { "SocialManagers", "FriendsManager", "LeaderboardsManager", "GolfGifts", "GolfNotification.NotificationsManager",
+                "StrangerUsersManager", "ChatManager", "FacebookInviteLogin" },
         new[] { "Services", "GolfFacebook", "GolfInApps", "GolfVideoAds", "GolfAnalytics", "GolfAdjust", "GolfABTests",
                 "GolfPromotions", "GolfPromoBadgeManager", "GolfNewsfeed", "GolfGDPR", "GolfRateIt" },
     };
@@ -123,6 +124,28 @@ public static class Program
                     set1.SetValue(server, Enum.Parse(set1.FieldType, "LIVE"));
                 }
                 list.Add(server);
+            }
+            listField.SetValue(component, list);
+        }
+        else if (type.Name == "NotificationsManager")
+        {
+            // The scene's toast widgets, one per notification type.
+            FieldInfo listField = type.GetField("NotificationGameObjectsList");
+            Type entryType = listField.FieldType.GetGenericArguments()[0];
+            System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(listField.FieldType);
+            string[][] widgets =
+            {
+                new[] { "FriendOnline", "FriendOnlineNotification" }, new[] { "FriendChallange", "FriendChallengeNotification" },
+                new[] { "ChallengeMatchStart", "ChallengeMatchStartNotification" }, new[] { "ChallengeHostChanged", "ChallengeHostChangedNotification" },
+            };
+            foreach (string[] widget in widgets)
+            {
+                GameObject go = new GameObject(widget[1]);
+                go.transform.SetParent(component.transform, false);
+                object entry = Activator.CreateInstance(entryType);
+                Set(entry, "type", Enum.Parse(entryType.GetField("type").FieldType, widget[0]));
+                Set(entry, "notificationGameObject", go.AddComponent(type.Assembly.GetType("GolfNotification." + widget[1])));
+                list.Add(entry);
             }
             listField.SetValue(component, list);
         }

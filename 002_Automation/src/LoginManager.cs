@@ -1,5 +1,6 @@
 using System.Collections;
 using golf;
+using TorroLor.MUGOlf;
 using UnityEngine;
 
 // Starts the connection to the game server with the player's login data, and keeps the login state.
@@ -82,5 +83,51 @@ public class LoginManager : MonoBehaviour
         PlayerLoginData.authentication_token = string.Empty;
         PlayerLoginData.alternate_token = string.Empty;
         PlayerLoginData.realm = create_session.realm_enum.Guest;
+    }
+
+    // Signs in to Facebook; a guest with a session is upgraded to the Facebook account (keeping its
+    // progress), a guest still connecting is upgraded when its session arrives.
+    public void LoginWithFacebook()
+    {
+        GolfFacebook.Instance.Login(success =>
+        {
+            if (!success)
+            {
+                UIManager.Instance.Hide<UIWaitConnectPopup>();
+                return;
+            }
+
+            if (PlayerLoginData.realm != create_session.realm_enum.Guest)
+            {
+                LoginDataPersistence.SaveToken(create_session.realm_enum.Facebook, GolfFacebook.Instance.AccessToken);
+                Login(create_session.realm_enum.Facebook);
+            }
+            else if (state == State.SessionStarted)
+            {
+                UpgradeGuestToFacebookAndLogin();
+            }
+            else
+            {
+                DoFbLoginAtNextSessionState = true;
+            }
+        });
+    }
+
+    public void UpgradeGuestToFacebookAndLogin()
+    {
+        DoFbLoginAtNextSessionState = false;
+        string token = GolfFacebook.Instance.AccessToken;
+        OnUpgradeGuest.Send(token, success =>
+        {
+            if (!success)
+            {
+                UIManager.Instance.Hide<UIWaitConnectPopup>();
+                return;
+            }
+
+            PlayerLoginData.realm = create_session.realm_enum.Facebook;
+            UpdateToken(token);
+            GolfNetworkManager.Instance.Disconnect();
+        });
     }
 }

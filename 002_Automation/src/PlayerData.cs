@@ -50,6 +50,7 @@ public class PlayerData : MonoBehaviour
             tierInfos[info.tier_id] = info;
         }
 
+        ReadFacebookPrizes(data);
         Debug.Log("PlayerData: " + CoreDetails.DisplayName + " (" + Id + "), level " + ActivityDetails.Level + ", coins " + CurrenciesData.SoftCurrency + ", gems " + CurrenciesData.HardCurrency);
     }
 
@@ -62,5 +63,60 @@ public class PlayerData : MonoBehaviour
             tierInfos.Add(tierId, info);
         }
         return info;
+    }
+
+    public class FacebookPrize
+    {
+        public bool IsAvailable;
+        public int Amount;
+    }
+
+    // The coins for friends who joined the game from the player's invitation.
+    public class ReferralPrize
+    {
+        public class RewardInfo
+        {
+            public CoreUserDetails UserDetails;
+        }
+
+        public bool IsAvailable;
+        public int TotalReward;
+        public List<RewardInfo> RewardInfos = new List<RewardInfo>();
+    }
+
+    public FacebookPrize FacebookLoginPrize { get; private set; } = new FacebookPrize();
+    public ReferralPrize FacebookReferralPrize { get; private set; } = new ReferralPrize();
+
+    private void ReadFacebookPrizes(session_state data)
+    {
+        if (data.facebook_login_prize != null)
+        {
+            FacebookLoginPrize = new FacebookPrize { IsAvailable = true, Amount = data.facebook_login_prize.amount };
+        }
+
+        facebook_prize referral = data.facebook_referral_prize;
+        if (referral != null)
+        {
+            FacebookReferralPrize = new ReferralPrize { IsAvailable = true, TotalReward = referral.amount };
+            for (int i = 0; i < referral.referred_user_ids.Count; i++)
+            {
+                FacebookReferralPrize.RewardInfos.Add(new ReferralPrize.RewardInfo { UserDetails = new CoreUserDetails(referral.referred_user_ids[i], referral.referred_user_names[i]) });
+            }
+        }
+    }
+
+    public void InvalidateFacebookLoginPrize()
+    {
+        FacebookLoginPrize.IsAvailable = false;
+    }
+
+    public void InvalidateFacebookInvitePrize()
+    {
+        FacebookReferralPrize.IsAvailable = false;
+    }
+
+    public string BuildUserRank(int level)
+    {
+        return ConfigurationManager.Instance.XpProgressionConfigs.GetUserRank(level);
     }
 }

@@ -328,12 +328,17 @@ public static partial class Program
             awards = user.PendingAwards,
             award_prizes = user.PendingAwardPrizes
         };
+        // The client credits the prizes it shows (awards, login and referral prizes) itself, so the
+        // balances it gets with them leave them out; the stand-in's own balances have them already.
+        ulong softShown = (ulong)user.PendingAwardPrizes.Where(p => p.type == leaderboard_award.result_type.SOFT).Sum(p => p.amount);
+        ulong hardShown = (ulong)user.PendingAwardPrizes.Where(p => p.type == leaderboard_award.result_type.PREMIUM).Sum(p => p.amount);
         user.PendingAwards = new List<leaderboard_result>();
         user.PendingAwardPrizes = new List<leaderboard_award>();
 
         if (user.PendingLoginPrize > 0)
         {
             state.facebook_login_prize = new facebook_prize { amount = user.PendingLoginPrize };
+            softShown += (ulong)user.PendingLoginPrize;
             user.PendingLoginPrize = 0;
         }
 
@@ -345,6 +350,7 @@ public static partial class Program
                 referred_user_ids = user.PendingReferrals.Select(u => u.Id).ToList(),
                 referred_user_names = user.PendingReferrals.Select(u => u.DisplayName).ToList()
             };
+            softShown += (ulong)state.facebook_referral_prize.amount;
             user.PendingReferrals.Clear();
         }
 
@@ -357,8 +363,8 @@ public static partial class Program
         }
 
         state.settings = user.Settings;
-        state.soft_currency = user.SoftCurrency;
-        state.hard_currency = user.HardCurrency;
+        state.soft_currency = user.SoftCurrency - softShown;
+        state.hard_currency = user.HardCurrency - hardShown;
     }
 
     #endregion
