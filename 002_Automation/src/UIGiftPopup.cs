@@ -1,9 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ValsaRex.Scripts.Runtime.Gifting;
-using ValsaRex.Scripts.Runtime.Localization;
-using ValsaRex.Scripts.Runtime.Player.Friends;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

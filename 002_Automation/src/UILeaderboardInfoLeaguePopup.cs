@@ -1,4 +1,3 @@
-using ValsaRex.Scripts.Runtime.Localization;
 using UnityEngine;
 using UnityEngine.UI;
 

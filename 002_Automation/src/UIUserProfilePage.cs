@@ -3,8 +3,6 @@ using DailyDeals;
 using UnityEngine;
 using UnityEngine.UI;
 using LorreLio;
-using SBS.Game;
-using SBS.Game.Settings;
 using TorroLor.MUGOlf;
 
 

@@ -1,7 +1,3 @@
-using TorroLor.MUFramework;
-using COContent;
-using GameMessages;
-using mc;
 using UnityEngine;
 using UnityEngine.UI;
 
