@@ -72,6 +72,7 @@ public static partial class Program
         TcpListener listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         Log("game server stand-in listening on 127.0.0.1:" + port);
+        ConfigStandIn.Start();
 
         while (true)
         {
@@ -120,15 +121,7 @@ public static partial class Program
                 lock (stateLock)
                 foreach (req reply in replies)
                 {
-                    byte[] json = JsonSerializer.SerializeToUtf8Bytes(reply, jsonOptions);
-                    byte[] frame = new byte[4 + json.Length];
-                    frame[0] = (byte)(json.Length >> 24);
-                    frame[1] = (byte)(json.Length >> 16);
-                    frame[2] = (byte)(json.Length >> 8);
-                    frame[3] = (byte)json.Length;
-                    Buffer.BlockCopy(json, 0, frame, 4, json.Length);
-                    stream.Write(frame, 0, frame.Length);
-                    Log("send " + (user != null ? user.Id : peer) + " " + reply.type + " " + Encoding.UTF8.GetString(json));
+                    Send(stream, user != null ? user.Id : peer, reply);
                 }
             }
         }
@@ -301,9 +294,9 @@ public static partial class Program
                 break;
 
             default:
-                // Reported only (minimize, time-out state, camera, perks, queue, match messages, rooms...):
-                // the stand-in has no answer for them yet.
-                return replies;
+                // Queue and match messages (MatchMaking.cs); the rest (minimize, time-out state, camera,
+                // perks, rooms...) are reported only.
+                return HandleMatch(request, user);
         }
 
         replies.Add(reply);
@@ -364,6 +357,8 @@ public static partial class Program
         state.user_xp = user.Xp;
         state.country_code = user.CountryCode;
         state.current_league = user.League;
+        state.latest_configuration = ConfigStandIn.LatestVersion();
+        state.user_abtests = ConfigStandIn.AbTests();
         AddSocialState(user, state);
         return state;
     }

@@ -52,7 +52,6 @@ public static partial class Program
         (4, 10, leaderboard_award.result_type.SOFT, 500)
     };
 
-    private static readonly Dictionary<string, NetworkStream> connections = new Dictionary<string, NetworkStream>();
     private static readonly Dictionary<string, RoomState> rooms = new Dictionary<string, RoomState>();
     private static int nextRoomNumber = 1;
     private static long snapshotCompetition = -1;
@@ -78,16 +77,17 @@ public static partial class Program
     {
         if (user != null)
         {
-            connections[user.Id] = stream;
+            connections[user] = stream;
         }
     }
 
     private static void UnregisterConnection(User user, NetworkStream stream)
     {
         NetworkStream known;
-        if (user != null && connections.TryGetValue(user.Id, out known) && known == stream)
+        if (user != null && connections.TryGetValue(user, out known) && known == stream)
         {
-            connections.Remove(user.Id);
+            connections.Remove(user);
+            LeaveQueue(user);
             user.LastSeen = DateTime.UtcNow;
             LeaveRoomOf(user);
         }
@@ -95,34 +95,7 @@ public static partial class Program
 
     private static bool IsOnline(User user)
     {
-        return connections.ContainsKey(user.Id);
-    }
-
-    // Sends a message the user did not ask for. Runs under stateLock, as every write does.
-    private static void Push(User to, req message)
-    {
-        NetworkStream stream;
-        if (!connections.TryGetValue(to.Id, out stream))
-        {
-            return;
-        }
-
-        byte[] json = JsonSerializer.SerializeToUtf8Bytes(message, jsonOptions);
-        byte[] frame = new byte[4 + json.Length];
-        frame[0] = (byte)(json.Length >> 24);
-        frame[1] = (byte)(json.Length >> 16);
-        frame[2] = (byte)(json.Length >> 8);
-        frame[3] = (byte)json.Length;
-        Buffer.BlockCopy(json, 0, frame, 4, json.Length);
-        try
-        {
-            stream.Write(frame, 0, frame.Length);
-            Log("push " + to.Id + " " + message.type + " " + System.Text.Encoding.UTF8.GetString(json));
-        }
-        catch (Exception ex)
-        {
-            Log("push to " + to.Id + " failed (" + ex.Message + ")");
-        }
+        return connections.ContainsKey(user);
     }
 
     private static bool Setting(User user, setting.setting_enum name)

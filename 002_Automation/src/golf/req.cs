@@ -35,6 +35,7 @@ namespace golf
             CAMERA_INFO,
             CHANGE_OWNERSHIP,
             LUCKY_SHOT_REQUEST,
+            LUCKY_SHOT_RESPONSE,
             ROOM_INVITE_REQUEST,
             ROOM_INVITE_RESPONSE,
             ROOM_LEAVE,
@@ -73,6 +74,10 @@ namespace golf
             video_ads_response_data,
             video_ads_token_request_data,
             video_ads_token_response_data,
+            PLAYERS_FOUND,
+            MATCH_START,
+            NEXT_HOLE,
+            OWNERSHIP_INFO,
             FRIEND_ONLINE,
             RECENTLY_ONLINE_FRIENDS,
             CHAT_MESSAGE,
@@ -116,6 +121,10 @@ namespace golf
 
         // match
         public enter_game_queue enter_game_queue_data;
+        public players_found players_found_data;
+        public match_start match_start_data;
+        public next_hole next_hole_data;
+        public ownership_info ownership_info_data;
         public shot_taken shot_taken_data;
         public stop_moving stop_moving_data;
         public hole_completed hole_completed_data;
@@ -155,6 +164,9 @@ namespace golf
         public video_ads_token_request video_ads_token_request_data;
         public video_ads_token_response video_ads_token_response_data;
 
+        // lucky shot
+        public lucky_shot_request lucky_shot_request_data;
+        public lucky_shot_status lucky_shot_status_data;
         // social
         public friend_online friend_online_data;
         public friends_list recently_online_friends_data;

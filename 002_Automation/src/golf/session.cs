@@ -96,6 +96,7 @@ namespace golf
         public bool is_client_update_available;
         public daily_bonus_enum daily_bonus_type;
         public int daily_bonus_quantity;
+        public customization_info equipped_items;
         public List<gift> gifts = new List<gift>();
         public List<string> gifted_today = new List<string>();
         public leaderboards_status leaderboards_status;
@@ -108,9 +109,11 @@ namespace golf
     {
     }
 
-    // Passed whole to GolfABTests.TreatABTestData; no member is read yet.
+    // The group the user is in for one A/B test.
     public class user_abtest
     {
+        public string abtest_name;
+        public string group_name;
     }
 
     // Players in a tier, for the tier cards' population.
@@ -123,6 +126,21 @@ namespace golf
     public class lucky_shot_status
     {
         public vector light_direction;
+        public bool free_shot_available;
+        public int seconds_to_free_shot;
+        public int free_prize_set_id;
+        public int prize_set_id;
+        public List<int> won_prizes = new List<int>();
+        public bool has_badge;
+        public int last_area = -1;
+        public List<item_won> items_won = new List<item_won>();
+    }
+
+    // area: the disc the ball stopped in (-1: only the status is asked for); free: the free shot.
+    public class lucky_shot_request
+    {
+        public int area = -1;
+        public bool free;
     }
 
     public class vector
