@@ -285,6 +285,7 @@ public static partial class Program
                 seat.User.GamesWon++;
             }
             matchesByUser.Remove(seat.User);
+            finishedMatchByUser[seat.User] = match;
             update_user_stats stats = new update_user_stats { rank = i + 1, timed_bag_info = new timed_bag_info() };
             Push(seat.User, new req { type = req.type_enum.update_user_stats_data, update_user_stats_data = stats });
         }

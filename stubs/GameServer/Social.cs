@@ -56,8 +56,8 @@ public static partial class Program
     private static int nextRoomNumber = 1;
     private static long snapshotCompetition = -1;
 
-    // The players of each user's current match, filled by the match part; game chat goes to them.
-    public static readonly Dictionary<string, List<string>> MatchPlayersByUser = new Dictionary<string, List<string>>();
+    // Each user's last finished match: chat on the reward page goes to its players.
+    private static readonly Dictionary<User, Match> finishedMatchByUser = new Dictionary<User, Match>();
 
     private static double CompetitionSeconds
     {
@@ -631,6 +631,7 @@ public static partial class Program
             room.Starting = true;
             BroadcastRoom(room);
             room.Starting = false;
+            StartFriendsMatch(room);
         }
         else
         {
@@ -644,6 +645,24 @@ public static partial class Program
         room.StartAnswered.Clear();
     }
 
+    // The players who accepted play a match of the room's tier together, without strangers or bots.
+    private static void StartFriendsMatch(RoomState room)
+    {
+        int tierId = room.TierId >= 0 ? room.TierId : MatchSettings.HolesByTier.Keys.DefaultIfEmpty(1).First();
+        List<User> waiting;
+        queuesByTier.TryGetValue(tierId, out waiting);
+        queuesByTier[tierId] = room.Joined.Where(room.StartAccepted.Contains).Select(Find).ToList();
+        StartMatch(tierId, 0);
+        if (waiting != null)
+        {
+            queuesByTier[tierId] = waiting;
+        }
+        else
+        {
+            queuesByTier.Remove(tierId);
+        }
+    }
+
     #endregion
 
     #region Chat
@@ -651,28 +670,30 @@ public static partial class Program
     private static void RelayChat(User sender, chat_message message)
     {
         message.user_id = sender.Id;
-        List<string> audience;
-        if (!string.IsNullOrEmpty(message.room_pid))
+        req relayed = new req { type = req.type_enum.CHAT_MESSAGE, chat_message_data = message };
+        if (string.IsNullOrEmpty(message.room_pid))
         {
-            RoomState room = RoomOf(sender);
-            if (room == null || room.Id != message.room_pid)
+            Match match;
+            if (matchesByUser.TryGetValue(sender, out match) || finishedMatchByUser.TryGetValue(sender, out match))
             {
-                return;
+                RelayToOthers(match, sender, relayed);
             }
 
-            audience = room.Joined;
+            return;
         }
-        else if (!MatchPlayersByUser.TryGetValue(sender.Id, out audience))
+
+        RoomState room = RoomOf(sender);
+        if (room == null || room.Id != message.room_pid)
         {
             return;
         }
 
-        foreach (string memberId in audience.Where(id => id != sender.Id).ToList())
+        foreach (string memberId in room.Joined.Where(id => id != sender.Id).ToList())
         {
             User member = Find(memberId);
             if (member != null)
             {
-                Push(member, new req { type = req.type_enum.CHAT_MESSAGE, chat_message_data = message });
+                Push(member, relayed);
             }
         }
     }
