@@ -58,6 +58,7 @@ public class UISocialPage : UIPage
         btInboxTab.SetSelected(tab == SocialTabs.Inbox);
         friendsContent.SetActive(tab == SocialTabs.Friends);
         inboxContent.SetActive(tab == SocialTabs.Inbox);
+        if (tab == SocialTabs.Friends) friendsList.Fill(); else inboxList.Fill();
     }
 
     public void Signal_OnFriendsTabRelease()
@@ -74,4 +75,7 @@ public class UISocialPage : UIPage
     {
         OnBackButton();
     }
+
+    [SerializeField] private UIFriendsList friendsList;
+    [SerializeField] private UIInboxList inboxList;
 }
