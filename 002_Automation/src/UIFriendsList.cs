@@ -9,6 +9,12 @@ public class UIFriendsList : MonoBehaviour
 
     private readonly List<UIFriendItem> items = new List<UIFriendItem>();
 
+    // The row template sits in the list, hidden; rows are copies of it.
+    private void Awake()
+    {
+        itemPrefab.gameObject.SetActive(false);
+    }
+
     public List<UIFriendItem> Items { get { return items; } }
 
     public void Fill()

@@ -10,6 +10,12 @@ public class UIInboxList : MonoBehaviour, GolfGifts.UiRefreshRequestListener
 
     private readonly List<UIInboxItem> items = new List<UIInboxItem>();
 
+    // The row template sits in the list, hidden; rows are copies of it.
+    private void Awake()
+    {
+        itemPrefab.gameObject.SetActive(false);
+    }
+
     public List<UIInboxItem> Items { get { return items; } }
 
     private void OnEnable()
