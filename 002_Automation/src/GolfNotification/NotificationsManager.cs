@@ -50,6 +50,7 @@ namespace GolfNotification
 			if (CurrentNotification == data) {
 				var currentType = CurrentNotification.Type;
 				CurrentNotification = null;
+				notificationGameObjectsByType [currentType].gameObject.SetActive (false);
 				notificationGameObjectsByType [currentType].OnHide ();
 			} else {
 				PendingNotifications.Remove (data);

@@ -43,9 +43,12 @@ namespace GolfNotification
 				return;
 			}
 
+			NotificationData closed = notificationData;
 			gameObject.SetActive (false);
 			OnHide ();
-			notificationData = null;
+			if (notificationData == closed) {
+				notificationData = null;
+			}
 		}
 	}
 }
