@@ -87,21 +87,17 @@ public class PlayerData : MonoBehaviour
     public FacebookPrize FacebookLoginPrize { get; private set; } = new FacebookPrize();
     public ReferralPrize FacebookReferralPrize { get; private set; } = new ReferralPrize();
 
+    // The prizes a session brings are shown once; a session without them has none.
     private void ReadFacebookPrizes(session_state data)
     {
-        if (data.facebook_login_prize != null)
-        {
-            FacebookLoginPrize = new FacebookPrize { IsAvailable = true, Amount = data.facebook_login_prize.amount };
-        }
+        facebook_prize login = data.facebook_login_prize;
+        FacebookLoginPrize = new FacebookPrize { IsAvailable = login != null, Amount = login != null ? login.amount : 0 };
 
         facebook_prize referral = data.facebook_referral_prize;
-        if (referral != null)
+        FacebookReferralPrize = new ReferralPrize { IsAvailable = referral != null, TotalReward = referral != null ? referral.amount : 0 };
+        for (int i = 0; referral != null && i < referral.referred_user_ids.Count; i++)
         {
-            FacebookReferralPrize = new ReferralPrize { IsAvailable = true, TotalReward = referral.amount };
-            for (int i = 0; i < referral.referred_user_ids.Count; i++)
-            {
-                FacebookReferralPrize.RewardInfos.Add(new ReferralPrize.RewardInfo { UserDetails = new CoreUserDetails(referral.referred_user_ids[i], referral.referred_user_names[i]) });
-            }
+            FacebookReferralPrize.RewardInfos.Add(new ReferralPrize.RewardInfo { UserDetails = new CoreUserDetails(referral.referred_user_ids[i], referral.referred_user_names[i]) });
         }
     }
 

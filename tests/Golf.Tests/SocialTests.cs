@@ -263,12 +263,13 @@ public class SocialTests
 
             LogInWithFacebook("Ann");
             Assert.Equal(guestId, PlayerData.Instance.Id);
-            Assert.True(PlayerData.Instance.FacebookLoginPrize.IsAvailable);
-            Assert.Equal(coins + (ulong)PlayerData.Instance.FacebookLoginPrize.Amount, PlayerData.Instance.CurrenciesData.SoftCurrency);
+            Assert.Equal(500, PlayerData.Instance.FacebookLoginPrize.Amount);
 
             GolfNetworkManager.Instance.Disconnect();
-            Assert.True(ServerStandIn.RunFramesUntil(() => LoginManager.Instance.GetState() == LoginManager.State.SessionStarted && !PlayerData.Instance.FacebookLoginPrize.IsAvailable, 30f));
+            Assert.True(ServerStandIn.RunFramesUntil(() => LoginManager.Instance.GetState() == LoginManager.State.SessionStarted && PlayerData.Instance.FacebookLoginPrize.Amount == 0, 30f));
+            Assert.False(PlayerData.Instance.FacebookLoginPrize.IsAvailable);
             Assert.Equal(guestId, PlayerData.Instance.Id);
+            Assert.Equal(coins + 500, PlayerData.Instance.CurrenciesData.SoftCurrency);
         }
     }
 
