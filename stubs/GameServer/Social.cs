@@ -56,8 +56,8 @@ public static partial class Program
     private static int nextRoomNumber = 1;
     private static long snapshotCompetition = -1;
 
-    // The players of each user's current match, filled by the match part; game chat goes to them.
-    public static readonly Dictionary<string, List<string>> MatchPlayersByUser = new Dictionary<string, List<string>>();
+    // Each user's last finished match: chat on the reward page goes to its players.
+    private static readonly Dictionary<User, Match> finishedMatchByUser = new Dictionary<User, Match>();
 
     private static double CompetitionSeconds
     {
@@ -303,12 +303,17 @@ public static partial class Program
             awards = user.PendingAwards,
             award_prizes = user.PendingAwardPrizes
         };
+        // The client credits the prizes it shows (awards, login and referral prizes) itself, so the
+        // balances it gets with them leave them out; the stand-in's own balances have them already.
+        ulong softShown = (ulong)user.PendingAwardPrizes.Where(p => p.type == leaderboard_award.result_type.SOFT).Sum(p => p.amount);
+        ulong hardShown = (ulong)user.PendingAwardPrizes.Where(p => p.type == leaderboard_award.result_type.PREMIUM).Sum(p => p.amount);
         user.PendingAwards = new List<leaderboard_result>();
         user.PendingAwardPrizes = new List<leaderboard_award>();
 
         if (user.PendingLoginPrize > 0)
         {
             state.facebook_login_prize = new facebook_prize { amount = user.PendingLoginPrize };
+            softShown += (ulong)user.PendingLoginPrize;
             user.PendingLoginPrize = 0;
         }
 
@@ -320,6 +325,7 @@ public static partial class Program
                 referred_user_ids = user.PendingReferrals.Select(u => u.Id).ToList(),
                 referred_user_names = user.PendingReferrals.Select(u => u.DisplayName).ToList()
             };
+            softShown += (ulong)state.facebook_referral_prize.amount;
             user.PendingReferrals.Clear();
         }
 
@@ -332,8 +338,8 @@ public static partial class Program
         }
 
         state.settings = user.Settings;
-        state.soft_currency = user.SoftCurrency;
-        state.hard_currency = user.HardCurrency;
+        state.soft_currency = user.SoftCurrency - softShown;
+        state.hard_currency = user.HardCurrency - hardShown;
     }
 
     #endregion
@@ -627,6 +633,7 @@ public static partial class Program
             room.Starting = true;
             BroadcastRoom(room);
             room.Starting = false;
+            StartFriendsMatch(room);
         }
         else
         {
@@ -640,6 +647,24 @@ public static partial class Program
         room.StartAnswered.Clear();
     }
 
+    // The players who accepted play a match of the room's tier together, without strangers or bots.
+    private static void StartFriendsMatch(RoomState room)
+    {
+        int tierId = room.TierId >= 0 ? room.TierId : MatchSettings.HolesByTier.Keys.DefaultIfEmpty(1).First();
+        List<User> waiting;
+        queuesByTier.TryGetValue(tierId, out waiting);
+        queuesByTier[tierId] = room.Joined.Where(room.StartAccepted.Contains).Select(Find).ToList();
+        StartMatch(tierId, 0);
+        if (waiting != null)
+        {
+            queuesByTier[tierId] = waiting;
+        }
+        else
+        {
+            queuesByTier.Remove(tierId);
+        }
+    }
+
     #endregion
 
     #region Chat
@@ -647,28 +672,30 @@ public static partial class Program
     private static void RelayChat(User sender, chat_message message)
     {
         message.user_id = sender.Id;
-        List<string> audience;
-        if (!string.IsNullOrEmpty(message.room_pid))
+        req relayed = new req { type = req.type_enum.CHAT_MESSAGE, chat_message_data = message };
+        if (string.IsNullOrEmpty(message.room_pid))
         {
-            RoomState room = RoomOf(sender);
-            if (room == null || room.Id != message.room_pid)
+            Match match;
+            if (matchesByUser.TryGetValue(sender, out match) || finishedMatchByUser.TryGetValue(sender, out match))
             {
-                return;
+                RelayToOthers(match, sender, relayed);
             }
 
-            audience = room.Joined;
+            return;
         }
-        else if (!MatchPlayersByUser.TryGetValue(sender.Id, out audience))
+
+        RoomState room = RoomOf(sender);
+        if (room == null || room.Id != message.room_pid)
         {
             return;
         }
 
-        foreach (string memberId in audience.Where(id => id != sender.Id).ToList())
+        foreach (string memberId in room.Joined.Where(id => id != sender.Id).ToList())
         {
             User member = Find(memberId);
             if (member != null)
             {
-                Push(member, new req { type = req.type_enum.CHAT_MESSAGE, chat_message_data = message });
+                Push(member, relayed);
             }
         }
     }
