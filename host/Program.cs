@@ -34,7 +34,8 @@ public static class Program
                 "EffectsManager", "MovingOBJManager", "GameAudioManager", "UIParticlesManager" },
         new[] { "EconomyManagers", "ClubsManager", "BallPowerManager", "BoxesManager", "DealsManager", "GolfDailyDealsManager",
                 "SoftPurchasesManager", "LuckyShotManager", "FreeCoinsDataHandler", "CustomizationDataHolder",
-                "CharacterCustomizationManager", "CustomizationDownloadsManager", "AchievementsManager", "TutorialManager" },
+                "CharacterCustomizationManager", "CustomizationDownloadsManager", "AchievementsManager" },
+        new[] { "TutorialManager", "TutorialManager" },
         new[] { "SocialManagers", "FriendsManager", "LeaderboardsManager", "GolfGifts", "GolfNotification.NotificationsManager" },
         new[] { "Services", "GolfFacebook", "GolfInApps", "GolfVideoAds", "GolfAnalytics", "GolfAdjust", "GolfABTests",
                 "GolfPromotions", "GolfPromoBadgeManager", "GolfNewsfeed", "GolfGDPR", "GolfRateIt" },
@@ -137,6 +138,37 @@ public static class Program
             Set(component, "TestValueMapFile", Resources.Load<TextAsset>("ValueMap"));
             Set(component, "TestLocalizationFile", Resources.Load<TextAsset>("translations"));
             Set(component, "TestTreatABTestConfigFile", Resources.Load<TextAsset>("TreatABTestConfiguration"));
+        }
+        else if (type.Name == "TutorialManager")
+        {
+            // Its states are its children: type, id, steps, hard; each is saved on the server when entered,
+            // steps once on entering and goes on to the next when done. The practice hole is hole 1.
+            AddTutorialState(component, "FirstGameplayTutorial", 0, 1, true, "tutorialHoleID", 1);
+            AddTutorialState(component, "MatchWithBotFirstGameplay", 1, 1, false);
+            AddTutorialState(component, "TimedBoxTutorial", 2, 7, false);
+        }
+    }
+
+    private static void AddTutorialState(Component manager, string typeName, int id, int steps, bool isHard, params object[] fieldsAndValues)
+    {
+        Type type = manager.GetType().Assembly.GetType(typeName);
+        if (type == null)
+        {
+            Debug.LogWarning("Boot scene: " + typeName + " is not in the game yet");
+            return;
+        }
+        GameObject go = new GameObject(typeName);
+        go.transform.SetParent(manager.transform, false);
+        Component state = go.AddComponent(type);
+        Set(state, "id", id);
+        Set(state, "steps", steps);
+        Set(state, "isHard", isHard);
+        Set(state, "saveStateOnServer", true);
+        Set(state, "autoStepWhenEntered", true);
+        Set(state, "autoNextStateWhenExited", true);
+        for (int i = 0; i < fieldsAndValues.Length; i += 2)
+        {
+            Set(state, (string)fieldsAndValues[i], fieldsAndValues[i + 1]);
         }
     }
 

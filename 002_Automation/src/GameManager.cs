@@ -3,7 +3,7 @@ using UnityEngine;
 
 // The game's root object: holds the game-state machine and the flags of the session and the match.
 [RequireComponent(typeof(GameStateHandler))]
-public class GameManager : MonoBehaviour
+public partial class GameManager : MonoBehaviour
 {
     public enum GameplayTypes
     {
