@@ -9,6 +9,7 @@ public class Elements3D : MonoBehaviour
     public class Boxes3D
     {
         public GameObject Root;
+        public Box3d Box3DRef;
         public Transform CardsPositions;
         public Transform CardsRoot;
     }
