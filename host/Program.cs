@@ -20,26 +20,31 @@ using UnityEngine;
 
 public static class Program
 {
-    // The boot scene: root objects and their components. A reference the scene's inspector sets is
-    // found among the objects already awake, so the referenced ones come first.
+    // The boot scene: objects ("Parent/Child" for a child) and their components. A reference the
+    // scene's inspector sets is found among the objects already awake, so the referenced ones come first.
     private static readonly string[][] BootScene =
     {
         new[] { "Elements3D", "Elements3D" },
+        new[] { "ThePlayer", "GolfPlayer", "MonkeyAgent", "CheckBallStuck" },
+        new[] { "ThePlayer/Ball", "Rigidbody", "SphereCollider", "BallPhysics", "BallCollision", "PlayerHoleMagnet" },
         new[] { "GameManager", "GameManager", "Preloader", "LoginManager", "PlayerData" },
         new[] { "NetworkManager", "GolfNetworkManager" },
         new[] { "ConfigurationManager", "ConfigurationManager", "LocalizationManager" },
-        new[] { "TimeManager", "TimeManager", "GameConstants" },
-        new[] { "UIManager", "UIManager", "GolfBackButton" },
+        new[] { "TimeManager", "TimeManager", "GameConstants", "AntiTimeCheatService" },
+        new[] { "Downloads", "EnvAndHolesDownloadsManager", "TierImagesDownloadsManager", "MonkeyDatabasesDownloadManager",
+                "CustomizationDownloadsManager", "ResourcesUnloaderManager", "DynamicImageCacher" },
+        new[] { "UIManager", "UIManager", "UICamera3DManager", "UIFlyersRequestsManager", "GolfBackButton" },
         new[] { "GameplayManagers", "StageManager", "CameraManager", "CameraPlanesManager", "InputsManager", "InputProvider",
-                "EffectsManager", "MovingOBJManager", "GameAudioManager", "UIParticlesManager" },
+                "EffectsManager", "MovingOBJManager", "GameAudioManager", "AudioRequestsManager", "UIParticlesManager",
+                "RenderTextureGenerator" },
         new[] { "EconomyManagers", "ClubsManager", "BallPowerManager", "BoxesManager", "DealsManager", "GolfDailyDealsManager",
                 "SoftPurchasesManager", "LuckyShotManager", "FreeCoinsDataHandler", "CustomizationDataHolder",
-                "CharacterCustomizationManager", "CustomizationDownloadsManager", "AchievementsManager" },
-        new[] { "TutorialManager", "TutorialManager" },
-        new[] { "SocialManagers", "FriendsManager", "LeaderboardsManager", "GolfGifts", "GolfNotification.NotificationsManager",
-                "StrangerUsersManager", "ChatManager", "FacebookInviteLogin" },
+                "CharacterCustomizationManager", "PlayerCustomizationDataManager", "GolfOpponentsCustomizationManager",
+                "AchievementsManager", "TutorialManager" },
+        new[] { "SocialManagers", "FriendsManager", "StrangerUsersManager", "LeaderboardsManager", "ChatManager", "GolfGifts",
+                "FacebookInviteLogin" },
         new[] { "Services", "GolfFacebook", "GolfInApps", "GolfVideoAds", "GolfAnalytics", "GolfAdjust", "GolfABTests",
-                "GolfPromotions", "GolfPromoBadgeManager", "GolfNewsfeed", "GolfGDPR", "GolfRateIt" },
+                "GolfPromotions", "GolfTriggeredPromotions", "GolfPom", "GolfNewsfeed", "GolfGDPR", "GolfRateIt" },
     };
 
     private static float realSecondsPerFrame;
@@ -77,24 +82,37 @@ public static class Program
     public static void LoadBootScene(int port)
     {
         Assembly game = typeof(GameStateHandler).Assembly;
-        List<GameObject> roots = new List<GameObject>();
-        foreach (string[] root in BootScene)
+        Dictionary<string, GameObject> objects = new Dictionary<string, GameObject>();
+        List<Component> components = new List<Component>();
+        foreach (string[] entry in BootScene)
         {
-            GameObject go = new GameObject(root[0]);
-            go.SetActive(false);
-            roots.Add(go);
-            foreach (string name in root.Skip(1))
+            int slash = entry[0].LastIndexOf('/');
+            GameObject go = new GameObject(entry[0].Substring(slash + 1));
+            if (slash < 0)
             {
-                Type type = game.GetType(name);
+                go.SetActive(false);
+            }
+            else
+            {
+                go.transform.SetParent(objects[entry[0].Substring(0, slash)].transform, false);
+            }
+            objects[entry[0]] = go;
+            foreach (string name in entry.Skip(1))
+            {
+                Type type = game.GetType(name) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + name);
                 if (type == null || !typeof(Component).IsAssignableFrom(type))
                 {
                     Debug.LogWarning("Boot scene: " + name + " is not in the game yet");
                     continue;
                 }
-                SetInspectorValues(go.AddComponent(type), port);
+                components.Add(go.AddComponent(type));
             }
         }
-        foreach (GameObject go in roots)
+        foreach (Component component in components)
+        {
+            SetInspectorValues(component, port);
+        }
+        foreach (GameObject go in objects.Values.Where(o => o.transform.parent == null))
         {
             go.SetActive(true);
         }
@@ -149,6 +167,10 @@ public static class Program
                 list.Add(entry);
             }
             listField.SetValue(component, list);
+        }
+        else if (type.Name == "GolfPlayer")
+        {
+            Set(component, "ballRigidbody", component.GetComponentInChildren<Rigidbody>(true));
         }
         else if (type.Name == "PlayerData")
         {
