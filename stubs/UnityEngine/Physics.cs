@@ -180,6 +180,7 @@ namespace UnityEngine
         public Transform transform { get { return collider == null ? null : collider.transform; } }
         public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
         public Vector3 relativeVelocity { get; set; }
+        public Vector3 impulse { get; set; }
         public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
         public int contactCount { get { return contacts.Length; } }
         public ContactPoint GetContact(int index) { return contacts[index]; }

@@ -10,12 +10,12 @@ namespace UnityEngine
     public partial class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name) { return name.GetHashCode(); }
+        public static int PropertyToID(string name) { int h = 17; foreach (char c in name) h = h * 31 + c; return h; }
     }
 
     public partial class Material : Object
     {
-        readonly Dictionary<string, object> props = new Dictionary<string, object>();
+        readonly Dictionary<int, object> props = new Dictionary<int, object>();
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
         internal Material() { }
@@ -25,23 +25,32 @@ namespace UnityEngine
         public Vector2 mainTextureOffset { get; set; }
         public Vector2 mainTextureScale { get; set; } = Vector2.one;
         public int renderQueue { get; set; }
-        T Get<T>(string n, T d) { object v; return props.TryGetValue(n, out v) && v is T ? (T)v : d; }
-        public void SetColor(string n, Color c) { props[n] = c; }
-        public Color GetColor(string n) { return Get(n, Color.white); }
-        public void SetFloat(string n, float v) { props[n] = v; }
-        public void SetFloat(int id, float v) { props[id.ToString()] = v; }
-        public float GetFloat(string n) { return Get(n, 0f); }
-        public void SetInt(string n, int v) { props[n] = v; }
-        public void SetTexture(string n, Texture t) { props[n] = t; }
-        public Texture GetTexture(string n) { return Get<Texture>(n, null); }
-        public void SetVector(string n, Vector4 v) { props[n] = v; }
-        public void SetTextureOffset(string n, Vector2 v) { props[n + "_Offset"] = v; }
-        public Vector2 GetTextureOffset(string n) { return Get(n + "_Offset", Vector2.zero); }
-        public void SetTextureScale(string n, Vector2 v) { props[n + "_Scale"] = v; }
-        public Vector2 GetTextureScale(string n) { return Get(n + "_Scale", Vector2.one); }
-        public bool HasProperty(string n) { return props.ContainsKey(n); }
-        public void EnableKeyword(string k) { props["kw:" + k] = true; }
-        public void DisableKeyword(string k) { props.Remove("kw:" + k); }
+        static int Id(string n) { return Shader.PropertyToID(n); }
+        T Get<T>(int id, T d) { object v; return props.TryGetValue(id, out v) && v is T ? (T)v : d; }
+        public void SetColor(string n, Color c) { SetColor(Id(n), c); }
+        public void SetColor(int id, Color c) { props[id] = c; }
+        public Color GetColor(string n) { return GetColor(Id(n)); }
+        public Color GetColor(int id) { return Get(id, Color.white); }
+        public void SetFloat(string n, float v) { SetFloat(Id(n), v); }
+        public void SetFloat(int id, float v) { props[id] = v; }
+        public float GetFloat(string n) { return GetFloat(Id(n)); }
+        public float GetFloat(int id) { return Get(id, 0f); }
+        public void SetInt(string n, int v) { props[Id(n)] = v; }
+        public void SetTexture(string n, Texture t) { SetTexture(Id(n), t); }
+        public void SetTexture(int id, Texture t) { props[id] = t; }
+        public Texture GetTexture(string n) { return Get<Texture>(Id(n), null); }
+        public void SetVector(string n, Vector4 v) { props[Id(n)] = v; }
+        public void SetTextureOffset(string n, Vector2 v) { SetTextureOffset(Id(n), v); }
+        public void SetTextureOffset(int id, Vector2 v) { props[id * 31 + 1] = v; }
+        public Vector2 GetTextureOffset(string n) { return GetTextureOffset(Id(n)); }
+        public Vector2 GetTextureOffset(int id) { return Get(id * 31 + 1, Vector2.zero); }
+        public void SetTextureScale(string n, Vector2 v) { SetTextureScale(Id(n), v); }
+        public void SetTextureScale(int id, Vector2 v) { props[id * 31 + 2] = v; }
+        public Vector2 GetTextureScale(string n) { return Get(Id(n) * 31 + 2, Vector2.one); }
+        public bool HasProperty(string n) { return props.ContainsKey(Id(n)); }
+        public bool HasProperty(int id) { return props.ContainsKey(id); }
+        public void EnableKeyword(string k) { props[Id("kw:" + k)] = true; }
+        public void DisableKeyword(string k) { props.Remove(Id("kw:" + k)); }
     }
 
     public partial class Texture : Object
@@ -50,6 +59,7 @@ namespace UnityEngine
         public int height { get; set; } = 1;
         public FilterMode filterMode { get; set; }
         public TextureWrapMode wrapMode { get; set; }
+        public float mipMapBias { get; set; }
     }
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp }

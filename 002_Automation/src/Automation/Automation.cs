@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Automation
 {
-    using npc;
 
     public class AutomationLog : MonoBehaviour
     {
