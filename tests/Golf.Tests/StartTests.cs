@@ -6,23 +6,45 @@ using Xunit;
 public class StartTests
 {
     [Fact]
-    public void J1_AGuestConnectsGetsItsSessionAndTheMainPageShows()
+    public void J1_AReturningGuestLogsInWithItsSavedTokenAndTheMainPageShowsItsBalances()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
+            session_state account = CreateGuestWhoFinishedTheTutorial(server.Port);
             UnityEngine.Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-start-" + server.Port);
             UnityEngine.PlayerPrefs.Reload();
+            UnityEngine.PlayerPrefs.DeleteAll();
+            LoginDataPersistence.SaveToken(create_session.realm_enum.Guest, account.authentication_token);
+
             Program.LoadBootScene(server.Port);
 
             Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIMain>(), 30f));
-            Assert.True(GameManager.Instance.SessionStateArrived && GameManager.Instance.UserInfoArrived);
             Assert.Equal(GameState.GameStateTypes.Menu, GameManager.Instance.CurrentGameState);
+            Assert.True(GameManager.Instance.SessionStateArrived && GameManager.Instance.UserInfoArrived);
             Assert.Equal(LoginManager.State.SessionStarted, LoginManager.Instance.GetState());
-            Assert.StartsWith(CoreUserDetails.GUEST_PREFIX, PlayerData.Instance.CoreDetails.DisplayName);
-            Assert.Equal(LoginDataPersistence.GetSavedToken(create_session.realm_enum.Guest), LoginManager.Instance.PlayerLoginData.authentication_token);
-            Assert.Equal(1000UL, PlayerData.Instance.CurrenciesData.SoftCurrency);
-            Assert.Equal(20UL, PlayerData.Instance.CurrenciesData.HardCurrency);
+            Assert.Equal(account.user_id, PlayerData.Instance.Id);
+            Assert.Equal(account.user_display_name, PlayerData.Instance.CoreDetails.DisplayName);
+            Assert.Equal(account.soft_currency, PlayerData.Instance.CurrenciesData.SoftCurrency);
+            Assert.Equal(account.hard_currency, PlayerData.Instance.CurrenciesData.HardCurrency);
         }
+    }
+
+    // A guest account on the server stand-in that has been through the tutorial, as an earlier start left it.
+    private static session_state CreateGuestWhoFinishedTheTutorial(int port)
+    {
+        NetworkManager network = new NetworkManager();
+        session_state session = null;
+        network.RegisterToEventByType(NetworkManager.EventType.MessageReceived, req.type_enum.SESSION_STATE, (sender, e) => session = e.response.session_state_data);
+        network.InitializeConnection(NetworkManager.ConnectionType.Tcp, port, "127.0.0.1", true);
+        Assert.True(ServerStandIn.RunFramesUntil(() => { network.Update(); return network.IsConnected(NetworkManager.ConnectionType.Tcp); }));
+        network.SendRequest(NetworkManager.ConnectionType.Tcp, new req { type = req.type_enum.REQ_CREATE_SESSION, create_session_data = new create_session { realm = create_session.realm_enum.Guest } });
+        Assert.True(ServerStandIn.RunFramesUntil(() => { network.Update(); return session != null; }));
+        tutorial_shown done = new tutorial_shown { index = 2 };
+        done.completed_states.AddRange(new[] { 0, 1, 2 });
+        network.SendRequest(NetworkManager.ConnectionType.Tcp, new req { type = req.type_enum.tutorial_shown_data, tutorial_shown_data = done });
+        ServerStandIn.RunFramesUntil(() => { network.Update(); return false; }, 0.5f);
+        network.CloseConnections();
+        return session;
     }
 
     [Fact]
