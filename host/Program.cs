@@ -37,7 +37,7 @@ public static class Program
                 "CharacterCustomizationManager", "CustomizationDownloadsManager", "AchievementsManager", "TutorialManager" },
         new[] { "SocialManagers", "FriendsManager", "LeaderboardsManager", "GolfGifts", "GolfNotification.NotificationsManager" },
         new[] { "Services", "GolfFacebook", "GolfInApps", "GolfVideoAds", "GolfAnalytics", "GolfAdjust", "GolfABTests",
-                "GolfPromotions", "GolfPromoBadgeManager", "GolfNewsfeed", "GolfGDPR", "GolfRateIt" },
+                "GolfPromotions", "GolfNewsfeed", "GolfGDPR", "GolfRateIt" },
     };
 
     private static float realSecondsPerFrame;
