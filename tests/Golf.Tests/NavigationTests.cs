@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using TorroLor.MUGOlf;
 using Xunit;
@@ -81,5 +83,38 @@ public class NavigationTests
         Assert.Same(ui.Get<UIWaitingPopup>(), popups.CurrentPopup);
         Assert.False(ui.Get<UIGenericPrizePopup>().gameObject.activeSelf);
         Assert.True(ui.IsActiveInScene<UIWaitingPopup>());
+    }
+
+    [Fact]
+    public void AfterASessionTheUpdateInviteShowsBeforeTheUpgradePrizeWhichCreditsTheBonus()
+    {
+        Environment.SetEnvironmentVariable("GOLF_PREVIOUS_CLIENT_VERSION", "1");
+        Environment.SetEnvironmentVariable("GOLF_LATEST_CLIENT_VERSION", int.MaxValue.ToString());
+        try
+        {
+            using (ServerStandIn server = new ServerStandIn())
+            {
+                Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-navigation-" + server.Port);
+                PlayerPrefs.Reload();
+                Program.LoadBootScene(server.Port);
+                UIManager ui = UIManager.Instance;
+
+                Assert.True(ServerStandIn.RunFramesUntil(() => ui.IsActiveInScene<UIUpgradeGamePopup>(), 30f));
+                Assert.False(ui.IsActiveInScene<UIGenericPrizePopup>());
+                // The bonus the session brought is taken off until the prize popup gives it.
+                Assert.Equal(1000UL, PlayerData.Instance.CurrenciesData.SoftCurrency);
+
+                ui.Get<UIUpgradeGamePopup>().Signal_OnCloseRelease();
+                Assert.True(ServerStandIn.RunFramesUntil(() => ui.IsActiveInScene<UIGenericPrizePopup>(), 10f));
+                ui.HandleBackButton();
+                Assert.True(ServerStandIn.RunFramesUntil(() => !ui.IsActiveInScene<UIGenericPrizePopup>(), 10f));
+                Assert.Equal(1500UL, PlayerData.Instance.CurrenciesData.SoftCurrency);
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GOLF_PREVIOUS_CLIENT_VERSION", null);
+            Environment.SetEnvironmentVariable("GOLF_LATEST_CLIENT_VERSION", null);
+        }
     }
 }
