@@ -66,6 +66,7 @@ public static class Program
                 break;
             }
             Command(words);
+            LogShownUI();
         }
 
         Application.Quit();
@@ -204,6 +205,26 @@ public static class Program
         catch (TargetInvocationException e)
         {
             Debug.LogException(e.InnerException);
+        }
+    }
+
+    private static string shownUI;
+
+    // What the player now sees: the pages, popups and shared objects UIManager lists as shown, when they changed.
+    private static void LogShownUI()
+    {
+        Type manager = typeof(GameStateHandler).Assembly.GetType("UIManager");
+        object ui = manager == null ? null : manager.GetProperty("Instance").GetValue(null);
+        if (ui == null)
+        {
+            return;
+        }
+        System.Collections.IEnumerable shown = (System.Collections.IEnumerable)manager.GetMethod("GetAllActiveObjects").Invoke(ui, null);
+        string now = string.Join(", ", shown.Cast<object>().Select(o => o.GetType().Name));
+        if (now != shownUI)
+        {
+            shownUI = now;
+            Debug.Log("UI shown: " + now);
         }
     }
 
