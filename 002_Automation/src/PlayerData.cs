@@ -50,6 +50,7 @@ public class PlayerData : MonoBehaviour
             tierInfos[info.tier_id] = info;
         }
 
+        ReadFacebookPrizes(data);
         Debug.Log("PlayerData: " + CoreDetails.DisplayName + " (" + Id + "), level " + ActivityDetails.Level + ", coins " + CurrenciesData.SoftCurrency + ", gems " + CurrenciesData.HardCurrency);
     }
 
@@ -62,5 +63,56 @@ public class PlayerData : MonoBehaviour
             tierInfos.Add(tierId, info);
         }
         return info;
+    }
+
+    public class FacebookPrize
+    {
+        public bool IsAvailable;
+        public int Amount;
+    }
+
+    // The coins for friends who joined the game from the player's invitation.
+    public class ReferralPrize
+    {
+        public class RewardInfo
+        {
+            public CoreUserDetails UserDetails;
+        }
+
+        public bool IsAvailable;
+        public int TotalReward;
+        public List<RewardInfo> RewardInfos = new List<RewardInfo>();
+    }
+
+    public FacebookPrize FacebookLoginPrize { get; private set; } = new FacebookPrize();
+    public ReferralPrize FacebookReferralPrize { get; private set; } = new ReferralPrize();
+
+    // The prizes a session brings are shown once; a session without them has none.
+    private void ReadFacebookPrizes(session_state data)
+    {
+        facebook_prize login = data.facebook_login_prize;
+        FacebookLoginPrize = new FacebookPrize { IsAvailable = login != null, Amount = login != null ? login.amount : 0 };
+
+        facebook_prize referral = data.facebook_referral_prize;
+        FacebookReferralPrize = new ReferralPrize { IsAvailable = referral != null, TotalReward = referral != null ? referral.amount : 0 };
+        for (int i = 0; referral != null && i < referral.referred_user_ids.Count; i++)
+        {
+            FacebookReferralPrize.RewardInfos.Add(new ReferralPrize.RewardInfo { UserDetails = new CoreUserDetails(referral.referred_user_ids[i], referral.referred_user_names[i]) });
+        }
+    }
+
+    public void InvalidateFacebookLoginPrize()
+    {
+        FacebookLoginPrize.IsAvailable = false;
+    }
+
+    public void InvalidateFacebookInvitePrize()
+    {
+        FacebookReferralPrize.IsAvailable = false;
+    }
+
+    public string BuildUserRank(int level)
+    {
+        return ConfigurationManager.Instance.XpProgressionConfigs.GetUserRank(level);
     }
 }
