@@ -1,22 +1,18 @@
-using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using TorroLor.MUGOlf;
 
 /// <summary>
-/// The shop: one scroller whose content holds a section per offer group (named e.g. "HardCurrency", "SoftCurrency",
-/// "Pom", "Promo"). Shown inside UIShopPage under the page's footer, or alone over a page without footer, then with its
-/// own footer.
+/// The shop: its sections (from the shop configuration, e.g. "daily_offers", "SoftCurrency", "HardCurrency") in one
+/// scroller. Shown inside UIShopPage under the page's footer, or alone over a page without footer, then with its own
+/// footer.
 /// </summary>
 public class UIShopPopup : UIPopup
 {
     public static string AreaToBeShownAtStartup = string.Empty;
 
-    [SerializeField] private ScrollRect scroller;
+    [SerializeField] private UIRoyaleScroller royaleScroller;
     [SerializeField] private GameObject addedFooter;
-    [SerializeField] private float sectionAnimationTime = 0.4f;
-
-    private Coroutine sectionAnimation;
 
     protected override void InvokeShowStart()
     {
@@ -25,11 +21,30 @@ public class UIShopPopup : UIPopup
         GolfPromoBadgeManager.Instance.OnShopEntered();
         Manager<UIParticlesManager>.Instance.PlayAllParticles(ParticleType.Shop);
 
-        if (!string.IsNullOrEmpty(AreaToBeShownAtStartup))
+        royaleScroller.Configure(BuildSections(), string.IsNullOrEmpty(AreaToBeShownAtStartup) ? null : AreaToBeShownAtStartup);
+        AreaToBeShownAtStartup = string.Empty;
+    }
+
+    private List<ScrollableAreaConfiguration> BuildSections()
+    {
+        bool inPage = !addedFooter.activeSelf;
+        List<ScrollableAreaConfiguration> sections = new List<ScrollableAreaConfiguration>();
+        foreach (ShopSectionConfig section in ConfigurationManager.Instance.ShopConfigs.ShopSections)
         {
-            AnimateToSection(AreaToBeShownAtStartup);
-            AreaToBeShownAtStartup = string.Empty;
+            if (!section.ShouldExist() || !(inPage ? section.ShowInPage : section.ShowInPopup))
+            {
+                continue;
+            }
+            foreach (UIScrollableArea prefab in DatabaseHandler.GetAllResourcesOfType<UIScrollableArea>())
+            {
+                if (prefab.GetType().Name == section.SectionPrefabName)
+                {
+                    sections.Add(new ScrollableAreaConfiguration { Name = section.SectionID, Prefab = prefab, Data = section, Spacing = section.SpaceBelow });
+                    break;
+                }
+            }
         }
+        return sections;
     }
 
     public void ToggleAddedFooter(bool show)
@@ -61,33 +76,7 @@ public class UIShopPopup : UIPopup
     /// </summary>
     public void AnimateToSection(string sectionName)
     {
-        Transform section = GameUtils.FindChildRecursive(scroller.content, sectionName);
-        if (section == null)
-        {
-            return;
-        }
-        RectTransform sectionRT = section as RectTransform;
-        float scrollable = Mathf.Max(scroller.content.sizeDelta.y - scroller.viewport.rect.height, 1f);
-        float target = 1f - Mathf.Clamp01(-sectionRT.anchoredPosition.y / scrollable);
-        if (sectionAnimation != null)
-        {
-            StopCoroutine(sectionAnimation);
-        }
-        sectionAnimation = StartCoroutine(ScrollTo(target));
-    }
-
-    private IEnumerator ScrollTo(float target)
-    {
-        float start = scroller.verticalNormalizedPosition;
-        float elapsed = 0f;
-        while (elapsed < sectionAnimationTime)
-        {
-            elapsed += Time.unscaledDeltaTime;
-            scroller.verticalNormalizedPosition = Mathf.SmoothStep(start, target, elapsed / sectionAnimationTime);
-            yield return null;
-        }
-        scroller.verticalNormalizedPosition = target;
-        sectionAnimation = null;
+        royaleScroller.AnimateTo(sectionName);
     }
 
     /// <summary>
