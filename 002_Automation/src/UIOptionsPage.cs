@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The options page opened from the header: sound and music switches, language, credits.
+/// The options page opened from the header (without the footer; back returns to the page it came from): sound and
+/// music switches, language, credits.
 /// </summary>
 public class UIOptionsPage : UIPage
 {
@@ -21,6 +22,7 @@ public class UIOptionsPage : UIPage
         UIHeader header = UIManager.Instance.Show<UIHeader>();
         header.SetupLayout(UIHeader.Layout.ShowPageName);
         header.SetPageDescriptionText(localization.GetLocaleString("menu_options"));
+        UIManager.Instance.Hide<UIFooter>();
 
         tfSoundLabel.text = localization.GetLocaleString("options_sound");
         tfMusicLabel.text = localization.GetLocaleString("options_music");
