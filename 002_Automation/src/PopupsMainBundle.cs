@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using System;
 using DailyDeals;
 using DALTETEC.Core;
-using SBS.Game;
 using TorroLor.MUGOlf;
 
 // -- ---------------------------------------------------------
