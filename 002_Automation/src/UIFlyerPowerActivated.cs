@@ -26,7 +26,7 @@ public class UIFlyerPowerActivated : UIFlyer
     public void SetMessage(string powerName)
     {
         string localeString;
-        if(LocalizationManager.Instance)
+        if(LocalizationManager.Instance != null)
         {
             localeString = LocalizationManager.Instance.GetLocaleString("ui_flyer_power_activated");
         }
