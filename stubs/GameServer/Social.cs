@@ -650,7 +650,7 @@ public static partial class Program
     // The players who accepted play a match of the room's tier together, without strangers or bots.
     private static void StartFriendsMatch(RoomState room)
     {
-        int tierId = room.TierId >= 0 ? room.TierId : MatchSettings.HolesByTier.Keys.DefaultIfEmpty(1).First();
+        int tierId = room.TierId >= 0 ? room.TierId : 1;
         List<User> waiting;
         queuesByTier.TryGetValue(tierId, out waiting);
         queuesByTier[tierId] = room.Joined.Where(room.StartAccepted.Contains).Select(Find).ToList();
