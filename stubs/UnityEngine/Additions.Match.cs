@@ -1,7 +1,7 @@
 // Stands in for the Unity engine: AssetBundle (a loaded bundle is a blank one; its assets are read
 // from the bundle file when it holds a JSON array of serialized objects, with public and
 // [SerializeField] fields as Unity serializes them) and Caching (the engine's bundle cache, a folder
-// under the application's cache path).
+// under the application's cache path), and Texture.mipMapBias (a value the renderer would use).
 using System;
 using System.IO;
 using System.Linq;
@@ -67,6 +67,11 @@ namespace UnityEngine
                         info.Properties.Add(p);
                     }
         }
+    }
+
+    public partial class Texture
+    {
+        public float mipMapBias { get; set; }
     }
 
     public static partial class Caching
