@@ -96,6 +96,14 @@ public class CharacterCustomizationManager : Manager<CharacterCustomizationManag
                 AvailableForCharacters = character,
                 Model = model
             };
+            if (typeId == CustomizationItemType.da_effect)
+            {
+                item.OtherModel = ScriptableObject.CreateInstance<CustomizationOtherModelSO>();
+                item.OtherModel.name = config.Tag;
+                item.OtherModel.EquipIcon = model.EquipIcon;
+                item.OtherModel.apparence = config.Tag;
+                item.OtherModel.duration = config.Duration;
+            }
             if (config.IsDefault && group.DefaultItem == null)
             {
                 group.DefaultItem = item;

@@ -22,6 +22,7 @@ public class CustomizationDataHandler : ConfigHandler
             item.Tag = row.GetString("tag");
             item.Type = row.GetString("type");
             item.IsDefault = row.GetBool("default");
+            item.Duration = row.GetFloat("duration");
             items.Add(item.ID, item);
         }
     }

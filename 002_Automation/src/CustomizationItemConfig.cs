@@ -10,4 +10,5 @@ public class CustomizationItemConfig
     public string Tag;
     public string Type;
     public bool IsDefault;
+    public float Duration;
 }

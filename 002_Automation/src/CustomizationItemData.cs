@@ -18,7 +18,7 @@ public class CustomizationItemData : IConfig
     public CustomizationItemData DefaultItem;
     public CharacterFilterFlag AvailableForCharacters;
     public CharacterCustomizationModelSO Model;
-    public CharacterCustomizationModelSO OtherModel;
+    public CustomizationOtherModelSO OtherModel;
     public int MinClientVersion;
     public int MaxClientVersion;
 

@@ -11,6 +11,7 @@ public class Elements3D : MonoBehaviour
         public GameObject Root;
         public Transform CardsPositions;
         public Transform CardsRoot;
+        public Box3d Box3DRef;
     }
 
     public Camera Cam;

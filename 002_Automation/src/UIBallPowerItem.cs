@@ -1,4 +1,3 @@
-using biz.selnodex.golf;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using GameUtility.MonoBehaviours;
-using GameUtility;
 using TorroLor.MUGOlf;
 
 public class UIOpenBoxPage : UICardsSpawnPage

@@ -3,9 +3,6 @@ using UnityEngine.UI;
 using System;
 namespace MiniGolf.UI
 {
-	using WordGameCore.Respins;
-	using Modules.IAP;
-	using Modules.Web;
 
 	public class UICustomizationItem : MonoBehaviour
 	{

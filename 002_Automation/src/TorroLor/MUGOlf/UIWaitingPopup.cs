@@ -1,4 +1,3 @@
-using mc;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

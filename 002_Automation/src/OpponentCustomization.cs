@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// An opponent's look: one customization handler per slot, equipped with a random set of the items
+/// available for it (as bots are dressed).
+/// </summary>
+public class OpponentCustomization : MonoBehaviour
+{
+    private readonly Dictionary<int, CharacterCustomizationHandler> handlers = new Dictionary<int, CharacterCustomizationHandler>();
+
+    public CharacterCustomizationHandler GetCustomizationHandlerForSlot(int slot)
+    {
+        CharacterCustomizationHandler handler;
+        if (handlers.TryGetValue(slot, out handler) && handler != null)
+        {
+            return handler;
+        }
+        GameObject holder = new GameObject("OpponentSlot" + slot);
+        holder.transform.SetParent(transform, false);
+        handler = holder.AddComponent<CharacterCustomizationHandler>();
+        handler.ThisCharacter = slot == CustomizableObjectType.Club ? CharacterFilterFlag.Club : CharacterFilterFlag.Ball;
+        handler.Initialize();
+        handler.RandomEquip();
+        handlers[slot] = handler;
+        return handler;
+    }
+}
