@@ -97,6 +97,7 @@ public class UICustomizationTabsPage : UIPage
         }
 
         CreateScroller();
+        Manager<ClubsManager>.Instance.OnClubDataUpdate -= OnClubUpgradeSuccessfully;
         Manager<ClubsManager>.Instance.OnClubDataUpdate += OnClubUpgradeSuccessfully;
 
         if (footer == null)
@@ -810,7 +811,7 @@ public class UICustomizationTabsPage : UIPage
     }
 
     [Serializable]
-    private struct CustomizationSectionsData
+    private class CustomizationSectionsData
     {
         public CustomizationTabs tabType;
         public UIScrollableArea scrollableAreaPrefab;
