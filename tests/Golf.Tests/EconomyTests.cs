@@ -4,7 +4,7 @@ using golf;
 using UnityEngine;
 using Xunit;
 
-public class EconomyTests
+public partial class EconomyTests
 {
     sealed class DealsListener : IDealsListener
     {

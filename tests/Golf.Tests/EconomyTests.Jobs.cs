@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using TorroLor.MUGOlf;
+using UnityEngine;
+using Xunit;
+
+// The economy jobs run from the start: the boot scene against the server stand-in, one game for
+// all of them (the game's singletons live once per process).
+public partial class EconomyTests
+{
+    static ServerStandIn server;
+
+    static void Game()
+    {
+        if (server != null)
+        {
+            return;
+        }
+        server = new ServerStandIn();
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Dispose();
+        Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-econ-" + server.Port);
+        PlayerPrefs.Reload();
+        Program.LoadBootScene(server.Port);
+        Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIMain>(), 30f));
+    }
+
+    static bool Until(Func<bool> condition)
+    {
+        return ServerStandIn.RunFramesUntil(condition, 10f);
+    }
+
+    static CurrenciesData Wallet
+    {
+        get { return PlayerData.Instance.CurrenciesData; }
+    }
+
+    [Fact]
+    public void J13_AChestInASlotStartsItsTimerAndOpensForTheGemsOfTheTimeLeft()
+    {
+        Game();
+        BoxesManager boxes = Manager<BoxesManager>.Get();
+        TimedBox box = boxes.TimedBoxesSlots[0];
+        Assert.Equal(TimedBox.TimedBoxState.locked, box.state);
+
+        boxes.SendStartTimedBoxRequest(box);
+        Assert.True(Until(() => box.state == TimedBox.TimedBoxState.waiting));
+        Assert.True(boxes.IsThereTimedBoxOpening());
+
+        ulong gems = Wallet.HardCurrency;
+        boxes.currentSelectedTimedBox = box;
+        int price = boxes.CurrentOpeningPrice();
+        boxes.SendOpenWaitingTimedBoxRequest(box.slotId);
+        Assert.True(Until(() => Wallet.HardCurrency == gems - (ulong)price));
+        Assert.True(UIManager.Instance.IsActiveInScene<UIOpenBoxPage>());
+    }
+
+    [Fact]
+    public void J18_J15_ADealBoughtWithCoinsGivesClubCardsAndTheClubUpgradesForItsPrice()
+    {
+        Game();
+        GolfDailyDealsManager deals = GolfDailyDealsManager.GetInstance;
+        Club club = Manager<ClubsManager>.Get().GetClubList().Find(c => c.IsOwned());
+        int cards = club.Quantity;
+        ulong coins = Wallet.SoftCurrency;
+        int price = deals.GetCurrentOfferById("daily_deal").GetPrice();
+
+        Assert.True(deals.TryBuyDeal("daily_deal"));
+        Assert.Equal(coins - (ulong)price, Wallet.SoftCurrency);
+        Assert.True(Until(() => club.Quantity == cards + 2));
+        Assert.Equal(1, deals.GetCurrentOfferById("daily_deal").boughtInThisSession);
+
+        int level = club.Level;
+        int cost = club.UpgradeCost;
+        coins = Wallet.SoftCurrency;
+        Assert.True(club.CanLevelUp());
+        Manager<ClubsManager>.Get().SendUpgradeItem(club);
+        Assert.True(Until(() => club.Level == level + 1));
+        Assert.Equal(coins - (ulong)cost, Wallet.SoftCurrency);
+    }
+
+    [Fact]
+    public void J18_ADealTheServerRefusesGivesTheGemsBack()
+    {
+        Game();
+        GolfDailyDealsManager deals = GolfDailyDealsManager.GetInstance;
+        ulong gems = Wallet.HardCurrency;
+        Wallet.AddHardCurrency(100); // more than the server has for this player: it refuses
+        Assert.True(deals.TryBuyDeal("deal_bag_premium"));
+        Assert.True(Until(() => Wallet.HardCurrency == gems + 100));
+        Assert.True(deals.GetCurrentOfferById("deal_bag_premium").GetCanBeBought());
+        Wallet.SpendHardCurrency(100);
+    }
+
+    [Fact]
+    public void J19_J12_AStoreThatAnswersUnpaidGrantsNothingAndAPaidLuckyShotIsValidatedAndOwned()
+    {
+        Game();
+        string product = GolfInApps.Instance.GetGoldenShotProductId();
+        Assert.True(GolfInApps.Instance.IsProductAvailable(product));
+        int owned = PlayerData.Instance.UserProducts.GetLuckyShotsOwned();
+
+        GolfInApps.Instance.PurchaseProduct(product);
+        for (int i = 0; i < 30; i++) PlayerLoop.RunFrame();
+        Assert.Equal(owned, PlayerData.Instance.UserProducts.GetLuckyShotsOwned());
+
+        StoreStandInImplementation.Paid = true;
+        try
+        {
+            GolfInApps.Instance.PurchaseProduct(product);
+            Assert.True(Until(() => PlayerData.Instance.UserProducts.GetLuckyShotsOwned() > owned));
+            Assert.Contains("com.golf." + product, StoreStandInImplementation.Consumed);
+        }
+        finally
+        {
+            StoreStandInImplementation.Paid = false;
+        }
+    }
+
+    [Fact]
+    public void J20_FreeCoinsCollectStartTheNextCountdownAndAWatchedVideoStepsTheProgressiveReward()
+    {
+        Game();
+        FreeCoinsDataHandler free = FreeCoinsDataHandler.Instance;
+        Assert.True(free.IsFreeCoinsBonusReady(false));
+        OnGetFreeCoins.Send(golf.collect_free_bonus_request.game_type_enum.Coins);
+        Assert.True(Until(() => !free.IsFreeCoinsBonusReady(false)));
+        Assert.True(free.TimeToNextFreeCoinsBonus() > 0);
+
+        GolfVideoAds ads = GolfVideoAds.Instance;
+        int step = ads.ProgressiveVideoAdsCurrent.prize_index;
+        ulong coins = Wallet.SoftCurrency;
+        ads.RequestRewardedVideo();
+        Assert.True(Until(() => ads.ProgressiveVideoAdsCurrent.prize_index == step + 1));
+        Assert.Equal(coins + (ulong)ads.ProgressiveVideoAdsPrevious.prize_list[step - 1].quantity, Wallet.SoftCurrency);
+
+        VideoAdsStandInImplementation.Skip = true;
+        try
+        {
+            ads.RequestRewardedVideo();
+            for (int i = 0; i < 30; i++) PlayerLoop.RunFrame();
+            Assert.Equal(step + 1, ads.ProgressiveVideoAdsCurrent.prize_index);
+        }
+        finally
+        {
+            VideoAdsStandInImplementation.Skip = false;
+        }
+    }
+
+    [Fact]
+    public void J16_J17_EquippedItemsAreSentAndABallPowerUsedSendsItsPerk()
+    {
+        Game();
+        PlayerCustomizationDataManager customization = Manager<PlayerCustomizationDataManager>.Get();
+        Assert.True(customization.Equip(PlayerCustomizationDataManager.CustomizationCategory.BALL, 3002));
+        Assert.True(customization.IsEquipped(1, 3002));
+        customization.SynchServer();
+
+        BallPowerManager powers = Manager<BallPowerManager>.Get();
+        BallPowerData power = powers.GetBallPower(301);
+        int quantity = power.Quantity;
+        Assert.True(powers.Equip(301));
+        Assert.True(powers.ConsumeBallPower(301));
+        Assert.Equal(quantity - 1, power.Quantity);
+        Assert.Contains("301", PlayerPrefs.GetString("savedEquppedStringIDS"));
+    }
+
+    [Fact]
+    public void J21_AnOpenedChestCompletesTheFirstLevelWhoseRewardIsCollectedOnce()
+    {
+        Game();
+        AchievementsManager achievements = AchievementsManager.Instance;
+        Achievement chests = achievements.GetAchievementsGroup(typeof(open_chest))[0];
+        achievements.AchievementEvent<open_chest>(new Dictionary<string, object> { { "chestOpen", 1 }, { "chestCategory", 1 } });
+        Assert.True(Until(() => chests.GetIsCollectable(false)));
+        Assert.Contains(chests, achievements.GetLatestAchievements());
+
+        ulong coins = Wallet.SoftCurrency;
+        chests.CollectReward();
+        Assert.True(Until(() => !chests.GetIsCollectable(false)));
+        Assert.Equal(coins + (ulong)chests.LevelRewards[0], Wallet.SoftCurrency);
+        Assert.Equal(0, chests.LocalCollected);
+    }
+}
