@@ -29,14 +29,16 @@ public static class Program
         new[] { "NetworkManager", "GolfNetworkManager" },
         new[] { "ConfigurationManager", "ConfigurationManager", "LocalizationManager" },
         new[] { "TimeManager", "TimeManager", "GameConstants" },
-        new[] { "UIManager", "UIManager" },
+        new[] { "UIManager", "UIManager", "GolfBackButton" },
         new[] { "GameplayManagers", "StageManager", "CameraManager", "CameraPlanesManager", "InputsManager", "InputProvider",
                 "EffectsManager", "MovingOBJManager", "GameAudioManager", "UIParticlesManager" },
         new[] { "EconomyManagers", "ClubsManager", "BallPowerManager", "BoxesManager", "DealsManager", "GolfDailyDealsManager",
                 "SoftPurchasesManager", "LuckyShotManager", "FreeCoinsDataHandler", "CustomizationDataHolder",
                 "CharacterCustomizationManager", "PlayerCustomizationDataManager", "GolfOpponentsCustomizationManager",
-                "CustomizationDownloadsManager", "RenderTextureGenerator", "ResourcesUnloaderManager", "AchievementsManager", "TutorialManager" },
-        new[] { "SocialManagers", "FriendsManager", "LeaderboardsManager", "GolfGifts", "GolfNotification.NotificationsManager" },
+                "CustomizationDownloadsManager", "RenderTextureGenerator", "ResourcesUnloaderManager", "AchievementsManager" },
+        new[] { "TutorialManager", "TutorialManager" },
+        new[] { "SocialManagers", "FriendsManager", "LeaderboardsManager", "GolfGifts", "GolfNotification.NotificationsManager",
+                "StrangerUsersManager", "ChatManager", "FacebookInviteLogin" },
         new[] { "Services", "GolfFacebook", "GolfInApps", "GolfVideoAds", "GolfAnalytics", "GolfAdjust", "GolfABTests",
                 "GolfPromotions", "GolfPromoBadgeManager", "GolfNewsfeed", "GolfGDPR", "GolfRateIt" },
     };
@@ -127,6 +129,28 @@ public static class Program
             }
             listField.SetValue(component, list);
         }
+        else if (type.Name == "NotificationsManager")
+        {
+            // The scene's toast widgets, one per notification type.
+            FieldInfo listField = type.GetField("NotificationGameObjectsList");
+            Type entryType = listField.FieldType.GetGenericArguments()[0];
+            System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(listField.FieldType);
+            string[][] widgets =
+            {
+                new[] { "FriendOnline", "FriendOnlineNotification" }, new[] { "FriendChallange", "FriendChallengeNotification" },
+                new[] { "ChallengeMatchStart", "ChallengeMatchStartNotification" }, new[] { "ChallengeHostChanged", "ChallengeHostChangedNotification" },
+            };
+            foreach (string[] widget in widgets)
+            {
+                GameObject go = new GameObject(widget[1]);
+                go.transform.SetParent(component.transform, false);
+                object entry = Activator.CreateInstance(entryType);
+                Set(entry, "type", Enum.Parse(entryType.GetField("type").FieldType, widget[0]));
+                Set(entry, "notificationGameObject", go.AddComponent(type.Assembly.GetType("GolfNotification." + widget[1])));
+                list.Add(entry);
+            }
+            listField.SetValue(component, list);
+        }
         else if (type.Name == "PlayerData")
         {
             Set(component, "defaultAvatarSprite", Resources.Load<Sprite>("avatars/default"));
@@ -138,6 +162,37 @@ public static class Program
             Set(component, "TestValueMapFile", Resources.Load<TextAsset>("ValueMap"));
             Set(component, "TestLocalizationFile", Resources.Load<TextAsset>("translations"));
             Set(component, "TestTreatABTestConfigFile", Resources.Load<TextAsset>("TreatABTestConfiguration"));
+        }
+        else if (type.Name == "TutorialManager")
+        {
+            // Its states are its children: type, id, steps, hard; each is saved on the server when entered,
+            // steps once on entering and goes on to the next when done. The practice hole is hole 1.
+            AddTutorialState(component, "FirstGameplayTutorial", 0, 1, true, "tutorialHoleID", 1);
+            AddTutorialState(component, "MatchWithBotFirstGameplay", 1, 1, false);
+            AddTutorialState(component, "TimedBoxTutorial", 2, 7, false);
+        }
+    }
+
+    private static void AddTutorialState(Component manager, string typeName, int id, int steps, bool isHard, params object[] fieldsAndValues)
+    {
+        Type type = manager.GetType().Assembly.GetType(typeName);
+        if (type == null)
+        {
+            Debug.LogWarning("Boot scene: " + typeName + " is not in the game yet");
+            return;
+        }
+        GameObject go = new GameObject(typeName);
+        go.transform.SetParent(manager.transform, false);
+        Component state = go.AddComponent(type);
+        Set(state, "id", id);
+        Set(state, "steps", steps);
+        Set(state, "isHard", isHard);
+        Set(state, "saveStateOnServer", true);
+        Set(state, "autoStepWhenEntered", true);
+        Set(state, "autoNextStateWhenExited", true);
+        for (int i = 0; i < fieldsAndValues.Length; i += 2)
+        {
+            Set(state, (string)fieldsAndValues[i], fieldsAndValues[i + 1]);
         }
     }
 
