@@ -42,6 +42,7 @@ public static partial class Program
     private const int ReferralPrize = 200;
     private const int GiftSoftCurrency = 100;
     private const int RoomStartCountdownSeconds = 10;
+    private const int FirstTierId = 1;
     private static readonly TimeSpan RecentlyOnline = TimeSpan.FromMinutes(30);
 
     // Awards by place: 1st 50 gems, 2nd-3rd 20 gems, 4th-10th 500 coins.
@@ -650,7 +651,7 @@ public static partial class Program
     // The players who accepted play a match of the room's tier together, without strangers or bots.
     private static void StartFriendsMatch(RoomState room)
     {
-        int tierId = room.TierId >= 0 ? room.TierId : MatchSettings.HolesByTier.Keys.DefaultIfEmpty(1).First();
+        int tierId = room.TierId >= 0 ? room.TierId : FirstTierId;
         List<User> waiting;
         queuesByTier.TryGetValue(tierId, out waiting);
         queuesByTier[tierId] = room.Joined.Where(room.StartAccepted.Contains).Select(Find).ToList();
