@@ -21,6 +21,15 @@ public class GolfFacebook : MonoBehaviour
         Instance = this;
     }
 
+    // The SDK keeps the sign-in between starts: a player who signed in before is signed in again.
+    private void Start()
+    {
+        if (!string.IsNullOrEmpty(LoginDataPersistence.GetSavedToken(golf.create_session.realm_enum.Facebook)))
+        {
+            Login(success => { });
+        }
+    }
+
     public void Login(Action<bool> callback)
     {
         FacebookSdk.LogIn(LoginPermissions, (success, token) =>
