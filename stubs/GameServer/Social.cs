@@ -42,7 +42,6 @@ public static partial class Program
     private const int ReferralPrize = 200;
     private const int GiftSoftCurrency = 100;
     private const int RoomStartCountdownSeconds = 10;
-    private const int FirstTierId = 1;
     private static readonly TimeSpan RecentlyOnline = TimeSpan.FromMinutes(30);
 
     // Awards by place: 1st 50 gems, 2nd-3rd 20 gems, 4th-10th 500 coins.
@@ -651,7 +650,7 @@ public static partial class Program
     // The players who accepted play a match of the room's tier together, without strangers or bots.
     private static void StartFriendsMatch(RoomState room)
     {
-        int tierId = room.TierId >= 0 ? room.TierId : FirstTierId;
+        int tierId = room.TierId >= 0 ? room.TierId : 1;
         List<User> waiting;
         queuesByTier.TryGetValue(tierId, out waiting);
         queuesByTier[tierId] = room.Joined.Where(room.StartAccepted.Contains).Select(Find).ToList();
