@@ -4,6 +4,7 @@
 // (what the sign-in stand-in gives). Competitions last GOLF_COMPETITION_SECONDS (default a week).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Text.Json;
@@ -44,13 +45,36 @@ public static partial class Program
     private const int RoomStartCountdownSeconds = 10;
     private static readonly TimeSpan RecentlyOnline = TimeSpan.FromMinutes(30);
 
-    // Awards by place: 1st 50 gems, 2nd-3rd 20 gems, 4th-10th 500 coins.
-    private static readonly (int min, int max, leaderboard_award.result_type type, uint amount)[] AwardTable =
+    // A board's prizes by place, from the leaderboard prize table of the newest configuration the
+    // configuration stand-in serves.
+    private static List<(int min, int max, leaderboard_award.result_type type, uint amount)> ReadAwardTable(string category, uint league)
     {
-        (1, 1, leaderboard_award.result_type.PREMIUM, 50),
-        (2, 3, leaderboard_award.result_type.PREMIUM, 20),
-        (4, 10, leaderboard_award.result_type.SOFT, 500)
-    };
+        var table = new List<(int, int, leaderboard_award.result_type, uint)>();
+        try
+        {
+            string folder = Environment.GetEnvironmentVariable("GOLF_CONFIG_FOLDER") ?? Path.Combine(AppContext.BaseDirectory, "config");
+            string version = File.ReadAllText(Path.Combine(folder, "latest.txt")).Trim();
+            using (JsonDocument config = JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, version, "GameConfiguration.json"))))
+            {
+                foreach (JsonElement prize in config.RootElement.GetProperty("gameConfig").GetProperty("leaderboardPrizes").EnumerateArray())
+                {
+                    if (prize.GetProperty("category").GetProperty("_value").GetString() == category
+                        && (category != "league" || prize.GetProperty("league").GetProperty("_value").GetInt32() == league))
+                    {
+                        table.Add((prize.GetProperty("placementMin").GetProperty("_value").GetInt32(), prize.GetProperty("placementMax").GetProperty("_value").GetInt32(),
+                            prize.GetProperty("currency").GetProperty("_value").GetString() == "HardCurrency" ? leaderboard_award.result_type.PREMIUM : leaderboard_award.result_type.SOFT,
+                            (uint)prize.GetProperty("amount").GetProperty("_value").GetInt32()));
+                    }
+                }
+            }
+        }
+        catch (Exception ex) when (ex is IOException || ex is JsonException || ex is KeyNotFoundException)
+        {
+            Log("leaderboard prizes not read from the configuration: " + ex.Message);
+        }
+
+        return table;
+    }
 
     private static readonly Dictionary<string, RoomState> rooms = new Dictionary<string, RoomState>();
     private static int nextRoomNumber = 1;
@@ -401,7 +425,9 @@ public static partial class Program
         }
 
         uint place = ownRow[0].rank;
-        foreach (var row in AwardTable)
+        string category = type == leaderboard_result.result_type.LT_LEAGUE ? "league" : type == leaderboard_result.result_type.LT_COUNTRY ? "country"
+            : type == leaderboard_result.result_type.LT_WORLD ? "world" : "friends";
+        foreach (var row in ReadAwardTable(category, board.league))
         {
             if (place < row.min || place > row.max)
             {
