@@ -11,7 +11,6 @@ public partial class GameManager : MonoBehaviour
         practice,
         standard,
         rush,
-        classic,
         luckyshot,
         strokePlay,
         versus
