@@ -12,7 +12,6 @@ public class Elements3D : MonoBehaviour
         public Box3d Box3DRef;
         public Transform CardsPositions;
         public Transform CardsRoot;
-        public Box3d Box3DRef;
     }
 
     public Camera Cam;
