@@ -10,6 +10,8 @@ public class NavigationTests
     {
         if (UIManager.Instance == null)
         {
+            new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
+            new GameObject("ClubsManager").AddComponent<ClubsManager>();
             new GameObject("GameAudioManager").AddComponent<GameAudioManager>();
             new GameObject("UIParticlesManager").AddComponent<UIParticlesManager>();
             new GameObject("UIManager").AddComponent<UIManager>();
