@@ -59,7 +59,6 @@ namespace UnityEngine
         public int height { get; set; } = 1;
         public FilterMode filterMode { get; set; }
         public TextureWrapMode wrapMode { get; set; }
-        public float mipMapBias { get; set; }
     }
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp }
