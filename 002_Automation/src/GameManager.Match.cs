@@ -71,6 +71,28 @@ public partial class GameManager
     }
 
     /// <summary>
+    /// Quick play: the selected mode (classic if none) in the highest tier of that mode the player's
+    /// level unlocks, through the tiers page's fee check and queue.
+    /// </summary>
+    public void StartGame()
+    {
+        if (SelectedGameplayType == GameplayTypes.none)
+        {
+            SelectedGameplayType = GameplayTypes.standard;
+        }
+        TierConfig chosen = null;
+        foreach (TierConfig tierConfig in ConfigurationManager.Instance.TiersConfigs.TiersConfigByID.Values)
+        {
+            if (tierConfig.GameplayType == SelectedGameplayType && tierConfig.LevelLock <= PlayerData.Instance.ActivityDetails.Level
+                && (chosen == null || tierConfig.ScrollIdx > chosen.ScrollIdx))
+            {
+                chosen = tierConfig;
+            }
+        }
+        UIManager.Instance.Get<UITiersPage>().OnBtPlayRelease(chosen.ID);
+    }
+
+    /// <summary>
     /// The server put the player in a match: set up its players and load its holes.
     /// </summary>
     public void StartGame(golf.match_start match)
@@ -211,11 +233,19 @@ public partial class GameManager
         }
     }
 
-    public void QuitGame(bool leaveMatchOnServer, bool withFade)
+    /// <summary>
+    /// Leaves the match being played (the server is told) and goes back to the menu.
+    /// </summary>
+    public void QuitGame(bool showQuitFeedback, bool withFade = false)
     {
-        if (leaveMatchOnServer)
+        if (IsStartedPlaying)
         {
             OnLeaveGameQueue.Send();
+        }
+        if (showQuitFeedback)
+        {
+            UIManager.Instance.Get<UIFeedbackMessage>().Setup(LocalizationManager.Instance.GetLocaleString("feedback_match_quit"), false);
+            UIManager.Instance.Show<UIFeedbackMessage>();
         }
         if (withFade)
         {

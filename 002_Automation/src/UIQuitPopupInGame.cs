@@ -7,7 +7,7 @@ public class UIQuitPopupInGame : UIPopup
     {
         UIManager.Instance.Hide<UIQuitPopupInGame>();
         UIManager.Instance.Hide<UIPausePopup>();
-        GameManager.Instance.QuitGame(true, true);
+        GameManager.Instance.QuitGame(false, true);
     }
 
     public void Signal_OnCancelRelease()
