@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,6 +11,7 @@ public class CharacterCustomizationManager : Manager<CharacterCustomizationManag
     private readonly Dictionary<int, CustomizationItemData> items = new Dictionary<int, CustomizationItemData>();
     private readonly Dictionary<int, CustomizationItemType> types = new Dictionary<int, CustomizationItemType>();
     private readonly List<CharacterCustomizationHandler> handlers = new List<CharacterCustomizationHandler>();
+    private CustomizationDataHandler builtFrom;
 
     public void Subscribe(CharacterCustomizationHandler handler)
     {
@@ -24,23 +26,24 @@ public class CharacterCustomizationManager : Manager<CharacterCustomizationManag
         handlers.Remove(handler);
     }
 
-    // Items are built once the configuration has been read.
+    // Items are built from the configuration read last (again when a newer one was read).
     void EnsureItems()
     {
-        if (items.Count > 0 || ConfigurationManager.Instance == null || ConfigurationManager.Instance.CustomizationConfigs == null)
+        if (ConfigurationManager.Instance == null || ConfigurationManager.Instance.CustomizationConfigs == null)
         {
             return;
         }
+        if (builtFrom == ConfigurationManager.Instance.CustomizationConfigs)
+        {
+            return;
+        }
+        builtFrom = ConfigurationManager.Instance.CustomizationConfigs;
+        items.Clear();
+        types.Clear();
 
         Dictionary<string, CustomizationItemData.ItemGroup> groups = new Dictionary<string, CustomizationItemData.ItemGroup>();
-        foreach (CustomizationItemConfig config in ConfigurationManager.Instance.CustomizationConfigs.GetItems().Values)
+        foreach (CustomizationItemConfig config in builtFrom.GetItems().Values)
         {
-            ClubConfig clubConfig = null;
-            if (ConfigurationManager.Instance.ClubConfigs.ClubConfigsById != null)
-            {
-                ConfigurationManager.Instance.ClubConfigs.ClubConfigsById.TryGetValue(config.ID, out clubConfig);
-            }
-
             CharacterCustomizationModelSO model = ScriptableObject.CreateInstance<CharacterCustomizationModelSO>();
             model.name = config.Tag;
             model.GOName = config.Tag;
@@ -48,9 +51,11 @@ public class CharacterCustomizationManager : Manager<CharacterCustomizationManag
 
             int typeId;
             CharacterFilterFlag character = CharacterFilterFlag.Ball;
-            if (clubConfig != null)
+            bool isClub = ProductIdsMapper.ProductIsClub(config.ID);
+            if (isClub)
             {
-                typeId = CustomizationItemType.clubTypeIdOffset + (int)clubConfig.Terrain;
+                // A club's type is its terrain: one club equipped per terrain.
+                typeId = CustomizationItemType.clubTypeIdOffset + (int)(TerrainType)Enum.Parse(typeof(TerrainType), config.Type);
                 character = CharacterFilterFlag.Club;
                 model.UIGroup = CharacterCustomizationModelSO.EquipmentUIGroups.clubs;
             }
@@ -74,7 +79,7 @@ public class CharacterCustomizationManager : Manager<CharacterCustomizationManag
             CustomizationItemType type;
             if (!types.TryGetValue(typeId, out type))
             {
-                type = new CustomizationItemType { ID = typeId, Name = clubConfig != null ? clubConfig.Terrain.ToString() : model.UIGroup.ToString() };
+                type = new CustomizationItemType { ID = typeId, Name = isClub ? config.Type : model.UIGroup.ToString() };
                 types.Add(typeId, type);
             }
 

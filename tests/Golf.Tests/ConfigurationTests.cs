@@ -14,7 +14,7 @@ public class ConfigurationTests
     }
 
     /// <summary>Starts the game's configuration as the boot scene does, with the config URL pointing at a local folder.</summary>
-    static ConfigurationManager StartConfiguration(string configFolder)
+    public static ConfigurationManager StartConfiguration(string configFolder)
     {
         Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-config-tests", Guid.NewGuid().ToString("N"));
         PlayerPrefs.Reload();

@@ -148,21 +148,35 @@ public partial class EconomyTests
     }
 
     [Fact]
-    public void J16_J17_EquippedItemsAreSentAndABallPowerUsedSendsItsPerk()
+    public void J16_J17_TheSessionsCollectionIsReadEachKindHoldsOneItemAndOwnedBallPowersEquip()
     {
-        Game();
-        PlayerCustomizationDataManager customization = Manager<PlayerCustomizationDataManager>.Get();
-        Assert.True(customization.Equip(PlayerCustomizationDataManager.CustomizationCategory.BALL, 3002));
-        Assert.True(customization.IsEquipped(1, 3002));
-        customization.SynchServer();
+        GameObject go = new GameObject("Customization");
+        go.AddComponent<CharacterCustomizationManager>();
+        ConfigurationTests.StartConfiguration(Path.Combine(Path.GetTempPath(), "golf-econ-config"));
+        go.AddComponent<PlayerData>();
+        ClubsManager clubs = go.AddComponent<ClubsManager>();
+        BallPowerManager powers = go.AddComponent<BallPowerManager>();
+        PlayerCustomizationDataManager customization = go.AddComponent<PlayerCustomizationDataManager>();
+        clubs.initialize();
+        powers.initialize();
+        golf.session_state session = new golf.session_state { user_id = "econ-test", user_display_name = "Econ" };
+        session.user_products.Add(new golf.product { id = 11001, quantity = 3 });
+        session.user_products.Add(new golf.product { id = 301, quantity = 2 });
+        PlayerData.Instance.Initialize(session);
+        go.AddComponent<CustomizationDataHolder>().ReadPlayerDataFromServer(session);
 
-        BallPowerManager powers = Manager<BallPowerManager>.Get();
-        BallPowerData power = powers.GetBallPower(301);
-        int quantity = power.Quantity;
+        Assert.Equal(3, clubs.GetClub(1001).Quantity);
+        Assert.True(customization.IsEquipped(1, 2001)); // the default skin, trail and hole effect
+        Assert.True(customization.Equip(1, 2002));
+        Assert.False(customization.IsEquipped(1, 2001));
+        Assert.True(customization.Equip(1, 3001));
+        Assert.False(customization.IsEquipped(1, 3002));
+        Assert.Single(customization.GetCustomizationHandlerForSlot(1).GetEquippedItemsOfType(CustomizationItemType.trail));
+
         Assert.True(powers.Equip(301));
-        Assert.True(powers.ConsumeBallPower(301));
-        Assert.Equal(quantity - 1, power.Quantity);
-        Assert.Contains("301", PlayerPrefs.GetString("savedEquppedStringIDS"));
+        Assert.False(powers.Equip(302));
+        Assert.Equal(1, LuckyShotManager.GetArea(new Vector3(1f, 0f, 0f), Vector3.zero));
+        UnityEngine.Object.Destroy(go);
     }
 
     [Fact]
