@@ -9,9 +9,9 @@ public class Elements3D : MonoBehaviour
     public class Boxes3D
     {
         public GameObject Root;
+        public Box3d Box3DRef;
         public Transform CardsPositions;
         public Transform CardsRoot;
-        public Box3d Box3DRef;
     }
 
     public Camera Cam;
