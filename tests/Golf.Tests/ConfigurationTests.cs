@@ -33,6 +33,40 @@ public class ConfigurationTests
         return ConfigurationManager.Instance;
     }
 
+    /// <summary>The configuration alone (no boot scene), started as the boot scene starts it, with the config URL at a local folder (used by EconomyTests).</summary>
+    public static ConfigurationManager StartConfiguration(string configFolder)
+    {
+        Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-config-tests", Guid.NewGuid().ToString("N"));
+        PlayerPrefs.Reload();
+        Resources.Folder = Path.Combine(RepoDir(), "002_Automation", "Resources");
+        if (UIManager.Instance == null) new GameObject("UIManager").AddComponent<UIManager>();
+        if (GolfABTests.Instance == null) new GameObject("Services").AddComponent<GolfABTests>();
+        GolfABTests.Instance.TreatABTestData(new List<golf.user_abtest>());
+
+        GameObject netGo = new GameObject("GolfNetworkManager");
+        netGo.SetActive(false);
+        GolfNetworkManager net = netGo.AddComponent<GolfNetworkManager>();
+        net.serverDataList = new List<ServerData>();
+        foreach (ServerData.ServerCategory category in Enum.GetValues(typeof(ServerData.ServerCategory)))
+        {
+            net.serverDataList.Add(new ServerData { Category = category, Url = "127.0.0.1", DefaultForSet1 = category == ServerData.ServerCategory.Development ? BuildConfigurationPredefinedSet.LIVE : BuildConfigurationPredefinedSet.EDITOR });
+        }
+        netGo.SetActive(true);
+        BuildConfigurationHandling.ConfigurationData.SetCustomData(new Uri(configFolder).AbsoluteUri);
+
+        GameObject go = new GameObject("ConfigurationManager");
+        go.SetActive(false);
+        ConfigurationManager config = go.AddComponent<ConfigurationManager>();
+        go.AddComponent<LocalizationManager>();
+        config.TestConfigurationFile = Resources.Load<TextAsset>("GameConfiguration");
+        config.TestValueMapFile = Resources.Load<TextAsset>("ValueMap");
+        config.TestLocalizationFile = Resources.Load<TextAsset>("translations");
+        config.TestTreatABTestConfigFile = Resources.Load<TextAsset>("TreatABTestConfiguration");
+        go.SetActive(true);
+        Assert.True(ServerStandIn.RunFramesUntil(() => config.DataReady && !ConfigurationManager.IsUploadingConfig));
+        return config;
+    }
+
     /// <summary>Points the config URL at a folder serving the given version (the built-in files, one general value edited) and checks for it, as the debug page does.</summary>
     static void CheckServedVersion(int version, bool withFiles, string maxPromoPopups)
     {
