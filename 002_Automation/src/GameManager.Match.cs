@@ -150,6 +150,18 @@ public partial class GameManager
         IsInCountDown = false;
     }
 
+    public bool IsPlaying()
+    {
+        GameState.GameStateTypes state = CurrentGameState;
+        return state == GameState.GameStateTypes.Playing || state == GameState.GameStateTypes.PlayingRush || state == GameState.GameStateTypes.PlayingStandard
+            || state == GameState.GameStateTypes.PlayingTutorial || state == GameState.GameStateTypes.PlayingLuckyShot;
+    }
+
+    public bool IsStartCameraAnimationActive()
+    {
+        return IsInCountDown;
+    }
+
     public float GetMatchTime()
     {
         return MatchTime != null ? MatchTime.MatchTimeMS : 0f;

@@ -57,8 +57,8 @@ public class MatchTests
             a.Send(EnterQueue(1));
             b.Send(EnterQueue(1));
 
-            match_start startA = a.WaitFor(req.type_enum.MATCH_START).match_start_data;
-            match_start startB = b.WaitFor(req.type_enum.MATCH_START).match_start_data;
+            golf.match_start startA = a.WaitFor(req.type_enum.MATCH_START).match_start_data;
+            golf.match_start startB = b.WaitFor(req.type_enum.MATCH_START).match_start_data;
             Assert.Equal(2, a.Received.Find(r => r.type == req.type_enum.PLAYERS_FOUND).players_found_data.players.Count);
             Assert.Equal(startA.holes, startB.holes);
             Assert.NotEqual(startA.match_id, startB.match_id);
@@ -107,7 +107,7 @@ public class MatchTests
         {
             Client a = new Client(server.Port);
             a.Send(EnterQueue(1));
-            match_start start = a.WaitFor(req.type_enum.MATCH_START).match_start_data;
+            golf.match_start start = a.WaitFor(req.type_enum.MATCH_START).match_start_data;
             uint botId = start.players.Find(p => p.is_bot).id;
 
             foreach (int hole in start.holes)
