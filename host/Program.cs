@@ -20,26 +20,32 @@ using UnityEngine;
 
 public static class Program
 {
-    // The boot scene: root objects and their components. A reference the scene's inspector sets is
-    // found among the objects already awake, so the referenced ones come first.
+    // The boot scene: objects ("Parent/Child" for a child) and their components. A reference the
+    // scene's inspector sets is found among the objects already awake, so the referenced ones come first.
     private static readonly string[][] BootScene =
     {
         new[] { "Elements3D", "Elements3D" },
+        new[] { "ThePlayer", "GolfPlayer", "MonkeyAgent", "CheckBallStuck" },
+        new[] { "ThePlayer/Ball", "Rigidbody", "SphereCollider", "BallPhysics", "BallCollision", "PlayerHoleMagnet" },
         new[] { "GameManager", "GameManager", "Preloader", "LoginManager", "PlayerData" },
         new[] { "NetworkManager", "GolfNetworkManager" },
         new[] { "ConfigurationManager", "ConfigurationManager", "LocalizationManager" },
-        new[] { "TimeManager", "TimeManager", "GameConstants" },
-        new[] { "UIManager", "UIManager", "GolfBackButton" },
+        new[] { "TimeManager", "TimeManager", "GameConstants", "AntiTimeCheatService" },
+        new[] { "Downloads", "EnvAndHolesDownloadsManager", "TierImagesDownloadsManager", "MonkeyDatabasesDownloadManager",
+                "CustomizationDownloadsManager", "ResourcesUnloaderManager", "DynamicImageCacher" },
+        new[] { "UIManager", "UIManager", "UICamera3DManager", "UIFlyersRequestsManager", "GolfBackButton" },
         new[] { "GameplayManagers", "StageManager", "CameraManager", "CameraPlanesManager", "InputsManager", "InputProvider",
-                "EffectsManager", "MovingOBJManager", "GameAudioManager", "UIParticlesManager", "AudioRequestsManager",
-                "AntiTimeCheatService", "EnvAndHolesDownloadsManager", "MonkeyDatabasesDownloadManager", "TierImagesDownloadsManager" },
+                "EffectsManager", "MovingOBJManager", "GameAudioManager", "AudioRequestsManager", "UIParticlesManager",
+                "RenderTextureGenerator" },
         new[] { "EconomyManagers", "ClubsManager", "BallPowerManager", "BoxesManager", "DealsManager", "GolfDailyDealsManager",
                 "SoftPurchasesManager", "LuckyShotManager", "FreeCoinsDataHandler", "CustomizationDataHolder",
-                "CharacterCustomizationManager", "CustomizationDownloadsManager", "AchievementsManager", "TutorialManager" },
-        new[] { "SocialManagers", "FriendsManager", "LeaderboardsManager", "GolfGifts", "GolfNotification.NotificationsManager",
-                "StrangerUsersManager", "ChatManager", "FacebookInviteLogin" },
+                "CharacterCustomizationManager", "PlayerCustomizationDataManager", "GolfOpponentsCustomizationManager",
+                "AchievementsManager" },
+        new[] { "TutorialManager", "TutorialManager" },
+        new[] { "SocialManagers", "FriendsManager", "StrangerUsersManager", "LeaderboardsManager", "ChatManager", "GolfGifts",
+                "FacebookInviteLogin" },
         new[] { "Services", "GolfFacebook", "GolfInApps", "GolfVideoAds", "GolfAnalytics", "GolfAdjust", "GolfABTests",
-                "GolfPromotions", "GolfPromoBadgeManager", "GolfNewsfeed", "GolfGDPR", "GolfRateIt" },
+                "GolfPromotions", "GolfTriggeredPromotions", "GolfPom", "GolfNewsfeed", "GolfGDPR", "GolfRateIt" },
     };
 
     private static float realSecondsPerFrame;
@@ -68,6 +74,7 @@ public static class Program
                 break;
             }
             Command(words);
+            LogShownUI();
         }
 
         Application.Quit();
@@ -77,24 +84,37 @@ public static class Program
     public static void LoadBootScene(int port)
     {
         Assembly game = typeof(GameStateHandler).Assembly;
-        List<GameObject> roots = new List<GameObject>();
-        foreach (string[] root in BootScene)
+        Dictionary<string, GameObject> objects = new Dictionary<string, GameObject>();
+        List<Component> components = new List<Component>();
+        foreach (string[] entry in BootScene)
         {
-            GameObject go = new GameObject(root[0]);
-            go.SetActive(false);
-            roots.Add(go);
-            foreach (string name in root.Skip(1))
+            int slash = entry[0].LastIndexOf('/');
+            GameObject go = new GameObject(entry[0].Substring(slash + 1));
+            if (slash < 0)
             {
-                Type type = game.GetType(name);
+                go.SetActive(false);
+            }
+            else
+            {
+                go.transform.SetParent(objects[entry[0].Substring(0, slash)].transform, false);
+            }
+            objects[entry[0]] = go;
+            foreach (string name in entry.Skip(1))
+            {
+                Type type = game.GetType(name) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + name);
                 if (type == null || !typeof(Component).IsAssignableFrom(type))
                 {
                     Debug.LogWarning("Boot scene: " + name + " is not in the game yet");
                     continue;
                 }
-                SetInspectorValues(go.AddComponent(type), port);
+                components.Add(go.AddComponent(type));
             }
         }
-        foreach (GameObject go in roots)
+        foreach (Component component in components)
+        {
+            SetInspectorValues(component, port);
+        }
+        foreach (GameObject go in objects.Values.Where(o => o.transform.parent == null))
         {
             go.SetActive(true);
         }
@@ -150,6 +170,10 @@ public static class Program
             }
             listField.SetValue(component, list);
         }
+        else if (type.Name == "GolfPlayer")
+        {
+            Set(component, "ballRigidbody", component.GetComponentInChildren<Rigidbody>(true));
+        }
         else if (type.Name == "PlayerData")
         {
             Set(component, "defaultAvatarSprite", Resources.Load<Sprite>("avatars/default"));
@@ -161,6 +185,37 @@ public static class Program
             Set(component, "TestValueMapFile", Resources.Load<TextAsset>("ValueMap"));
             Set(component, "TestLocalizationFile", Resources.Load<TextAsset>("translations"));
             Set(component, "TestTreatABTestConfigFile", Resources.Load<TextAsset>("TreatABTestConfiguration"));
+        }
+        else if (type.Name == "TutorialManager")
+        {
+            // Its states are its children: type, id, steps, hard; each is saved on the server when entered,
+            // steps once on entering and goes on to the next when done. The practice hole is hole 1.
+            AddTutorialState(component, "FirstGameplayTutorial", 0, 1, true, "tutorialHoleID", 1);
+            AddTutorialState(component, "MatchWithBotFirstGameplay", 1, 1, false);
+            AddTutorialState(component, "TimedBoxTutorial", 2, 7, false);
+        }
+    }
+
+    private static void AddTutorialState(Component manager, string typeName, int id, int steps, bool isHard, params object[] fieldsAndValues)
+    {
+        Type type = manager.GetType().Assembly.GetType(typeName);
+        if (type == null)
+        {
+            Debug.LogWarning("Boot scene: " + typeName + " is not in the game yet");
+            return;
+        }
+        GameObject go = new GameObject(typeName);
+        go.transform.SetParent(manager.transform, false);
+        Component state = go.AddComponent(type);
+        Set(state, "id", id);
+        Set(state, "steps", steps);
+        Set(state, "isHard", isHard);
+        Set(state, "saveStateOnServer", true);
+        Set(state, "autoStepWhenEntered", true);
+        Set(state, "autoNextStateWhenExited", true);
+        for (int i = 0; i < fieldsAndValues.Length; i += 2)
+        {
+            Set(state, (string)fieldsAndValues[i], fieldsAndValues[i + 1]);
         }
     }
 
@@ -228,6 +283,26 @@ public static class Program
         catch (TargetInvocationException e)
         {
             Debug.LogException(e.InnerException);
+        }
+    }
+
+    private static string shownUI;
+
+    // What the player now sees: the pages, popups and shared objects UIManager lists as shown, when they changed.
+    private static void LogShownUI()
+    {
+        Type manager = typeof(GameStateHandler).Assembly.GetType("UIManager");
+        object ui = manager == null ? null : manager.GetProperty("Instance").GetValue(null);
+        if (ui == null)
+        {
+            return;
+        }
+        System.Collections.IEnumerable shown = (System.Collections.IEnumerable)manager.GetMethod("GetAllActiveObjects").Invoke(ui, null);
+        string now = string.Join(", ", shown.Cast<object>().Select(o => o.GetType().Name));
+        if (now != shownUI)
+        {
+            shownUI = now;
+            Debug.Log("UI shown: " + now);
         }
     }
 
