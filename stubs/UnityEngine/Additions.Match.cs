@@ -70,19 +70,7 @@ namespace UnityEngine
         }
     }
 
-    public partial class Collision
-    {
-        public Vector3 impulse { get; set; }
-    }
 
-    public partial class Material
-    {
-        public Color GetColor(int id) { return GetColor(id.ToString()); }
-        public void SetColor(int id, Color color) { SetColor(id.ToString(), color); }
-        public Vector2 GetTextureOffset(int id) { return GetTextureOffset(id.ToString()); }
-        public void SetTextureOffset(int id, Vector2 offset) { SetTextureOffset(id.ToString(), offset); }
-        public void SetTextureScale(int id, Vector2 scale) { SetTextureScale(id.ToString(), scale); }
-    }
 
     public partial class Texture
     {
