@@ -1,8 +1,7 @@
 // Stands in for the Unity engine: AssetBundle (a loaded bundle is a blank one; its assets are read
 // from the bundle file when it holds a JSON array of serialized objects, with public and
 // [SerializeField] fields as Unity serializes them) and Caching (the engine's bundle cache, a folder
-// under the application's cache path), and what gameplay reads of Collision.impulse, material
-// colours, texture offsets and scales by property id and Texture.mipMapBias (values the physics and renderer would use).
+// under the application's cache path), and Texture.mipMapBias (a value the renderer would use).
 using System;
 using System.IO;
 using System.Linq;
@@ -68,20 +67,6 @@ namespace UnityEngine
                         info.Properties.Add(p);
                     }
         }
-    }
-
-    public partial class Collision
-    {
-        public Vector3 impulse { get; set; }
-    }
-
-    public partial class Material
-    {
-        public Color GetColor(int id) { return GetColor(id.ToString()); }
-        public void SetColor(int id, Color color) { SetColor(id.ToString(), color); }
-        public Vector2 GetTextureOffset(int id) { return GetTextureOffset(id.ToString()); }
-        public void SetTextureOffset(int id, Vector2 offset) { SetTextureOffset(id.ToString(), offset); }
-        public void SetTextureScale(int id, Vector2 scale) { SetTextureScale(id.ToString(), scale); }
     }
 
     public partial class Texture
