@@ -6,8 +6,11 @@ set -e
 cd "$(dirname "$0")"
 PORT=${GOLF_SERVER_PORT:-7777}
 dotnet build host/Host.csproj -v q -nologo -clp:ErrorsOnly
-dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll "$PORT" > >(sed -u 's/^/[server] /') &
-SERVER=$!
-trap 'kill $SERVER 2>/dev/null' EXIT
-until (exec 3<>/dev/tcp/127.0.0.1/"$PORT") 2>/dev/null; do sleep 0.1; done
+coproc SERVER { exec dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll "$PORT"; }
+SERVER_ID=$SERVER_PID
+trap 'kill $SERVER_ID 2>/dev/null' EXIT
+exec 3<&"${SERVER[0]}"
+read -r line <&3
+echo "[server] $line"
+sed -u 's/^/[server] /' <&3 &
 dotnet host/bin/Debug/net10.0/Host.dll "$PORT"

@@ -25,6 +25,12 @@ public static class Program
     private static readonly string[][] BootScene =
     {
         new[] { "Elements3D", "Elements3D" },
+        new[] { "Elements3D/Camera", "Camera" },
+        new[] { "Elements3D/Menu" },
+        new[] { "Elements3D/Boxes" },
+        new[] { "Elements3D/Boxes/Box", "Box3d" },
+        new[] { "Elements3D/Boxes/CardsPositions" },
+        new[] { "Elements3D/Boxes/CardsRoot" },
         new[] { "ThePlayer", "GolfPlayer", "MonkeyAgent", "CheckBallStuck" },
         new[] { "ThePlayer/Ball", "Rigidbody", "SphereCollider", "BallPhysics", "BallCollision", "PlayerHoleMagnet" },
         new[] { "GameManager", "GameManager", "Preloader", "LoginManager", "PlayerData" },
@@ -169,6 +175,18 @@ public static class Program
                 list.Add(entry);
             }
             listField.SetValue(component, list);
+        }
+        else if (type.Name == "Elements3D")
+        {
+            Transform root = component.transform;
+            Set(component, "Cam", root.Find("Camera").GetComponent<Camera>());
+            Set(component, "MenuElements", root.Find("Menu").gameObject);
+            object boxes = Activator.CreateInstance(type.GetNestedType("Boxes3D"));
+            Set(boxes, "Root", root.Find("Boxes").gameObject);
+            Set(boxes, "Box3DRef", root.Find("Boxes/Box").gameObject.GetComponent("Box3d"));
+            Set(boxes, "CardsPositions", root.Find("Boxes/CardsPositions"));
+            Set(boxes, "CardsRoot", root.Find("Boxes/CardsRoot"));
+            Set(component, "Boxes3DElements", boxes);
         }
         else if (type.Name == "GolfPlayer")
         {

@@ -52,10 +52,16 @@ public class CharacterCustomizationManager : Manager<CharacterCustomizationManag
             int typeId;
             CharacterFilterFlag character = CharacterFilterFlag.Ball;
             bool isClub = ProductIdsMapper.ProductIsClub(config.ID);
+            TerrainType terrain = TerrainType.Grass;
+            if (isClub && !Enum.TryParse(config.Type, out terrain))
+            {
+                Debug.LogWarning("Customization item " + config.ID + " is a club without a terrain type; left out");
+                continue;
+            }
             if (isClub)
             {
                 // A club's type is its terrain: one club equipped per terrain.
-                typeId = CustomizationItemType.clubTypeIdOffset + (int)(TerrainType)Enum.Parse(typeof(TerrainType), config.Type);
+                typeId = CustomizationItemType.clubTypeIdOffset + (int)terrain;
                 character = CharacterFilterFlag.Club;
                 model.UIGroup = CharacterCustomizationModelSO.EquipmentUIGroups.clubs;
             }

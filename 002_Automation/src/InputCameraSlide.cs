@@ -47,7 +47,7 @@ public class InputCameraSlide : MonoBehaviour
 
                 if (Mathf.Abs(touch.position.x - lastTouchedDragPos.x) * oodpi > kMinMovementMult)
                 {
-                    Manager<CameraManager>.Instance.UpdateCameraRotation(distanceX);
+                    Manager<CameraManager>.Instance.UpdateCameraRotationWhileAiming(distanceX);
                 }
 
                 lastTouchedDragPos = touch.position;

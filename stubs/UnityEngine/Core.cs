@@ -212,6 +212,7 @@ namespace UnityEngine
                 prefab.AddComponent<RectTransform>();
                 Component component = prefab.AddComponent(type);
                 AddOutlinedChildren(prefab, path);
+                MonoBehaviour.FillHierarchy(prefab);
                 return component;
             }
             if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);

@@ -378,15 +378,20 @@ namespace UnityEngine
 
         internal void ResetLifecycle() { awoken = started = onEnabled = filled = false; }
 
+        // As a loaded scene or prefab has every reference set before any Awake, the hierarchy's are filled first.
+        internal static void FillHierarchy(GameObject root)
+        {
+            MonoBehaviour[] pending;
+            while ((pending = root.GetComponentsInChildren<MonoBehaviour>(true).Where(mb => !mb.filled).ToArray()).Length > 0)
+                foreach (MonoBehaviour mb in pending) { mb.filled = true; SerializedFields.FillReferences(mb); }
+        }
+
         internal void Activate()
         {
             if (!awoken)
             {
                 awoken = true;
-                // As a loaded scene or prefab has every reference set before any Awake, the hierarchy's are filled first.
-                MonoBehaviour[] pending;
-                while ((pending = gameObject.GetComponentsInChildren<MonoBehaviour>(true).Where(mb => !mb.filled).ToArray()).Length > 0)
-                    foreach (MonoBehaviour mb in pending) { mb.filled = true; SerializedFields.FillReferences(mb); }
+                FillHierarchy(gameObject);
                 PlayerLoop.behaviours.Add(this);
                 PlayerLoop.Call(this, "Awake");
             }

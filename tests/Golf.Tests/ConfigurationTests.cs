@@ -6,6 +6,8 @@ using Xunit;
 
 public class ConfigurationTests
 {
+    static ServerStandIn server;
+
     static string RepoDir()
     {
         string dir = AppContext.BaseDirectory;
@@ -13,7 +15,25 @@ public class ConfigurationTests
         return dir;
     }
 
-    /// <summary>Starts the game's configuration as the boot scene does, with the config URL pointing at a local folder.</summary>
+    /// <summary>The boot scene, on the Development server entry, with the config URL (a build-configuration setting) at a folder nothing is served from.</summary>
+    static ConfigurationManager Boot()
+    {
+        if (server == null)
+        {
+            server = new ServerStandIn();
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Dispose();
+            Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-config-" + server.Port);
+            PlayerPrefs.Reload();
+            PlayerPrefs.SetString("bcd_server_data_key", "Development");
+            PlayerPrefs.SetInt("bcd_configuration_data_use_custom", 1);
+            PlayerPrefs.SetString("bcd_configuration_data_custom_data", new Uri(Path.Combine(Application.DataRoot, "nothing-served")).AbsoluteUri);
+            Program.LoadBootScene(server.Port);
+            Assert.True(ServerStandIn.RunFramesUntil(() => ConfigurationManager.Instance.DataReady && !ConfigurationManager.IsUploadingConfig, 30f));
+        }
+        return ConfigurationManager.Instance;
+    }
+
+    /// <summary>The configuration alone (no boot scene), started as the boot scene starts it, with the config URL at a local folder (used by EconomyTests).</summary>
     public static ConfigurationManager StartConfiguration(string configFolder)
     {
         Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-config-tests", Guid.NewGuid().ToString("N"));
@@ -47,30 +67,35 @@ public class ConfigurationTests
         return config;
     }
 
-    /// <summary>A served configuration folder: latest.txt and, when given, that version's files (the built-in ones, the general sheet edited).</summary>
-    static string ServeVersion(int version, bool withFiles, string maxPromoPopups)
+    /// <summary>Points the config URL at a folder serving the given version (the built-in files, one general value edited) and checks for it, as the debug page does.</summary>
+    static void CheckServedVersion(int version, bool withFiles, string maxPromoPopups)
     {
-        string folder = Path.Combine(Path.GetTempPath(), "golf-config-served", Guid.NewGuid().ToString("N"));
+        string folder = Path.Combine(Application.DataRoot, "served-" + version);
         Directory.CreateDirectory(Path.Combine(folder, version.ToString()));
         File.WriteAllText(Path.Combine(folder, "latest.txt"), version.ToString());
         if (withFiles)
         {
             string resources = Path.Combine(RepoDir(), "002_Automation", "Resources");
             foreach (string file in new[] { "ValueMap.json", "translations.xml", "TreatABTestConfiguration.xml" })
-                File.Copy(Path.Combine(resources, file), Path.Combine(folder, version.ToString(), file));
+                File.Copy(Path.Combine(resources, file), Path.Combine(folder, version.ToString(), file), true);
             string json = File.ReadAllText(Path.Combine(resources, "GameConfiguration.json"))
                 .Replace("\"maxPromoPopupsPerSession\":{\"_value\":\"1\"}", "\"maxPromoPopupsPerSession\":{\"_value\":\"" + maxPromoPopups + "\"}");
             File.WriteAllText(Path.Combine(folder, version.ToString(), "GameConfiguration.json"), json);
         }
-        return folder;
+        BuildConfigurationHandling.ConfigurationData.SetCustomData(new Uri(folder).AbsoluteUri);
+        bool processed = false;
+        Action onProcessed = () => processed = true;
+        ConfigurationManager.Instance.ConfigurationFileProcessed += onProcessed;
+        ConfigurationManager.Instance.CheckConfigurationFile();
+        Assert.True(ServerStandIn.RunFramesUntil(() => processed && !ConfigurationManager.IsUploadingConfig));
+        ConfigurationManager.Instance.ConfigurationFileProcessed -= onProcessed;
     }
 
     [Fact]
-    public void NoServedConfigurationLoadsTheBuiltInFilesIntoEveryHandler()
+    public void TheConfigurationFilesAreParsedIntoEveryHandler()
     {
-        ConfigurationManager config = StartConfiguration(Path.Combine(Path.GetTempPath(), "golf-config-nothing-served"));
+        ConfigurationManager config = Boot();
 
-        Assert.Equal(31, config.GetUsedConfigurationVersion());
         Assert.Equal(4, config.TiersConfigs.TiersConfigByID.Count);
         Assert.Equal(2, config.TiersConfigs.GetTierConfig(3).Environment);
         Assert.Equal(new[] { 50, 100, 200, 400 }, config.ClubConfigs.ClubConfigsById[1001].UpgradeCosts);
@@ -87,20 +112,16 @@ public class ConfigurationTests
     }
 
     [Fact]
-    public void ANewerServedVersionIsDownloadedSavedAndParsed()
+    public void ANewerServedVersionIsDownloadedSavedAndParsedAndAFailedOneFallsBackToTheBuiltInFiles()
     {
-        ConfigurationManager config = StartConfiguration(ServeVersion(40, true, "3"));
+        ConfigurationManager config = Boot();
 
+        CheckServedVersion(40, true, "3");
         Assert.Equal(40, config.GetUsedConfigurationVersion());
         Assert.Equal(3, config.GetMaxPromoPopupsPerSession());
         Assert.Contains("\"_value\":\"3\"", File.ReadAllText(Path.Combine(Application.persistentDataPath, "GameConfiguration.json")));
-    }
 
-    [Fact]
-    public void AFailedDownloadFallsBackToTheBuiltInFilesAndKeepsTheOldVersion()
-    {
-        ConfigurationManager config = StartConfiguration(ServeVersion(41, false, null));
-
+        CheckServedVersion(41, false, null);
         Assert.Equal(31, config.GetUsedConfigurationVersion());
         Assert.Equal(1, config.GetMaxPromoPopupsPerSession());
         Assert.Equal(4, config.TiersConfigs.TiersConfigByID.Count);
@@ -109,34 +130,34 @@ public class ConfigurationTests
     [Fact]
     public void TierFeeAndPrizesFollowTheUsersAbTestGroup()
     {
-        ConfigurationManager config = StartConfiguration(Path.Combine(Path.GetTempPath(), "golf-config-nothing-served"));
-        TierConfig rush = config.TiersConfigs.GetTierConfig(2);
-        Assert.Equal(50, rush.GetFee());
-
-        GolfABTests.Instance.TreatABTestData(new List<golf.user_abtest> { new golf.user_abtest { abtest_name = "tier_fees", group_name = "low_fees" } });
-        Assert.Equal(30, rush.GetFee());
-        Assert.Equal(120, rush.GetPrize(0));
-        Assert.Equal(50, config.TiersConfigs.GetTierConfig(1).GetFee());
+        TierConfig rush = Boot().TiersConfigs.GetTierConfig(2);
 
         GolfABTests.Instance.TreatABTestData(new List<golf.user_abtest> { new golf.user_abtest { abtest_name = "tier_fees", group_name = "control" } });
         Assert.Equal(50, rush.GetFee());
+        GolfABTests.Instance.TreatABTestData(new List<golf.user_abtest> { new golf.user_abtest { abtest_name = "tier_fees", group_name = "low_fees" } });
+        Assert.Equal(30, rush.GetFee());
+        Assert.Equal(120, rush.GetPrize(0));
+        Assert.Equal(50, Boot().TiersConfigs.GetTierConfig(1).GetFee());
     }
 
     [Fact]
     public void ChangingLanguageReloadsTextsAndIsSaved()
     {
-        StartConfiguration(Path.Combine(Path.GetTempPath(), "golf-config-nothing-served"));
+        Boot();
         int notified = 0;
         Action onChange = () => notified++;
         LocalizationManager.changeLanguageDelegate += onChange;
 
-        Assert.Equal("Play", LocalizationManager.Instance.GetLocaleString("menu_play"));
         LocalizationManager.Instance.ChangeLanguage("es");
+        string spanish = LocalizationManager.Instance.GetLocaleString("menu_confirm");
+        string saved = LocalizationManager.Instance.SavedLangId;
+        LocalizationManager.Instance.ChangeLanguage("system");
         LocalizationManager.changeLanguageDelegate -= onChange;
 
-        Assert.Equal("Jugar", LocalizationManager.Instance.GetLocaleString("menu_play"));
-        Assert.Equal("es", LocalizationManager.Instance.SavedLangId);
-        Assert.Equal(1, notified);
+        Assert.Equal("Confirmar", spanish);
+        Assert.Equal("es", saved);
+        Assert.Equal("Confirm", LocalizationManager.Instance.GetLocaleString("menu_confirm"));
+        Assert.Equal(2, notified);
         Assert.False(LocalizationManager.Instance.LanguageIsDefined("de", false));
         Assert.Equal("no_such_key", LocalizationManager.Instance.GetLocaleString("no_such_key"));
     }

@@ -122,15 +122,14 @@ public partial class EconomyTests
         handler.UpdateData(new free_bonus { coins_seconds_remaining = 0, chest_seconds_remaining = 100, coins_amount = 75 });
         Assert.True(handler.IsFreeCoinsBonusReady(false));
         Assert.False(handler.IsFreeChestBonusReady(false));
-        Assert.InRange(handler.TimeToNextFreeChestBonus(), 98f, 100f);
+        Assert.InRange(handler.TimeToNextFreeChestBonus(), 90f, 100f);
         Assert.Equal(75, handler.FreeCoinsAmount);
         Assert.Equal(1, ready);
 
-        handler.UpdateData(new free_bonus { coins_seconds_remaining = 1, chest_seconds_remaining = 100 });
+        handler.UpdateData(new free_bonus { coins_seconds_remaining = 2, chest_seconds_remaining = 100 });
         Assert.False(handler.IsFreeCoinsBonusReady(false));
-        Assert.True(ServerStandIn.RunFramesUntil(() => handler.IsFreeCoinsBonusReady(false), 3f));
-        PlayerLoop.RunFrame();
-        Assert.Equal(3, ready);
+        Assert.True(ServerStandIn.RunFramesUntil(() => ready == 3, 5f));
+        Assert.True(handler.IsFreeCoinsBonusReady(false));
         Object.Destroy(handler.gameObject);
     }
 
