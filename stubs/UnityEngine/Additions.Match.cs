@@ -1,8 +1,7 @@
 // Stands in for the Unity engine: AssetBundle (a loaded bundle is a blank one; its assets are read
 // from the bundle file when it holds a JSON array of serialized objects, with public and
 // [SerializeField] fields as Unity serializes them) and Caching (the engine's bundle cache, a folder
-// under the application's cache path), and what gameplay reads of Collision.impulse, material
-// colours, texture offsets and scales by property id and Texture.mipMapBias (values the physics and renderer would use).
+// under the application's cache path), and Texture.mipMapBias (a value the renderer would use).
 using System;
 using System.IO;
 using System.Linq;
