@@ -25,7 +25,7 @@ public static class Program
     private static readonly string[][] BootScene =
     {
         new[] { "Elements3D", "Elements3D" },
-        new[] { "Elements3D/Camera", "Camera" },
+        new[] { "Elements3D/Camera", "Camera", "Animation" },
         new[] { "Elements3D/Menu" },
         new[] { "Elements3D/Boxes" },
         new[] { "Elements3D/Boxes/Box", "Box3d" },
@@ -118,7 +118,7 @@ public static class Program
         }
         foreach (Component component in components)
         {
-            SetInspectorValues(component, port);
+            SetInspectorValues(component, port, objects);
         }
         foreach (GameObject go in objects.Values.Where(o => o.transform.parent == null))
         {
@@ -126,7 +126,7 @@ public static class Program
         }
     }
 
-    private static void SetInspectorValues(Component component, int port)
+    private static void SetInspectorValues(Component component, int port, Dictionary<string, GameObject> objects)
     {
         Type type = component.GetType();
         if (type.Name == "GolfNetworkManager")
@@ -187,6 +187,12 @@ public static class Program
             Set(boxes, "CardsPositions", root.Find("Boxes/CardsPositions"));
             Set(boxes, "CardsRoot", root.Find("Boxes/CardsRoot"));
             Set(component, "Boxes3DElements", boxes);
+        }
+        else if (type.Name == "UICamera3DManager")
+        {
+            // The menu's 3D camera, animated between the main view and the chest views.
+            Set(component, "camAnim", objects["Elements3D/Camera"].GetComponent<Animation>());
+            Set(component, "CamRoot", objects["Elements3D/Camera"].transform);
         }
         else if (type.Name == "GolfPlayer")
         {

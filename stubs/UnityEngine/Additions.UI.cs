@@ -1,9 +1,14 @@
 // Stand-in for the Unity engine: members the game's UI uses, and the prefab outlines the stand-in builds its
 // placeholder prefabs from (a prefab is not written; Resources/<Name>.prefab, when shipped, lists the child objects
-// a prefab has and the game components on them, one "Child/Path: Type, Type" a line).
+// a prefab has and the game components on them, one "Child/Path: Type, Type" a line, and the inspector values of the
+// prefab's component, one ".field[index].field = value" a line: a child path for an object reference,
+// "Resources:Name" for a referenced prefab, else the value).
 using System;
+using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -13,7 +18,8 @@ namespace UnityEngine
         {
             string file = Path.Combine(Folder, path + ".prefab");
             if (!File.Exists(file)) return;
-            foreach (string line in File.ReadAllLines(file))
+            string[] lines = File.ReadAllLines(file);
+            foreach (string line in lines.Where(l => !l.TrimStart().StartsWith(".")))
             {
                 string[] parts = line.Split(':');
                 if (parts[0].Trim().Length == 0) continue;
@@ -37,6 +43,55 @@ namespace UnityEngine
                     parent.gameObject.AddComponent(type);
                 }
             }
+            Component owner = root.GetComponents<Component>().Last();
+            foreach (string line in lines.Where(l => l.TrimStart().StartsWith(".")))
+                SetOutlinedValue(owner, line.Trim().Substring(1).Split(new[] { '=' }, 2));
+        }
+
+        static void SetOutlinedValue(Component owner, string[] assignment)
+        {
+            object target = owner;
+            string[] steps = assignment[0].Trim().Split('.');
+            for (int i = 0; i < steps.Length; i++)
+            {
+                string name = steps[i];
+                int bracket = name.IndexOf('[');
+                FieldInfo field = null;
+                for (Type t = target.GetType(); field == null && t != null; t = t.BaseType)
+                    field = t.GetField(bracket < 0 ? name : name.Substring(0, bracket), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                bool last = i == steps.Length - 1;
+                if (bracket < 0)
+                {
+                    object next = last ? OutlinedValue(field.FieldType, assignment[1].Trim(), owner) : field.GetValue(target) ?? Activator.CreateInstance(field.FieldType, true);
+                    field.SetValue(target, next);
+                    target = next;
+                    continue;
+                }
+                int index = int.Parse(name.Substring(bracket + 1, name.Length - bracket - 2));
+                IList list = (IList)field.GetValue(target);
+                if (list == null) field.SetValue(target, list = (IList)Activator.CreateInstance(field.FieldType));
+                Type element = field.FieldType.GetGenericArguments()[0];
+                while (list.Count <= index) list.Add(typeof(Object).IsAssignableFrom(element) ? null : Activator.CreateInstance(element, true));
+                if (last) list[index] = OutlinedValue(element, assignment[1].Trim(), owner);
+                target = list[index];
+            }
+        }
+
+        static object OutlinedValue(Type type, string value, Component owner)
+        {
+            if (value.StartsWith("Resources:"))
+            {
+                string name = value.Substring(10);
+                return Load(name, AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null) ?? type);
+            }
+            if (type == typeof(GameObject)) return owner.transform.Find(value).gameObject;
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                Transform child = owner.transform.Find(value);
+                return child.GetComponent(type) ?? child.gameObject.AddComponent(type);
+            }
+            if (type.IsEnum) return Enum.Parse(type, value);
+            return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
     }
 }
