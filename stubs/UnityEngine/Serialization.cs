@@ -107,7 +107,8 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 if (type.IsAbstract) return null;
-                return Child(owner, name).gameObject.AddComponent(type);
+                GameObject child = Child(owner, name).gameObject;
+                return child.GetComponent(type) ?? child.AddComponent(type);
             }
             if (typeof(ScriptableObject).IsAssignableFrom(type)) return type.IsAbstract ? null : ScriptableObject.CreateInstance(type);
             if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
@@ -118,6 +119,8 @@ namespace UnityEngine
 
         static Transform Child(MonoBehaviour owner, string name)
         {
+            Transform named = owner.transform.Find(name);
+            if (named != null) return named;
             GameObject go = new GameObject(name);
             if (owner.transform is RectTransform) go.AddComponent<RectTransform>();
             go.transform.SetParent(owner.transform, false);
