@@ -89,6 +89,7 @@ public static class Program
 
     public static void LoadBootScene(int port)
     {
+        PlayerLoop.DestroyAll();
         Assembly game = typeof(GameStateHandler).Assembly;
         Dictionary<string, GameObject> objects = new Dictionary<string, GameObject>();
         List<Component> components = new List<Component>();

@@ -230,6 +230,7 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(Path.GetFileName(path));
             go.SetActive(false);
+            Prefabs.Add(go);
             return go;
         }
         public static T[] LoadAll<T>(string path) where T : Object

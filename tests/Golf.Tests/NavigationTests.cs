@@ -96,18 +96,20 @@ public class NavigationTests
         {
             using (ServerStandIn server = new ServerStandIn())
             {
+                golf.session_state account = StartTests.CreateGuestWhoFinishedTheTutorial(server.Port);
                 Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-navigation-" + server.Port);
                 PlayerPrefs.Reload();
+                LoginDataPersistence.SaveToken(golf.create_session.realm_enum.Guest, account.authentication_token);
                 Program.LoadBootScene(server.Port);
                 UIManager ui = UIManager.Instance;
 
-                Assert.True(ServerStandIn.RunFramesUntil(() => ui.IsActiveInScene<UIUpgradeGamePopup>(), 30f));
+                Assert.True(ServerStandIn.RunFramesUntil(() => ui.IsActiveInScene<UIUpgradeGamePopup>() && !ui.Get<UIUpgradeGamePopup>().IsAnimating, 30f));
                 Assert.False(ui.IsActiveInScene<UIGenericPrizePopup>());
                 // The bonus the session brought is taken off until the prize popup gives it.
                 Assert.Equal(1000UL, PlayerData.Instance.CurrenciesData.SoftCurrency);
 
                 ui.Get<UIUpgradeGamePopup>().Signal_OnCloseRelease();
-                Assert.True(ServerStandIn.RunFramesUntil(() => ui.IsActiveInScene<UIGenericPrizePopup>(), 10f));
+                Assert.True(ServerStandIn.RunFramesUntil(() => ui.IsActiveInScene<UIGenericPrizePopup>() && !ui.Get<UIGenericPrizePopup>().IsAnimating, 10f));
                 ui.HandleBackButton();
                 Assert.True(ServerStandIn.RunFramesUntil(() => !ui.IsActiveInScene<UIGenericPrizePopup>(), 10f));
                 Assert.Equal(1500UL, PlayerData.Instance.CurrenciesData.SoftCurrency);
