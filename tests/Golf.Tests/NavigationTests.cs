@@ -8,8 +8,9 @@ public class NavigationTests
 {
     static UIManager StartUI()
     {
-        if (UIManager.Instance == null)
+        if (UIManager.Instance == null || GameManager.Instance != null)
         {
+            PlayerLoop.DestroyAll();
             new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
             new GameObject("ClubsManager").AddComponent<ClubsManager>();
             new GameObject("GameAudioManager").AddComponent<GameAudioManager>();
