@@ -33,6 +33,13 @@ public static class Program
         new[] { "Elements3D/Boxes/CardsRoot" },
         new[] { "ThePlayer", "GolfPlayer", "MonkeyAgent", "CheckBallStuck" },
         new[] { "ThePlayer/Ball", "Rigidbody", "SphereCollider", "BallPhysics", "BallCollision", "PlayerHoleMagnet" },
+        new[] { "ThePlayer/BallContainer" },
+        new[] { "ThePlayer/BallContainer/BallGfx", "MeshRenderer" },
+        new[] { "ThePlayer/BallContainer/Trails" },
+        new[] { "ThePlayer/ShotCursor" },
+        new[] { "ThePlayer/Trajectory", "ShotTrajectoryHandler" },
+        new[] { "ThePlayer/TrajectoryParabolic", "LineRenderer", "ShotTrajectoryPreviewParabolic" },
+        new[] { "ThePlayer/ClubStats", "ClubStatHandler" },
         new[] { "GameManager", "GameManager", "Preloader", "LoginManager", "PlayerData" },
         new[] { "NetworkManager", "GolfNetworkManager" },
         new[] { "ConfigurationManager", "ConfigurationManager", "LocalizationManager" },
@@ -40,9 +47,13 @@ public static class Program
         new[] { "Downloads", "EnvAndHolesDownloadsManager", "TierImagesDownloadsManager", "MonkeyDatabasesDownloadManager",
                 "CustomizationDownloadsManager", "ResourcesUnloaderManager", "DynamicImageCacher" },
         new[] { "UIManager", "UIManager", "UICamera3DManager", "UIFlyersRequestsManager", "GolfBackButton" },
+        new[] { "UIManager/UICamera3D", "Camera", "Animation" },
         new[] { "GameplayManagers", "StageManager", "CameraManager", "CameraPlanesManager", "InputsManager", "InputProvider",
+                "InputCameraCircle", "InputBall",
                 "EffectsManager", "MovingOBJManager", "GameAudioManager", "AudioRequestsManager", "UIParticlesManager",
                 "RenderTextureGenerator" },
+        new[] { "GameplayManagers/CameraContainer", "CameraRotator", "CameraFollow" },
+        new[] { "GameplayManagers/CameraContainer/MainCamera", "Camera" },
         new[] { "EconomyManagers", "ClubsManager", "BallPowerManager", "BoxesManager", "DealsManager", "GolfDailyDealsManager",
                 "SoftPurchasesManager", "LuckyShotManager", "FreeCoinsDataHandler", "CustomizationDataHolder",
                 "CharacterCustomizationManager", "PlayerCustomizationDataManager", "GolfOpponentsCustomizationManager",
@@ -191,6 +202,47 @@ public static class Program
         else if (type.Name == "GolfPlayer")
         {
             Set(component, "ballRigidbody", component.GetComponentInChildren<Rigidbody>(true));
+            Transform root = component.transform;
+            Set(component, "ballContainer", root.Find("BallContainer"));
+            Set(component, "BallGfxTransform", root.Find("BallContainer/BallGfx"));
+            Set(component, "BallMesh", root.Find("BallContainer/BallGfx").GetComponent<MeshRenderer>());
+            Set(component, "trailsContainer", root.Find("BallContainer/Trails").gameObject);
+            Set(component, "shotCursorContainer", root.Find("ShotCursor"));
+        }
+        else if (type.Name == "ShotTrajectoryPreviewParabolic")
+        {
+            Set(component, "lineRenderer", component.GetComponent<LineRenderer>());
+        }
+        else if (type.Name == "UICamera3DManager")
+        {
+            Transform camera = component.transform.Find("UICamera3D");
+            Set(component, "camAnim", camera.GetComponent<Animation>());
+            Set(component, "CamRoot", camera);
+        }
+        else if (type.Name == "InputsManager")
+        {
+            Set(component, "inputCameraCircle", component.GetComponent(type.Assembly.GetType("InputCameraCircle")));
+            Set(component, "inputBall", component.GetComponent(type.Assembly.GetType("InputBall")));
+        }
+        else if (type.Name == "CameraManager")
+        {
+            // The gameplay camera in its container, and the rotation settings of the Circle and Sliding inputs.
+            Transform container = component.transform.Find("CameraContainer");
+            Set(component, "CameraContainer", container);
+            Set(component, "MainCamera", container.Find("MainCamera").GetComponent<Camera>());
+            container.Find("MainCamera").tag = "MainCamera";
+            FieldInfo listField = type.GetField("RotationSettings");
+            System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(listField.FieldType);
+            foreach (string name in new[] { "Circle", "Sliding" })
+            {
+                object settings = Activator.CreateInstance(listField.FieldType.GetGenericArguments()[0]);
+                Set(settings, "Name", name);
+                Set(settings, "FriciotnMult", 6f);
+                Set(settings, "MaxSpeed", 20f);
+                Set(settings, "SpeedMult", 498f);
+                list.Add(settings);
+            }
+            listField.SetValue(component, list);
         }
         else if (type.Name == "PlayerData")
         {
