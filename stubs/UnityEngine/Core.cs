@@ -205,7 +205,13 @@ namespace UnityEngine
         {
             string file = FindFile(path);
             if (file != null && (type == typeof(TextAsset) || type == typeof(Object))) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
-            if (type == typeof(GameObject) || type == typeof(Object)) return file == null && type == typeof(Object) ? null : Prefab(path);
+            if (type == typeof(GameObject) || type == typeof(Object))
+            {
+                if (file == null && type == typeof(Object)) return null;
+                GameObject go = Prefab(path);
+                AddOutlinedChildren(go, path);
+                return go;
+            }
             if (typeof(Component).IsAssignableFrom(type))
             {
                 GameObject prefab = Prefab(path);
