@@ -5,6 +5,7 @@
 //   tap TYPE.METHOD        the button handler a prefab wires, on the active component of TYPE
 //   drag x0 y0 x1 y1       pointer down, moved over frames, up (screen pixels)
 //   key escape             the back key
+//   hole                   the player's ball enters the cup trigger of the current hole
 //   wait SECONDS           run frames for that much game time
 //   pause SECONDS          the application goes to the background for that long and comes back
 //   quit                   (also at the end of input)
@@ -311,6 +312,10 @@ public static class Program
                     Frame();
                 }
                 Input.SetPointer(new Vector3(p[2], p[3], 0f), 3);
+                Frame();
+                break;
+            case "hole":
+                GameManager.Instance.ThePlayer.OnReachHole(StageManager.Instance.CurrentHole);
                 Frame();
                 break;
             case "key":
