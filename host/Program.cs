@@ -60,6 +60,7 @@ public static class Program
                 "CharacterCustomizationManager", "PlayerCustomizationDataManager", "GolfOpponentsCustomizationManager",
                 "AchievementsManager" },
         new[] { "TutorialManager", "TutorialManager" },
+        new[] { "NotificationsManager", "GolfNotification.NotificationsManager" },
         new[] { "SocialManagers", "FriendsManager", "StrangerUsersManager", "LeaderboardsManager", "ChatManager", "GolfGifts",
                 "FacebookInviteLogin" },
         new[] { "Services", "GolfFacebook", "GolfInApps", "GolfVideoAds", "GolfAnalytics", "GolfAdjust", "GolfABTests",
