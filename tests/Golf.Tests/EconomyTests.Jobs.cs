@@ -19,8 +19,10 @@ public partial class EconomyTests
         }
         server = new ServerStandIn();
         AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Dispose();
+        golf.session_state account = StartTests.CreateGuestWhoFinishedTheTutorial(server.Port);
         Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-econ-" + server.Port);
         PlayerPrefs.Reload();
+        LoginDataPersistence.SaveToken(golf.create_session.realm_enum.Guest, account.authentication_token);
         Program.LoadBootScene(server.Port);
         Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIMain>(), 30f));
     }

@@ -30,7 +30,7 @@ public class StartTests
     }
 
     // A guest account on the server stand-in that has been through the tutorial, as an earlier start left it.
-    private static session_state CreateGuestWhoFinishedTheTutorial(int port)
+    internal static session_state CreateGuestWhoFinishedTheTutorial(int port)
     {
         NetworkManager network = new NetworkManager();
         session_state session = null;
