@@ -6,9 +6,9 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// Gives the game's database assets by type, and the resources of a type across them.
-/// Each database is made on first use. When no database holds components of a type asked for, the
-/// stand-in answers with one blank placeholder prefab (Resources.Load) for each concrete class of that
-/// type, as the game's prefab database would hold one prefab per class.
+/// Each database is made on first use. For each concrete class of a component type asked for that no
+/// database holds, the stand-in answers with one blank placeholder prefab (Resources.Load), as the game's
+/// prefab database would hold one prefab per class.
 /// </summary>
 public static class DatabaseHandler
 {
@@ -39,12 +39,12 @@ public static class DatabaseHandler
             }
         }
 
-        if (found.Count == 0 && typeof(Component).IsAssignableFrom(typeof(T)))
+        if (typeof(Component).IsAssignableFrom(typeof(T)))
         {
             IList<Object> prefabs = GetPlaceholderPrefabs(typeof(T));
             for (int i = 0; i < prefabs.Count; i++)
             {
-                if (prefabs[i] != null)
+                if (prefabs[i] != null && !found.Exists(f => f.GetType() == prefabs[i].GetType()))
                 {
                     found.Add((T)prefabs[i]);
                 }
