@@ -139,6 +139,8 @@ public static class Program
         }
     }
 
+    private static Component bootPlayer;
+
     private static void SetInspectorValues(Component component, int port)
     {
         Type type = component.GetType();
@@ -203,6 +205,7 @@ public static class Program
         }
         else if (type.Name == "GolfPlayer")
         {
+            bootPlayer = component;
             Set(component, "ballRigidbody", component.GetComponentInChildren<Rigidbody>(true));
             Transform root = component.transform;
             Set(component, "ballContainer", root.Find("BallContainer"));
@@ -210,6 +213,10 @@ public static class Program
             Set(component, "BallMesh", root.Find("BallContainer/BallGfx").GetComponent<MeshRenderer>());
             Set(component, "trailsContainer", root.Find("BallContainer/Trails").gameObject);
             Set(component, "shotCursorContainer", root.Find("ShotCursor"));
+        }
+        else if (type.Name == "GameManager")
+        {
+            Set(component, "ThePlayer", bootPlayer);
         }
         else if (type.Name == "ShotTrajectoryPreviewParabolic")
         {

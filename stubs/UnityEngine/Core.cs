@@ -390,17 +390,19 @@ namespace UnityEngine.SceneManagement
         public bool IsValid() { return name != null; }
         public UnityEngine.GameObject[] GetRootGameObjects()
         {
-            return UnityEngine.GameObject.all.Where(g => g.transform.parent == null).ToArray();
+            string own = name;
+            return UnityEngine.GameObject.all.Where(g => g.transform.parent == null && g.scene.name == own).ToArray();
         }
     }
 
-    /// <summary>Scenes are not written: a scene load gives an empty scene of that name.</summary>
+    /// <summary>Scenes are not written: a scene load gives an empty scene of that name. An object belongs to the scene
+    /// active when it was made.</summary>
     public static partial class SceneManager
     {
         static readonly List<Scene> loaded = new List<Scene> { new Scene { name = "Boot" } };
         public static int sceneCount { get { return loaded.Count; } }
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static Scene GetActiveScene() { return loaded[0]; }
+        public static Scene GetActiveScene() { return loaded.Count > 0 ? loaded[0] : new Scene(); }
         public static Scene GetSceneAt(int index) { return loaded[index]; }
         public static Scene GetSceneByName(string name) { return loaded.FirstOrDefault(s => s.name == name); }
         public static void LoadScene(string name) { LoadScene(name, LoadSceneMode.Single); }

@@ -93,7 +93,7 @@ namespace UnityEngine
         public int layer { get; set; }
         public Transform transform { get; private set; }
         public GameObject gameObject { get { return this; } }
-        public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.GetActiveScene(); } }
+        public SceneManagement.Scene scene { get; } = SceneManagement.SceneManager.GetActiveScene();
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new Type[0]) { }

@@ -1,18 +1,29 @@
+using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // The match rules that rest on a player's ball (kept apart from MatchTests: they build once the
 // gameplay classes do).
-public class MatchPlayTests
+public class MatchPlayTests : IDisposable
 {
-    static GolfPlayer NewPlayer(out BallCollision ball)
+    readonly List<GameObject> made = new List<GameObject>();
+
+    // The players leave the scene with the test: a later test's hole load must not reach them.
+    public void Dispose()
+    {
+        made.ForEach(UnityEngine.Object.DestroyImmediate);
+    }
+
+    GolfPlayer NewPlayer(out BallCollision ball)
     {
         if (GameConstants.Instance == null)
         {
             new GameObject("GameConstants").AddComponent<GameConstants>();
         }
         GameObject go = new GameObject("Player");
+        made.Add(go);
         go.SetActive(false);
         GolfPlayer player = go.AddComponent<GolfPlayer>();
         GameObject ballObject = new GameObject("Ball");

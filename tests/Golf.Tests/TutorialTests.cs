@@ -20,7 +20,7 @@ public class TutorialTests
 
             FirstGameplayTutorial.SimulateOnScoredCoroutineOnTouch();
             Assert.True(ServerStandIn.RunFramesUntil(() => TutorialManager.Instance.IsInState(typeof(MatchWithBotFirstGameplay)), 30f));
-            Assert.True(UIManager.Instance.IsActiveInScene<UIMatchmaking>());
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIMatchmaking>()));
             Assert.Equal(GameManager.GameplayTypes.rush, GameManager.Instance.SelectedGameplayType);
 
             tutorial_shown saved = SavedTutorial(server);
