@@ -26,7 +26,7 @@ public static class Program
     private static readonly string[][] BootScene =
     {
         new[] { "Elements3D", "Elements3D" },
-        new[] { "Elements3D/Camera", "Camera" },
+        new[] { "Elements3D/Camera", "Camera", "Animation" },
         new[] { "Elements3D/Menu" },
         new[] { "Elements3D/Boxes" },
         new[] { "Elements3D/Boxes/Box", "Box3d" },
@@ -48,7 +48,6 @@ public static class Program
         new[] { "Downloads", "EnvAndHolesDownloadsManager", "TierImagesDownloadsManager", "MonkeyDatabasesDownloadManager",
                 "CustomizationDownloadsManager", "ResourcesUnloaderManager", "DynamicImageCacher" },
         new[] { "UIManager", "UIManager", "UICamera3DManager", "UIFlyersRequestsManager", "GolfBackButton" },
-        new[] { "UIManager/UICamera3D", "Camera", "Animation" },
         new[] { "GameplayManagers", "StageManager", "CameraManager", "CameraPlanesManager", "InputsManager", "InputProvider",
                 "InputCameraCircle", "InputBall",
                 "EffectsManager", "MovingOBJManager", "GameAudioManager", "AudioRequestsManager", "UIParticlesManager",
@@ -102,6 +101,7 @@ public static class Program
 
     public static void LoadBootScene(int port)
     {
+        PlayerLoop.DestroyAll();
         Assembly game = typeof(GameStateHandler).Assembly;
         Dictionary<string, GameObject> objects = new Dictionary<string, GameObject>();
         List<Component> components = new List<Component>();
@@ -131,7 +131,7 @@ public static class Program
         }
         foreach (Component component in components)
         {
-            SetInspectorValues(component, port);
+            SetInspectorValues(component, port, objects);
         }
         foreach (GameObject go in objects.Values.Where(o => o.transform.parent == null))
         {
@@ -139,9 +139,7 @@ public static class Program
         }
     }
 
-    private static Component bootPlayer;
-
-    private static void SetInspectorValues(Component component, int port)
+    private static void SetInspectorValues(Component component, int port, Dictionary<string, GameObject> objects)
     {
         Type type = component.GetType();
         if (type.Name == "GolfNetworkManager")
@@ -203,9 +201,14 @@ public static class Program
             Set(boxes, "CardsRoot", root.Find("Boxes/CardsRoot"));
             Set(component, "Boxes3DElements", boxes);
         }
+        else if (type.Name == "UICamera3DManager")
+        {
+            // The menu's 3D camera, animated between the main view and the chest views.
+            Set(component, "camAnim", objects["Elements3D/Camera"].GetComponent<Animation>());
+            Set(component, "CamRoot", objects["Elements3D/Camera"].transform);
+        }
         else if (type.Name == "GolfPlayer")
         {
-            bootPlayer = component;
             Set(component, "ballRigidbody", component.GetComponentInChildren<Rigidbody>(true));
             Transform root = component.transform;
             Set(component, "ballContainer", root.Find("BallContainer"));
@@ -216,17 +219,11 @@ public static class Program
         }
         else if (type.Name == "GameManager")
         {
-            Set(component, "ThePlayer", bootPlayer);
+            Set(component, "ThePlayer", objects["ThePlayer"].GetComponent(type.Assembly.GetType("GolfPlayer")));
         }
         else if (type.Name == "ShotTrajectoryPreviewParabolic")
         {
             Set(component, "lineRenderer", component.GetComponent<LineRenderer>());
-        }
-        else if (type.Name == "UICamera3DManager")
-        {
-            Transform camera = component.transform.Find("UICamera3D");
-            Set(component, "camAnim", camera.GetComponent<Animation>());
-            Set(component, "CamRoot", camera);
         }
         else if (type.Name == "InputsManager")
         {
