@@ -17,7 +17,7 @@ using golf;
 public static class MatchSettings
 {
     public static readonly int MaxPlayers = 4;
-    public static readonly float BotWaitSeconds = float.Parse(Environment.GetEnvironmentVariable("GOLF_BOT_WAIT_SECONDS") ?? "3", System.Globalization.CultureInfo.InvariantCulture);
+    public static readonly float BotWaitSeconds = float.Parse(Environment.GetEnvironmentVariable("GOLF_BOT_WAIT_SECONDS") ?? "1", System.Globalization.CultureInfo.InvariantCulture);
     public static readonly int BotOpponents = int.Parse(Environment.GetEnvironmentVariable("GOLF_BOT_OPPONENTS") ?? "1");
     public static readonly ownership_info.level_type BotLevel = ownership_info.level_type.HARD;
     // Holes of a tier whose configuration row can't be read.
