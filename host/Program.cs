@@ -48,7 +48,6 @@ public static class Program
         new[] { "Downloads", "EnvAndHolesDownloadsManager", "TierImagesDownloadsManager", "MonkeyDatabasesDownloadManager",
                 "CustomizationDownloadsManager", "ResourcesUnloaderManager", "DynamicImageCacher" },
         new[] { "UIManager", "UIManager", "UICamera3DManager", "UIFlyersRequestsManager", "GolfBackButton" },
-        new[] { "UIManager/UICamera3D", "Camera", "Animation" },
         new[] { "GameplayManagers", "StageManager", "CameraManager", "CameraPlanesManager", "InputsManager", "InputProvider",
                 "InputCameraCircle", "InputBall",
                 "EffectsManager", "MovingOBJManager", "GameAudioManager", "AudioRequestsManager", "UIParticlesManager",
@@ -218,15 +217,13 @@ public static class Program
             Set(component, "trailsContainer", root.Find("BallContainer/Trails").gameObject);
             Set(component, "shotCursorContainer", root.Find("ShotCursor"));
         }
+        else if (type.Name == "GameManager")
+        {
+            Set(component, "ThePlayer", objects["ThePlayer"].GetComponent(type.Assembly.GetType("GolfPlayer")));
+        }
         else if (type.Name == "ShotTrajectoryPreviewParabolic")
         {
             Set(component, "lineRenderer", component.GetComponent<LineRenderer>());
-        }
-        else if (type.Name == "UICamera3DManager")
-        {
-            Transform camera = component.transform.Find("UICamera3D");
-            Set(component, "camAnim", camera.GetComponent<Animation>());
-            Set(component, "CamRoot", camera);
         }
         else if (type.Name == "InputsManager")
         {
