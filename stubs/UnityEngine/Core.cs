@@ -288,9 +288,13 @@ namespace UnityEngine
         public static bool GetKeyDown(string key) { return false; }
         public static float GetAxis(string axis) { return 0f; }
 
-        /// <summary>Host: the pointer goes down, moves or goes up at a screen position in the coming frame.</summary>
+        /// <summary>Host: the pointer (the mouse and the first finger) goes down, moves or goes up at a screen position in the coming frame.</summary>
         public static void SetPointer(Vector3 position, int phase)
         {
+            Vector2 last = touches.Count > 0 ? touches[0].position : (Vector2)position;
+            touches.Clear();
+            touches.Add(new Touch { position = position, deltaPosition = (Vector2)position - last, tapCount = 1,
+                phase = phase == 1 ? TouchPhase.Began : phase == 3 ? TouchPhase.Ended : TouchPhase.Moved });
             mousePosition = position;
             buttonPhase = phase;
             buttonFrame = Time.frameCount;
@@ -304,6 +308,7 @@ namespace UnityEngine
             down.Clear(); held.Clear();
             if (buttonPhase == 1 && buttonFrame < Time.frameCount) buttonPhase = 2;
             if (buttonPhase == 3 && buttonFrame < Time.frameCount) buttonPhase = 0;
+            if (buttonPhase == 0) touches.Clear();
             if (buttonFrame < Time.frameCount) up.Clear();
         }
     }
