@@ -384,7 +384,7 @@ namespace UnityEngine.SceneManagement
         public bool IsValid() { return name != null; }
         public UnityEngine.GameObject[] GetRootGameObjects()
         {
-            return UnityEngine.GameObject.all.Where(g => g.transform.parent == null).ToArray();
+            return name != "Boot" ? new UnityEngine.GameObject[0] : UnityEngine.GameObject.all.Where(g => g.transform.parent == null).ToArray();
         }
     }
 
