@@ -396,12 +396,8 @@ namespace UnityEngine.SceneManagement
         public bool IsValid() { return name != null; }
         public UnityEngine.GameObject[] GetRootGameObjects()
         {
-<<<<<<< HEAD
             string own = name;
             return UnityEngine.GameObject.all.Where(g => g.transform.parent == null && g.scene.name == own).ToArray();
-=======
-            return name != "Boot" ? new UnityEngine.GameObject[0] : UnityEngine.GameObject.all.Where(g => g.transform.parent == null).ToArray();
->>>>>>> social
         }
     }
 
