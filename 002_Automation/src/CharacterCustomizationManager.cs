@@ -12,6 +12,8 @@ public class CharacterCustomizationManager : Manager<CharacterCustomizationManag
     private readonly Dictionary<int, CustomizationItemType> types = new Dictionary<int, CustomizationItemType>();
     private readonly List<CharacterCustomizationHandler> handlers = new List<CharacterCustomizationHandler>();
     private CustomizationDataHandler builtFrom;
+    // A model is an asset: the same one stays when the items are built again from a newer configuration.
+    private readonly Dictionary<string, CharacterCustomizationModelSO> models = new Dictionary<string, CharacterCustomizationModelSO>();
 
     public void Subscribe(CharacterCustomizationHandler handler)
     {
@@ -44,7 +46,12 @@ public class CharacterCustomizationManager : Manager<CharacterCustomizationManag
         Dictionary<string, CustomizationItemData.ItemGroup> groups = new Dictionary<string, CustomizationItemData.ItemGroup>();
         foreach (CustomizationItemConfig config in builtFrom.GetItems().Values)
         {
-            CharacterCustomizationModelSO model = ScriptableObject.CreateInstance<CharacterCustomizationModelSO>();
+            CharacterCustomizationModelSO model;
+            if (!models.TryGetValue(config.Tag, out model))
+            {
+                model = ScriptableObject.CreateInstance<CharacterCustomizationModelSO>();
+                models.Add(config.Tag, model);
+            }
             model.name = config.Tag;
             model.GOName = config.Tag;
             model.EquipIcon = DatabaseHandler.GetDatabaseOfType<SpriteDatabase>().Get<Sprite>(config.Tag);
