@@ -11,8 +11,8 @@ public class FreeCoinsDataHandler : MonoBehaviour
 
     public Action OnRewardReadyListeners;
 
-    private float coinsReadyAt = -1f;
-    private float chestReadyAt = -1f;
+    private double coinsReadyAt = -1d;
+    private double chestReadyAt = -1d;
     private bool coinsReadyNotified;
     private bool chestReadyNotified;
 
@@ -29,7 +29,7 @@ public class FreeCoinsDataHandler : MonoBehaviour
         {
             return;
         }
-        float now = Time.realtimeSinceStartup;
+        double now = Time.realtimeSinceStartupAsDouble;
         coinsReadyAt = now + status.coins_seconds_remaining;
         chestReadyAt = now + status.chest_seconds_remaining;
         FreeCoinsAmount = status.coins_amount;
@@ -61,12 +61,12 @@ public class FreeCoinsDataHandler : MonoBehaviour
 
     public float TimeToNextFreeCoinsBonus()
     {
-        return coinsReadyAt < 0f ? -1f : Mathf.Max(0f, coinsReadyAt - Time.realtimeSinceStartup);
+        return coinsReadyAt < 0d ? -1f : (float)Math.Max(0d, coinsReadyAt - Time.realtimeSinceStartupAsDouble);
     }
 
     public float TimeToNextFreeChestBonus()
     {
-        return chestReadyAt < 0f ? -1f : Mathf.Max(0f, chestReadyAt - Time.realtimeSinceStartup);
+        return chestReadyAt < 0d ? -1f : (float)Math.Max(0d, chestReadyAt - Time.realtimeSinceStartupAsDouble);
     }
 
     void Update()
