@@ -50,6 +50,10 @@ public class UserProducts
         {
             ulong before = GetQuantity(id);
             quantities[id] = pickup ? before + amount : amount;
+            if (ProductIdsMapper.ProductIsClubQuantity(id))
+            {
+                Manager<ClubsManager>.Get().UpdateClubQuantityByQuantityId(id, (int)quantities[id]);
+            }
             if (markAsNew && before == 0 && quantities[id] > 0)
             {
                 OnNewItem(id);
