@@ -41,6 +41,7 @@ public class ConfigurationTests
         Resources.Folder = Path.Combine(RepoDir(), "002_Automation", "Resources");
         if (UIManager.Instance == null) new GameObject("UIManager").AddComponent<UIManager>();
         if (GolfABTests.Instance == null) new GameObject("Services").AddComponent<GolfABTests>();
+        if (GolfPom.Instance == null) new GameObject("GolfPom").AddComponent<GolfPom>();
         GolfABTests.Instance.TreatABTestData(new List<golf.user_abtest>());
 
         GameObject netGo = new GameObject("GolfNetworkManager");
