@@ -59,6 +59,18 @@ public class GolfVideoAds : MonoBehaviour, VideoAdsFlowDelegate
         get { return config.VideoAdsAreEnabled && config.progressivePrizeConfig.IsEnabled && videoAvailable && ads.IsVideoAvailable("progressiveReward"); }
     }
 
+    // The prize the next progressive video gives, when a video can be watched for one now (else null).
+    public item_won NextProgressivePrize
+    {
+        get
+        {
+            video_progressive data = ProgressiveVideoAdsCurrent;
+            bool available = ShouldShowVideoButtonForProgressiveRewards && data != null
+                && data.prize_index >= 1 && data.prize_index <= data.prize_list.Count && data.given_items.Count != data.prize_list.Count;
+            return available ? data.prize_list[data.prize_index - 1] : null;
+        }
+    }
+
     // Seconds until the progressive rewards start again (-1: no cooldown running).
     public float ProgressiveVideoAdsCooldown
     {

@@ -60,14 +60,12 @@ public class UIFreeCoinsPopup : UIPopup
     public void RefreshProgressiveRewards()
     {
         GolfVideoAds videoAds = GolfVideoAds.Instance;
-        golf.video_progressive data = videoAds.ProgressiveVideoAdsCurrent;
-        bool available = videoAds.ShouldShowVideoButtonForProgressiveRewards && data != null
-            && data.prize_index >= 1 && data.prize_index <= data.prize_list.Count && data.given_items.Count != data.prize_list.Count;
+        golf.item_won prize = videoAds.NextProgressivePrize;
+        bool available = prize != null;
         btWatch.interactable = available;
         videoCountdown.gameObject.SetActive(!available && videoAds.ProgressiveVideoAdsCooldown > 0);
         if (available)
         {
-            golf.item_won prize = data.prize_list[data.prize_index - 1];
             tfVideoPrize.text = "x" + prize.quantity;
             videoPrizeIcon.sprite = DatabaseHandler.GetDatabaseOfType<SpriteDatabase>().Get<Sprite>(ProductIdsMapper.ProductIsHardCurrency(prize.items_id) ? "sp_HardCurrency_1" : "sp_SoftCurrency_1");
         }

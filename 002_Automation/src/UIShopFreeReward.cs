@@ -29,14 +29,12 @@ public class UIShopFreeReward : UIShopPurchaseItem
     public void UpdateItem()
     {
         GolfVideoAds videoAds = GolfVideoAds.Instance;
-        golf.video_progressive data = videoAds.ProgressiveVideoAdsCurrent;
-        isPrizeAvailable = videoAds.ShouldShowVideoButtonForProgressiveRewards && data != null
-            && data.prize_index >= 1 && data.prize_index <= data.prize_list.Count && data.given_items.Count != data.prize_list.Count;
+        golf.item_won prize = videoAds.NextProgressivePrize;
+        isPrizeAvailable = prize != null;
         btWatch.interactable = isPrizeAvailable;
         countdown.gameObject.SetActive(!isPrizeAvailable && videoAds.ProgressiveVideoAdsCooldown > 0);
         if (isPrizeAvailable)
         {
-            golf.item_won prize = data.prize_list[data.prize_index - 1];
             tfPrize.text = "x" + prize.quantity;
             prizeIcon.sprite = DatabaseHandler.GetDatabaseOfType<SpriteDatabase>().Get<Sprite>(ProductIdsMapper.ProductIsHardCurrency(prize.items_id) ? "sp_HardCurrency_1" : "sp_SoftCurrency_1");
         }
