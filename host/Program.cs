@@ -37,7 +37,8 @@ public static class Program
         new[] { "ThePlayer/BallContainer" },
         new[] { "ThePlayer/BallContainer/BallGfx", "MeshRenderer" },
         new[] { "ThePlayer/BallContainer/Trails" },
-        new[] { "ThePlayer/ShotCursor" },
+        new[] { "ThePlayer/ShotCursor", "ShotCursor" },
+        new[] { "ThePlayer/Shadow", "ShadowManager" },
         new[] { "ThePlayer/Trajectory", "ShotTrajectoryHandler" },
         new[] { "ThePlayer/TrajectoryParabolic", "LineRenderer", "ShotTrajectoryPreviewParabolic" },
         new[] { "ThePlayer/ClubStats", "ClubStatHandler" },
@@ -53,7 +54,7 @@ public static class Program
                 "EffectsManager", "MovingOBJManager", "GameAudioManager", "AudioRequestsManager", "UIParticlesManager",
                 "RenderTextureGenerator" },
         new[] { "GameplayManagers/CameraContainer", "CameraRotator", "CameraFollow" },
-        new[] { "GameplayManagers/CameraContainer/MainCamera", "Camera" },
+        new[] { "GameplayManagers/CameraContainer/MainCamera", "Camera", "GameCamera" },
         new[] { "EconomyManagers", "ClubsManager", "BallPowerManager", "BoxesManager", "DealsManager", "GolfDailyDealsManager",
                 "SoftPurchasesManager", "LuckyShotManager", "FreeCoinsDataHandler", "CustomizationDataHolder",
                 "CharacterCustomizationManager", "PlayerCustomizationDataManager", "GolfOpponentsCustomizationManager",
@@ -145,7 +146,7 @@ public static class Program
         if (type.Name == "GolfNetworkManager")
         {
             // One entry per server category, in the order the game indexes them; every game server is
-            // this machine's stand-in, and the Local one is the default of the LIVE build set.
+            // this machine's stand-in, and the Live one is the default of the LIVE build set.
             FieldInfo listField = type.GetField("serverDataList");
             Type serverType = listField.FieldType.GetGenericArguments()[0];
             Type categories = serverType.GetNestedType("ServerCategory");
@@ -158,7 +159,7 @@ public static class Program
                 Set(server, "ServerPort", port);
                 Set(server, "DisplayName", category.ToString());
                 Set(server, "Id", ((int)category).ToString());
-                if (category.ToString() == "Local")
+                if (category.ToString() == "Live")
                 {
                     FieldInfo set1 = serverType.GetField("DefaultForSet1");
                     set1.SetValue(server, Enum.Parse(set1.FieldType, "LIVE"));
@@ -216,10 +217,36 @@ public static class Program
             Set(component, "BallMesh", root.Find("BallContainer/BallGfx").GetComponent<MeshRenderer>());
             Set(component, "trailsContainer", root.Find("BallContainer/Trails").gameObject);
             Set(component, "shotCursorContainer", root.Find("ShotCursor"));
+            // The ball's radius is the one BallPhysics spins it with; the ground under it is found on the Ground layer.
+            root.Find("Ball").GetComponent<SphereCollider>().radius = 0.1f;
+            Set(component, "GodRayMask", (LayerMask)LayerMask.GetMask("Ground"));
+        }
+        else if (type.Name == "ShadowManager")
+        {
+            Set(component, "ball", component.transform.parent.Find("Ball"));
+            Set(component, "groundLayer", (LayerMask)LayerMask.GetMask("Ground"));
+        }
+        else if (type.Name == "StageManager")
+        {
+            // The flag prefab a hole puts on its cup: the flag and its graphics.
+            GameObject flag = new GameObject("HoleFlag");
+            flag.transform.SetParent(component.transform, false);
+            new GameObject("Gfx").transform.SetParent(flag.transform, false);
+            flag.AddComponent(type.Assembly.GetType("HoleFlag"));
+            Set(component, "FlagPrefab", flag);
         }
         else if (type.Name == "GameManager")
         {
             Set(component, "ThePlayer", objects["ThePlayer"].GetComponent(type.Assembly.GetType("GolfPlayer")));
+        }
+        else if (type.Name == "CameraFollow")
+        {
+            Set(component, "CanMove", true);
+        }
+        else if (type.Name == "GameCamera")
+        {
+            // The gameplay camera looks at the player's ball.
+            Set(component, "TargetPlayer", objects["ThePlayer/BallContainer/BallGfx"]);
         }
         else if (type.Name == "ShotTrajectoryPreviewParabolic")
         {
@@ -237,6 +264,8 @@ public static class Program
             Set(component, "CameraContainer", container);
             Set(component, "MainCamera", container.Find("MainCamera").GetComponent<Camera>());
             container.Find("MainCamera").tag = "MainCamera";
+            // Behind and above the ball (the game sets the offset), looking down at it.
+            container.Find("MainCamera").localRotation = Quaternion.Euler(30f, 0f, 0f);
             FieldInfo listField = type.GetField("RotationSettings");
             System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(listField.FieldType);
             foreach (string name in new[] { "Circle", "Sliding" })
@@ -300,7 +329,7 @@ public static class Program
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
     }
 
-    private static void Command(string[] words)
+    public static void Command(string[] words)
     {
         switch (words[0])
         {

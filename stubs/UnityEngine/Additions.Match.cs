@@ -1,7 +1,8 @@
 // Stands in for the Unity engine: AssetBundle (a loaded bundle is a blank one; its assets are read
 // from the bundle file when it holds a JSON array of serialized objects, with public and
 // [SerializeField] fields as Unity serializes them) and Caching (the engine's bundle cache, a folder
-// under the application's cache path), and Texture.mipMapBias (a value the renderer would use).
+// under the application's cache path), Texture.mipMapBias (a value the renderer would use), and the
+// blank placeholder a hole scene loads as.
 using System;
 using System.IO;
 using System.Linq;
@@ -84,6 +85,54 @@ namespace UnityEngine
         public static bool ClearCache()
         {
             if (Directory.Exists(cacheFolder)) Directory.Delete(cacheFolder, true);
+            return true;
+        }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public static partial class SceneManager
+    {
+        /// <summary>The blank placeholder a hole scene ("ENV_hole_NN", "ENV_luckyshot_NN") loads as: the hole's art and level
+        /// are not written. One root object of the scene's name holds the game's Hole: a flat green 4 m wide and 16 m long (a
+        /// box on the Ground layer, tagged Grass) over the out-of-bounds ground (Environment layer), four spawn points in a row
+        /// at one end, the cup (HoleTrigger) 8 m ahead of the first; the holes loaded together stand 20 m apart.</summary>
+        static bool AddPlaceholderHole(string name)
+        {
+            if (!name.Contains("_hole_") && !name.Contains("_luckyshot_")) return false;
+            Func<string, Type> game = n => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(n)).FirstOrDefault(t => t != null);
+            GameObject root = new GameObject(name);
+            root.SetActive(false);
+            root.transform.position = new Vector3(20f * (loaded.Count - 1), 0f, 0f);
+            GameObject green = new GameObject("Green");
+            green.transform.SetParent(root.transform, false);
+            green.layer = LayerMask.NameToLayer("Ground");
+            green.tag = "Grass";
+            BoxCollider ground = green.AddComponent<BoxCollider>();
+            ground.size = new Vector3(4f, 0.2f, 16f);
+            ground.center = new Vector3(0f, -0.1f, 6f);
+            GameObject outside = new GameObject("OutOfBounds");
+            outside.transform.SetParent(root.transform, false);
+            outside.layer = LayerMask.NameToLayer("Environment");
+            outside.AddComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
+            outside.GetComponent<BoxCollider>().center = new Vector3(0f, -3f, 0f);
+            for (int i = 0; i < 4; i++)
+            {
+                GameObject spawn = new GameObject("SpawnPoint" + i, game("SpawnPoint"));
+                spawn.transform.SetParent(root.transform, false);
+                spawn.transform.localPosition = new Vector3(0f, 0f, -0.4f * i);
+            }
+            GameObject cup = new GameObject("Cup", game("HoleTrigger"));
+            cup.transform.SetParent(root.transform, false);
+            cup.transform.localPosition = new Vector3(0f, 0f, 8f);
+            cup.AddComponent<SphereCollider>().isTrigger = true;
+            cup.GetComponent<SphereCollider>().radius = 0.1f;
+            GameObject flag = new GameObject("FlagPlaceholder");
+            flag.transform.SetParent(cup.transform, false);
+            root.AddComponent(game("Hole"));
+            root.GetComponent(game("Hole")).GetType().GetField("FlagPlaceholder").SetValue(root.GetComponent(game("Hole")), flag.transform);
+            root.SetActive(true);
             return true;
         }
     }

@@ -417,7 +417,7 @@ namespace UnityEngine.SceneManagement
             Scene s = new Scene { name = name };
             if (mode == LoadSceneMode.Single) loaded.Clear();
             loaded.Add(s);
-            UnityEngine.Debug.Log("Scene loaded (empty): " + name);
+            UnityEngine.Debug.Log("Scene loaded (" + (AddPlaceholderHole(name) ? "blank placeholder hole" : "empty") + "): " + name);
             if (sceneLoaded != null) sceneLoaded(s, mode);
         }
         public static UnityEngine.AsyncOperation LoadSceneAsync(string name) { return LoadSceneAsync(name, LoadSceneMode.Single); }

@@ -160,7 +160,13 @@ namespace UnityEngine
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type rt in new[] { req.m_Type0, req.m_Type1 })
                     if (rt != null && GetComponent(rt) == null) AddComponent(rt);
-            if (c is MonoBehaviour && activeInHierarchy) ((MonoBehaviour)c).Activate();
+            if (c is MonoBehaviour && activeInHierarchy && MonoBehaviour.filling == 0)
+            {
+                // Added by code to a live object: its references keep their defaults (null), its plain fields are made.
+                ((MonoBehaviour)c).filled = true;
+                SerializedFields.FillPlainFields(c);
+                ((MonoBehaviour)c).Activate();
+            }
             return c;
         }
 
@@ -379,11 +385,14 @@ namespace UnityEngine
         internal void ResetLifecycle() { awoken = started = onEnabled = filled = false; }
 
         // As a loaded scene or prefab has every reference set before any Awake, the hierarchy's are filled first.
+        internal static int filling;
         internal static void FillHierarchy(GameObject root)
         {
             MonoBehaviour[] pending;
+            filling++;
             while ((pending = root.GetComponentsInChildren<MonoBehaviour>(true).Where(mb => !mb.filled).ToArray()).Length > 0)
                 foreach (MonoBehaviour mb in pending) { mb.filled = true; SerializedFields.FillReferences(mb); }
+            filling--;
         }
 
         internal void Activate()

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's physics: a Rigidbody integrates its velocity under gravity and drag;
 // raycasts, overlaps and trigger contacts are computed only against the sphere and box colliders that
-// exist (engine scenes are not written, so a hole has no ground unless the game builds one).
+// exist; a moving sphere (the ball) is pushed out of the solid boxes it meets and loses the velocity
+// into them (OnCollisionEnter/Stay/Exit), with no friction but the body's drag.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,6 +85,7 @@ namespace UnityEngine
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
         internal virtual bool Raycast(Ray ray, float max, out float distance, out Vector3 normal) { distance = 0; normal = Vector3.up; return false; }
         internal virtual bool Overlaps(Vector3 center, float radius) { return false; }
+        internal virtual Vector3 Closest(Vector3 p) { return bounds.ClosestPoint(p); }
         public Vector3 ClosestPoint(Vector3 p) { return bounds.ClosestPoint(p); }
         public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
         {
@@ -122,11 +124,11 @@ namespace UnityEngine
         public Vector3 size { get; set; } = Vector3.one;
         public Vector3 center { get; set; }
         public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
-        internal override bool Overlaps(Vector3 c, float r)
+        internal override bool Overlaps(Vector3 c, float r) { return (Closest(c) - c).sqrMagnitude <= r * r; }
+        internal override Vector3 Closest(Vector3 c)
         {
             Vector3 local = transform.InverseTransformPoint(c) - center, h = size * 0.5f;
-            Vector3 closest = new Vector3(Mathf.Clamp(local.x, -h.x, h.x), Mathf.Clamp(local.y, -h.y, h.y), Mathf.Clamp(local.z, -h.z, h.z));
-            return (transform.TransformPoint(closest + center) - c).sqrMagnitude <= r * r;
+            return transform.TransformPoint(new Vector3(Mathf.Clamp(local.x, -h.x, h.x), Mathf.Clamp(local.y, -h.y, h.y), Mathf.Clamp(local.z, -h.z, h.z)) + center);
         }
         internal override bool Raycast(Ray ray, float max, out float distance, out Vector3 normal)
         {
@@ -208,7 +210,8 @@ namespace UnityEngine
             foreach (Collider c in Colliders(layerMask, q))
             {
                 RaycastHit h;
-                if (c.Raycast(ray, out h, maxDistance)) hits.Add(h);
+                // As in Unity, a collider the ray starts inside is not met.
+                if (!c.Overlaps(ray.origin, 0f) && c.Raycast(ray, out h, maxDistance)) hits.Add(h);
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }
@@ -262,6 +265,7 @@ namespace UnityEngine
         {
             Rigidbody[] bodies = Object.FindObjectsOfType<Rigidbody>();
             foreach (Rigidbody rb in bodies) rb.Integrate(dt);
+            Collide(bodies);
             Collider[] triggers = Object.FindObjectsOfType<Collider>().Where(c => c.isTrigger && c.enabled).ToArray();
             if (triggers.Length == 0 && touching.Count == 0) return;
             foreach (Rigidbody rb in bodies)
@@ -285,7 +289,41 @@ namespace UnityEngine
             }
         }
 
-        static void Send(GameObject go, string message, Collider other)
+        static readonly Dictionary<Collider, HashSet<Collider>> colliding = new Dictionary<Collider, HashSet<Collider>>();
+
+        static void Collide(Rigidbody[] bodies)
+        {
+            BoxCollider[] solids = Object.FindObjectsOfType<BoxCollider>().Where(c => !c.isTrigger && c.enabled && c.attachedRigidbody == null).ToArray();
+            foreach (Rigidbody rb in bodies)
+            {
+                SphereCollider sphere = rb.GetComponent<SphereCollider>();
+                if (sphere == null || !sphere.enabled || sphere.isTrigger || rb.isKinematic || !rb.gameObject.activeInHierarchy) continue;
+                HashSet<Collider> before, now = new HashSet<Collider>();
+                if (!colliding.TryGetValue(sphere, out before)) before = new HashSet<Collider>();
+                foreach (BoxCollider box in solids)
+                {
+                    Vector3 c = sphere.bounds.center, closest = box.Closest(c);
+                    float r = sphere.bounds.extents.x, distance = (c - closest).magnitude;
+                    if (distance > r) continue;
+                    Vector3 normal = distance > 1E-6f ? (c - closest) / distance : box.transform.up;
+                    rb.transform.position += normal * (r - distance);
+                    Vector3 velocity = rb.velocity;
+                    float into = Vector3.Dot(velocity, normal);
+                    float bounce = sphere.material != null ? sphere.material.bounciness : 0f;
+                    Vector3 impulse = into < 0f ? -(1f + bounce) * into * rb.mass * normal : Vector3.zero;
+                    if (into < 0f) rb.velocity = velocity - (1f + bounce) * into * normal;
+                    Collision collision = new Collision { collider = box, relativeVelocity = velocity, impulse = impulse,
+                        contacts = new[] { new ContactPoint { point = c - normal * r, normal = normal, otherCollider = box } } };
+                    now.Add(box);
+                    Send(rb.gameObject, before.Contains(box) ? "OnCollisionStay" : "OnCollisionEnter", collision);
+                }
+                foreach (Collider gone in before.Where(b => !now.Contains(b)))
+                    Send(rb.gameObject, "OnCollisionExit", new Collision { collider = gone });
+                colliding[sphere] = now;
+            }
+        }
+
+        static void Send(GameObject go, string message, object other)
         {
             if (go == null) return;
             foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) PlayerLoop.Call(mb, message, other);

@@ -106,7 +106,7 @@ namespace UnityEngine
             }
             if (typeof(Component).IsAssignableFrom(type))
             {
-                if (type.IsAbstract) return null;
+                if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
                 GameObject child = Child(owner, name).gameObject;
                 return child.GetComponent(type) ?? child.AddComponent(type);
             }

@@ -10,7 +10,10 @@ public class MatchPlayTests
     {
         if (GameConstants.Instance == null)
         {
-            new GameObject("GameConstants").AddComponent<GameConstants>();
+            GameObject constants = new GameObject("GameConstants");
+            constants.SetActive(false);
+            constants.AddComponent<GameConstants>();
+            constants.SetActive(true);
         }
         GameObject go = new GameObject("Player");
         go.SetActive(false);
@@ -21,7 +24,9 @@ public class MatchPlayTests
         ballObject.AddComponent<SphereCollider>();
         ball = ballObject.AddComponent<BallCollision>();
         ballObject.AddComponent<BallPhysics>();
-        new GameObject("ClubStatHandler").AddComponent<ClubStatHandler>().transform.SetParent(go.transform);
+        GameObject stats = new GameObject("ClubStatHandler");
+        stats.transform.SetParent(go.transform);
+        stats.AddComponent<ClubStatHandler>();
         typeof(GolfPlayer).GetField("ballRigidbody", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(player, body);
         go.SetActive(true);
         return player;

@@ -71,6 +71,25 @@ public class MatchTests
     }
 
     [Fact]
+    public void J8_APlayersDragInARushMatchPutsTheBallInTheCupAndTheServerMovesTheMatchToTheNextHole()
+    {
+        using (ServerStandIn server = StartServer())
+        {
+            StartTests.BootAsReturningGuest(server);
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<TorroLor.MUGOlf.UIMain>(), 30f));
+            Program.Command("tap TorroLor.MUGOlf.UIMain.OnPlayClickRush".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<UITierItem>() != null));
+            Program.Command("tap UITierItem.Signal_OnBtTierRelease".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() => GameManager.Instance.CurrentGameState == GameState.GameStateTypes.PlayingRush
+                && !GameManager.Instance.IsInCountDown && InputsManager.Instance.IsInputEnable, 30f));
+            int firstHole = StageManager.Instance.CurrentHoleId;
+
+            Program.Command("drag 540 700 540 500".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() => StageManager.Instance.CurrentHoleId != firstHole, 20f));
+        }
+    }
+
+    [Fact]
     public void APlayerAloneGetsABotWhoseOwnershipComesToItsClient()
     {
         using (ServerStandIn server = StartServer())

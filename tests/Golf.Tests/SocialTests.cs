@@ -237,7 +237,10 @@ public class SocialTests
                 OnGetUserInfo.SendUserInfoRequest(bob.Id, d => data = d);
                 Assert.True(ServerStandIn.RunFramesUntil(() => data != null));
 
-                UIUserDataHeader header = new UnityEngine.GameObject("header").AddComponent<UIUserDataHeader>();
+                UnityEngine.GameObject prefab = new UnityEngine.GameObject("header");
+                prefab.SetActive(false);
+                UIUserDataHeader header = prefab.AddComponent<UIUserDataHeader>();
+                prefab.SetActive(true);
                 GameActivityUserDetails bobActivity = new GameActivityUserDetails();
                 bobActivity.OnUserInfoResponse(data);
                 header.FillData(bobActivity, new CoreUserDetails(data.user_id, data.display_name));

@@ -10,13 +10,7 @@ public class StartTests
     {
         using (ServerStandIn server = new ServerStandIn())
         {
-            session_state account = CreateGuestWhoFinishedTheTutorial(server.Port);
-            UnityEngine.Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-start-" + server.Port);
-            UnityEngine.PlayerPrefs.Reload();
-            UnityEngine.PlayerPrefs.DeleteAll();
-            LoginDataPersistence.SaveToken(create_session.realm_enum.Guest, account.authentication_token);
-
-            Program.LoadBootScene(server.Port);
+            session_state account = BootAsReturningGuest(server);
 
             Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIMain>(), 30f));
             Assert.Equal(GameState.GameStateTypes.Menu, GameManager.Instance.CurrentGameState);
@@ -27,6 +21,18 @@ public class StartTests
             Assert.Equal(account.soft_currency, PlayerData.Instance.CurrenciesData.SoftCurrency);
             Assert.Equal(account.hard_currency, PlayerData.Instance.CurrenciesData.HardCurrency);
         }
+    }
+
+    // The game started on a machine whose guest has been through the tutorial on an earlier start.
+    internal static session_state BootAsReturningGuest(ServerStandIn server)
+    {
+        session_state account = CreateGuestWhoFinishedTheTutorial(server.Port);
+        UnityEngine.Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-start-" + server.Port);
+        UnityEngine.PlayerPrefs.Reload();
+        UnityEngine.PlayerPrefs.DeleteAll();
+        LoginDataPersistence.SaveToken(create_session.realm_enum.Guest, account.authentication_token);
+        Program.LoadBootScene(server.Port);
+        return account;
     }
 
     // A guest account on the server stand-in that has been through the tutorial, as an earlier start left it.
