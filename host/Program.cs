@@ -201,6 +201,18 @@ public static class Program
             Set(boxes, "CardsPositions", root.Find("Boxes/CardsPositions"));
             Set(boxes, "CardsRoot", root.Find("Boxes/CardsRoot"));
             Set(component, "Boxes3DElements", boxes);
+            // The places a chest's cards fly to, one setup per card count ("_3Card": three places in a row).
+            for (int n = 2; n <= 4; n++)
+            {
+                Transform setup = new GameObject("_" + n + "Card").transform;
+                setup.SetParent(root.Find("Boxes/CardsPositions"), false);
+                for (int i = 0; i < n; i++)
+                {
+                    GameObject place = new GameObject("Place" + i);
+                    place.transform.SetParent(setup, false);
+                    place.transform.localPosition = new Vector3(i - (n - 1) / 2f, 0f, 0f);
+                }
+            }
         }
         else if (type.Name == "UICamera3DManager")
         {

@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine: members the game's UI uses, and the prefab outlines the stand-in builds its
 // placeholder prefabs from (a prefab is not written; Resources/<Name>.prefab, when shipped, lists the child objects
-// a prefab has and the game components on them, one "Child/Path: Type, Type" a line, and the inspector values of the
-// prefab's component, one ".field[index].field = value" a line: a child path for an object reference,
-// "Resources:Name" for a referenced prefab, else the value).
+// a prefab has and the game components on them, one "Child/Path: Type, Type" a line (": Type" for the prefab's own
+// object), and the inspector values of the prefab's component, one ".field[index].field = value" a line: a child
+// path for an object reference, "Resources:Name" for a referenced prefab, else the value).
 using System;
 using System.Collections;
 using System.Globalization;
@@ -19,12 +19,13 @@ namespace UnityEngine
             string file = Path.Combine(Folder, path + ".prefab");
             if (!File.Exists(file)) return;
             string[] lines = File.ReadAllLines(file);
+            Component owner = root.GetComponents<Component>().Last();
             foreach (string line in lines.Where(l => !l.TrimStart().StartsWith(".")))
             {
                 string[] parts = line.Split(':');
-                if (parts[0].Trim().Length == 0) continue;
+                if (line.Trim().Length == 0) continue;
                 Transform parent = root.transform;
-                foreach (string name in parts[0].Trim().Split('/'))
+                foreach (string name in parts[0].Trim().Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     Transform child = parent.Find(name);
                     if (child == null)
@@ -43,7 +44,6 @@ namespace UnityEngine
                     parent.gameObject.AddComponent(type);
                 }
             }
-            Component owner = root.GetComponents<Component>().Last();
             foreach (string line in lines.Where(l => l.TrimStart().StartsWith(".")))
                 SetOutlinedValue(owner, line.Trim().Substring(1).Split(new[] { '=' }, 2));
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using TorroLor.MUGOlf;
 using UnityEngine;
 using Xunit;
@@ -37,24 +38,57 @@ public partial class EconomyTests
         get { return PlayerData.Instance.CurrenciesData; }
     }
 
+    static void Tap(string handler)
+    {
+        Program.Command(new[] { "tap", handler });
+    }
+
     [Fact]
-    public void J13_AChestInASlotStartsItsTimerAndOpensForTheGemsOfTheTimeLeft()
+    public void J13_J14_AChestInItsSlotStartsItsTimerOpensForGemsAndItsCardsAreRevealedAndCreditedOnce()
     {
         Game();
         BoxesManager boxes = Manager<BoxesManager>.Get();
         TimedBox box = boxes.TimedBoxesSlots[0];
         Assert.Equal(TimedBox.TimedBoxState.locked, box.state);
 
-        boxes.SendStartTimedBoxRequest(box);
+        Tap("UIBoxItem.OnBoxRelease");
+        Tap("UIUnlockBoxPopup.Signal_OnStartUnlockRelease");
         Assert.True(Until(() => box.state == TimedBox.TimedBoxState.waiting));
-        Assert.True(boxes.IsThereTimedBoxOpening());
+        float left = boxes.CurrentOpeningTimedBoxTimer();
+        Program.Command(new[] { "wait", "3" });
+        Assert.InRange(boxes.CurrentOpeningTimedBoxTimer(), left - 3f, left - 1f);
 
         ulong gems = Wallet.HardCurrency;
-        boxes.currentSelectedTimedBox = box;
         int price = boxes.CurrentOpeningPrice();
-        boxes.SendOpenWaitingTimedBoxRequest(box.slotId);
-        Assert.True(Until(() => Wallet.HardCurrency == gems - (ulong)price));
-        Assert.True(UIManager.Instance.IsActiveInScene<UIOpenBoxPage>());
+        Tap("UIBoxItem.OnBoxRelease");
+        Tap("UIUnlockBoxPopup.Signal_OnOpenNowRelease");
+        Assert.True(Until(() => UIManager.Instance.IsActiveInScene<UIOpenBoxPage>()));
+        Assert.Equal(gems - (ulong)price, Wallet.HardCurrency);
+
+        BallPowerManager powers = Manager<BallPowerManager>.Get();
+        Func<int> powersOwned = () => new[] { 301, 302, 303 }.Sum(id => powers.GetBallPower(id).Quantity);
+        Func<int> clubCards = () => Manager<ClubsManager>.Get().GetClubList().Sum(c => c.Quantity);
+        int powersBefore = powersOwned(), cardsBefore = clubCards();
+        ulong coins = Wallet.SoftCurrency;
+        Program.Command(new[] { "wait", "1" });
+        Tap("Box3d.OnTap");
+        Func<UICard[]> cards = () => UnityEngine.Object.FindObjectsOfType<UICard>();
+        Assert.True(Until(() => cards().Length == 3 && cards().All(c => c.DataReceived && c.IsInPosition)));
+        for (int i = 0; i < 6 && !cards().All(c => c.IsShown); i++)
+        {
+            Tap("UIOpenBoxPage.TapCards");
+            Program.Command(new[] { "wait", "2" });
+        }
+        Assert.All(cards(), c => Assert.True(c.IsShown));
+        Assert.Equal(powersBefore + 1, powersOwned());
+        Assert.InRange(clubCards() - cardsBefore, 1, 3);
+        Assert.InRange(Wallet.SoftCurrency - coins, 50UL, 200UL);
+
+        coins = Wallet.SoftCurrency;
+        Tap("UIOpenBoxPage.OnBtBackRelease");
+        Assert.True(Until(() => UIManager.Instance.IsActiveInScene<UIMain>()));
+        Assert.Equal(coins, Wallet.SoftCurrency);
+        Assert.Null(boxes.TimedBoxesSlots[0]);
     }
 
     [Fact]

@@ -30,6 +30,41 @@ public class TutorialTests
     }
 
     [Fact]
+    public void J11_LeavingTheMatchWithABotStartsTheTimedChestWalkthroughThatUnlocksAndOpensTheTutorialChest()
+    {
+        using (ServerStandIn server = new ServerStandIn())
+        {
+            Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-tutorial-chest-" + server.Port);
+            PlayerPrefs.Reload();
+            Program.LoadBootScene(server.Port);
+            Assert.True(ServerStandIn.RunFramesUntil(() => GameManager.Instance.CurrentGameState == GameState.GameStateTypes.PlayingTutorial, 30f));
+            FirstGameplayTutorial.SimulateOnScoredCoroutineOnTouch();
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIIngame>(), 30f));
+            foreach (string command in new[] { "key escape", "tap UIPausePopup.Signal_OnQuitRelease", "tap UIQuitPopupInGame.Signal_OnConfirmRelease", "wait 2" })
+            {
+                Program.Command(command.Split(' '));
+            }
+            TutorialManager tutorial = TutorialManager.Instance;
+            Assert.True(tutorial.IsInState(typeof(TimedBoxTutorial)) && tutorial.IsInStep(2));
+
+            Program.Command("tap UIBoxItem.OnBoxRelease".Split(' '));
+            Assert.True(tutorial.IsInStep(3));
+            Program.Command("tap UIUnlockBoxPopup.Signal_OnStartUnlockRelease".Split(' '));
+            Assert.True(tutorial.IsInStep(4));
+            Assert.True(ServerStandIn.RunFramesUntil(() => tutorial.IsInStep(5), 20f));
+            ServerStandIn.RunFramesUntil(() => false, 10f); // the server's timer runs in real seconds
+            Program.Command("tap UIBoxItem.OnBoxRelease".Split(' '));
+            Assert.True(tutorial.IsInStep(6) && UIManager.Instance.IsActiveInScene<UIOpenBoxPage>());
+            Program.Command("wait 1".Split(' '));
+            Program.Command("tap Box3d.OnTap".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() => !tutorial.IsInTutorial()));
+
+            tutorial_shown saved = SavedTutorial(server);
+            Assert.Equal(new List<int> { 0, 1, 2 }, saved.completed_states);
+        }
+    }
+
+    [Fact]
     public void ASavedIndexResumesThatStateWithTheEarlierOnesDoneAndItsStepsGoInOrder()
     {
         TutorialManager tutorial = NewTutorial(3, 2);
