@@ -5,7 +5,7 @@
 //   tap TYPE.METHOD        the button handler a prefab wires, on the active component of TYPE
 //   drag x0 y0 x1 y1       pointer down, moved over frames, up (screen pixels)
 //   key escape             the back key
-//   hole                   the player's ball enters the cup trigger of the current hole
+//   read TYPE              logs the texts the player sees on the shown UI object of TYPE
 //   wait SECONDS           run frames for that much game time
 //   pause SECONDS          the application goes to the background for that long and comes back
 //   quit                   (also at the end of input)
@@ -348,9 +348,12 @@ public static class Program
                 Input.SetPointer(new Vector3(p[2], p[3], 0f), 3);
                 Frame();
                 break;
-            case "hole":
-                GameManager.Instance.ThePlayer.OnReachHole(StageManager.Instance.CurrentHole);
-                Frame();
+            case "read":
+                foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>()
+                    .Where(t => t.GetComponentsInParent<MonoBehaviour>().Any(c => c.GetType().Name == words[1]) && !string.IsNullOrEmpty(t.text)))
+                {
+                    Debug.Log(words[1] + " " + text.name + ": " + text.text);
+                }
                 break;
             case "key":
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
