@@ -82,7 +82,8 @@ namespace UnityEngine
             if (value.StartsWith("Resources:"))
             {
                 string name = value.Substring(10);
-                return Load(name, AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null) ?? type);
+                Object loaded = Load(name, AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null) ?? type);
+                return type == typeof(GameObject) && loaded is Component ? ((Component)loaded).gameObject : loaded;
             }
             if (type == typeof(GameObject)) return owner.transform.Find(value).gameObject;
             if (typeof(Component).IsAssignableFrom(type))

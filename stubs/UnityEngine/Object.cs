@@ -149,6 +149,7 @@ namespace UnityEngine
                 {
                     RectTransform rt = new RectTransform();
                     rt.CopyFrom(transform);
+                    rt.TakePlaceOf(transform);
                     components.Remove(transform);
                     transform = rt;
                     Attach(rt);

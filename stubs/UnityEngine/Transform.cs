@@ -30,6 +30,15 @@ namespace UnityEngine
             }
         }
 
+        // A RectTransform that replaces a Transform keeps its place in the hierarchy.
+        internal void TakePlaceOf(Transform other)
+        {
+            parentValue = other.parentValue;
+            if (parentValue != null) parentValue.children[parentValue.children.IndexOf(other)] = this;
+            children.AddRange(other.children);
+            foreach (Transform child in children) child.parentValue = this;
+        }
+
         public Transform parent { get { return parentValue; } set { SetParent(value); } }
         public Transform root { get { Transform t = this; while (t.parentValue != null) t = t.parentValue; return t; } }
         public int childCount { get { return children.Count; } }
