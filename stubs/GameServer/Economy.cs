@@ -38,6 +38,8 @@ public static class Economy
     public static readonly TimeSpan DealsDuration = TimeSpan.FromHours(24);
     public const int StartingLuckyShots = 0;
     public const int StartingBallPowers = 2;
+    // Timed bags count game seconds, which the host runs GOLF_TIME_SCALE of per real second (default 10).
+    public static readonly double TimeScale = double.Parse(Environment.GetEnvironmentVariable("GOLF_TIME_SCALE") ?? "10", System.Globalization.CultureInfo.InvariantCulture);
 
     private static readonly Dictionary<User, EconomyState> states = new Dictionary<User, EconomyState>();
     private static readonly Random random = new Random();
@@ -405,7 +407,7 @@ public static class Economy
         DateTime readyAt;
         if (s.SlotReadyAt.TryGetValue(bag.slot, out readyAt))
         {
-            double left = Math.Max(0, (readyAt - DateTime.UtcNow).TotalSeconds);
+            double left = Math.Max(0, (readyAt - DateTime.UtcNow).TotalSeconds) * TimeScale;
             bag.seconds_remaining = (uint)Math.Ceiling(left);
             bag.expiration_time = new DateTimeOffset(readyAt).ToUnixTimeSeconds();
         }
@@ -456,7 +458,7 @@ public static class Economy
             return response;
         }
         bag.status = user_timed_bag.status_enum.waiting;
-        s.SlotReadyAt[slot] = DateTime.UtcNow.AddSeconds(Int(cfg, "time"));
+        s.SlotReadyAt[slot] = DateTime.UtcNow.AddSeconds(Int(cfg, "time") / TimeScale);
         UpdateTimer(s, bag);
         response.result = start_timed_bag_for_slot_response.result_enum.ok;
         response.user_timed_bags.Add(bag);
@@ -484,7 +486,7 @@ public static class Economy
             return open_timed_bag_for_product_response.result_enum.error;
         }
         DateTime readyAt;
-        double left = s.SlotReadyAt.TryGetValue(slot, out readyAt) ? Math.Max(0, (readyAt - DateTime.UtcNow).TotalSeconds) : Int(cfg, "time");
+        double left = s.SlotReadyAt.TryGetValue(slot, out readyAt) ? Math.Max(0, (readyAt - DateTime.UtcNow).TotalSeconds) * TimeScale : Int(cfg, "time");
         int price = bag.status == user_timed_bag.status_enum.locked
             ? ((Int(cfg, "time") + Math.Max(1, Int(cfg, "timePerPrice")) - 1) / Math.Max(1, Int(cfg, "timePerPrice"))) * Int(cfg, "pricePerTime")
             : OpenPrice(cfg, left);

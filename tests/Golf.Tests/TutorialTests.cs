@@ -52,7 +52,6 @@ public class TutorialTests
             Program.Command("tap UIUnlockBoxPopup.Signal_OnStartUnlockRelease".Split(' '));
             Assert.True(tutorial.IsInStep(4));
             Assert.True(ServerStandIn.RunFramesUntil(() => tutorial.IsInStep(5), 20f));
-            ServerStandIn.RunFramesUntil(() => false, 10f); // the server's timer runs in real seconds
             Program.Command("tap UIBoxItem.OnBoxRelease".Split(' '));
             Assert.True(tutorial.IsInStep(6) && UIManager.Instance.IsActiveInScene<UIOpenBoxPage>());
             Program.Command("wait 1".Split(' '));
