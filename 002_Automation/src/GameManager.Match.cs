@@ -186,8 +186,17 @@ public partial class GameManager
         results.WonGame = rank == 1;
         results.BoxEarned = boxId;
         results.XpEarned = rank - 1 < tierConfig.RewardXpWin.Length ? tierConfig.RewardXpWin[rank - 1] : 0;
-        results.PrevLevel = PlayerData.Instance.ActivityDetails.Level;
-        results.NewLevel = results.PrevLevel;
+        GameActivityUserDetails activity = PlayerData.Instance.ActivityDetails;
+        results.PrevLevel = activity.Level;
+        activity.IncreaseXp(results.XpEarned);
+        Dictionary<int, XpProgressionConfig> levels = ConfigurationManager.Instance.XpProgressionConfigs.progressDictionary;
+        while (levels.ContainsKey(activity.Level + 1) && activity.Xp >= levels[activity.Level].XpNeededForNextLevel)
+        {
+            activity.SetXp(activity.Xp - levels[activity.Level].XpNeededForNextLevel);
+            activity.IncreaseLevel();
+        }
+        results.NewLevel = activity.Level;
+        results.IsLevellingUp = results.NewLevel > results.PrevLevel;
         for (int i = 0; i < progressionUpdates.Count; i++)
         {
             if (progressionUpdates[i].type == golf.user_info_update.type_enum.SOFT_CURRENCY)

@@ -1,9 +1,9 @@
 // Game-server stand-in, queue and match part: players queued for a tier are put in one match (when a
 // player waits alone for BotWaitSeconds, bot opponents fill the match and the player's client plays
 // them); the match gets its holes, its players are sent players-found, game-starting and match-start
-// (and the ownership of each bot, with its level); each player's shots and stops are relayed to the
+// (and the ownership of each bot, with its level), and each player pays the tier's fee; each player's shots and stops are relayed to the
 // others; hole-completed messages decide the next hole (classic: once everybody finished it) and the
-// end, where each player gets its rank.
+// end, where each player gets its rank, the tier's prize for it (coins) and XP (levels and their awards).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,33 +23,70 @@ public static class MatchSettings
     // Holes of a tier whose configuration row can't be read.
     public static readonly int[] DefaultHoles = { 1, 2, 3 };
 
-    // The tier's holes and whether it is played as rush (each player goes on alone), from the tiers
-    // list of the newest configuration the configuration stand-in serves.
-    public static void ReadTier(int tierId, List<int> holes, out bool isRush)
+    // The newest configuration the configuration stand-in serves.
+    private static JsonElement Configuration()
     {
-        isRush = false;
+        string folder = Environment.GetEnvironmentVariable("GOLF_CONFIG_FOLDER") ?? Path.Combine(AppContext.BaseDirectory, "config");
+        string version = File.ReadAllText(Path.Combine(folder, "latest.txt")).Trim();
+        using (JsonDocument config = JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, version, "GameConfiguration.json"))))
+        {
+            return config.RootElement.GetProperty("gameConfig").Clone();
+        }
+    }
+
+    // The tier's row: its holes, whether it is played as rush (each player goes on alone), its fee,
+    // prizes and XP by rank.
+    public static void ReadTier(Match match)
+    {
         try
         {
-            string folder = Environment.GetEnvironmentVariable("GOLF_CONFIG_FOLDER") ?? Path.Combine(AppContext.BaseDirectory, "config");
-            string version = File.ReadAllText(Path.Combine(folder, "latest.txt")).Trim();
-            using (JsonDocument config = JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, version, "GameConfiguration.json"))))
+            foreach (JsonElement tier in Configuration().GetProperty("tiersList").EnumerateArray())
             {
-                foreach (JsonElement tier in config.RootElement.GetProperty("gameConfig").GetProperty("tiersList").EnumerateArray())
+                if (tier.GetProperty("id").GetProperty("_value").GetInt32() == match.TierId)
                 {
-                    if (tier.GetProperty("id").GetProperty("_value").GetInt32() == tierId)
-                    {
-                        isRush = tier.GetProperty("gameplayType").GetProperty("_value").GetString() == "rush";
-                        holes.AddRange(tier.GetProperty("holes").GetProperty("_value").GetString().Split(',').Select(int.Parse));
-                        return;
-                    }
+                    match.IsRush = tier.GetProperty("gameplayType").GetProperty("_value").GetString() == "rush";
+                    match.Holes.AddRange(tier.GetProperty("holes").GetProperty("_value").GetString().Split(',').Select(int.Parse));
+                    match.Fee = int.Parse(ForAbGroup(tier.GetProperty("fee").GetProperty("_value")));
+                    match.Prizes = ForAbGroup(tier.GetProperty("prizes").GetProperty("_value")).Split('|', ',').Select(int.Parse).ToArray();
+                    match.Xp = tier.GetProperty("rewardXpWin").GetProperty("_value").GetString().Split(',').Select(int.Parse).ToArray();
+                    return;
                 }
             }
         }
         catch (Exception ex) when (ex is IOException || ex is JsonException || ex is KeyNotFoundException)
         {
-            Console.WriteLine("tier " + tierId + " not read from the configuration: " + ex.Message);
+            Console.WriteLine("tier " + match.TierId + " not read from the configuration: " + ex.Message);
         }
-        holes.AddRange(DefaultHoles);
+        match.Holes.AddRange(DefaultHoles);
+    }
+
+    // A value that an A/B test varies: the one of the group the stand-in puts every user in.
+    private static string ForAbGroup(JsonElement value)
+    {
+        if (value.ValueKind != JsonValueKind.Object)
+        {
+            return value.ToString();
+        }
+        user_abtest test = ConfigStandIn.AbTests().FirstOrDefault(t => t.abtest_name == value.GetProperty("name").GetString());
+        JsonElement grouped;
+        return test != null && value.TryGetProperty(test.group_name, out grouped) ? grouped.GetString() : value.GetProperty("default").GetString();
+    }
+
+    // XP raises the level by the configuration's XP progression; each level reached gives its award.
+    public static void AddXp(User user, int xp)
+    {
+        user.Xp += xp;
+        List<JsonElement> levels = Configuration().GetProperty("xpProgressionList").EnumerateArray().ToList();
+        JsonElement row;
+        while ((row = levels.FirstOrDefault(l => l.GetProperty("level").GetProperty("_value").GetInt32() == user.Level)).ValueKind == JsonValueKind.Object
+            && levels.Any(l => l.GetProperty("level").GetProperty("_value").GetInt32() == user.Level + 1)
+            && user.Xp >= row.GetProperty("xpNeeded").GetProperty("_value").GetInt32())
+        {
+            user.Xp -= row.GetProperty("xpNeeded").GetProperty("_value").GetInt32();
+            user.Level++;
+            user.SoftCurrency += (ulong)row.GetProperty("softCurrencyAward").GetProperty("_value").GetInt32();
+            user.HardCurrency += (ulong)row.GetProperty("hardCurrencyAward").GetProperty("_value").GetInt32();
+        }
     }
 }
 
@@ -67,6 +104,9 @@ public class Match
     public uint Id;
     public int TierId;
     public bool IsRush;
+    public int Fee;
+    public int[] Prizes = new int[0];
+    public int[] Xp = new int[0];
     public List<int> Holes = new List<int>();
     public List<MatchSeat> Seats = new List<MatchSeat>();
     public int CurrentHoleIndex;
@@ -223,11 +263,12 @@ public static partial class Program
         Match match = new Match();
         match.Id = nextMatchId++;
         match.TierId = tierId;
-        MatchSettings.ReadTier(tierId, match.Holes, out match.IsRush);
+        MatchSettings.ReadTier(match);
 
         foreach (User human in queue.Take(MatchSettings.MaxPlayers).ToList())
         {
             match.Seats.Add(new MatchSeat { PlayerId = nextPlayerId++, User = human, DisplayName = human.DisplayName });
+            human.SoftCurrency -= Math.Min(human.SoftCurrency, (ulong)match.Fee);
             queue.Remove(human);
             matchesByUser[human] = match;
         }
@@ -312,6 +353,10 @@ public static partial class Program
             matchesByUser.Remove(seat.User);
             finishedMatchByUser[seat.User] = match;
             update_user_stats stats = new update_user_stats { rank = i + 1, timed_bag_info = Economy.MatchBag(seat.User, i == 0) };
+            int prize = i < match.Prizes.Length ? match.Prizes[i] : 0;
+            seat.User.SoftCurrency += (ulong)prize;
+            stats.progression_updates.Add(new user_info_update { type = user_info_update.type_enum.SOFT_CURRENCY, delta_amount = prize, final_amount = (long)seat.User.SoftCurrency });
+            MatchSettings.AddXp(seat.User, i < match.Xp.Length ? match.Xp[i] : 0);
             Push(seat.User, new req { type = req.type_enum.update_user_stats_data, update_user_stats_data = stats });
         }
     }

@@ -140,7 +140,10 @@ public class MatchTests
                     a.Received.RemoveAll(r => r.type == req.type_enum.NEXT_HOLE);
                 }
             }
-            Assert.Equal(1, a.WaitFor(req.type_enum.update_user_stats_data).update_user_stats_data.rank);
+            update_user_stats stats = a.WaitFor(req.type_enum.update_user_stats_data).update_user_stats_data;
+            Assert.Equal(1, stats.rank);
+            Assert.Equal(180, stats.progression_updates[0].delta_amount);
+            Assert.Equal(1000 - 50 + 180, stats.progression_updates[0].final_amount);
             a.Network.CloseConnections();
         }
     }
