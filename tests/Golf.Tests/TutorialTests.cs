@@ -18,8 +18,13 @@ public class TutorialTests
             Assert.True(ServerStandIn.RunFramesUntil(() => GameManager.Instance.CurrentGameState == GameState.GameStateTypes.PlayingTutorial, 30f));
             Assert.True(TutorialManager.Instance.IsInState(typeof(FirstGameplayTutorial)));
 
-            FirstGameplayTutorial.SimulateOnScoredCoroutineOnTouch();
-            Assert.True(ServerStandIn.RunFramesUntil(() => TutorialManager.Instance.IsInState(typeof(MatchWithBotFirstGameplay)), 30f));
+            Assert.True(ServerStandIn.RunFramesUntil(() => InputsManager.Instance.IsInputEnable, 30f));
+            Program.Command("drag 540 700 540 500".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() =>
+            {
+                Program.Command("drag 540 960 540 960".Split(' '));
+                return TutorialManager.Instance.IsInState(typeof(MatchWithBotFirstGameplay));
+            }, 30f));
             Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIMatchmaking>()));
             Assert.Equal(GameManager.GameplayTypes.rush, GameManager.Instance.SelectedGameplayType);
 
