@@ -2,7 +2,8 @@
 // of the boot scene (the game's own manager components, with the values the scene's inspector gives
 // them), runs the player loop, and passes on what a player or the system does, read from standard
 // input one command per line:
-//   tap TYPE.METHOD        the button handler a prefab wires, on the active component of TYPE
+//   tap TYPE.METHOD [NAME] the button handler a prefab wires, on the active component of TYPE
+//                          (on the object NAME, where several show)
 //   drag x0 y0 x1 y1       pointer down, moved over frames, up (screen pixels)
 //   key escape             the back key
 //   read TYPE              logs the texts the player sees on the shown UI object of TYPE
@@ -334,7 +335,7 @@ public static class Program
         switch (words[0])
         {
             case "tap":
-                Tap(words[1]);
+                Tap(words[1], words.Length > 2 ? words[2] : null);
                 Frame();
                 break;
             case "drag":
@@ -374,13 +375,13 @@ public static class Program
         }
     }
 
-    private static void Tap(string target)
+    private static void Tap(string target, string objectName)
     {
         int dot = target.LastIndexOf('.');
         string typeName = target.Substring(0, dot);
         string methodName = target.Substring(dot + 1);
         MonoBehaviour component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
-            .FirstOrDefault(c => c.GetType().Name == typeName || c.GetType().FullName == typeName);
+            .FirstOrDefault(c => (c.GetType().Name == typeName || c.GetType().FullName == typeName) && (objectName == null || c.gameObject.name == objectName));
         if (component == null)
         {
             Debug.LogWarning("tap: no active " + typeName);

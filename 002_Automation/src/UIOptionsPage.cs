@@ -24,12 +24,20 @@ public class UIOptionsPage : UIPage
         header.SetPageDescriptionText(localization.GetLocaleString("menu_options"));
         UIManager.Instance.Hide<UIFooter>();
 
+        SetupTexts();
+        LocalizationManager.changeLanguageDelegate -= SetupTexts;
+        LocalizationManager.changeLanguageDelegate += SetupTexts;
+        soundToggle.SetToggle(GameAudioManager.Instance.SoundsEnabled);
+        musicToggle.SetToggle(GameAudioManager.Instance.MusicEnabled);
+    }
+
+    private void SetupTexts()
+    {
+        LocalizationManager localization = LocalizationManager.Instance;
         tfSoundLabel.text = localization.GetLocaleString("options_sound");
         tfMusicLabel.text = localization.GetLocaleString("options_music");
         tfLanguageLabel.text = localization.GetLocaleString("options_language");
         tfCreditsLabel.text = localization.GetLocaleString("options_credits");
-        soundToggle.SetToggle(GameAudioManager.Instance.SoundsEnabled);
-        musicToggle.SetToggle(GameAudioManager.Instance.MusicEnabled);
     }
 
     public void Signal_OnSoundRelease()

@@ -316,7 +316,8 @@ namespace UnityEngine
                 GameObject cc = CloneShallow(child.gameObject, copy.transform, map);
                 cc.activeSelfValue = child.gameObject.activeSelf;
             }
-            copy.activeSelfValue = source.activeSelf;
+            // A loaded prefab is kept inactive so that it does not run; its instances are active as in Unity.
+            copy.activeSelfValue = source.activeSelf || Resources.Prefabs.Contains(source);
             return copy;
         }
     }
