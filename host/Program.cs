@@ -42,6 +42,7 @@ public static class Program
         new[] { "ThePlayer/Trajectory", "ShotTrajectoryHandler" },
         new[] { "ThePlayer/TrajectoryParabolic", "LineRenderer", "ShotTrajectoryPreviewParabolic" },
         new[] { "ThePlayer/ClubStats", "ClubStatHandler" },
+        new[] { "ThePlayer/ClubStatHandlerForMonkeys", "ClubStatHandler" },
         new[] { "GameManager", "GameManager", "Preloader", "LoginManager", "PlayerData" },
         new[] { "NetworkManager", "GolfNetworkManager" },
         new[] { "ConfigurationManager", "ConfigurationManager", "LocalizationManager" },

@@ -6,9 +6,10 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// Gives the game's database assets by type, and the resources of a type across them.
-/// Each database is made on first use. For each concrete class of a component type asked for that no
-/// database holds, the stand-in answers with one blank placeholder prefab (Resources.Load), as the game's
-/// prefab database would hold one prefab per class.
+/// Each database is loaded on first use: the built-in asset of its type's name, else an empty one.
+/// For each concrete class of a component type asked for that no database holds, the stand-in answers
+/// with one blank placeholder prefab (Resources.Load), as the game's prefab database would hold one
+/// prefab per class.
 /// </summary>
 public static class DatabaseHandler
 {
@@ -20,7 +21,7 @@ public static class DatabaseHandler
         IDatabase database;
         if (!databases.TryGetValue(typeof(T), out database) || (database as Object) == null)
         {
-            T created = ScriptableObject.CreateInstance<T>();
+            T created = Resources.Load<T>(typeof(T).Name);
             created.name = typeof(T).Name;
             databases[typeof(T)] = created;
             database = created;

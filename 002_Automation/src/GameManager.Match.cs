@@ -167,12 +167,18 @@ public partial class GameManager
         return MatchTime != null ? MatchTime.MatchTimeMS : 0f;
     }
 
+    /// <summary>
+    /// The player, and the opponents on the player's hole that have not played it yet (in rush the others go on alone).
+    /// </summary>
     public void MovePlayersToStartPositionInCurrentHole()
     {
         ThePlayer.MoveToSpawnPoint();
         for (int i = 0; i < opponents.Count; i++)
         {
-            opponents[i].MoveToSpawnPoint();
+            if (opponents[i].HoleCounter == ThePlayer.HoleCounter && opponents[i].ShotsCount == 0)
+            {
+                opponents[i].MoveToSpawnPoint();
+            }
         }
     }
 
@@ -295,10 +301,19 @@ public partial class GameManager
     }
 
     /// <summary>
-    /// The server moves the match on: in classic every player goes to the next hole, in rush the player.
+    /// The server moves the match on: in classic every player goes to the next hole, in rush the player
+    /// it names (a bot this client plays goes on alone, from its spawn point).
     /// </summary>
-    public void OnNextHole()
+    public void OnNextHole(uint playerId)
     {
+        GolfPlayer player = GetPlayerById(playerId);
+        if (SelectedGameplayType == GameplayTypes.rush && player != null && player != ThePlayer)
+        {
+            player.UpdateHoleCounter();
+            player.MoveToSpawnPoint();
+            player.StopMoving(true);
+            return;
+        }
         ThePlayer.UpdateHoleCounter();
         if (SelectedGameplayType != GameplayTypes.rush)
         {

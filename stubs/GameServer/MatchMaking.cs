@@ -2,8 +2,8 @@
 // player waits alone for BotWaitSeconds, bot opponents fill the match and the player's client plays
 // them); the match gets its holes, its players are sent players-found, game-starting and match-start
 // (and the ownership of each bot, with its level); each player's shots and stops are relayed to the
-// others; hole-completed messages decide the next hole (classic: once everybody finished it) and the
-// end, where each player gets its rank.
+// others; hole-completed messages decide the next hole (classic: once everybody finished it; rush: each
+// player's own, a bot's sent to the client playing it) and the end, where each player gets its rank.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -278,16 +278,16 @@ public static partial class Program
         {
             EndMatch(match);
         }
-        else if (match.IsRush && seat.User != null && seat.HolesCompleted < match.Holes.Count)
+        else if (match.IsRush && seat.HolesCompleted < match.Holes.Count)
         {
-            Push(seat.User, new req { type = req.type_enum.NEXT_HOLE, next_hole_data = new next_hole { hole_id = match.Holes[seat.HolesCompleted] } });
+            Push(seat.User ?? match.Seats.First(s => s.User != null).User, new req { type = req.type_enum.NEXT_HOLE, next_hole_data = new next_hole { hole_id = match.Holes[seat.HolesCompleted], player_id = seat.PlayerId } });
         }
         else if (!match.IsRush && match.Seats.All(s => s.HolesCompleted > match.CurrentHoleIndex))
         {
             match.CurrentHoleIndex++;
             foreach (MatchSeat human in match.Seats.Where(s => s.User != null))
             {
-                Push(human.User, new req { type = req.type_enum.NEXT_HOLE, next_hole_data = new next_hole { hole_id = match.Holes[match.CurrentHoleIndex] } });
+                Push(human.User, new req { type = req.type_enum.NEXT_HOLE, next_hole_data = new next_hole { hole_id = match.Holes[match.CurrentHoleIndex], player_id = human.PlayerId } });
             }
         }
     }

@@ -1,6 +1,7 @@
 // Stands in for the Unity engine: AssetBundle (a loaded bundle is a blank one; its assets are read
 // from the bundle file when it holds a JSON array of serialized objects, with public and
-// [SerializeField] fields as Unity serializes them) and Caching (the engine's bundle cache, a folder
+// [SerializeField] fields as Unity serializes them; a built-in asset in the resources folder is one
+// such object) and Caching (the engine's bundle cache, a folder
 // under the application's cache path), Texture.mipMapBias (a value the renderer would use), and the
 // blank placeholder a hole scene loads as.
 using System;
@@ -27,6 +28,12 @@ namespace UnityEngine
             string text = File.ReadAllText(path).Trim();
             if (!text.StartsWith("[")) return new T[0];
             return JsonSerializer.Deserialize<T[]>(text, SerializedOptions);
+        }
+
+        /// <summary>A built-in asset shipped in the resources folder as one serialized object (JSON).</summary>
+        internal static Object ReadSerialized(string file, Type type)
+        {
+            return (Object)JsonSerializer.Deserialize(File.ReadAllText(file), type, SerializedOptions);
         }
 
         public T LoadAsset<T>(string name) where T : Object
@@ -97,14 +104,14 @@ namespace UnityEngine.SceneManagement
         /// <summary>The blank placeholder a hole scene ("ENV_hole_NN", "ENV_luckyshot_NN") loads as: the hole's art and level
         /// are not written. One root object of the scene's name holds the game's Hole: a flat green 4 m wide and 16 m long (a
         /// box on the Ground layer, tagged Grass) over the out-of-bounds ground (Environment layer), four spawn points in a row
-        /// at one end, the cup (HoleTrigger) 8 m ahead of the first; the holes loaded together stand 20 m apart.</summary>
+        /// at one end, the cup (HoleTrigger) 8 m ahead of the first; hole NN stands at x = 20 m x NN (bot records are world positions).</summary>
         static bool AddPlaceholderHole(string name)
         {
             if (!name.Contains("_hole_") && !name.Contains("_luckyshot_")) return false;
             Func<string, Type> game = n => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(n)).FirstOrDefault(t => t != null);
             GameObject root = new GameObject(name);
             root.SetActive(false);
-            root.transform.position = new Vector3(20f * (loaded.Count - 1), 0f, 0f);
+            root.transform.position = new Vector3(20f * int.Parse(name.Substring(name.LastIndexOf('_') + 1)), 0f, 0f);
             GameObject green = new GameObject("Green");
             green.transform.SetParent(root.transform, false);
             green.layer = LayerMask.NameToLayer("Ground");

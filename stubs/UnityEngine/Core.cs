@@ -221,7 +221,7 @@ namespace UnityEngine
                 MonoBehaviour.FillHierarchy(prefab);
                 return component;
             }
-            if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
+            if (typeof(ScriptableObject).IsAssignableFrom(type)) return file != null && file.EndsWith(".json") ? AssetBundle.ReadSerialized(file, type) : ScriptableObject.CreateInstance(type);
             if (type == typeof(Sprite) || type == typeof(Texture2D) || type == typeof(Texture) || type == typeof(Material) || type == typeof(AudioClip))
             {
                 Object blank = (Object)Activator.CreateInstance(type, true);

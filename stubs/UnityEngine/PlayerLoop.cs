@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's player loop, coroutines and yield instructions. The host drives it:
 // PlayerLoop.RunFrame() advances Time by one frame and runs Start, FixedUpdate, Update, coroutines,
-// Invoke timers, LateUpdate and the end of frame, then destroys what was destroyed.
+// Invoke timers, LateUpdate and the end of frame, then destroys what was destroyed. A coroutine's
+// "yield return null" goes on in the next frame, also when it was started in this frame's Update.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -128,6 +129,7 @@ namespace UnityEngine
         internal bool finished;
         internal bool waitingEndOfFrame;
         internal string methodName;
+        int resumeFrame;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -140,7 +142,7 @@ namespace UnityEngine
 
         bool Waiting()
         {
-            if (waitingOn == null) return false;
+            if (waitingOn == null) return Time.frameCount < resumeFrame;
             if (waitingOn is WaitForSeconds) return Time.time < ((WaitForSeconds)waitingOn).until;
             if (waitingOn is WaitForSecondsRealtime) return Time.realtimeSinceStartup < ((WaitForSecondsRealtime)waitingOn).until;
             if (waitingOn is Coroutine) return !((Coroutine)waitingOn).finished;
@@ -168,6 +170,7 @@ namespace UnityEngine
                 if (y is WaitForSecondsRealtime) ((WaitForSecondsRealtime)y).until = Time.realtimeSinceStartup + ((WaitForSecondsRealtime)y).seconds;
                 waitingEndOfFrame = y is WaitForEndOfFrame;
                 waitingOn = y;
+                resumeFrame = Time.frameCount + 1;
                 return;
             }
             finished = true;

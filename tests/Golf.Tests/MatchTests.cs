@@ -90,6 +90,29 @@ public class MatchTests
     }
 
     [Fact]
+    public void J10_ABotOpponentPlaysItsRecordsIntoTheCupsAfterTheCountdownAndNeverShootsFromACup()
+    {
+        using (ServerStandIn server = StartServer())
+        {
+            StartTests.BootAsReturningGuest(server);
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<TorroLor.MUGOlf.UIMain>(), 30f));
+            Program.Command("tap TorroLor.MUGOlf.UIMain.OnPlayClickRush".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<UITierItem>() != null));
+            Program.Command("tap UITierItem.Signal_OnBtTierRelease".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() => GameManager.Instance.IsInCountDown, 30f));
+            GolfPlayer bot = GameManager.Instance.GetPlayers()[0];
+
+            Assert.True(ServerStandIn.RunFramesUntil(() => !GameManager.Instance.IsInCountDown && bot.ShotsCount == 0 || bot.ShotsCount > 0));
+            Assert.False(GameManager.Instance.IsInCountDown);
+            Assert.True(bot.IsBot());
+            Assert.True(ServerStandIn.RunFramesUntil(() => bot.HoleCounter == 2 && bot.IsInHole, 60f));
+            int shots = bot.ShotsCount;
+            ServerStandIn.RunFramesUntil(() => false, 3f);
+            Assert.Equal(shots, bot.ShotsCount);
+        }
+    }
+
+    [Fact]
     public void APlayerAloneGetsABotWhoseOwnershipComesToItsClient()
     {
         using (ServerStandIn server = StartServer())

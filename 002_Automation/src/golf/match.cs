@@ -32,6 +32,7 @@ namespace golf
     public class next_hole
     {
         public int hole_id;
+        public uint player_id;
     }
 
     public class ownership_info
