@@ -6,6 +6,22 @@ public class OnHoleCompleted : BaseCallbackHandler
 
     public OnHoleCompleted()
     {
+        RegisterEvent(req.type_enum.HOLE_COMPLETED, Receive);
+    }
+
+    #endregion
+
+    #region Private Methods
+
+    // The server tells every player of the match a player's total points after each hole it completed.
+    private void Receive(object sender, NetworkEventHandler.OnMessageReceivedEventArgs e)
+    {
+        hole_completed data = e.response.hole_completed_data;
+        GolfPlayer player = GameManager.Instance.GetPlayerById(data.player_id);
+        if (player != null)
+        {
+            player.SetTotalScore(data.points);
+        }
     }
 
     #endregion

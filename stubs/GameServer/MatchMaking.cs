@@ -2,7 +2,7 @@
 // player waits alone for BotWaitSeconds, bot opponents fill the match and the player's client plays
 // them); the match gets its holes, its players are sent players-found, game-starting and match-start
 // (and the ownership of each bot, with its level), and each player pays the tier's fee; each player's shots
-// and stops are relayed to the others; hole-completed messages decide the next hole (classic: once everybody
+// and stops are relayed to the others; hole-completed messages (every player is told the total points) decide the next hole (classic: once everybody
 // finished it; rush: each player's own, a bot's sent to the client playing it) and the end, where each player
 // gets its rank, the tier's prize for it (coins) and XP (levels and their awards).
 using System;
@@ -98,6 +98,7 @@ public class MatchSeat
     public string DisplayName;
     public int HolesCompleted;
     public int TotalPoints;
+    public DateTime LastHoleAt;
 }
 
 public class Match
@@ -314,7 +315,12 @@ public static partial class Program
         }
         seat.HolesCompleted++;
         seat.TotalPoints += data.points;
+        seat.LastHoleAt = DateTime.UtcNow;
         Log("match " + match.Id + " player " + seat.PlayerId + " completed hole " + data.hole_id + " with " + data.points + " points (" + seat.HolesCompleted + "/" + match.Holes.Count + ")");
+        foreach (MatchSeat human in match.Seats.Where(s => s.User != null))
+        {
+            Push(human.User, new req { type = req.type_enum.HOLE_COMPLETED, hole_completed_data = new hole_completed { player_id = seat.PlayerId, points = seat.TotalPoints, hole_id = data.hole_id } });
+        }
 
         if (match.Seats.All(s => s.HolesCompleted >= match.Holes.Count))
         {
@@ -337,7 +343,8 @@ public static partial class Program
     private static void EndMatch(Match match)
     {
         match.Ended = true;
-        List<MatchSeat> ranked = match.Seats.OrderByDescending(s => s.HolesCompleted).ThenBy(s => s.TotalPoints).ToList();
+        // Rush is a race: the first to finish is ahead; classic counts the points (strokes).
+        List<MatchSeat> ranked = match.Seats.OrderByDescending(s => s.HolesCompleted).ThenBy(s => match.IsRush ? s.LastHoleAt.Ticks : s.TotalPoints).ToList();
         Log("match " + match.Id + " ended: " + string.Join(", ", ranked.Select((s, i) => (i + 1) + ". " + s.PlayerId + " (" + s.TotalPoints + ")")));
         for (int i = 0; i < ranked.Count; i++)
         {

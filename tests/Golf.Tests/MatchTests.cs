@@ -70,16 +70,48 @@ public class MatchTests
         }
     }
 
+    // A guest past the tutorial picks rush and its first tier on the main page.
+    static void StartARushMatch(ServerStandIn server)
+    {
+        StartTests.BootAsReturningGuest(server);
+        Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<TorroLor.MUGOlf.UIMain>(), 30f));
+        Program.Command("tap TorroLor.MUGOlf.UIMain.OnPlayClickRush".Split(' '));
+        Assert.True(ServerStandIn.RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<UITierItem>() != null));
+        Program.Command("tap UITierItem.Signal_OnBtTierRelease".Split(' '));
+    }
+
+    [Fact]
+    public void J9_AfterTheLastHoleTheRewardPageCreditsThePrizeOfTheRankAndItsXp()
+    {
+        using (ServerStandIn server = StartServer())
+        {
+            StartARushMatch(server);
+            Assert.True(ServerStandIn.RunFramesUntil(() => GameManager.Instance.CurrentGameState == GameState.GameStateTypes.PlayingRush
+                && !GameManager.Instance.IsInCountDown && InputsManager.Instance.IsInputEnable, 30f));
+            ulong coins = PlayerData.Instance.CurrenciesData.SoftCurrency;
+            int xp = PlayerData.Instance.ActivityDetails.Xp;
+
+            Assert.True(ServerStandIn.RunFramesUntil(() =>
+            {
+                if (GameManager.Instance.ThePlayer.CanShoot())
+                {
+                    Program.Command("drag 540 700 540 500".Split(' '));
+                }
+                return UIManager.Instance.IsActiveInScene<UIRewardPage>();
+            }, 60f));
+            MatchResultsData results = GameManager.Instance.LastMatchResults;
+            Assert.Equal(results.TierCfg.GetPrize(results.PlayerRank - 1), results.Winnings);
+            Assert.True(ServerStandIn.RunFramesUntil(() => PlayerData.Instance.CurrenciesData.SoftCurrency == coins + (ulong)results.Winnings));
+            Assert.Equal(xp + results.XpEarned, PlayerData.Instance.ActivityDetails.Xp);
+        }
+    }
+
     [Fact]
     public void J8_APlayersDragInARushMatchPutsTheBallInTheCupAndTheServerMovesTheMatchToTheNextHole()
     {
         using (ServerStandIn server = StartServer())
         {
-            StartTests.BootAsReturningGuest(server);
-            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<TorroLor.MUGOlf.UIMain>(), 30f));
-            Program.Command("tap TorroLor.MUGOlf.UIMain.OnPlayClickRush".Split(' '));
-            Assert.True(ServerStandIn.RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<UITierItem>() != null));
-            Program.Command("tap UITierItem.Signal_OnBtTierRelease".Split(' '));
+            StartARushMatch(server);
             Assert.True(ServerStandIn.RunFramesUntil(() => GameManager.Instance.CurrentGameState == GameState.GameStateTypes.PlayingRush
                 && !GameManager.Instance.IsInCountDown && InputsManager.Instance.IsInputEnable, 30f));
             int firstHole = StageManager.Instance.CurrentHoleId;
@@ -94,11 +126,7 @@ public class MatchTests
     {
         using (ServerStandIn server = StartServer())
         {
-            StartTests.BootAsReturningGuest(server);
-            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<TorroLor.MUGOlf.UIMain>(), 30f));
-            Program.Command("tap TorroLor.MUGOlf.UIMain.OnPlayClickRush".Split(' '));
-            Assert.True(ServerStandIn.RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<UITierItem>() != null));
-            Program.Command("tap UITierItem.Signal_OnBtTierRelease".Split(' '));
+            StartARushMatch(server);
             Assert.True(ServerStandIn.RunFramesUntil(() => GameManager.Instance.IsInCountDown, 30f));
             GolfPlayer bot = GameManager.Instance.GetPlayers()[0];
 
