@@ -14,7 +14,7 @@ public class MatchTests
         {
             bool connected = false;
             Network.RegisterToEvent(NetworkManager.EventType.ConnectionSuccess, (sender, e) => connected = true);
-            foreach (req.type_enum type in new[] { req.type_enum.SESSION_STATE, req.type_enum.PLAYERS_FOUND, req.type_enum.MATCH_START, req.type_enum.OWNERSHIP_INFO, req.type_enum.SHOT_TAKEN, req.type_enum.NEXT_HOLE, req.type_enum.update_user_stats_data })
+            foreach (req.type_enum type in new[] { req.type_enum.SESSION_STATE, req.type_enum.PLAYERS_FOUND, req.type_enum.MATCH_START, req.type_enum.OWNERSHIP_INFO, req.type_enum.SHOT_TAKEN, req.type_enum.NEXT_HOLE, req.type_enum.update_user_stats_data, req.type_enum.CHAT_MESSAGE })
             {
                 Network.RegisterToEventByType(NetworkManager.EventType.MessageReceived, type, (sender, e) => Received.Add(e.response));
             }
@@ -103,6 +103,52 @@ public class MatchTests
             Assert.Equal(results.TierCfg.GetPrize(results.PlayerRank - 1), results.Winnings);
             Assert.True(ServerStandIn.RunFramesUntil(() => PlayerData.Instance.CurrenciesData.SoftCurrency == coins + (ulong)results.Winnings));
             Assert.Equal(xp + results.XpEarned, PlayerData.Instance.ActivityDetails.Xp);
+        }
+    }
+
+    [Fact]
+    public void J9_AQuickChatMessageReachesTheOtherPlayerOfTheMatchAndTheirsComesBack()
+    {
+        Environment.SetEnvironmentVariable("GOLF_BOT_WAIT_SECONDS", "3");
+        using (ServerStandIn server = new ServerStandIn())
+        {
+            Client other = new Client(server.Port);
+            StartARushMatch(server);
+            other.Send(EnterQueue(GameManager.Instance.CurrentSelectedTierId));
+            Assert.NotNull(other.WaitFor(req.type_enum.MATCH_START, 30f));
+            ChatManager.ChatMessageInfo heard = null;
+            ChatManager.Instance.OnGameChatMessageReceived += m => heard = m;
+
+            ChatManager.Instance.SendGameChat(ChatManager.ChatIDs.GoodGame, ChatManager.ChatCategories.OnlineGameReward);
+            Assert.Equal((int)ChatManager.ChatIDs.GoodGame, other.WaitFor(req.type_enum.CHAT_MESSAGE).chat_message_data.message_id);
+            other.Send(new req { type = req.type_enum.CHAT_MESSAGE, chat_message_data = new chat_message { message_id = (int)ChatManager.ChatIDs.Thanks } });
+            Assert.True(ServerStandIn.RunFramesUntil(() => { other.Network.Update(); return heard != null; }));
+            Assert.Equal(ChatManager.ChatIDs.Thanks, heard.messageId);
+        }
+    }
+
+    [Fact]
+    public void AMatchsXpRaisesTheLevelByTheProgressionAndTheRewardPageShowsItsPopupOnceWithTheAward()
+    {
+        using (ServerStandIn server = new ServerStandIn())
+        {
+            StartTests.BootAsReturningGuest(server);
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<TorroLor.MUGOlf.UIMain>(), 30f));
+            GameManager.Instance.CurrentSelectedTierId = 2;
+            GameManager.Instance.RankManager.Initialize();
+            PlayerData.Instance.ActivityDetails.SetXp(95);
+            GameManager.Instance.UpdateLastMatchResults(1, -1, new List<user_info_update>());
+            Assert.Equal(2, PlayerData.Instance.ActivityDetails.Level);
+            Assert.Equal(95 + 30 - 100, PlayerData.Instance.ActivityDetails.Xp);
+
+            UIManager.Instance.Show<UIRewardPage>();
+            Assert.True(ServerStandIn.RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<UILevelUpPopup>() != null));
+            ulong coins = PlayerData.Instance.CurrenciesData.SoftCurrency;
+            UnityEngine.Object.FindObjectOfType<UILevelUpPopup>().Signal_OnCollectRelease();
+            Assert.Equal(coins + 100, PlayerData.Instance.CurrenciesData.SoftCurrency);
+            Assert.True(ServerStandIn.RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<UILevelUpPopup>() == null));
+            ServerStandIn.RunFramesUntil(() => false, 2f);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<UILevelUpPopup>());
         }
     }
 
