@@ -66,7 +66,8 @@ public static class Program
         new[] { "SocialManagers", "FriendsManager", "StrangerUsersManager", "LeaderboardsManager", "ChatManager", "GolfGifts",
                 "FacebookInviteLogin" },
         new[] { "Services", "GolfFacebook", "GolfInApps", "GolfVideoAds", "GolfAnalytics", "GolfAdjust", "GolfABTests",
-                "GolfPromotions", "GolfTriggeredPromotions", "GolfPom", "GolfNewsfeed", "GolfGDPR", "GolfRateIt" },
+                "GolfPromotions", "GolfTriggeredPromotions", "GolfPom", "GolfNewsfeed", "GolfGDPR", "GolfRateIt",
+                "ElmeMex.CompanyInfo.CompanyInfoManager" },
     };
 
     private static float realSecondsPerFrame;
@@ -304,6 +305,13 @@ public static class Program
             Set(component, "TestValueMapFile", Resources.Load<TextAsset>("ValueMap"));
             Set(component, "TestLocalizationFile", Resources.Load<TextAsset>("translations"));
             Set(component, "TestTreatABTestConfigFile", Resources.Load<TextAsset>("TreatABTestConfiguration"));
+            Type promoType = type.GetNestedType("PromoSystemData");
+            object promoSystem = Activator.CreateInstance(promoType);
+            Set(promoSystem, "PromoSystemID", "PromoSystem");
+            Set(promoSystem, "PromoTextAsset", Resources.Load<TextAsset>("PromoSystem"));
+            Array promoSystems = Array.CreateInstance(promoType, 1);
+            promoSystems.SetValue(promoSystem, 0);
+            Set(component, "PromoSystems", promoSystems);
         }
         else if (type.Name == "TutorialManager")
         {

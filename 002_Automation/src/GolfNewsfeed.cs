@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using ElmeMex.Newsfeed;
 using ElmeMex.Newsfeed.Settings;
@@ -22,8 +21,6 @@ public class GolfNewsfeed : NewsfeedManager
     private bool isConnected;
     private bool isWaitingForUrgentToAppear;
     private bool oneUrgentNewsfeedHasBeenShown;
-
-    public event Action<int> UnreadNewsChanged;
 
     public bool IsWaitingForUrgentToAppear
     {
@@ -99,9 +96,6 @@ public class GolfNewsfeed : NewsfeedManager
 
     public override void Game_OnUnreadMessagesCountChanged(uint currentUnreadMessagesCount)
     {
-        if (UnreadNewsChanged != null)
-        {
-            UnreadNewsChanged((int)currentUnreadMessagesCount);
-        }
+        UIManager.Instance.Get<UIHeader>().GetComponentInChildren<UINewsfeedButton>(true).SetNewsNumber((int)currentUnreadMessagesCount);
     }
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using ElmeMex.CompanyInfo;
 
 /// <summary>
 /// The options page opened from the header (without the footer; back returns to the page it came from): sound and
@@ -65,5 +66,25 @@ public class UIOptionsPage : UIPage
     public void Signal_OnBackRelease()
     {
         OnBackButton();
+    }
+
+    public void Signal_OnSupportRelease()
+    {
+        CompanyInfoManager.Instance.DisplayCustomerSupportPage();
+    }
+
+    public void Signal_OnPrivacyRelease()
+    {
+        CompanyInfoManager.Instance.DisplayPrivacyPolicy();
+    }
+
+    public void Signal_OnTermsRelease()
+    {
+        CompanyInfoManager.Instance.DisplayTermsAndConditions();
+    }
+
+    public void Signal_OnMoreGamesRelease()
+    {
+        CompanyInfoManager.Instance.DisplayMoreGamesPage();
     }
 }

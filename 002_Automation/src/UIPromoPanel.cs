@@ -21,8 +21,9 @@ public class UIPromoPanel : UIPopup
         UpdateTimer();
     }
 
-    private void Update()
+    protected override void Update()
     {
+        base.Update();
         if (!string.IsNullOrEmpty(promoId))
         {
             UpdateTimer();

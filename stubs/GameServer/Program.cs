@@ -300,6 +300,7 @@ public static partial class Program
         state.user_level = user.Level;
         state.user_xp = user.Xp;
         state.country_code = user.CountryCode;
+        state.rate_it_enabled = true;
         state.current_league = user.League;
         state.latest_configuration = ConfigStandIn.LatestVersion();
         state.user_abtests = ConfigStandIn.AbTests();

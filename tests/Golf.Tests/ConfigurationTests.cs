@@ -77,7 +77,7 @@ public class ConfigurationTests
         if (withFiles)
         {
             string resources = Path.Combine(RepoDir(), "002_Automation", "Resources");
-            foreach (string file in new[] { "ValueMap.json", "translations.xml", "TreatABTestConfiguration.xml" })
+            foreach (string file in new[] { "ValueMap.json", "translations.xml", "TreatABTestConfiguration.xml", "PromoSystem.xml" })
                 File.Copy(Path.Combine(resources, file), Path.Combine(folder, version.ToString(), file), true);
             string json = File.ReadAllText(Path.Combine(resources, "GameConfiguration.json"))
                 .Replace("\"maxPromoPopupsPerSession\":{\"_value\":\"1\"}", "\"maxPromoPopupsPerSession\":{\"_value\":\"" + maxPromoPopups + "\"}");

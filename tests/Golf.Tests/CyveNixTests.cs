@@ -7,12 +7,10 @@ using CyveNix.Components;
 using CyveNix.Components.HaxeImplementation;
 using CyveNix.FoundationData;
 using Dalvitix_ServicesUtils;
-using ElmeMex.CompanyInfo;
-using ElmeMex.Rate.Implementations;
-using ElmeMex.Rate.ManagerDelegate;
-using ElmeMex.Rate.Settings;
 using golf;
+using TorroLor.MUGOlf;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class CyveNixTests
@@ -76,28 +74,23 @@ public class CyveNixTests
     }
 
     [Fact]
-    public void J22_APromoStartsOnItsEventShowsItsPopupAndEndsWhenItsProductIsBought()
+    public void J22_TheSessionStartsTheStarterPromoItsPanelShowsOnTheMainPageAndBuyingAsksTheStore()
     {
-        HaxePromoSystem system = StartPromoSystem(FreshPersistence());
-        Assert.Empty(listener.Log);
+        using (ServerStandIn server = new ServerStandIn())
+        {
+            StartTests.BootAsReturningGuest(server);
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIMain>() && GolfNewsfeed.Instance.IsShowingNewsfeed, 30f));
+            Assert.Equal(new[] { "starter_pack" }, GolfPromotions.Instance.GetAllCommonPromos());
+            Assert.False(UIManager.Instance.IsActiveInScene<UIPromoPanel>());
 
-        system.TriggerEvent("SESSION_STARTED");
-        lifecycle.Update(now + 1);
-        Assert.Equal(new[] { "+starter" }, listener.Log);
-        Assert.Equal("starter", system.GetNextShowablePromoPopup());
-        Assert.InRange(system.GetBadgeRemainingTime("starter"), 3598000, 3600000);
-        Assert.Equal("pack1", lifecycle.GetPromoDefinition("starter").GetPopupAction(0).Parameter);
-
-        system.ActivateOfferPopup("starter");
-        system.OnPromoPopupAction("starter", 0);
-        Assert.Equal(string.Empty, system.GetNextShowablePromoPopup());
-        Assert.Single(actions.LoadSavedActions());
-
-        system.OnPurchaseFinished("pack1", true);
-        lifecycle.Update(now + 2);
-        Assert.Equal(new[] { "+starter", "-starter" }, listener.Log);
-        Assert.Empty(actions.LoadSavedActions());
-        Assert.False(system.CanTriggerStartEvent("starter"));
+            Program.Command("tap GolfNewsfeed.DismissBoard".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIPromoPanel>()));
+            Assert.InRange(GolfPromotions.Instance.GetBadgeRemainingTimeForPromo("starter_pack"), 86000f, 86400f);
+            Program.Command("wait 1".Split(' '));
+            Program.Command("tap UIPromoPanel.Signal_OnBtBuyRelease".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() => !UIManager.Instance.IsActiveInScene<UIPromoPanel>()));
+            Assert.Equal(new[] { "starter_pack" }, GolfPromotions.Instance.GetAllCommonPromos());
+        }
     }
 
     [Fact]
@@ -191,81 +184,76 @@ public class CyveNixTests
         Assert.Equal(0, GDPRPersistence.NumTimesPrivacyPopupWasSeen);
     }
 
-    [Fact]
-    public void J30_TheNewsBoardStartsShowsItsUrgentNewsOnceAndItsBoard()
+    static void Tap(string handler)
     {
-        GolfNewsfeed newsfeed = new GameObject("newsfeed").AddComponent<GolfNewsfeed>();
-        PlayerLoop.RunFrame();
-        Assert.True(newsfeed.IsRunning());
-        Assert.Equal(3, newsfeed.UnreadNews);
-
-        newsfeed.OnConnectionStateChanged();
-        Assert.True(newsfeed.ParametersCheckIsAllowed() && newsfeed.AreThereShowableUrgents());
-        Assert.True(newsfeed.ShowUrgentBoard());
-        Assert.True(newsfeed.IsWaitingForUrgentToAppear);
-        PlayerLoop.RunFrame();
-        Assert.True(newsfeed.IsShowingNewsfeed && newsfeed.OneUrgentNewsfeedHasBeenShown);
-        Assert.False(newsfeed.IsWaitingForUrgentToAppear);
-
-        newsfeed.DismissBoard();
-        PlayerLoop.RunFrame();
-        Assert.False(newsfeed.IsShowingNewsfeed || newsfeed.AreThereShowableUrgents());
-        Assert.True(newsfeed.ShowBoard());
-        Assert.Equal(0, newsfeed.UnreadNews);
-        newsfeed.DismissBoard();
+        Program.Command(("tap " + handler).Split(' '));
     }
 
-    class RateDelegate : RateManagerDeleagate
+    [Fact]
+    public void J30_TheUrgentNewsShowOverTheMainPageUntilClosedAndTheHeaderButtonOpensTheBoard()
     {
-        public List<string> Calls = new List<string>();
-        public Action Later;
-        public RateSettings GetSettings()
+        using (ServerStandIn server = new ServerStandIn())
         {
-            return new RateSettings { QuestionLimitPerVersion = 1, MinimumSessionStarts = 1, MinimumPositiveExperiences = 2 };
+            StartTests.BootAsReturningGuest(server);
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIMain>() && GolfNewsfeed.Instance.IsShowingNewsfeed, 30f));
+            Assert.True(GolfNewsfeed.Instance.OneUrgentNewsfeedHasBeenShown);
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIInputBlockingPopup>()));
+            Text number = UIManager.Instance.Get<UIHeader>().transform.Find("NewsCurrencyButton/NewsNumber").GetComponent<Text>();
+            Assert.Equal("2", number.text);
+
+            Tap("GolfNewsfeed.DismissBoard");
+            Assert.True(ServerStandIn.RunFramesUntil(() => !UIManager.Instance.IsActiveInScene<UIInputBlockingPopup>()));
+            Assert.False(GolfNewsfeed.Instance.AreThereShowableUrgents());
+
+            Tap("UINewsfeedButton.Signal_OnBtNewsRelease");
+            Assert.True(ServerStandIn.RunFramesUntil(() => GolfNewsfeed.Instance.IsShowingNewsfeed && number.text == string.Empty));
+            Assert.Equal(0, GolfNewsfeed.Instance.UnreadNews);
         }
-        public void PopupWillAppearBehaviour() { Calls.Add("will appear"); }
-        public void PopupDidAppearBehaviour() { Calls.Add("did appear"); }
-        public void PopupWillDisappearBehaviour() { Calls.Add("will disappear"); }
-        public void PopupDidDisappearBehaviour() { Calls.Add("did disappear"); }
-        public void ShowRatePopupBehaviour(Action rateBehaviour, Action cancelBehaviour) { Calls.Add("popup"); Later = cancelBehaviour; }
     }
 
     [Fact]
-    public void J31_TheRatePopupComesAfterTheConfiguredPositiveExperiencesAndOnlyUpToItsLimit()
+    public void J31_AfterTheConfiguredSessionsAndGamesTheMainPageAsksForARatingOnce()
     {
-        File.Delete("mcservices_rate.txt");
-        RateDelegate rateDelegate = new RateDelegate();
-        RateImplementation rate = new GameObject("rate").AddComponent<CApiRateImplementation>();
-        rate.StartWithDelegate(rateDelegate);
+        using (ServerStandIn server = new ServerStandIn())
+        {
+            File.Delete("mcservices_rate.txt");
+            StartTests.BootAsReturningGuest(server);
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIMain>() && GolfNewsfeed.Instance.IsShowingNewsfeed, 30f));
+            Tap("GolfNewsfeed.DismissBoard");
 
-        rate.ExperienceCompleted();
-        Assert.False(rate.CanShowRatePopup());
-        rate.ExperienceCompleted();
-        Assert.True(rate.CanShowRatePopup());
-
-        Assert.True(rate.ShowRatePopup());
-        PlayerLoop.RunFrame();
-        Assert.Equal(new[] { "will appear", "did appear", "popup" }, rateDelegate.Calls);
-        rateDelegate.Later();
-        PlayerLoop.RunFrame();
-        Assert.Equal("did disappear", rateDelegate.Calls.Last());
-
-        rate.ExperienceCompleted();
-        rate.ExperienceCompleted();
-        Assert.False(rate.CanShowRatePopup());
+            StartTests.BootAsReturningGuest(server);
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIPromoPanel>(), 30f));
+            for (int game = 0; game < ConfigurationManager.Instance.GetRateMinGamesWonSinceLastPopup(); game++)
+            {
+                GolfRateIt.Instance.OnNewGameStarted();
+            }
+            Program.Command("wait 1".Split(' '));
+            Tap("UIPromoPanel.Signal_OnBtCloseRelease");
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIUserRatePopup>(), 40f));
+            Program.Command("wait 1".Split(' '));
+            Tap("UIUserRatePopup.OnBtYesRelease");
+            Assert.True(ServerStandIn.RunFramesUntil(() => !UIManager.Instance.IsActiveInScene<UIUserRatePopup>()));
+            GolfRateIt.Instance.OnNewGameStarted();
+            Assert.False(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIUserRatePopup>(), 3f));
+        }
     }
 
     [Fact]
-    public void J32_EachCompanyPageIsDisplayed()
+    public void J32_TheOptionsPageAsksTheCompanyInfoServiceForEachPage()
     {
-        File.Delete("mcservices_pages.txt");
-        CompanyInfoManager company = new GameObject("company").AddComponent<CompanyInfoManager>();
-        company.DisplayCustomerSupportPage();
-        company.DisplayMoreGamesPage();
-        company.DisplayCorporateInfo();
-        company.DisplayPrivacyPolicy();
-        company.DisplayTermsAndConditions();
-        Assert.Equal(new[] { "customer_support", "more_games", "corporate_info", "privacy_policy", "terms_and_conditions" }, File.ReadAllLines("mcservices_pages.txt"));
+        using (ServerStandIn server = new ServerStandIn())
+        {
+            File.Delete("mcservices_pages.txt");
+            StartTests.BootAsReturningGuest(server);
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIMain>(), 30f));
+            Tap("GolfNewsfeed.DismissBoard");
+            Tap("UIHeader.Signal_OnBtOptionRelease");
+            foreach (string page in new[] { "Support", "Privacy", "Terms", "MoreGames" })
+            {
+                Tap("UIOptionsPage.Signal_On" + page + "Release");
+            }
+            Assert.Equal(new[] { "customer_support", "privacy_policy", "terms_and_conditions", "more_games" }, File.ReadAllLines("mcservices_pages.txt"));
+        }
     }
 
     static GolfAnalytics StartAnalytics(int eventsPerPackage)
