@@ -153,6 +153,33 @@ public class MatchTests
     }
 
     [Fact]
+    public void J7_ATierTheGuestCannotAffordOpensTheShopAndBackFromMatchmakingLeavesIt()
+    {
+        Environment.SetEnvironmentVariable("GOLF_BOT_WAIT_SECONDS", "30");
+        using (ServerStandIn server = new ServerStandIn())
+        {
+            StartTests.BootAsReturningGuest(server);
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<TorroLor.MUGOlf.UIMain>(), 30f));
+            CurrenciesData currencies = PlayerData.Instance.CurrenciesData;
+            ulong coins = currencies.SoftCurrency;
+            currencies.SpendSoftCurrency((int)coins);
+            Program.Command("tap TorroLor.MUGOlf.UIMain.OnPlayClickStandard".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<UITierItem>() != null));
+            Program.Command("tap UITierItem.Signal_OnBtTierRelease".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIShopPopup>()));
+            Assert.False(UIManager.Instance.IsActiveInScene<UIMatchmaking>());
+
+            currencies.AddSoftCurrency((int)coins);
+            Program.Command("key escape".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<UITierItem>() != null));
+            Program.Command("tap UITierItem.Signal_OnBtTierRelease".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIMatchmaking>()));
+            Program.Command("key escape".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() => !UIManager.Instance.IsActiveInScene<UIMatchmaking>() && UIManager.Instance.IsActiveInScene<UITiersPage>()));
+        }
+    }
+
+    [Fact]
     public void J8_APlayersDragInARushMatchPutsTheBallInTheCupAndTheServerMovesTheMatchToTheNextHole()
     {
         using (ServerStandIn server = StartServer())
