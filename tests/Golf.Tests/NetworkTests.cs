@@ -26,4 +26,27 @@ public class NetworkTests
             network.CloseConnections();
         }
     }
+
+    [Fact]
+    public void J2_AfterItsRetriesTheNetworkPopupReconnectsToTheServerBackAndALongPauseForcesANewSession()
+    {
+        ServerStandIn server = new ServerStandIn();
+        StartTests.BootAsReturningGuest(server);
+        Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<TorroLor.MUGOlf.UIMain>(), 30f));
+        int port = server.Port;
+        string session = PlayerData.Instance.SessionId;
+        server.Dispose();
+        Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UINetworkPopup>(), 30f));
+
+        using (ServerStandIn back = new ServerStandIn(port))
+        {
+            Program.Command("tap UINetworkPopup.Signal_OnRetryRelease".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() => LoginManager.Instance.GetState() == LoginManager.State.SessionStarted, 60f));
+            Assert.NotEqual(session, PlayerData.Instance.SessionId);
+            session = PlayerData.Instance.SessionId;
+            Program.Command("pause 600".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() => LoginManager.Instance.GetState() == LoginManager.State.SessionStarted
+                && PlayerData.Instance.SessionId != session, 30f));
+        }
+    }
 }

@@ -13,9 +13,9 @@ public sealed class ServerStandIn : IDisposable
     readonly Process process;
     public readonly int Port;
 
-    public ServerStandIn()
+    public ServerStandIn(int port = 0)
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        TcpListener probe = new TcpListener(IPAddress.Loopback, port);
         probe.Start();
         Port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
