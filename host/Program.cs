@@ -2,7 +2,9 @@
 // of the boot scene (the game's own manager components, with the values the scene's inspector gives
 // them), runs the player loop, and passes on what a player or the system does, read from standard
 // input one command per line:
-//   tap TYPE.METHOD        the button handler a prefab wires, on the active component of TYPE
+//   tap TYPE.METHOD [ARG]  the button handler a prefab wires, on the active component of TYPE (ARG: the
+//                          value a widget sends with it, e.g. the index of a picked drop-down item)
+//   type TYPE.FIELD TEXT   the player types TEXT into the input field FIELD of the active TYPE
 //   drag x0 y0 x1 y1       pointer down, moved over frames, up (screen pixels)
 //   key escape             the back key
 //   hole                   the player's ball enters the cup trigger of the current hole
@@ -134,6 +136,14 @@ public static class Program
         {
             SetInspectorValues(component, port, objects);
         }
+        if (Debug.isDebugBuild)
+        {
+            // A development build's debug overlays, prefab instances on the boot scene's UI.
+            foreach (string overlay in new[] { "UIDebugConfigurationPage", "UIPhysicsDiagnosticsTool" })
+            {
+                objects[overlay] = ((Component)UnityEngine.Object.Instantiate(Resources.Load(overlay, game.GetType(overlay)))).gameObject;
+            }
+        }
         foreach (GameObject go in objects.Values.Where(o => o.transform.parent == null))
         {
             go.SetActive(true);
@@ -146,7 +156,7 @@ public static class Program
         if (type.Name == "GolfNetworkManager")
         {
             // One entry per server category, in the order the game indexes them; every game server is
-            // this machine's stand-in, and the Live one is the default of the LIVE build set.
+            // this machine's stand-in; Live is the default of the LIVE build set, Development of the DEVELOPMENT one.
             FieldInfo listField = type.GetField("serverDataList");
             Type serverType = listField.FieldType.GetGenericArguments()[0];
             Type categories = serverType.GetNestedType("ServerCategory");
@@ -159,10 +169,10 @@ public static class Program
                 Set(server, "ServerPort", port);
                 Set(server, "DisplayName", category.ToString());
                 Set(server, "Id", ((int)category).ToString());
-                if (category.ToString() == "Live")
+                if (category.ToString() == "Live" || category.ToString() == "Development")
                 {
                     FieldInfo set1 = serverType.GetField("DefaultForSet1");
-                    set1.SetValue(server, Enum.Parse(set1.FieldType, "LIVE"));
+                    set1.SetValue(server, Enum.Parse(set1.FieldType, category.ToString().ToUpperInvariant()));
                 }
                 list.Add(server);
             }
@@ -334,7 +344,11 @@ public static class Program
         switch (words[0])
         {
             case "tap":
-                Tap(words[1]);
+                Tap(words[1], words.Skip(2).ToArray());
+                Frame();
+                break;
+            case "type":
+                TypeText(words[1], string.Join(" ", words.Skip(2)));
                 Frame();
                 break;
             case "drag":
@@ -371,28 +385,51 @@ public static class Program
         }
     }
 
-    private static void Tap(string target)
+    private static MonoBehaviour FindActive(string command, string typeName)
     {
-        int dot = target.LastIndexOf('.');
-        string typeName = target.Substring(0, dot);
-        string methodName = target.Substring(dot + 1);
         MonoBehaviour component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
             .FirstOrDefault(c => c.GetType().Name == typeName || c.GetType().FullName == typeName);
         if (component == null)
         {
-            Debug.LogWarning("tap: no active " + typeName);
+            Debug.LogWarning(command + ": no active " + typeName);
+        }
+        return component;
+    }
+
+    private static void Tap(string target, string[] args)
+    {
+        int dot = target.LastIndexOf('.');
+        string methodName = target.Substring(dot + 1);
+        MonoBehaviour component = FindActive("tap", target.Substring(0, dot));
+        if (component == null)
+        {
             return;
         }
         MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .First(m => m.Name == methodName && m.GetParameters().All(a => a.HasDefaultValue));
+            .First(m => m.Name == methodName && m.GetParameters().Skip(args.Length).All(a => a.HasDefaultValue) && m.GetParameters().Length >= args.Length);
         try
         {
-            method.Invoke(component, method.GetParameters().Select(a => a.DefaultValue).ToArray());
+            method.Invoke(component, method.GetParameters().Select((a, i) => i < args.Length
+                ? Convert.ChangeType(args[i], a.ParameterType, CultureInfo.InvariantCulture) : a.DefaultValue).ToArray());
         }
         catch (TargetInvocationException e)
         {
             Debug.LogException(e.InnerException);
         }
+    }
+
+    private static void TypeText(string target, string text)
+    {
+        int dot = target.LastIndexOf('.');
+        MonoBehaviour component = FindActive("type", target.Substring(0, dot));
+        if (component == null)
+        {
+            return;
+        }
+        UnityEngine.UI.InputField field = (UnityEngine.UI.InputField)component.GetType()
+            .GetField(target.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(component);
+        field.text = text;
+        field.onEndEdit.Invoke(text);
     }
 
     private static string shownUI;

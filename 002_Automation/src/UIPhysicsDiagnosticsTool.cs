@@ -96,6 +96,7 @@ public class UIPhysicsDiagnosticsTool : UIDebugObject
 
         Vector3 dir = Quaternion.Euler(0f, angle, 0f) * Vector3.forward;
 
+        InputsManager.Instance.InputBall.CurrentShootPower = shotPower / 100;
         golfPlayer.OnShoot(shotPower / 100, dir);
     }
     private void OnButtonRespawn_Click()

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: members the game's UI uses, and the prefab outlines the stand-in builds its
 // placeholder prefabs from (a prefab is not written; Resources/<Name>.prefab, when shipped, lists the child objects
 // a prefab has and the game components on them, one "Child/Path: Type, Type" a line, and the inspector values of the
-// prefab's component, one ".field[index].field = value" a line: a child path for an object reference,
+// prefab's component, one ".field[index].field = value" a line (an engine component's property too, e.g. a
+// ScrollRect's content): a child path for an object reference,
 // "Resources:Name" for a referenced prefab, else the value).
 using System;
 using System.Collections;
@@ -62,8 +63,10 @@ namespace UnityEngine
                 bool last = i == steps.Length - 1;
                 if (bracket < 0)
                 {
-                    object next = last ? OutlinedValue(field.FieldType, assignment[1].Trim(), owner) : field.GetValue(target) ?? Activator.CreateInstance(field.FieldType, true);
-                    field.SetValue(target, next);
+                    PropertyInfo property = field == null ? target.GetType().GetProperty(name) : null;
+                    Type memberType = property != null ? property.PropertyType : field.FieldType;
+                    object next = last ? OutlinedValue(memberType, assignment[1].Trim(), owner) : (property != null ? property.GetValue(target) : field.GetValue(target)) ?? Activator.CreateInstance(memberType, true);
+                    if (property != null) property.SetValue(target, next); else field.SetValue(target, next);
                     target = next;
                     continue;
                 }
