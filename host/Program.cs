@@ -261,6 +261,8 @@ public static class Program
         else if (type.Name == "ShotTrajectoryPreviewParabolic")
         {
             Set(component, "lineRenderer", component.GetComponent<LineRenderer>());
+            // Hidden until GolfPlayer.SetShotTrajectory shows it for a lofted shot (it finds it among inactive children).
+            component.gameObject.SetActive(false);
         }
         else if (type.Name == "InputsManager")
         {
