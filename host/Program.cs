@@ -3,7 +3,8 @@
 // them), runs the player loop, and passes on what a player or the system does, read from standard
 // input one command per line:
 //   tap TYPE.METHOD [ARG]  the button handler a prefab wires, on the active component of TYPE (ARG: the
-//                          value a widget sends with it, e.g. the index of a picked drop-down item)
+//                          value a widget sends with it, e.g. the index of a picked drop-down item); TYPE may
+//                          be PATH/TYPE, the one on the object whose path ends with PATH (language_es/UILanguageItem)
 //   type TYPE.FIELD TEXT   the player types TEXT into the input field FIELD of the active TYPE
 //   drag x0 y0 x1 y1       pointer down, moved over frames, up (screen pixels)
 //   key escape             the back key
@@ -390,15 +391,24 @@ public static class Program
         }
     }
 
-    private static MonoBehaviour FindActive(string command, string typeName)
+    // TYPE, or PATH/TYPE for the one on the object whose path ends with PATH (e.g. language_es/UILanguageItem).
+    private static MonoBehaviour FindActive(string command, string target)
     {
+        int slash = target.LastIndexOf('/');
+        string typeName = target.Substring(slash + 1);
+        string path = slash < 0 ? "" : "/" + target.Substring(0, slash);
         MonoBehaviour component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
-            .FirstOrDefault(c => c.GetType().Name == typeName || c.GetType().FullName == typeName);
+            .FirstOrDefault(c => (c.GetType().Name == typeName || c.GetType().FullName == typeName) && PathOf(c.transform).EndsWith(path));
         if (component == null)
         {
-            Debug.LogWarning(command + ": no active " + typeName);
+            Debug.LogWarning(command + ": no active " + target);
         }
         return component;
+    }
+
+    private static string PathOf(Transform t)
+    {
+        return t == null ? "" : PathOf(t.parent) + "/" + t.gameObject.name;
     }
 
     private static void Tap(string target, string[] args)

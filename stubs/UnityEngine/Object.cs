@@ -316,7 +316,8 @@ namespace UnityEngine
                 GameObject cc = CloneShallow(child.gameObject, copy.transform, map);
                 cc.activeSelfValue = child.gameObject.activeSelf;
             }
-            copy.activeSelfValue = source.activeSelf;
+            // A prefab's placeholder is kept inactive, out of the scene; its copies are active as a Unity prefab's are.
+            copy.activeSelfValue = source.activeSelf || Resources.Prefabs.Contains(source);
             return copy;
         }
     }

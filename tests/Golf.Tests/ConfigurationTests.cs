@@ -162,4 +162,21 @@ public class ConfigurationTests
         Assert.False(LocalizationManager.Instance.LanguageIsDefined("de", false));
         Assert.Equal("no_such_key", LocalizationManager.Instance.GetLocaleString("no_such_key"));
     }
+
+    [Fact]
+    public void J4_ALanguagePickedInThePanelIsKeptAndTheMainPageShowsItsTexts()
+    {
+        using (ServerStandIn languageServer = new ServerStandIn())
+        {
+            StartTests.BootAsReturningGuest(languageServer);
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<TorroLor.MUGOlf.UIMain>(), 30f));
+            foreach (string tap in new[] { "UIHeader.Signal_OnBtOptionRelease", "UIOptionsPage.Signal_OnLanguageRelease",
+                "language_es/UILanguageItem.Signal_OnClick", "UILanguagePanel.Signal_OnConfirmRelease", "UIOptionsPage.Signal_OnBackRelease" })
+                Program.Command(("tap " + tap).Split(' '));
+
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<TorroLor.MUGOlf.UIMain>()));
+            Assert.Equal("es", LocalizationManager.Instance.SavedLangId);
+            Assert.Equal("Clásico", UIManager.Instance.Get<TorroLor.MUGOlf.UIMain>().transform.Find("TfStandardButton").GetComponent<UnityEngine.UI.Text>().text);
+        }
+    }
 }
