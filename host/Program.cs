@@ -2,9 +2,9 @@
 // of the boot scene (the game's own manager components, with the values the scene's inspector gives
 // them), runs the player loop, and passes on what a player or the system does, read from standard
 // input one command per line:
-//   tap TYPE.METHOD [ARG]  the button handler a prefab wires, on the active component of TYPE (ARG: the
-//                          value a widget sends with it, e.g. the index of a picked drop-down item); TYPE may
-//                          be PATH/TYPE, the one on the object whose path ends with PATH (language_es/UILanguageItem)
+//   tap TYPE.METHOD [NAME] [ARG]  the button handler a prefab wires, on the active component of TYPE
+//                          (on the object NAME, where several show); ARG: the value a widget sends with
+//                          it, e.g. the index of a picked drop-down item
 //   type TYPE.FIELD TEXT   the player types TEXT into the input field FIELD of the active TYPE
 //   drag x0 y0 x1 y1       pointer down, moved over frames, up (screen pixels)
 //   key escape             the back key
@@ -45,6 +45,7 @@ public static class Program
         new[] { "ThePlayer/Trajectory", "ShotTrajectoryHandler" },
         new[] { "ThePlayer/TrajectoryParabolic", "LineRenderer", "ShotTrajectoryPreviewParabolic" },
         new[] { "ThePlayer/ClubStats", "ClubStatHandler" },
+        new[] { "ThePlayer/ClubStatHandlerForMonkeys", "ClubStatHandler" },
         new[] { "GameManager", "GameManager", "Preloader", "LoginManager", "PlayerData" },
         new[] { "NetworkManager", "GolfNetworkManager" },
         new[] { "ConfigurationManager", "ConfigurationManager", "LocalizationManager" },
@@ -391,40 +392,36 @@ public static class Program
         }
     }
 
-    // TYPE, or PATH/TYPE for the one on the object whose path ends with PATH (e.g. language_es/UILanguageItem).
-    private static MonoBehaviour FindActive(string command, string target)
+    private static MonoBehaviour FindActive(string command, string typeName, string objectName)
     {
-        int slash = target.LastIndexOf('/');
-        string typeName = target.Substring(slash + 1);
-        string path = slash < 0 ? "" : "/" + target.Substring(0, slash);
         MonoBehaviour component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
-            .FirstOrDefault(c => (c.GetType().Name == typeName || c.GetType().FullName == typeName) && PathOf(c.transform).EndsWith(path));
+            .FirstOrDefault(c => (c.GetType().Name == typeName || c.GetType().FullName == typeName) && (objectName == null || c.gameObject.name == objectName));
         if (component == null)
         {
-            Debug.LogWarning(command + ": no active " + target);
+            Debug.LogWarning(command + ": no active " + typeName + (objectName == null ? "" : " on " + objectName));
         }
         return component;
     }
 
-    private static string PathOf(Transform t)
-    {
-        return t == null ? "" : PathOf(t.parent) + "/" + t.gameObject.name;
-    }
-
-    private static void Tap(string target, string[] args)
+    // The last words are the handler's parameters (those without a default value); a word before them names the object.
+    private static void Tap(string target, string[] words)
     {
         int dot = target.LastIndexOf('.');
+        string typeName = target.Substring(0, dot);
         string methodName = target.Substring(dot + 1);
-        MonoBehaviour component = FindActive("tap", target.Substring(0, dot));
+        MonoBehaviour first = FindActive("tap", typeName, null);
+        MethodInfo method = first == null ? null : first.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .First(m => m.Name == methodName && m.GetParameters().Count(a => !a.HasDefaultValue) <= words.Length);
+        int argCount = method == null ? 0 : method.GetParameters().Count(a => !a.HasDefaultValue);
+        MonoBehaviour component = words.Length > argCount ? FindActive("tap", typeName, words[0]) : first;
         if (component == null)
         {
             return;
         }
-        MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .First(m => m.Name == methodName && m.GetParameters().Skip(args.Length).All(a => a.HasDefaultValue) && m.GetParameters().Length >= args.Length);
+        string[] args = words.Skip(words.Length - argCount).ToArray();
         try
         {
-            method.Invoke(component, method.GetParameters().Select((a, i) => i < args.Length
+            method.Invoke(component, method.GetParameters().Select((a, i) => i < argCount
                 ? Convert.ChangeType(args[i], a.ParameterType, CultureInfo.InvariantCulture) : a.DefaultValue).ToArray());
         }
         catch (TargetInvocationException e)
@@ -436,7 +433,7 @@ public static class Program
     private static void TypeText(string target, string text)
     {
         int dot = target.LastIndexOf('.');
-        MonoBehaviour component = FindActive("type", target.Substring(0, dot));
+        MonoBehaviour component = FindActive("type", target.Substring(0, dot), null);
         if (component == null)
         {
             return;

@@ -167,12 +167,18 @@ public partial class GameManager
         return MatchTime != null ? MatchTime.MatchTimeMS : 0f;
     }
 
+    /// <summary>
+    /// The player, and the opponents on the player's hole that have not played it yet (in rush the others go on alone).
+    /// </summary>
     public void MovePlayersToStartPositionInCurrentHole()
     {
         ThePlayer.MoveToSpawnPoint();
         for (int i = 0; i < opponents.Count; i++)
         {
-            opponents[i].MoveToSpawnPoint();
+            if (opponents[i].HoleCounter == ThePlayer.HoleCounter && opponents[i].ShotsCount == 0)
+            {
+                opponents[i].MoveToSpawnPoint();
+            }
         }
     }
 
@@ -186,8 +192,17 @@ public partial class GameManager
         results.WonGame = rank == 1;
         results.BoxEarned = boxId;
         results.XpEarned = rank - 1 < tierConfig.RewardXpWin.Length ? tierConfig.RewardXpWin[rank - 1] : 0;
-        results.PrevLevel = PlayerData.Instance.ActivityDetails.Level;
-        results.NewLevel = results.PrevLevel;
+        GameActivityUserDetails activity = PlayerData.Instance.ActivityDetails;
+        results.PrevLevel = activity.Level;
+        activity.IncreaseXp(results.XpEarned);
+        Dictionary<int, XpProgressionConfig> levels = ConfigurationManager.Instance.XpProgressionConfigs.progressDictionary;
+        while (levels.ContainsKey(activity.Level + 1) && activity.Xp >= levels[activity.Level].XpNeededForNextLevel)
+        {
+            activity.SetXp(activity.Xp - levels[activity.Level].XpNeededForNextLevel);
+            activity.IncreaseLevel();
+        }
+        results.NewLevel = activity.Level;
+        results.IsLevellingUp = results.NewLevel > results.PrevLevel;
         for (int i = 0; i < progressionUpdates.Count; i++)
         {
             if (progressionUpdates[i].type == golf.user_info_update.type_enum.SOFT_CURRENCY)
@@ -295,10 +310,19 @@ public partial class GameManager
     }
 
     /// <summary>
-    /// The server moves the match on: in classic every player goes to the next hole, in rush the player.
+    /// The server moves the match on: in classic every player goes to the next hole, in rush the player
+    /// it names (a bot this client plays goes on alone, from its spawn point).
     /// </summary>
-    public void OnNextHole()
+    public void OnNextHole(uint playerId)
     {
+        GolfPlayer player = GetPlayerById(playerId);
+        if (SelectedGameplayType == GameplayTypes.rush && player != null && player != ThePlayer)
+        {
+            player.UpdateHoleCounter();
+            player.MoveToSpawnPoint();
+            player.StopMoving(true);
+            return;
+        }
         ThePlayer.UpdateHoleCounter();
         if (SelectedGameplayType != GameplayTypes.rush)
         {

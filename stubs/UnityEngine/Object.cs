@@ -316,7 +316,7 @@ namespace UnityEngine
                 GameObject cc = CloneShallow(child.gameObject, copy.transform, map);
                 cc.activeSelfValue = child.gameObject.activeSelf;
             }
-            // A prefab's placeholder is kept inactive, out of the scene; its copies are active as a Unity prefab's are.
+            // A loaded prefab is kept inactive so that it does not run; its instances are active as in Unity.
             copy.activeSelfValue = source.activeSelf || Resources.Prefabs.Contains(source);
             return copy;
         }

@@ -171,7 +171,7 @@ public class ConfigurationTests
             StartTests.BootAsReturningGuest(languageServer);
             Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<TorroLor.MUGOlf.UIMain>(), 30f));
             foreach (string tap in new[] { "UIHeader.Signal_OnBtOptionRelease", "UIOptionsPage.Signal_OnLanguageRelease",
-                "language_es/UILanguageItem.Signal_OnClick", "UILanguagePanel.Signal_OnConfirmRelease", "UIOptionsPage.Signal_OnBackRelease" })
+                "UILanguageItem.Signal_OnClick language_es", "UILanguagePanel.Signal_OnConfirmRelease", "UIOptionsPage.Signal_OnBackRelease" })
                 Program.Command(("tap " + tap).Split(' '));
 
             Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<TorroLor.MUGOlf.UIMain>()));
