@@ -72,7 +72,8 @@ public class DebugTests
             Program.Command("tap TorroLor.MUGOlf.UIMain.OnPlayClickRush".Split(' '));
             Assert.True(ServerStandIn.RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<UITierItem>() != null));
             Program.Command("tap UITierItem.Signal_OnBtTierRelease".Split(' '));
-            Assert.True(ServerStandIn.RunFramesUntil(() => !GameManager.Instance.IsInCountDown && InputsManager.Instance.IsInputEnable, 30f));
+            Assert.True(ServerStandIn.RunFramesUntil(() => GameManager.Instance.CurrentGameState == GameState.GameStateTypes.PlayingRush
+                && !GameManager.Instance.IsInCountDown && InputsManager.Instance.IsInputEnable, 30f));
 
             Program.Command("type UIPhysicsDiagnosticsTool.inputFieldSetForce 50".Split(' '));
             Program.Command("type UIPhysicsDiagnosticsTool.inputFieldSetAngle 90".Split(' '));
