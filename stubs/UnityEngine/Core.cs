@@ -165,6 +165,7 @@ namespace UnityEngine
             quitRequested = true;
             PlayerLoop.SendApplicationMessage("OnApplicationQuit");
             if (quitting != null) quitting();
+            PlayerPrefs.Save(); // Unity writes the preferences to disk when the application quits
         }
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
     }
