@@ -70,14 +70,20 @@ public class SocialTests
             && LoginManager.Instance.GetState() == LoginManager.State.SessionStarted && PlayerData.Instance.CoreDetails.DisplayName == name, 30f));
     }
 
-    [Fact(Skip = "J23 does not run through yet: the friend-online toast is not seen (issue 20 open)")]
+    static void LogInWithFacebookFromTheMainPage(ServerStandIn server)
+    {
+        StartTests.BootAsReturningGuest(server);
+        Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<TorroLor.MUGOlf.UIMain>(), 30f));
+        LogInWithFacebook("Ann");
+    }
+
+    [Fact]
     public void J23_AFriendComingOnlineIsToastedAndTheStatusSettingIsKept()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
             using (new Friend(server, "Bob")) { }
-            Boot(server);
-            LogInWithFacebook("Ann");
+            LogInWithFacebookFromTheMainPage(server);
             Assert.True(ServerStandIn.RunFramesUntil(() => FriendsManager.Instance.AllFriends.Count == 1));
             Assert.Equal("Bob", FriendsManager.Instance.AllFriends[0].CoreDetails.DisplayName);
 
@@ -85,9 +91,15 @@ public class SocialTests
             {
                 Assert.True(ServerStandIn.RunFramesUntil(() => NotificationsManager.Instance.CurrentNotification is FriendOnlineNotifData));
                 Assert.True(FriendsManager.Instance.UserFriends.IsAnyOnline);
+                Assert.Equal("Bob is online", NotificationsManager.Instance.GetComponentInChildren<FriendOnlineNotification>().GetComponentInChildren<UnityEngine.UI.Text>().text);
 
                 NotificationsManager.Instance.EnqueueNotification(new FriendChallengeHostChangedNotifData(bob.Id, 5, 2f));
                 Assert.IsType<FriendChallengeHostChangedNotifData>(NotificationsManager.Instance.CurrentNotification);
+
+                golf.session_state stranger = StartTests.CreateGuestWhoFinishedTheTutorial(server.Port);
+                StrangerUsersManager.Instance.RequestDetailsForUsers(StrangerUsersManager.Instance.GetUsersWithMissingDetails(new List<string> { bob.Id, stranger.user_id }), null);
+                Assert.True(ServerStandIn.RunFramesUntil(() => UIPlayerInfoItem.FindPlayerName(stranger.user_id) == stranger.user_display_name));
+                Assert.Null(StrangerUsersManager.Instance.GetDataForUser(bob.Id));
 
                 FriendsManager.Instance.NotificationSettings.SetSendMyStatus(false);
                 bob.Received.Clear();
@@ -300,16 +312,21 @@ public class SocialTests
         }
     }
 
-    [Fact(Skip = "needs the translations loaded before it builds the text (issue 25 open)")]
+    [Fact]
     public void TheReferralTextNamesTheFriendsWhoJoined()
     {
-        List<PlayerData.ReferralPrize.RewardInfo> infos = new List<PlayerData.ReferralPrize.RewardInfo>
+        using (ServerStandIn server = new ServerStandIn())
         {
-            new PlayerData.ReferralPrize.RewardInfo { UserDetails = new CoreUserDetails("1", "Bob") },
-            new PlayerData.ReferralPrize.RewardInfo { UserDetails = new CoreUserDetails("2", "Cid") },
-        };
-        string text = FacebookInvitePrizeMessageBuilder.Build(infos);
-        Assert.Contains("Bob", text);
-        Assert.Contains("Cid", text);
+            LogInWithFacebookFromTheMainPage(server);
+            using (new Friend(server, "Bob")) using (new Friend(server, "Cid")) { }
+
+            GolfNetworkManager.Instance.Disconnect();
+            Assert.True(ServerStandIn.RunFramesUntil(() => PlayerData.Instance.FacebookReferralPrize.IsAvailable, 30f));
+            GolfNewsfeed.Instance.DismissBoard();
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIFacebookInviteRewardPopup>()));
+            string text = UIManager.Instance.Get<UIFacebookInviteRewardPopup>().TfDescr.text;
+            Assert.Contains("Bob", text);
+            Assert.Contains("Cid", text);
+        }
     }
 }
