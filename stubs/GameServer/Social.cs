@@ -13,7 +13,6 @@ using golf;
 public partial class User
 {
     public string FacebookToken;
-    public DateTime LastSeen;
     public List<gift> Gifts = new List<gift>();
     public HashSet<string> GiftedToday = new HashSet<string>();
     public HashSet<string> RequestedToday = new HashSet<string>();
@@ -43,7 +42,6 @@ public static partial class Program
     private const int ReferralPrize = 200;
     private const int GiftSoftCurrency = 100;
     private const int RoomStartCountdownSeconds = 10;
-    private static readonly TimeSpan RecentlyOnline = TimeSpan.FromMinutes(30);
 
     // A board's prizes by place, from the leaderboard prize table of the newest configuration the
     // configuration stand-in serves.
@@ -112,7 +110,6 @@ public static partial class Program
         {
             connections.Remove(user);
             LeaveQueue(user);
-            user.LastSeen = DateTime.UtcNow;
             LeaveRoomOf(user);
         }
     }
@@ -289,7 +286,7 @@ public static partial class Program
         {
             bool showsStatus = !Setting(friend, setting.setting_enum.disable_my_status_to_friends) && !Setting(user, setting.setting_enum.disable_friends_status_to_me);
             bool online = showsStatus && IsOnline(friend);
-            if (recentlyOnlineOnly && !(online || (showsStatus && DateTime.UtcNow - friend.LastSeen < RecentlyOnline)))
+            if (recentlyOnlineOnly && !online)
             {
                 continue;
             }

@@ -86,6 +86,7 @@ public class SocialTests
             LogInWithFacebookFromTheMainPage(server);
             Assert.True(ServerStandIn.RunFramesUntil(() => FriendsManager.Instance.AllFriends.Count == 1));
             Assert.Equal("Bob", FriendsManager.Instance.AllFriends[0].CoreDetails.DisplayName);
+            Assert.False(ServerStandIn.RunFramesUntil(() => NotificationsManager.Instance.CurrentNotification != null, 3f));
 
             using (Friend bob = new Friend(server, "Bob"))
             {
@@ -102,6 +103,8 @@ public class SocialTests
                 Assert.Null(StrangerUsersManager.Instance.GetDataForUser(bob.Id));
 
                 FriendsManager.Instance.NotificationSettings.SetSendMyStatus(false);
+                OnGetFriends.Send();
+                Assert.True(ServerStandIn.RunFramesUntil(() => !OnGetFriends.IsWaitingForResponse));
                 bob.Received.Clear();
                 bob.Send(new req { type = req.type_enum.GET_FRIENDS_REQUEST });
                 Assert.False(bob.Wait(req.type_enum.FRIENDS_LIST).friends_list_data.friends.Single().is_online);
