@@ -2,10 +2,11 @@
 // of the boot scene (the game's own manager components, with the values the scene's inspector gives
 // them), runs the player loop, and passes on what a player or the system does, read from standard
 // input one command per line:
-//   tap TYPE.METHOD        the button handler a prefab wires, on the active component of TYPE
+//   tap TYPE.METHOD [NAME] the button handler a prefab wires, on the active component of TYPE
+//                          (on the object NAME, where several show)
 //   drag x0 y0 x1 y1       pointer down, moved over frames, up (screen pixels)
 //   key escape             the back key
-//   hole                   the player's ball enters the cup trigger of the current hole
+//   read TYPE              logs the texts the player sees on the shown UI object of TYPE
 //   wait SECONDS           run frames for that much game time
 //   pause SECONDS          the application goes to the background for that long and comes back
 //   quit                   (also at the end of input)
@@ -42,6 +43,7 @@ public static class Program
         new[] { "ThePlayer/Trajectory", "ShotTrajectoryHandler" },
         new[] { "ThePlayer/TrajectoryParabolic", "LineRenderer", "ShotTrajectoryPreviewParabolic" },
         new[] { "ThePlayer/ClubStats", "ClubStatHandler" },
+        new[] { "ThePlayer/ClubStatHandlerForMonkeys", "ClubStatHandler" },
         new[] { "GameManager", "GameManager", "Preloader", "LoginManager", "PlayerData" },
         new[] { "NetworkManager", "GolfNetworkManager" },
         new[] { "ConfigurationManager", "ConfigurationManager", "LocalizationManager" },
@@ -334,7 +336,7 @@ public static class Program
         switch (words[0])
         {
             case "tap":
-                Tap(words[1]);
+                Tap(words[1], words.Length > 2 ? words[2] : null);
                 Frame();
                 break;
             case "drag":
@@ -348,9 +350,12 @@ public static class Program
                 Input.SetPointer(new Vector3(p[2], p[3], 0f), 3);
                 Frame();
                 break;
-            case "hole":
-                GameManager.Instance.ThePlayer.OnReachHole(StageManager.Instance.CurrentHole);
-                Frame();
+            case "read":
+                foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>()
+                    .Where(t => t.GetComponentsInParent<MonoBehaviour>().Any(c => c.GetType().Name == words[1]) && !string.IsNullOrEmpty(t.text)))
+                {
+                    Debug.Log(words[1] + " " + text.name + ": " + text.text);
+                }
                 break;
             case "key":
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
@@ -371,13 +376,13 @@ public static class Program
         }
     }
 
-    private static void Tap(string target)
+    private static void Tap(string target, string objectName)
     {
         int dot = target.LastIndexOf('.');
         string typeName = target.Substring(0, dot);
         string methodName = target.Substring(dot + 1);
         MonoBehaviour component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
-            .FirstOrDefault(c => c.GetType().Name == typeName || c.GetType().FullName == typeName);
+            .FirstOrDefault(c => (c.GetType().Name == typeName || c.GetType().FullName == typeName) && (objectName == null || c.gameObject.name == objectName));
         if (component == null)
         {
             Debug.LogWarning("tap: no active " + typeName);

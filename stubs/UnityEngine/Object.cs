@@ -149,6 +149,7 @@ namespace UnityEngine
                 {
                     RectTransform rt = new RectTransform();
                     rt.CopyFrom(transform);
+                    rt.TakePlaceOf(transform);
                     components.Remove(transform);
                     transform = rt;
                     Attach(rt);
@@ -315,7 +316,8 @@ namespace UnityEngine
                 GameObject cc = CloneShallow(child.gameObject, copy.transform, map);
                 cc.activeSelfValue = child.gameObject.activeSelf;
             }
-            copy.activeSelfValue = source.activeSelf;
+            // A loaded prefab is kept inactive so that it does not run; its instances are active as in Unity.
+            copy.activeSelfValue = source.activeSelf || Resources.Prefabs.Contains(source);
             return copy;
         }
     }
