@@ -316,7 +316,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void TheReferralTextNamesTheFriendsWhoJoined()
+    public void J28_TheReferralPopupNamesTheFriendsWhoJoinedAndTheBackKeyCollectsItsCoins()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
@@ -325,11 +325,15 @@ public class SocialTests
 
             GolfNetworkManager.Instance.Disconnect();
             Assert.True(ServerStandIn.RunFramesUntil(() => PlayerData.Instance.FacebookReferralPrize.IsAvailable, 30f));
-            GolfNewsfeed.Instance.DismissBoard();
+            GolfNewsfeed.Instance.DismissBoard(); // the player closes the urgent news board; the session's popups wait for it
             Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIFacebookInviteRewardPopup>()));
             string text = UIManager.Instance.Get<UIFacebookInviteRewardPopup>().TfDescr.text;
             Assert.Contains("Bob", text);
             Assert.Contains("Cid", text);
+
+            ulong coins = PlayerData.Instance.CurrenciesData.SoftCurrency;
+            Assert.True(ServerStandIn.RunFramesUntil(() => { Program.Command("key escape".Split(' ')); return PlayerData.Instance.CurrenciesData.SoftCurrency != coins; }));
+            Assert.Equal(coins + 400, PlayerData.Instance.CurrenciesData.SoftCurrency);
         }
     }
 }
