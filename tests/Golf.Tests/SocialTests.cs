@@ -70,26 +70,41 @@ public class SocialTests
             && LoginManager.Instance.GetState() == LoginManager.State.SessionStarted && PlayerData.Instance.CoreDetails.DisplayName == name, 30f));
     }
 
-    [Fact(Skip = "J23 does not run through yet: the friend-online toast is not seen (issue 20 open)")]
+    static void LogInWithFacebookFromTheMainPage(ServerStandIn server)
+    {
+        StartTests.BootAsReturningGuest(server);
+        Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<TorroLor.MUGOlf.UIMain>(), 30f));
+        LogInWithFacebook("Ann");
+    }
+
+    [Fact]
     public void J23_AFriendComingOnlineIsToastedAndTheStatusSettingIsKept()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
             using (new Friend(server, "Bob")) { }
-            Boot(server);
-            LogInWithFacebook("Ann");
+            LogInWithFacebookFromTheMainPage(server);
             Assert.True(ServerStandIn.RunFramesUntil(() => FriendsManager.Instance.AllFriends.Count == 1));
             Assert.Equal("Bob", FriendsManager.Instance.AllFriends[0].CoreDetails.DisplayName);
+            Assert.False(ServerStandIn.RunFramesUntil(() => NotificationsManager.Instance.CurrentNotification != null, 3f));
 
             using (Friend bob = new Friend(server, "Bob"))
             {
                 Assert.True(ServerStandIn.RunFramesUntil(() => NotificationsManager.Instance.CurrentNotification is FriendOnlineNotifData));
                 Assert.True(FriendsManager.Instance.UserFriends.IsAnyOnline);
+                Assert.Equal("Bob is online", NotificationsManager.Instance.GetComponentInChildren<FriendOnlineNotification>().GetComponentInChildren<UnityEngine.UI.Text>().text);
 
                 NotificationsManager.Instance.EnqueueNotification(new FriendChallengeHostChangedNotifData(bob.Id, 5, 2f));
                 Assert.IsType<FriendChallengeHostChangedNotifData>(NotificationsManager.Instance.CurrentNotification);
 
+                golf.session_state stranger = StartTests.CreateGuestWhoFinishedTheTutorial(server.Port);
+                StrangerUsersManager.Instance.RequestDetailsForUsers(StrangerUsersManager.Instance.GetUsersWithMissingDetails(new List<string> { bob.Id, stranger.user_id }), null);
+                Assert.True(ServerStandIn.RunFramesUntil(() => UIPlayerInfoItem.FindPlayerName(stranger.user_id) == stranger.user_display_name));
+                Assert.Null(StrangerUsersManager.Instance.GetDataForUser(bob.Id));
+
                 FriendsManager.Instance.NotificationSettings.SetSendMyStatus(false);
+                OnGetFriends.Send();
+                Assert.True(ServerStandIn.RunFramesUntil(() => !OnGetFriends.IsWaitingForResponse));
                 bob.Received.Clear();
                 bob.Send(new req { type = req.type_enum.GET_FRIENDS_REQUEST });
                 Assert.False(bob.Wait(req.type_enum.FRIENDS_LIST).friends_list_data.friends.Single().is_online);
@@ -300,16 +315,25 @@ public class SocialTests
         }
     }
 
-    [Fact(Skip = "needs the translations loaded before it builds the text (issue 25 open)")]
-    public void TheReferralTextNamesTheFriendsWhoJoined()
+    [Fact]
+    public void J28_TheReferralPopupNamesTheFriendsWhoJoinedAndTheBackKeyCollectsItsCoins()
     {
-        List<PlayerData.ReferralPrize.RewardInfo> infos = new List<PlayerData.ReferralPrize.RewardInfo>
+        using (ServerStandIn server = new ServerStandIn())
         {
-            new PlayerData.ReferralPrize.RewardInfo { UserDetails = new CoreUserDetails("1", "Bob") },
-            new PlayerData.ReferralPrize.RewardInfo { UserDetails = new CoreUserDetails("2", "Cid") },
-        };
-        string text = FacebookInvitePrizeMessageBuilder.Build(infos);
-        Assert.Contains("Bob", text);
-        Assert.Contains("Cid", text);
+            LogInWithFacebookFromTheMainPage(server);
+            using (new Friend(server, "Bob")) using (new Friend(server, "Cid")) { }
+
+            GolfNetworkManager.Instance.Disconnect();
+            Assert.True(ServerStandIn.RunFramesUntil(() => PlayerData.Instance.FacebookReferralPrize.IsAvailable, 30f));
+            GolfNewsfeed.Instance.DismissBoard(); // the player closes the urgent news board; the session's popups wait for it
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIFacebookInviteRewardPopup>()));
+            string text = UIManager.Instance.Get<UIFacebookInviteRewardPopup>().TfDescr.text;
+            Assert.Contains("Bob", text);
+            Assert.Contains("Cid", text);
+
+            ulong coins = PlayerData.Instance.CurrenciesData.SoftCurrency;
+            Assert.True(ServerStandIn.RunFramesUntil(() => { Program.Command("key escape".Split(' ')); return PlayerData.Instance.CurrenciesData.SoftCurrency != coins; }));
+            Assert.Equal(coins + 400, PlayerData.Instance.CurrenciesData.SoftCurrency);
+        }
     }
 }
