@@ -5,12 +5,12 @@ set -u
 cd "$(dirname "$0")/.."
 project=tests/Golf.Tests/Golf.Tests.csproj
 dotnet build "$project" -v q -nologo -clp:ErrorsOnly || exit 1
-failed=0; passed=0
+failed=0; passed=0; log=$(mktemp)
 for test in $(dotnet test "$project" --no-build --list-tests | sed -n '/The following Tests are available:/,$p' | tail -n +2); do
-  if dotnet test "$project" --no-build --filter "FullyQualifiedName=$test" > /tmp/golf-test.log 2>&1; then
-    passed=$((passed + 1)); grep -q "Skipped:     1" /tmp/golf-test.log && echo "skipped $test" || echo "passed  $test"
+  if dotnet test "$project" --no-build --filter "FullyQualifiedName=$test" > "$log" 2>&1; then
+    passed=$((passed + 1)); grep -q "Skipped:     1" "$log" && echo "skipped $test" || echo "passed  $test"
   else
-    failed=$((failed + 1)); echo "FAILED  $test"; grep -E "^\s+(Assert|System\.|Error Message)|\[FAIL\]" /tmp/golf-test.log | head -5
+    failed=$((failed + 1)); echo "FAILED  $test"; grep -E "^\s+(Assert|System\.|Error Message)|\[FAIL\]" "$log" | head -5
   fi
 done
 echo "tests: $passed passed, $failed failed"
