@@ -8,6 +8,7 @@ using CyveNix.Components.HaxeImplementation;
 using CyveNix.FoundationData;
 using Dalvitix_ServicesUtils;
 using golf;
+using GolfAnalyticsUtils;
 using TorroLor.MUGOlf;
 using UnityEngine;
 using UnityEngine.UI;
@@ -83,11 +84,11 @@ public class CyveNixTests
             Assert.Equal(new[] { "starter_pack" }, GolfPromotions.Instance.GetAllCommonPromos());
             Assert.False(UIManager.Instance.IsActiveInScene<UIPromoPanel>());
 
-            Program.Command("tap GolfNewsfeed.DismissBoard".Split(' '));
+            Tap("GolfNewsfeed.DismissBoard");
             Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIPromoPanel>()));
             Assert.InRange(GolfPromotions.Instance.GetBadgeRemainingTimeForPromo("starter_pack"), 86000f, 86400f);
             Program.Command("wait 1".Split(' '));
-            Program.Command("tap UIPromoPanel.Signal_OnBtBuyRelease".Split(' '));
+            Tap("UIPromoPanel.Signal_OnBtBuyRelease");
             Assert.True(ServerStandIn.RunFramesUntil(() => !UIManager.Instance.IsActiveInScene<UIPromoPanel>()));
             Assert.Equal(new[] { "starter_pack" }, GolfPromotions.Instance.GetAllCommonPromos());
         }
@@ -132,31 +133,24 @@ public class CyveNixTests
         Assert.False(new HaxePromoSystem("main", string.Format(Config, 0, 0), actions, persistence, data).GetAlivePromos().Any());
     }
 
-    static session_state Session(string userId)
-    {
-        return new session_state { user_id = userId, authentication_token = "token-" + userId, country_code = "ES" };
-    }
-
     [Fact]
-    public void J29_ConsentsAreFetchedForTheSessionUserAndAnAnswerIsKeptForThatUser()
+    public void J29_TheSessionFetchesTheUsersConsentsAndAnAnswerIsKeptAfterARestart()
     {
-        File.Delete("mcservices_gdpr.txt");
-        GolfGDPR gdpr = new GameObject("gdpr").AddComponent<GolfGDPR>();
-        string user = "u" + Guid.NewGuid().ToString("N");
+        using (ServerStandIn server = new ServerStandIn())
+        {
+            File.Delete("mcservices_gdpr.txt");
+            StartTests.BootAsReturningGuest(server);
+            Assert.True(ServerStandIn.RunFramesUntil(() => GolfGDPR.Instance.HasConsentData(GDPR.ConsentType.TargetedAds), 30f));
+            Assert.Equal(GDPR.FetchConsentResult.Success, GolfGDPR.Instance.LastFetchResult);
+            Assert.True(GolfGDPR.Instance.ShouldAskConsent(GDPR.ConsentType.TargetedAds));
+            Assert.True(GolfGDPR.Instance.SetUserAnswer(GDPR.ConsentType.TargetedAds, true));
 
-        gdpr.OnSessionStateReceived(Session(user));
-        Assert.Equal(GDPR.FetchConsentResult.Success, gdpr.LastFetchResult);
-        Assert.True(gdpr.ShouldAskConsent(GDPR.ConsentType.TargetedAds));
-        Assert.True(gdpr.SetUserAnswer(GDPR.ConsentType.TargetedAds, true));
-
-        gdpr.OnSessionStateReceived(Session(user));
-        Assert.False(gdpr.ShouldAskConsent(GDPR.ConsentType.TargetedAds));
-        Assert.True(gdpr.IsConsentGiven(GDPR.ConsentType.TargetedAds));
-        Assert.True(gdpr.ShouldAskConsent(GDPR.ConsentType.PrivacyPolicy));
-
-        gdpr.OnSessionStateReceived(Session(user + "other"));
-        Assert.True(gdpr.ShouldAskConsent(GDPR.ConsentType.TargetedAds));
-        UnityEngine.Object.DestroyImmediate(gdpr.gameObject);
+            Program.LoadBootScene(server.Port);
+            Assert.True(ServerStandIn.RunFramesUntil(() => GolfGDPR.Instance != null && GolfGDPR.Instance.HasConsentData(GDPR.ConsentType.TargetedAds), 30f));
+            Assert.False(GolfGDPR.Instance.ShouldAskConsent(GDPR.ConsentType.TargetedAds));
+            Assert.True(GolfGDPR.Instance.IsConsentGiven(GDPR.ConsentType.TargetedAds));
+            Assert.True(GolfGDPR.Instance.ShouldAskConsent(GDPR.ConsentType.PrivacyPolicy));
+        }
     }
 
     [Fact]
@@ -270,23 +264,22 @@ public class CyveNixTests
     }
 
     [Fact]
-    public void J33_AMatchShotIsWrittenWithItsMatchHoleAndShotCount()
+    public void J33_TheSessionAndAShopVisitFromTheFooterAreWrittenWithTheUserAndAdjustHasTheLevel()
     {
-        GolfAnalytics analytics = StartAnalytics(1);
-        analytics.SetUserId("u1");
-        analytics.OnNextHoleAssigned();
-        analytics.OnMatchShot();
-        analytics.GoliathStop();
+        using (ServerStandIn server = new ServerStandIn())
+        {
+            File.Delete("goliath_events.jsonl");
+            File.Delete("adjust_events.log");
+            session_state account = StartTests.BootAsReturningGuest(server);
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIMain>(), 30f));
+            Tap("UIFooter.OnShopButtonClicked");
+            GolfAnalytics.Instance.GoliathStop();
 
-        string shot = File.ReadAllLines(analytics.GetPathForSavedFile()).Single(l => l.Contains("\"action\":\"shot\""));
-        Assert.Contains("\"type\":\"client_match\"", shot);
-        Assert.Contains("\"user_id\":\"u1\"", shot);
-        Assert.Contains("\"hole_id\":1", shot);
-        Assert.Contains("\"total_shots\":1", shot);
-
-        File.Delete("adjust_events.log");
-        new GameObject("adjust").AddComponent<GolfAdjust>().OnTutorialCompleted();
-        Assert.Contains("tutorial_completed", File.ReadAllText("adjust_events.log"));
+            string[] events = File.ReadAllLines(GolfAnalytics.Instance.GetPathForSavedFile());
+            Assert.Contains(events, e => e.Contains("\"type\":\"session\"") && e.Contains("\"user_id\":\"" + account.user_id + "\""));
+            Assert.Contains(events, e => e.Contains("\"type\":\"" + EventsIds.ShopVisit + "\"") && e.Contains("\"footer\""));
+            Assert.Contains("level_up level=1", File.ReadAllText("adjust_events.log"));
+        }
     }
 
     [Fact]

@@ -33,7 +33,7 @@ public class DebugTests
             string served = Path.Combine(Application.persistentDataPath, "served");
             Directory.CreateDirectory(Path.Combine(served, "40"));
             File.WriteAllText(Path.Combine(served, "latest.txt"), "40");
-            foreach (string file in new[] { "ValueMap.json", "GameConfiguration.json", "translations.xml", "TreatABTestConfiguration.xml" })
+            foreach (string file in new[] { "ValueMap.json", "GameConfiguration.json", "translations.xml", "TreatABTestConfiguration.xml", "PromoSystem.xml" })
                 File.Copy(Path.Combine(Resources.Folder, file), Path.Combine(served, "40", file));
 
             UIDebugConfigurationPage page = OpenPage();

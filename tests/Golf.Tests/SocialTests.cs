@@ -326,6 +326,8 @@ public class SocialTests
             GolfNetworkManager.Instance.Disconnect();
             Assert.True(ServerStandIn.RunFramesUntil(() => PlayerData.Instance.FacebookReferralPrize.IsAvailable, 30f));
             GolfNewsfeed.Instance.DismissBoard(); // the player closes the urgent news board; the session's popups wait for it
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIPromoPanel>() && !UIManager.Instance.Get<UIPromoPanel>().IsAnimating));
+            UIManager.Instance.Get<UIPromoPanel>().Signal_OnBtCloseRelease(); // the session's promo panel comes before the prize
             Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIFacebookInviteRewardPopup>()));
             string text = UIManager.Instance.Get<UIFacebookInviteRewardPopup>().TfDescr.text;
             Assert.Contains("Bob", text);
