@@ -9,4 +9,21 @@ public partial class GolfAnalytics
         GoliathStart();
         PostClientInitEvent(new ClientInitData { norronorUserId = PlayerData.Instance.Id });
     }
+
+    private void OnApplicationPause(bool paused)
+    {
+        if (paused)
+        {
+            GoliathStop();
+        }
+        else
+        {
+            GoliathStart();
+        }
+    }
+
+    private void OnApplicationQuit()
+    {
+        GoliathStop();
+    }
 }
