@@ -16,6 +16,7 @@ public class LuckyShotManager : MonoBehaviour
     private bool playing;
     private bool shotIsFree;
     private bool waitingResult;
+    private bool shotTaken;
 
     void Awake()
     {
@@ -64,9 +65,10 @@ public class LuckyShotManager : MonoBehaviour
     public void OnStatusReceived(lucky_shot_status data)
     {
         OnSessionStateReceived(data);
-        if (waitingResult && data.last_area >= 0)
+        if (waitingResult)
         {
             waitingResult = false;
+            UIManager.Instance.Show<UILuckyShotInGamePage>();
             GivePrize(data);
         }
         else if (!playing)
@@ -75,11 +77,42 @@ public class LuckyShotManager : MonoBehaviour
         }
     }
 
+    // A lucky-shot hole of one of the environments is loaded; the game starts when it is.
     public void StartGameLuckyShot()
     {
         playing = true;
         GameManager.Instance.SelectedGameplayType = GameManager.GameplayTypes.luckyshot;
+        GameManager.Instance.ClearPlayers();
+        GameManager.Instance.ThePlayer.InitializeThePlayer(0, GameManager.Instance.ThePlayer.UserId);
+        GameManager.Instance.ThePlayer.SetStartPosition(0);
+
+        HoleConfigHandler holes = ConfigurationManager.Instance.HolesConfigs;
+        List<HoleConfig> luckyShotHoles = new List<HoleConfig>();
+        foreach (EnvironmentConfig env in holes.GetAllEnvs())
+        {
+            List<int> ids = holes.GetLuckyShotHolesByEnvId(env.ID);
+            if (ids != null)
+            {
+                luckyShotHoles.AddRange(ids.ConvertAll(holes.GetHoleConfig));
+            }
+        }
+        HoleConfig hole = luckyShotHoles[Random.Range(0, luckyShotHoles.Count)];
+        EnvAndHolesDownloadsManager.Get().PrioritizeLuckyShotHole(hole.EnvironemntId, hole.ID);
+        StageManager.Instance.AllHolesLoaded += OnHoleLoaded;
+        StageManager.Instance.Load(hole.EnvironemntId, hole.ID);
+    }
+
+    void OnHoleLoaded(bool success)
+    {
+        StageManager.Instance.AllHolesLoaded -= OnHoleLoaded;
+        UIManager.Instance.Hide<UIInputBlockingPopup>();
+        if (!success || !playing)
+        {
+            return;
+        }
         GameManager.Instance.State.ChangeState(GameState.GameStateTypes.PlayingLuckyShot);
+        GameManager.Instance.ThePlayer.MoveToSpawnPoint();
+        Manager<InputsManager>.Instance.SetInputEnabled(false);
         UILuckyShotInGamePage page = UIManager.Instance.Show<UILuckyShotInGamePage>();
         LuckyShotConfigHandler.LuckyShotPrizeConfig freePrizes = ConfigurationManager.Instance.LuckyShotConfigs.GetGoldenShotPrizesConfig(status.free_prize_set_id);
         if (freePrizes != null)
@@ -89,6 +122,8 @@ public class LuckyShotManager : MonoBehaviour
         page.SetupPrizes(status.prize_set_id, status.won_prizes);
         GameManager.Instance.ThePlayer.Stopped -= OnBallStopped;
         GameManager.Instance.ThePlayer.Stopped += OnBallStopped;
+        GameManager.Instance.ThePlayer.Shot -= OnShot;
+        GameManager.Instance.ThePlayer.Shot += OnShot;
         shotIsFree = IsFreeShotAvailable;
     }
 
@@ -97,6 +132,7 @@ public class LuckyShotManager : MonoBehaviour
         shotIsFree = IsFreeShotAvailable;
         GameManager.Instance.ThePlayer.MoveToSpawnPoint();
         GameManager.Instance.SetPlayerEnabled(true);
+        Manager<InputsManager>.Instance.SetInputEnabled(true);
     }
 
     public void EndGameLuckyShot()
@@ -104,6 +140,8 @@ public class LuckyShotManager : MonoBehaviour
         playing = false;
         waitingResult = false;
         GameManager.Instance.ThePlayer.Stopped -= OnBallStopped;
+        GameManager.Instance.ThePlayer.Shot -= OnShot;
+        UIManager.Instance.Hide<UIPlayerBallAreaIndicator>();
         OnLuckyShot.UpdateRequest();
     }
 
@@ -112,15 +150,24 @@ public class LuckyShotManager : MonoBehaviour
         waitingResult = false;
     }
 
+    void OnShot()
+    {
+        shotTaken = true;
+    }
+
+    // The shot's ball stopped: no other shot until the page's play button, the camera shows where it lies.
     void OnBallStopped()
     {
-        if (!playing || waitingResult)
+        if (!playing || !shotTaken)
         {
             return;
         }
+        shotTaken = false;
+        Manager<InputsManager>.Instance.SetInputEnabled(false);
+        CameraManager.Instance.SetGameCameraState(CameraManager.GameplaycameraState.Aereal);
         GolfPlayer player = GameManager.Instance.ThePlayer;
         int area = GetArea(player.BallRigidbody.position, player.CurrentHole.GetHolePos());
-        waitingResult = area >= 0;
+        waitingResult = true;
         UIManager.Instance.Get<UILuckyShotInGamePage>().SetPrizeAchieved(area);
         OnLuckyShot.SendShot(area, shotIsFree);
 

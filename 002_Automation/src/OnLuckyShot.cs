@@ -15,15 +15,20 @@ public class OnLuckyShot : BaseCallbackHandler
 
     public static void UpdateRequest()
     {
-        SendShot(-1, false);
+        Send(new lucky_shot_request());
     }
 
-    // The disc the lucky shot's ball stopped in; the server answers with the prize and the new status.
+    // A lucky shot played and the disc its ball stopped in (-1: none); the server answers with the prize and the new status.
     public static void SendShot(int area, bool free)
+    {
+        Send(new lucky_shot_request { area = area, free = free, shot = true });
+    }
+
+    static void Send(lucky_shot_request request)
     {
         var req = new req();
         req.type = req.type_enum.LUCKY_SHOT_REQUEST;
-        req.lucky_shot_request_data = new lucky_shot_request { area = area, free = free };
+        req.lucky_shot_request_data = request;
 
         GolfNetworkManager.Instance.SendRequest(NetworkManager.ConnectionType.Tcp, req);
     }

@@ -826,12 +826,12 @@ public static class Economy
         };
     }
 
-    // The shot's disc wins its prize: a free shot once a day, otherwise a shot the player owns
-    // (the client takes it from its count when it plays it), each premium prize once.
+    // A shot takes the free shot (once a day) or one the player owns (the client takes it from its
+    // count when it plays it); its disc wins its prize, each premium prize once.
     static lucky_shot_status LuckyShot(User user, EconomyState s, lucky_shot_request shot)
     {
         List<item_won> items = new List<item_won>();
-        if (shot.area < 0)
+        if (!shot.shot)
         {
             return LuckyStatus(s, -1, items);
         }
@@ -845,15 +845,19 @@ public static class Economy
         }
         else
         {
-            if (Owned(s, LuckyShotId) <= 0 || shot.area >= s.LuckyWon.Count || s.LuckyWon[shot.area] == 1)
+            if (Owned(s, LuckyShotId) <= 0)
             {
                 return LuckyStatus(s, -1, items);
             }
             s.Products[LuckyShotId]--;
+            if (shot.area < 0 || shot.area >= s.LuckyWon.Count || s.LuckyWon[shot.area] == 1)
+            {
+                return LuckyStatus(s, -1, items);
+            }
             s.LuckyWon[shot.area] = 1;
         }
         List<item_won> prizes = PrizeList(!shot.free);
-        if (shot.area < prizes.Count)
+        if (shot.area >= 0 && shot.area < prizes.Count)
         {
             item_won prize = prizes[shot.area];
             var bag = Row("bagsList", "id", prize.items_id.ToString()) ?? Row("timedBagsList", "id", prize.items_id.ToString());

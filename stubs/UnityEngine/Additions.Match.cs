@@ -104,7 +104,8 @@ namespace UnityEngine.SceneManagement
         /// <summary>The blank placeholder a hole scene ("ENV_hole_NN", "ENV_luckyshot_NN") loads as: the hole's art and level
         /// are not written. One root object of the scene's name holds the game's Hole: a flat green 4 m wide and 16 m long (a
         /// box on the Ground layer, tagged Grass) over the out-of-bounds ground (Environment layer), four spawn points in a row
-        /// at one end, the cup (HoleTrigger) 8 m ahead of the first; hole NN stands at x = 20 m x NN (bot records are world positions).</summary>
+        /// at one end, the cup (HoleTrigger) 8 m ahead of the first; hole NN stands at x = 20 m x NN (bot records are world positions).
+        /// A lucky-shot hole's cup is only the centre of its prize discs: the ball can't drop into it.</summary>
         static bool AddPlaceholderHole(string name)
         {
             if (!name.Contains("_hole_") && !name.Contains("_luckyshot_")) return false;
@@ -133,8 +134,11 @@ namespace UnityEngine.SceneManagement
             GameObject cup = new GameObject("Cup", game("HoleTrigger"));
             cup.transform.SetParent(root.transform, false);
             cup.transform.localPosition = new Vector3(0f, 0f, 8f);
-            cup.AddComponent<SphereCollider>().isTrigger = true;
-            cup.GetComponent<SphereCollider>().radius = 0.1f;
+            if (name.Contains("_hole_"))
+            {
+                cup.AddComponent<SphereCollider>().isTrigger = true;
+                cup.GetComponent<SphereCollider>().radius = 0.1f;
+            }
             GameObject flag = new GameObject("FlagPlaceholder");
             flag.transform.SetParent(cup.transform, false);
             root.AddComponent(game("Hole"));

@@ -69,8 +69,14 @@ namespace UnityEngine
                 }
                 int index = int.Parse(name.Substring(bracket + 1, name.Length - bracket - 2));
                 IList list = (IList)field.GetValue(target);
+                Type element = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
+                if (field.FieldType.IsArray && (list == null || list.Count <= index))
+                {
+                    Array grown = Array.CreateInstance(element, index + 1);
+                    if (list != null) ((Array)list).CopyTo(grown, 0);
+                    field.SetValue(target, list = grown);
+                }
                 if (list == null) field.SetValue(target, list = (IList)Activator.CreateInstance(field.FieldType));
-                Type element = field.FieldType.GetGenericArguments()[0];
                 while (list.Count <= index) list.Add(typeof(Object).IsAssignableFrom(element) ? null : Activator.CreateInstance(element, true));
                 if (last) list[index] = OutlinedValue(element, assignment[1].Trim(), owner);
                 target = list[index];

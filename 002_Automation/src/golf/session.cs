@@ -136,11 +136,12 @@ namespace golf
         public List<item_won> items_won = new List<item_won>();
     }
 
-    // area: the disc the ball stopped in (-1: only the status is asked for); free: the free shot.
+    // shot: a shot was played (else only the status is asked for); area: the disc its ball stopped in (-1: none); free: the free shot.
     public class lucky_shot_request
     {
         public int area = -1;
         public bool free;
+        public bool shot;
     }
 
     public class vector

@@ -1,0 +1,64 @@
+using golf;
+using TorroLor.MUGOlf;
+using UnityEngine;
+using Xunit;
+
+public class LuckyShotTests
+{
+    static bool Until(System.Func<bool> condition)
+    {
+        return ServerStandIn.RunFramesUntil(condition, 30f);
+    }
+
+    static void Do(string command)
+    {
+        Program.Command(command.Split(' '));
+    }
+
+    // What the server keeps for the player, read by a second session with the player's token.
+    static session_state OnTheServer(int port, string token)
+    {
+        NetworkManager network = new NetworkManager();
+        session_state session = null;
+        network.RegisterToEventByType(NetworkManager.EventType.MessageReceived, req.type_enum.SESSION_STATE, (sender, e) => session = e.response.session_state_data);
+        network.InitializeConnection(NetworkManager.ConnectionType.Tcp, port, "127.0.0.1", true);
+        Assert.True(Until(() => { network.Update(); return network.IsConnected(NetworkManager.ConnectionType.Tcp); }));
+        network.SendRequest(NetworkManager.ConnectionType.Tcp, new req { type = req.type_enum.REQ_CREATE_SESSION, create_session_data = new create_session { authentication_token = token } });
+        Assert.True(Until(() => { network.Update(); return session != null; }));
+        network.CloseConnections();
+        return session;
+    }
+
+    [Fact]
+    public void J12_FromTheMainPageTheFreeShotWinsItsRingsPrizeAsTheServerKeepsItThenAnUnpaidPurchaseGivesNoShot()
+    {
+        using (ServerStandIn server = new ServerStandIn())
+        {
+            session_state account = StartTests.BootAsReturningGuest(server);
+            Assert.True(Until(() => UIManager.Instance.IsActiveInScene<UIMain>()));
+            Do("tap TorroLor.MUGOlf.UIMain.OnBtLuckyShotRelease");
+            Assert.True(Until(() => UIManager.Instance.IsActiveInScene<UILuckyShotInGamePage>()));
+            CurrenciesData wallet = PlayerData.Instance.CurrenciesData;
+            ulong coins = wallet.SoftCurrency;
+
+            GolfPlayer player = GameManager.Instance.ThePlayer;
+            Do("tap UILuckyShotInGamePage.Signal_OnBtGoldenShotRelease");
+            Assert.True(Until(() => player.CanShoot()));
+            Do("drag 540 700 540 560");
+            Assert.True(Until(() => UIManager.Instance.IsActiveInScene<UILuckyShotPrizePopup>()));
+            int ring = LuckyShotManager.GetArea(player.BallRigidbody.position, player.CurrentHole.GetHolePos());
+            Do("tap UILuckyShotPrizePopup.Signal_OnContinueRelease");
+            int prize = ConfigurationManager.Instance.LuckyShotConfigs.GetGoldenShotPrizesConfig(account.lucky_shot_status.free_prize_set_id).PrizesList[ring].Value;
+            Assert.Equal(coins + (ulong)prize, wallet.SoftCurrency);
+            Assert.False(LuckyShotManager.Instance.IsFreeShotAvailable);
+
+            Do("tap UILuckyShotInGamePage.Signal_OnBtGoldenShotRelease");
+            ServerStandIn.RunFramesUntil(() => false, 1f);
+            Assert.Equal(0, PlayerData.Instance.UserProducts.GetLuckyShotsOwned());
+            Assert.False(player.CanShoot());
+            Do("tap UILuckyShotInGamePage.Signal_OnBtQuitRelease");
+            Assert.True(Until(() => UIManager.Instance.IsActiveInScene<UIMain>()));
+            Assert.Equal(wallet.SoftCurrency, OnTheServer(server.Port, account.authentication_token).soft_currency);
+        }
+    }
+}
