@@ -130,6 +130,7 @@ public class LuckyShotManager : MonoBehaviour
     public void RestartGoldenShot()
     {
         shotIsFree = IsFreeShotAvailable;
+        Manager<CameraManager>.Instance.Initialize();
         GameManager.Instance.ThePlayer.MoveToSpawnPoint();
         GameManager.Instance.SetPlayerEnabled(true);
         Manager<InputsManager>.Instance.SetInputEnabled(true);

@@ -30,7 +30,7 @@ public class LuckyShotTests
     }
 
     [Fact]
-    public void J12_FromTheMainPageTheFreeShotWinsItsRingsPrizeAsTheServerKeepsItThenAnUnpaidPurchaseGivesNoShot()
+    public void J12_FromTheMainPageAFreeShotThenAnUnpaidPurchaseThenAPaidOwnedShotWinTheirRingsPrizesAsTheServerKeepsThem()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
@@ -56,9 +56,30 @@ public class LuckyShotTests
             ServerStandIn.RunFramesUntil(() => false, 1f);
             Assert.Equal(0, PlayerData.Instance.UserProducts.GetLuckyShotsOwned());
             Assert.False(player.CanShoot());
+
+            StoreStandInImplementation.Paid = true;
+            try
+            {
+                Do("tap UILuckyShotInGamePage.Signal_OnBtGoldenShotRelease");
+                Assert.True(Until(() => player.CanShoot()));
+            }
+            finally
+            {
+                StoreStandInImplementation.Paid = false;
+            }
+            int owned = PlayerData.Instance.UserProducts.GetLuckyShotsOwned();
+            coins = wallet.SoftCurrency;
+            Do("drag 540 700 540 560");
+            Assert.True(Until(() => UIManager.Instance.IsActiveInScene<UILuckyShotPrizePopup>()));
+            Do("tap UILuckyShotPrizePopup.Signal_OnContinueRelease");
+            Assert.Equal(coins + (ulong)ConfigurationManager.Instance.LuckyShotConfigs.GetGoldenShotPrizesConfig(account.lucky_shot_status.prize_set_id).PrizesList[ring].Value, wallet.SoftCurrency);
+
             Do("tap UILuckyShotInGamePage.Signal_OnBtQuitRelease");
             Assert.True(Until(() => UIManager.Instance.IsActiveInScene<UIMain>()));
-            Assert.Equal(wallet.SoftCurrency, OnTheServer(server.Port, account.authentication_token).soft_currency);
+            session_state kept = OnTheServer(server.Port, account.authentication_token);
+            Assert.Equal(wallet.SoftCurrency, kept.soft_currency);
+            Assert.Equal(owned, kept.user_products.Find(p => ProductIdsMapper.ProductIsLuckyShot(p.id)).quantity);
+            Assert.Equal(1, kept.lucky_shot_status.won_prizes[ring]);
         }
     }
 }
