@@ -2,8 +2,10 @@
 // of the boot scene (the game's own manager components, with the values the scene's inspector gives
 // them), runs the player loop, and passes on what a player or the system does, read from standard
 // input one command per line:
-//   tap TYPE.METHOD [NAME] the button handler a prefab wires, on the active component of TYPE
-//                          (on the object NAME, where several show)
+//   tap TYPE.METHOD [NAME] [ARG]  the button handler a prefab wires, on the active component of TYPE
+//                          (on the object NAME, where several show); ARG: the value a widget sends with
+//                          it, e.g. the index of a picked drop-down item
+//   type TYPE.FIELD TEXT   the player types TEXT into the input field FIELD of the active TYPE
 //   drag x0 y0 x1 y1       pointer down, moved over frames, up (screen pixels)
 //   key escape             the back key
 //   read TYPE              logs the texts the player sees on the shown UI object of TYPE
@@ -136,6 +138,14 @@ public static class Program
         {
             SetInspectorValues(component, port, objects);
         }
+        if (Debug.isDebugBuild)
+        {
+            // A development build's debug overlays, prefab instances on the boot scene's UI.
+            foreach (string overlay in new[] { "UIDebugConfigurationPage", "UIPhysicsDiagnosticsTool" })
+            {
+                objects[overlay] = ((Component)UnityEngine.Object.Instantiate(Resources.Load(overlay, game.GetType(overlay)))).gameObject;
+            }
+        }
         foreach (GameObject go in objects.Values.Where(o => o.transform.parent == null))
         {
             go.SetActive(true);
@@ -148,7 +158,7 @@ public static class Program
         if (type.Name == "GolfNetworkManager")
         {
             // One entry per server category, in the order the game indexes them; every game server is
-            // this machine's stand-in, and the Live one is the default of the LIVE build set.
+            // this machine's stand-in; Live is the default of the LIVE build set, Development of the DEVELOPMENT one.
             FieldInfo listField = type.GetField("serverDataList");
             Type serverType = listField.FieldType.GetGenericArguments()[0];
             Type categories = serverType.GetNestedType("ServerCategory");
@@ -161,10 +171,10 @@ public static class Program
                 Set(server, "ServerPort", port);
                 Set(server, "DisplayName", category.ToString());
                 Set(server, "Id", ((int)category).ToString());
-                if (category.ToString() == "Live")
+                if (category.ToString() == "Live" || category.ToString() == "Development")
                 {
                     FieldInfo set1 = serverType.GetField("DefaultForSet1");
-                    set1.SetValue(server, Enum.Parse(set1.FieldType, "LIVE"));
+                    set1.SetValue(server, Enum.Parse(set1.FieldType, category.ToString().ToUpperInvariant()));
                 }
                 list.Add(server);
             }
@@ -203,6 +213,18 @@ public static class Program
             Set(boxes, "CardsPositions", root.Find("Boxes/CardsPositions"));
             Set(boxes, "CardsRoot", root.Find("Boxes/CardsRoot"));
             Set(component, "Boxes3DElements", boxes);
+            // The places a chest's cards fly to, one setup per card count ("_3Card": three places in a row).
+            for (int n = 2; n <= 4; n++)
+            {
+                Transform setup = new GameObject("_" + n + "Card").transform;
+                setup.SetParent(root.Find("Boxes/CardsPositions"), false);
+                for (int i = 0; i < n; i++)
+                {
+                    GameObject place = new GameObject("Place" + i);
+                    place.transform.SetParent(setup, false);
+                    place.transform.localPosition = new Vector3(i - (n - 1) / 2f, 0f, 0f);
+                }
+            }
         }
         else if (type.Name == "UICamera3DManager")
         {
@@ -253,6 +275,8 @@ public static class Program
         else if (type.Name == "ShotTrajectoryPreviewParabolic")
         {
             Set(component, "lineRenderer", component.GetComponent<LineRenderer>());
+            // Hidden until GolfPlayer.SetShotTrajectory shows it for a lofted shot (it finds it among inactive children).
+            component.gameObject.SetActive(false);
         }
         else if (type.Name == "InputsManager")
         {
@@ -336,7 +360,11 @@ public static class Program
         switch (words[0])
         {
             case "tap":
-                Tap(words[1], words.Length > 2 ? words[2] : null);
+                Tap(words[1], words.Skip(2).ToArray());
+                Frame();
+                break;
+            case "type":
+                TypeText(words[1], string.Join(" ", words.Skip(2)));
                 Frame();
                 break;
             case "drag":
@@ -376,28 +404,56 @@ public static class Program
         }
     }
 
-    private static void Tap(string target, string objectName)
+    private static MonoBehaviour FindActive(string command, string typeName, string objectName)
     {
-        int dot = target.LastIndexOf('.');
-        string typeName = target.Substring(0, dot);
-        string methodName = target.Substring(dot + 1);
         MonoBehaviour component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
             .FirstOrDefault(c => (c.GetType().Name == typeName || c.GetType().FullName == typeName) && (objectName == null || c.gameObject.name == objectName));
         if (component == null)
         {
-            Debug.LogWarning("tap: no active " + typeName);
+            Debug.LogWarning(command + ": no active " + typeName + (objectName == null ? "" : " on " + objectName));
+        }
+        return component;
+    }
+
+    // The last words are the handler's parameters (those without a default value); a word before them names the object.
+    private static void Tap(string target, string[] words)
+    {
+        int dot = target.LastIndexOf('.');
+        string typeName = target.Substring(0, dot);
+        string methodName = target.Substring(dot + 1);
+        MonoBehaviour first = FindActive("tap", typeName, null);
+        MethodInfo method = first == null ? null : first.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .First(m => m.Name == methodName && m.GetParameters().Count(a => !a.HasDefaultValue) <= words.Length);
+        int argCount = method == null ? 0 : method.GetParameters().Count(a => !a.HasDefaultValue);
+        MonoBehaviour component = words.Length > argCount ? FindActive("tap", typeName, words[0]) : first;
+        if (component == null)
+        {
             return;
         }
-        MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .First(m => m.Name == methodName && m.GetParameters().All(a => a.HasDefaultValue));
+        string[] args = words.Skip(words.Length - argCount).ToArray();
         try
         {
-            method.Invoke(component, method.GetParameters().Select(a => a.DefaultValue).ToArray());
+            method.Invoke(component, method.GetParameters().Select((a, i) => i < argCount
+                ? Convert.ChangeType(args[i], a.ParameterType, CultureInfo.InvariantCulture) : a.DefaultValue).ToArray());
         }
         catch (TargetInvocationException e)
         {
             Debug.LogException(e.InnerException);
         }
+    }
+
+    private static void TypeText(string target, string text)
+    {
+        int dot = target.LastIndexOf('.');
+        MonoBehaviour component = FindActive("type", target.Substring(0, dot), null);
+        if (component == null)
+        {
+            return;
+        }
+        UnityEngine.UI.InputField field = (UnityEngine.UI.InputField)component.GetType()
+            .GetField(target.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(component);
+        field.text = text;
+        field.onEndEdit.Invoke(text);
     }
 
     private static string shownUI;

@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine: members the game's UI uses, and the prefab outlines the stand-in builds its
 // placeholder prefabs from (a prefab is not written; Resources/<Name>.prefab, when shipped, lists the child objects
-// a prefab has and the game components on them, one "Child/Path: Type, Type" a line, and the inspector values of the
-// prefab's component, one ".field[index].field = value" a line: a child path for an object reference,
-// "Resources:Name" for a referenced prefab, else the value).
+// a prefab has and the game components on them, one "Child/Path: Type, Type" a line (": Type" for the prefab's own
+// object), and the inspector values of the prefab's component, one ".field[index].field = value" a line (an engine
+// component's property too, e.g. a ScrollRect's content): a child path for an object reference, "Resources:Name" for a
+// referenced prefab, else the value).
 using System;
 using System.Collections;
 using System.Globalization;
@@ -19,12 +20,13 @@ namespace UnityEngine
             string file = Path.Combine(Folder, path + ".prefab");
             if (!File.Exists(file)) return;
             string[] lines = File.ReadAllLines(file);
+            Component owner = root.GetComponents<Component>().Last();
             foreach (string line in lines.Where(l => !l.TrimStart().StartsWith(".")))
             {
                 string[] parts = line.Split(':');
-                if (parts[0].Trim().Length == 0) continue;
+                if (line.Trim().Length == 0) continue;
                 Transform parent = root.transform;
-                foreach (string name in parts[0].Trim().Split('/'))
+                foreach (string name in parts[0].Trim().Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     Transform child = parent.Find(name);
                     if (child == null)
@@ -43,7 +45,6 @@ namespace UnityEngine
                     parent.gameObject.AddComponent(type);
                 }
             }
-            Component owner = root.GetComponents<Component>().Last();
             foreach (string line in lines.Where(l => l.TrimStart().StartsWith(".")))
                 SetOutlinedValue(owner, line.Trim().Substring(1).Split(new[] { '=' }, 2));
         }
@@ -62,8 +63,10 @@ namespace UnityEngine
                 bool last = i == steps.Length - 1;
                 if (bracket < 0)
                 {
-                    object next = last ? OutlinedValue(field.FieldType, assignment[1].Trim(), owner) : field.GetValue(target) ?? Activator.CreateInstance(field.FieldType, true);
-                    field.SetValue(target, next);
+                    PropertyInfo property = field == null ? target.GetType().GetProperty(name) : null;
+                    Type memberType = property != null ? property.PropertyType : field.FieldType;
+                    object next = last ? OutlinedValue(memberType, assignment[1].Trim(), owner) : (property != null ? property.GetValue(target) : field.GetValue(target)) ?? Activator.CreateInstance(memberType, true);
+                    if (property != null) property.SetValue(target, next); else field.SetValue(target, next);
                     target = next;
                     continue;
                 }
