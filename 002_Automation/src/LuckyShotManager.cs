@@ -60,6 +60,7 @@ public class LuckyShotManager : MonoBehaviour
         }
         status = data;
         TimeReceivedToNextShot = data.seconds_to_free_shot;
+        UIManager.Instance.Get<UIMain>().LuckyShotButton.UpdateTime();
     }
 
     public void OnStatusReceived(lucky_shot_status data)
