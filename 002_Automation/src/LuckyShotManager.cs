@@ -141,6 +141,7 @@ public class LuckyShotManager : MonoBehaviour
     {
         playing = false;
         waitingResult = false;
+        shotTaken = false;
         GameManager.Instance.ThePlayer.Stopped -= OnBallStopped;
         GameManager.Instance.ThePlayer.Shot -= OnShot;
         UIManager.Instance.Hide<UIPlayerBallAreaIndicator>();
