@@ -82,4 +82,21 @@ public class LuckyShotTests
             Assert.Equal(1, kept.lucky_shot_status.won_prizes[ring]);
         }
     }
+
+    [Fact]
+    public void TheBallsDiscIsTheRingAroundTheTargetItStopsInWithItsMarginAndOutsideAllItIsNone()
+    {
+        new GameObject("Customization").AddComponent<CharacterCustomizationManager>();
+        ConfigurationTests.StartConfiguration(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "golf-lucky-config"));
+        LuckyShotConfigHandler discs = ConfigurationManager.Instance.LuckyShotConfigs;
+        Vector3 target = new Vector3(20f, 0f, 8f);
+        for (int i = 0; i < discs.GetGoldenShotDiscCount(); i++)
+        {
+            LuckyShotConfigHandler.LuckyShotDiscConfig disc = discs.GetGoldenShotDiscConfig(i + 1);
+            Assert.Equal(i, LuckyShotManager.GetArea(target + new Vector3((disc.DiscInnerRadius + disc.DiscOuterRadius) / 2f, 2f, 0f), target));
+            Assert.Equal(i, LuckyShotManager.GetArea(target + Vector3.back * (disc.DiscOuterRadius + disc.AdditionalOuterRadius / 2f), target));
+        }
+        LuckyShotConfigHandler.LuckyShotDiscConfig outer = discs.GetGoldenShotDiscConfig(discs.GetGoldenShotDiscCount());
+        Assert.Equal(-1, LuckyShotManager.GetArea(target + Vector3.forward * (outer.DiscOuterRadius + outer.AdditionalOuterRadius), target));
+    }
 }
