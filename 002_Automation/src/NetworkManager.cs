@@ -209,12 +209,7 @@ public class NetworkManager
             return;
         }
 
-        byte[] frame = new byte[4 + byteArray.Length];
-        frame[0] = (byte)(byteArray.Length >> 24);
-        frame[1] = (byte)(byteArray.Length >> 16);
-        frame[2] = (byte)(byteArray.Length >> 8);
-        frame[3] = (byte)byteArray.Length;
-        Buffer.BlockCopy(byteArray, 0, frame, 4, byteArray.Length);
+        byte[] frame = golf.frame.Wrap(byteArray);
 
         try
         {
@@ -326,15 +321,11 @@ public class NetworkManager
     private void Read(Connection connection)
     {
         NetworkStream stream = connection.client.GetStream();
-        byte[] header = new byte[4];
         try
         {
             while (true)
             {
-                stream.ReadExactly(header, 0, 4);
-                int length = (header[0] << 24) | (header[1] << 16) | (header[2] << 8) | header[3];
-                byte[] body = new byte[length];
-                stream.ReadExactly(body, 0, length);
+                byte[] body = golf.frame.Read(stream);
 
                 golf.req r;
                 try

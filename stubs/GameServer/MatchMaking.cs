@@ -127,15 +127,10 @@ public static partial class Program
     private static void Send(NetworkStream stream, string to, req reply)
     {
         byte[] json = JsonSerializer.SerializeToUtf8Bytes(reply, jsonOptions);
-        byte[] frame = new byte[4 + json.Length];
-        frame[0] = (byte)(json.Length >> 24);
-        frame[1] = (byte)(json.Length >> 16);
-        frame[2] = (byte)(json.Length >> 8);
-        frame[3] = (byte)json.Length;
-        Buffer.BlockCopy(json, 0, frame, 4, json.Length);
+        byte[] framed = frame.Wrap(json);
         lock (stream)
         {
-            stream.Write(frame, 0, frame.Length);
+            stream.Write(framed, 0, framed.Length);
         }
         Log("send " + to + " " + reply.type + " " + Encoding.UTF8.GetString(json));
     }

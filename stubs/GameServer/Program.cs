@@ -98,15 +98,11 @@ public static partial class Program
         Log("connected " + peer);
         NetworkStream stream = client.GetStream();
         User user = null;
-        byte[] header = new byte[4];
         try
         {
             while (true)
             {
-                stream.ReadExactly(header, 0, 4);
-                int length = (header[0] << 24) | (header[1] << 16) | (header[2] << 8) | header[3];
-                byte[] body = new byte[length];
-                stream.ReadExactly(body, 0, length);
+                byte[] body = frame.Read(stream);
 
                 req request = JsonSerializer.Deserialize<req>(body, jsonOptions);
                 Log("recv " + (user != null ? user.Id : peer) + " " + request.type + " " + Encoding.UTF8.GetString(body));
