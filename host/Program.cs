@@ -305,6 +305,13 @@ public static class Program
             Set(component, "TestLocalizationFile", Resources.Load<TextAsset>("translations"));
             Set(component, "TestTreatABTestConfigFile", Resources.Load<TextAsset>("TreatABTestConfiguration"));
         }
+        else if (type.Name == "GolfDailyDealsManager")
+        {
+            // The shop's daily offer prefabs: a banner offer and a basic offer.
+            Type item = type.Assembly.GetType("UIDailyDealsOfferItem");
+            Set(component, "DailyDealsOfferPrefab", new[] { "UIDailyDealsOfferBanner", "UIDailyDealsOfferBasic" }
+                .Select(n => ((Component)Resources.Load(n, item)).gameObject).ToArray());
+        }
         else if (type.Name == "TutorialManager")
         {
             // Its states are its children: type, id, steps, hard; each is saved on the server when entered,

@@ -83,9 +83,8 @@ public class GolfInApps : MonoBehaviour, StoreSettingsDelegate, LoadProductsList
         if (!prices.TryGetValue(productId, out price))
         {
             LoadProducts(new List<string> { productId });
-            return "-";
         }
-        return FormatPrice(price);
+        return prices.TryGetValue(productId, out price) ? FormatPrice(price) : "-";
     }
 
     // The price before the discount, freePercentage being the part given for free.

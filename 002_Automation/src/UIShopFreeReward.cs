@@ -3,7 +3,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Shop tile of the progressive video reward: the prize of the next video and a watch button,
-/// or the cooldown until the rewards start again.
+/// or the cooldown until the rewards start again. A video watched from here plays over the free rewards popup,
+/// which credits its prize.
 /// </summary>
 public class UIShopFreeReward : UIShopPurchaseItem
 {
@@ -55,6 +56,7 @@ public class UIShopFreeReward : UIShopPurchaseItem
         if (isPrizeAvailable)
         {
             btWatch.interactable = false;
+            UIManager.Instance.Show<UIFreeCoinsPopup>();
             GolfVideoAds.Instance.RequestRewardedVideo();
         }
     }

@@ -13,7 +13,7 @@ using golf;
 public static class ConfigStandIn
 {
     public const int DefaultPort = 7780;
-    public const string DefaultAbTests = "tier_fees=low_fees";
+    public const string DefaultAbTests = "tier_fees=low_fees,shop_deal_revamp=revamp";
 
     private static string folder;
 

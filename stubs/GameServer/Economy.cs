@@ -307,10 +307,12 @@ public static class Economy
             update.final_amount = (long)user.HardCurrency;
             return update;
         }
+        var club = Row("club", "id", id.ToString());
+        int key = club != null ? Int(club, "quantityId") : id; // a club's cards count under its quantity id
         int owned;
-        s.Products.TryGetValue(id, out owned);
-        s.Products[id] = owned + quantity;
-        update.final_amount = s.Products[id];
+        s.Products.TryGetValue(key, out owned);
+        s.Products[key] = owned + quantity;
+        update.final_amount = s.Products[key];
         return update;
     }
 
@@ -562,25 +564,26 @@ public static class Economy
         }
     }
 
-    // The deals of the day: club cards for coins (price rising with each unit), a premium bag for
-    // gems, and coins as an in-app product.
+    // The deals of the day: club cards for coins (price rising with each unit), coins as an in-app
+    // product (a basic offer; the store's id names neither coin nor cash, as the client tells them
+    // apart by that) and a premium bag for gems (the banner).
     static List<shop_deal_card> DealCards(EconomyState s)
     {
         List<shop_deal_card> cards = new List<shop_deal_card>();
         var club = Rows("club").FirstOrDefault();
         if (club != null)
         {
-            cards.Add(new shop_deal_card { id = "daily_deal", max_buyable = 3, costs = { 100, 200, 400 }, currencies = { "coin", "coin", "coin" }, box_type = shop_deal_card.box_enum.CLUB_CRATE, items = { Int(club, "quantityId") }, quantities = { 2 } });
+            cards.Add(new shop_deal_card { id = "daily_deal", max_buyable = 3, costs = { 100, 200, 400 }, currencies = { "coin", "coin", "coin" }, box_type = shop_deal_card.box_enum.CLUB_CRATE, items = { Int(club, "id") }, quantities = { 2 } });
+        }
+        var coins = Row("productsList", "id", "coins_pack_1");
+        if (coins != null)
+        {
+            cards.Add(new shop_deal_card { id = "deal_coins", max_buyable = 1, costs = { 0 }, currencies = { "deal_pack_1" }, box_type = shop_deal_card.box_enum.CLUB_CRATE, items = { SoftId }, quantities = { Int(coins, "amount") } });
         }
         var bag = Row("bagsList", "itemsType", "premium");
         if (bag != null)
         {
             cards.Add(new shop_deal_card { id = "deal_bag_premium", max_buyable = 1, costs = { 30 }, currencies = { "cash" }, box_type = shop_deal_card.box_enum.GOLF_BAG, items = { Int(bag, "id") }, quantities = { 1 } });
-        }
-        var coins = Row("productsList", "id", "coins_pack_1");
-        if (coins != null)
-        {
-            cards.Add(new shop_deal_card { id = "deal_coins", max_buyable = 1, costs = { 0 }, currencies = { Get(coins, "id") }, box_type = shop_deal_card.box_enum.GOLF_BAG, items = { SoftId }, quantities = { Int(coins, "amount") } });
         }
         foreach (shop_deal_card card in cards)
         {

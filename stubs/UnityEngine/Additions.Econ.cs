@@ -1,7 +1,22 @@
 // Stands in for the Unity engine: the members the economy code (customization rendering) calls.
 // Drawing is a no-op here, as for every renderer of the stand-in.
+using System.Linq;
+
 namespace UnityEngine
 {
+    public static partial class Resources
+    {
+        // An outline that puts a subclass of the asked component on the prefab's own object (": UIDailyDealsClubItem"
+        // for a UIDailyDealsItem prefab) names the prefab's component: the asked one goes.
+        static Component OutlinedSubclass(GameObject prefab, Component asked)
+        {
+            Component sub = prefab.GetComponents<Component>().FirstOrDefault(c => c != asked && asked.GetType().IsAssignableFrom(c.GetType()));
+            if (sub == null) return asked;
+            Object.DestroyImmediate(asked);
+            return sub;
+        }
+    }
+
     public enum LineTextureMode
     {
         Stretch,

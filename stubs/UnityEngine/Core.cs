@@ -218,6 +218,7 @@ namespace UnityEngine
                 prefab.AddComponent<RectTransform>();
                 Component component = prefab.AddComponent(type);
                 AddOutlinedChildren(prefab, path);
+                component = OutlinedSubclass(prefab, component);
                 MonoBehaviour.FillHierarchy(prefab);
                 return component;
             }
