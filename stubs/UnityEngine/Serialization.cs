@@ -137,12 +137,23 @@ namespace UnityEngine
                     if (v is IList && !(v is Array) && v.GetType().IsGenericType && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
                     {
                         IList copy = (IList)Activator.CreateInstance(v.GetType());
-                        foreach (object item in (IList)v) copy.Add(item);
+                        foreach (object item in (IList)v) copy.Add(CopySerializable(item));
                         v = copy;
                     }
                     else if (v is Array && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) v = ((Array)v).Clone();
+                    else if (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) v = CopySerializable(v);
                     f.SetValue(to, v);
                 }
+        }
+
+        // An instance's copy of a serializable class the prefab holds (its references are then remapped to the instance's objects).
+        static object CopySerializable(object value)
+        {
+            if (value == null || !IsSerializableClass(value.GetType())) return value;
+            object copy = typeof(object).GetMethod("MemberwiseClone", Fields).Invoke(value, null);
+            foreach (FieldInfo f in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+                if (f.FieldType.IsClass && !(f.GetValue(value) is Object)) f.SetValue(copy, CopySerializable(f.GetValue(value)));
+            return copy;
         }
 
         internal static void Remap(object target, Dictionary<Object, Object> map)
@@ -161,8 +172,10 @@ namespace UnityEngine
                         {
                             Object item = list[i] as Object;
                             if (!ReferenceEquals(item, null) && map.TryGetValue(item, out mapped)) list[i] = mapped;
+                            else if (list[i] != null && IsSerializableClass(list[i].GetType())) Remap(list[i], map);
                         }
                     }
+                    else if (v != null && IsSerializableClass(v.GetType())) Remap(v, map);
                 }
         }
     }
