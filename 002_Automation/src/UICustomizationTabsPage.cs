@@ -836,7 +836,7 @@ public class UICustomizationTabsPage : UIPage
             {
                 normalButton.SetActive(!val);
             }
-            isInitialized = true;
+            isInitialized |= val;
         }
         public bool IsSelected()
         {
