@@ -376,10 +376,6 @@ public static class Program
                     Debug.Log(words[1] + " " + text.name + ": " + text.text);
                 }
                 break;
-            case "dump":
-                foreach (MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(m => m.GetType().Name == words[1]))
-                    Dump(mb.transform, "");
-                break;
             case "key":
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
                 Frame();
@@ -397,12 +393,6 @@ public static class Program
                 Debug.LogWarning("Unknown command: " + string.Join(" ", words));
                 break;
         }
-    }
-
-    private static void Dump(Transform t, string indent)
-    {
-        Debug.Log(indent + t.name + (t.gameObject.activeSelf ? "" : " (off)") + " [" + string.Join(",", t.GetComponents<Component>().Select(c => c.GetType().Name)) + "]");
-        foreach (Transform c in t) Dump(c, indent + "  ");
     }
 
     private static void Tap(string target, string objectName)
