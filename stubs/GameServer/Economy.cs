@@ -720,6 +720,19 @@ public static class Economy
     }
     #endregion
 
+    // The reward of a collected achievement level (achievementsList: levelIds, rewards, rewardCurrency).
+    public static void CollectAchievementReward(User user, int levelId)
+    {
+        foreach (var row in Rows("achievementsList"))
+        {
+            int level = Array.IndexOf(Ints(row, "levelIds"), levelId);
+            if (level >= 0 && level < Ints(row, "rewards").Length)
+            {
+                Grant(user, State(user), Get(row, "rewardCurrency") == "cash" ? HardId : SoftId, Ints(row, "rewards")[level]);
+            }
+        }
+    }
+
     #region Rewarded videos
     static video_progressive VideoData(EconomyState s)
     {

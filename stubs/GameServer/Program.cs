@@ -232,6 +232,10 @@ public static partial class Program
             {
                 int levelId = request.achievement_level_request_data.achievement_level_id;
                 bool collected = user.AchievementsToCollect.Remove(levelId);
+                if (collected)
+                {
+                    Economy.CollectAchievementReward(user, levelId);
+                }
                 reply.type = req.type_enum.ACHIEVEMENT_REWARD_COLLECT_RESULT;
                 reply.achievement_level_result_data = new achievement_level_result { achievement_level_id = levelId, success = collected };
                 break;
