@@ -149,6 +149,7 @@ public class GolfInApps : MonoBehaviour, StoreSettingsDelegate, LoadProductsList
         if (purchase.State != InAppPurchase.PurchaseState.Purchased)
         {
             Debug.Log("GolfInApps: purchase of " + purchase.ProductId + " " + purchase.State);
+            GolfAnalytics.Instance.OnInAppPurchaseFinished(purchase.ProductId, purchase.TransactionId, false);
             OnPurchaseFailed(purchase.ProductId);
             return;
         }
@@ -166,6 +167,7 @@ public class GolfInApps : MonoBehaviour, StoreSettingsDelegate, LoadProductsList
 
     public void Listener_OnValidationResult(PurchaseValidationResult result)
     {
+        GolfAnalytics.Instance.OnInAppPurchaseFinished(result.ProductId, result.Extra.GetString("transaction_id"), result.IsValid);
         if (!result.IsValid)
         {
             OnPurchaseFailed(result.ProductId);
@@ -189,11 +191,13 @@ public class GolfInApps : MonoBehaviour, StoreSettingsDelegate, LoadProductsList
             }
         }
         UIManager.Instance.Get<UIHeader>().UpdateCurrency();
+        GolfPromotions.Instance.OnPurchaseFinished(result.ProductId, true);
     }
     #endregion
 
     void OnPurchaseFailed(string productId)
     {
+        GolfPromotions.Instance.OnPurchaseFinished(productId, false);
         dealIdByProduct.Remove(productId);
         if (UIManager.Instance.IsActiveInScene<UIWaitingPopup>())
         {
