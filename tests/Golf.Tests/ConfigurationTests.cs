@@ -64,7 +64,7 @@ public class ConfigurationTests
         config.TestLocalizationFile = Resources.Load<TextAsset>("translations");
         config.TestTreatABTestConfigFile = Resources.Load<TextAsset>("TreatABTestConfiguration");
         go.SetActive(true);
-        Assert.True(ServerStandIn.RunFramesUntil(() => config.DataReady && !ConfigurationManager.IsUploadingConfig));
+        Assert.True(ServerStandIn.RunFramesUntil(() => config.DataReady && !ConfigurationManager.IsUploadingConfig, 30f));
         return config;
     }
 
