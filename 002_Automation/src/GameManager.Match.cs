@@ -116,6 +116,11 @@ public partial class GameManager
             }
         }
         IsStartedPlaying = true;
+        // The equipped ball powers are used in this match: each one owned is spent (perk request).
+        foreach (BallPowerData power in BallPowerManager.Instance.GetEquippedBallPowers())
+        {
+            BallPowerManager.Instance.ConsumeBallPower(power.Id);
+        }
         StageManager.Instance.AllHolesLoaded += OnMatchHolesLoaded;
         StageManager.Instance.Load(match.holes.ToArray());
     }

@@ -180,14 +180,22 @@ public class MatchTests
     }
 
     [Fact]
-    public void J8_APlayersDragInARushMatchPutsTheBallInTheCupAndTheServerMovesTheMatchToTheNextHole()
+    public void J8_J17_APlayersDragInARushMatchWithABallPowerEquippedUsesItPutsTheBallInTheCupAndTheServerMovesOn()
     {
         using (ServerStandIn server = StartServer())
         {
-            StartARushMatch(server);
+            StartTests.BootAsReturningGuest(server);
+            Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<TorroLor.MUGOlf.UIMain>(), 30f));
+            Assert.True(BallPowerManager.Instance.Equip(301));
+            int powers = BallPowerManager.Instance.GetBallPower(301).Quantity;
+            Program.Command("tap TorroLor.MUGOlf.UIMain.OnPlayClickRush".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<UITierItem>() != null));
+            Program.Command("tap UITierItem.Signal_OnBtTierRelease".Split(' '));
             Assert.True(ServerStandIn.RunFramesUntil(() => GameManager.Instance.CurrentGameState == GameState.GameStateTypes.PlayingRush
                 && !GameManager.Instance.IsInCountDown && InputsManager.Instance.IsInputEnable, 30f));
             int firstHole = StageManager.Instance.CurrentHoleId;
+
+            Assert.Equal(powers - 1, BallPowerManager.Instance.GetBallPower(301).Quantity);
 
             Program.Command("drag 540 700 540 500".Split(' '));
             Assert.True(ServerStandIn.RunFramesUntil(() => StageManager.Instance.CurrentHoleId != firstHole, 20f));
