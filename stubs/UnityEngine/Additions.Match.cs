@@ -109,7 +109,6 @@ namespace UnityEngine.SceneManagement
         static bool AddPlaceholderHole(string name)
         {
             if (!name.Contains("_hole_") && !name.Contains("_luckyshot_")) return false;
-            Func<string, Type> game = n => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(n)).FirstOrDefault(t => t != null);
             GameObject root = new GameObject(name);
             root.SetActive(false);
             root.transform.position = new Vector3(20f * int.Parse(name.Substring(name.LastIndexOf('_') + 1)), 0f, 0f);
@@ -123,26 +122,28 @@ namespace UnityEngine.SceneManagement
             GameObject outside = new GameObject("OutOfBounds");
             outside.transform.SetParent(root.transform, false);
             outside.layer = LayerMask.NameToLayer("Environment");
-            outside.AddComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
-            outside.GetComponent<BoxCollider>().center = new Vector3(0f, -3f, 0f);
+            BoxCollider outsideGround = outside.AddComponent<BoxCollider>();
+            outsideGround.size = new Vector3(100f, 1f, 100f);
+            outsideGround.center = new Vector3(0f, -3f, 0f);
             for (int i = 0; i < 4; i++)
             {
-                GameObject spawn = new GameObject("SpawnPoint" + i, game("SpawnPoint"));
+                GameObject spawn = new GameObject("SpawnPoint" + i, Resources.TypeNamed("SpawnPoint"));
                 spawn.transform.SetParent(root.transform, false);
                 spawn.transform.localPosition = new Vector3(0f, 0f, -0.4f * i);
             }
-            GameObject cup = new GameObject("Cup", game("HoleTrigger"));
+            GameObject cup = new GameObject("Cup", Resources.TypeNamed("HoleTrigger"));
             cup.transform.SetParent(root.transform, false);
             cup.transform.localPosition = new Vector3(0f, 0f, 8f);
             if (name.Contains("_hole_"))
             {
-                cup.AddComponent<SphereCollider>().isTrigger = true;
-                cup.GetComponent<SphereCollider>().radius = 0.1f;
+                SphereCollider cupTrigger = cup.AddComponent<SphereCollider>();
+                cupTrigger.isTrigger = true;
+                cupTrigger.radius = 0.1f;
             }
             GameObject flag = new GameObject("FlagPlaceholder");
             flag.transform.SetParent(cup.transform, false);
-            root.AddComponent(game("Hole"));
-            root.GetComponent(game("Hole")).GetType().GetField("FlagPlaceholder").SetValue(root.GetComponent(game("Hole")), flag.transform);
+            Component hole = root.AddComponent(Resources.TypeNamed("Hole"));
+            hole.GetType().GetField("FlagPlaceholder").SetValue(hole, flag.transform);
             root.SetActive(true);
             return true;
         }

@@ -40,13 +40,19 @@ namespace UnityEngine
                 if (parts.Length < 2) continue;
                 foreach (string typeName in parts[1].Split(',').Select(t => t.Trim()).Where(t => t.Length > 0))
                 {
-                    Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(t => t != null);
+                    Type type = TypeNamed(typeName);
                     if (type == null) throw new ArgumentException(file + ": no component type " + typeName);
                     parent.gameObject.AddComponent(type);
                 }
             }
             foreach (string line in lines.Where(l => l.TrimStart().StartsWith(".")))
                 SetOutlinedValue(owner, line.Trim().Substring(1).Split(new[] { '=' }, 2));
+        }
+
+        // A type of the game (or of the engine) by its full name, as a prefab or scene names its components.
+        internal static Type TypeNamed(string name)
+        {
+            return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
         }
 
         static void SetOutlinedValue(Component owner, string[] assignment)
@@ -91,7 +97,7 @@ namespace UnityEngine
             if (value.StartsWith("Resources:"))
             {
                 string name = value.Substring(10);
-                Object loaded = Load(name, AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null) ?? type);
+                Object loaded = Load(name, TypeNamed(name) ?? type);
                 return type == typeof(GameObject) && loaded is Component ? ((Component)loaded).gameObject : loaded;
             }
             if (type == typeof(GameObject)) return owner.transform.Find(value).gameObject;

@@ -85,8 +85,7 @@ namespace UnityEngine
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
         internal virtual bool Raycast(Ray ray, float max, out float distance, out Vector3 normal) { distance = 0; normal = Vector3.up; return false; }
         internal virtual bool Overlaps(Vector3 center, float radius) { return false; }
-        internal virtual Vector3 Closest(Vector3 p) { return bounds.ClosestPoint(p); }
-        public Vector3 ClosestPoint(Vector3 p) { return bounds.ClosestPoint(p); }
+        public virtual Vector3 ClosestPoint(Vector3 p) { return bounds.ClosestPoint(p); }
         public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
         {
             float d; Vector3 n;
@@ -124,8 +123,8 @@ namespace UnityEngine
         public Vector3 size { get; set; } = Vector3.one;
         public Vector3 center { get; set; }
         public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
-        internal override bool Overlaps(Vector3 c, float r) { return (Closest(c) - c).sqrMagnitude <= r * r; }
-        internal override Vector3 Closest(Vector3 c)
+        internal override bool Overlaps(Vector3 c, float r) { return (ClosestPoint(c) - c).sqrMagnitude <= r * r; }
+        public override Vector3 ClosestPoint(Vector3 c)
         {
             Vector3 local = transform.InverseTransformPoint(c) - center, h = size * 0.5f;
             return transform.TransformPoint(new Vector3(Mathf.Clamp(local.x, -h.x, h.x), Mathf.Clamp(local.y, -h.y, h.y), Mathf.Clamp(local.z, -h.z, h.z)) + center);
@@ -302,7 +301,7 @@ namespace UnityEngine
                 if (!colliding.TryGetValue(sphere, out before)) before = new HashSet<Collider>();
                 foreach (BoxCollider box in solids)
                 {
-                    Vector3 c = sphere.bounds.center, closest = box.Closest(c);
+                    Vector3 c = sphere.bounds.center, closest = box.ClosestPoint(c);
                     float r = sphere.bounds.extents.x, distance = (c - closest).magnitude;
                     if (distance > r) continue;
                     Vector3 normal = distance > 1E-6f ? (c - closest) / distance : box.transform.up;
@@ -310,9 +309,9 @@ namespace UnityEngine
                     Vector3 velocity = rb.velocity;
                     float into = Vector3.Dot(velocity, normal);
                     float bounce = sphere.material != null ? sphere.material.bounciness : 0f;
-                    Vector3 impulse = into < 0f ? -(1f + bounce) * into * rb.mass * normal : Vector3.zero;
-                    if (into < 0f) rb.velocity = velocity - (1f + bounce) * into * normal;
-                    Collision collision = new Collision { collider = box, relativeVelocity = velocity, impulse = impulse,
+                    Vector3 change = into < 0f ? -(1f + bounce) * into * normal : Vector3.zero;
+                    rb.velocity = velocity + change;
+                    Collision collision = new Collision { collider = box, relativeVelocity = velocity, impulse = change * rb.mass,
                         contacts = new[] { new ContactPoint { point = c - normal * r, normal = normal, otherCollider = box } } };
                     now.Add(box);
                     Send(rb.gameObject, before.Contains(box) ? "OnCollisionStay" : "OnCollisionEnter", collision);
