@@ -25,7 +25,7 @@ public static class MatchSettings
     public static readonly int[] DefaultHoles = { 1, 2, 3 };
 
     // The newest configuration the configuration stand-in serves.
-    private static JsonElement Configuration()
+    public static JsonElement Configuration()
     {
         string folder = Environment.GetEnvironmentVariable("GOLF_CONFIG_FOLDER") ?? Path.Combine(AppContext.BaseDirectory, "config");
         string version = File.ReadAllText(Path.Combine(folder, "latest.txt")).Trim();
@@ -43,7 +43,7 @@ public static class MatchSettings
         {
             foreach (JsonElement tier in Configuration().GetProperty("tiersList").EnumerateArray())
             {
-                if (tier.GetProperty("id").GetProperty("_value").GetInt32() == match.TierId)
+                if (Value(tier, "id") == match.TierId)
                 {
                     match.IsRush = tier.GetProperty("gameplayType").GetProperty("_value").GetString() == "rush";
                     match.Holes.AddRange(tier.GetProperty("holes").GetProperty("_value").GetString().Split(',').Select(int.Parse));
@@ -77,17 +77,21 @@ public static class MatchSettings
     public static void AddXp(User user, int xp)
     {
         user.Xp += xp;
-        List<JsonElement> levels = Configuration().GetProperty("xpProgressionList").EnumerateArray().ToList();
+        Dictionary<int, JsonElement> levels = Configuration().GetProperty("xpProgressionList").EnumerateArray().ToDictionary(l => Value(l, "level"));
         JsonElement row;
-        while ((row = levels.FirstOrDefault(l => l.GetProperty("level").GetProperty("_value").GetInt32() == user.Level)).ValueKind == JsonValueKind.Object
-            && levels.Any(l => l.GetProperty("level").GetProperty("_value").GetInt32() == user.Level + 1)
-            && user.Xp >= row.GetProperty("xpNeeded").GetProperty("_value").GetInt32())
+        while (levels.TryGetValue(user.Level, out row) && levels.ContainsKey(user.Level + 1) && user.Xp >= Value(row, "xpNeeded"))
         {
-            user.Xp -= row.GetProperty("xpNeeded").GetProperty("_value").GetInt32();
+            user.Xp -= Value(row, "xpNeeded");
             user.Level++;
-            user.SoftCurrency += (ulong)row.GetProperty("softCurrencyAward").GetProperty("_value").GetInt32();
-            user.HardCurrency += (ulong)row.GetProperty("hardCurrencyAward").GetProperty("_value").GetInt32();
+            user.SoftCurrency += (ulong)Value(row, "softCurrencyAward");
+            user.HardCurrency += (ulong)Value(row, "hardCurrencyAward");
         }
+    }
+
+    // A configuration row's number.
+    private static int Value(JsonElement row, string key)
+    {
+        return row.GetProperty(key).GetProperty("_value").GetInt32();
     }
 }
 

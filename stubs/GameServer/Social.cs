@@ -50,19 +50,14 @@ public static partial class Program
         var table = new List<(int, int, leaderboard_award.result_type, uint)>();
         try
         {
-            string folder = Environment.GetEnvironmentVariable("GOLF_CONFIG_FOLDER") ?? Path.Combine(AppContext.BaseDirectory, "config");
-            string version = File.ReadAllText(Path.Combine(folder, "latest.txt")).Trim();
-            using (JsonDocument config = JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, version, "GameConfiguration.json"))))
+            foreach (JsonElement prize in MatchSettings.Configuration().GetProperty("leaderboardPrizes").EnumerateArray())
             {
-                foreach (JsonElement prize in config.RootElement.GetProperty("gameConfig").GetProperty("leaderboardPrizes").EnumerateArray())
+                if (prize.GetProperty("category").GetProperty("_value").GetString() == category
+                    && (category != "league" || prize.GetProperty("league").GetProperty("_value").GetInt32() == league))
                 {
-                    if (prize.GetProperty("category").GetProperty("_value").GetString() == category
-                        && (category != "league" || prize.GetProperty("league").GetProperty("_value").GetInt32() == league))
-                    {
-                        table.Add((prize.GetProperty("placementMin").GetProperty("_value").GetInt32(), prize.GetProperty("placementMax").GetProperty("_value").GetInt32(),
-                            prize.GetProperty("currency").GetProperty("_value").GetString() == "HardCurrency" ? leaderboard_award.result_type.PREMIUM : leaderboard_award.result_type.SOFT,
-                            (uint)prize.GetProperty("amount").GetProperty("_value").GetInt32()));
-                    }
+                    table.Add((prize.GetProperty("placementMin").GetProperty("_value").GetInt32(), prize.GetProperty("placementMax").GetProperty("_value").GetInt32(),
+                        prize.GetProperty("currency").GetProperty("_value").GetString() == "HardCurrency" ? leaderboard_award.result_type.PREMIUM : leaderboard_award.result_type.SOFT,
+                        (uint)prize.GetProperty("amount").GetProperty("_value").GetInt32()));
                 }
             }
         }
