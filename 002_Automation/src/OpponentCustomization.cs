@@ -16,11 +16,7 @@ public class OpponentCustomization : MonoBehaviour
         {
             return handler;
         }
-        GameObject holder = new GameObject("OpponentSlot" + slot);
-        holder.transform.SetParent(transform, false);
-        handler = holder.AddComponent<CharacterCustomizationHandler>();
-        handler.ThisCharacter = slot == CustomizableObjectType.Club ? CharacterFilterFlag.Club : CharacterFilterFlag.Ball;
-        handler.Initialize();
+        handler = PlayerCustomizationDataManager.NewHandler(transform, "OpponentSlot" + slot, slot);
         handler.RandomEquip();
         handlers[slot] = handler;
         return handler;

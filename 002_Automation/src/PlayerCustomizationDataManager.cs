@@ -23,12 +23,19 @@ public class PlayerCustomizationDataManager : Manager<PlayerCustomizationDataMan
         {
             return handler;
         }
-        GameObject holder = new GameObject("CustomizationSlot" + slot);
-        holder.transform.SetParent(transform, false);
-        handler = holder.AddComponent<CharacterCustomizationHandler>();
+        handler = NewHandler(transform, "CustomizationSlot" + slot, slot);
+        handlers[slot] = handler;
+        return handler;
+    }
+
+    /// <summary>A customization handler for a slot (the club bag or the ball), initialized on an object of its own.</summary>
+    public static CharacterCustomizationHandler NewHandler(Transform parent, string name, int slot)
+    {
+        GameObject holder = new GameObject(name);
+        holder.transform.SetParent(parent, false);
+        CharacterCustomizationHandler handler = holder.AddComponent<CharacterCustomizationHandler>();
         handler.ThisCharacter = slot == (int)CustomizationCategory.CLUB ? CharacterFilterFlag.Club : CharacterFilterFlag.Ball;
         handler.Initialize();
-        handlers[slot] = handler;
         return handler;
     }
 
