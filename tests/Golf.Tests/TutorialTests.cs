@@ -6,16 +6,21 @@ using Xunit;
 
 public class TutorialTests
 {
+    // A first start on a machine with no saved login: a new guest, taken to the tutorial's practice hole.
+    static void BootAsNewGuestAtThePracticeHole(ServerStandIn server)
+    {
+        Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-tutorial-" + server.Port);
+        PlayerPrefs.Reload();
+        Program.LoadBootScene(server.Port);
+        Assert.True(ServerStandIn.RunFramesUntil(() => GameManager.Instance.CurrentGameState == GameState.GameStateTypes.PlayingTutorial, 30f));
+    }
+
     [Fact]
     public void J11_ANewGuestPlaysThePracticeHoleThenMatchmakesWithTheTutorialStateSavedOnTheServer()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
-            Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-tutorial-" + server.Port);
-            PlayerPrefs.Reload();
-            Program.LoadBootScene(server.Port);
-
-            Assert.True(ServerStandIn.RunFramesUntil(() => GameManager.Instance.CurrentGameState == GameState.GameStateTypes.PlayingTutorial, 30f));
+            BootAsNewGuestAtThePracticeHole(server);
             Assert.True(TutorialManager.Instance.IsInState(typeof(FirstGameplayTutorial)));
 
             Assert.True(ServerStandIn.RunFramesUntil(() => InputsManager.Instance.IsInputEnable, 30f));
@@ -39,10 +44,7 @@ public class TutorialTests
     {
         using (ServerStandIn server = new ServerStandIn())
         {
-            Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-tutorial-chest-" + server.Port);
-            PlayerPrefs.Reload();
-            Program.LoadBootScene(server.Port);
-            Assert.True(ServerStandIn.RunFramesUntil(() => GameManager.Instance.CurrentGameState == GameState.GameStateTypes.PlayingTutorial, 30f));
+            BootAsNewGuestAtThePracticeHole(server);
             FirstGameplayTutorial.SimulateOnScoredCoroutineOnTouch();
             Assert.True(ServerStandIn.RunFramesUntil(() => UIManager.Instance.IsActiveInScene<UIIngame>(), 30f));
             foreach (string command in new[] { "key escape", "tap UIPausePopup.Signal_OnQuitRelease", "tap UIQuitPopupInGame.Signal_OnConfirmRelease", "wait 2" })
