@@ -438,7 +438,12 @@ public static class Program
         string methodName = target.Substring(dot + 1);
         MonoBehaviour first = FindActive("tap", typeName, null);
         MethodInfo method = first == null ? null : first.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .First(m => m.Name == methodName && m.GetParameters().Count(a => !a.HasDefaultValue) <= words.Length);
+            .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(a => !a.HasDefaultValue) <= words.Length);
+        if (first != null && method == null)
+        {
+            Debug.LogWarning("tap: " + typeName + " has no " + methodName);
+            return;
+        }
         int argCount = method == null ? 0 : method.GetParameters().Count(a => !a.HasDefaultValue);
         MonoBehaviour component = words.Length > argCount ? FindActive("tap", typeName, words[0]) : first;
         if (component == null)

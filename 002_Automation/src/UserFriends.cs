@@ -56,6 +56,7 @@ public class UserFriends
         if (friend != null && !OnlineFriends.Contains(friend))
         {
             friend.StatusDetails.IsOnline = true;
+            friend.StatusDetails.IsChallengable = true;
             SetOnline(friend);
         }
     }

@@ -366,5 +366,10 @@ public static partial class Program
             MatchSettings.AddXp(seat.User, i < match.Xp.Length ? match.Xp[i] : 0);
             Push(seat.User, new req { type = req.type_enum.update_user_stats_data, update_user_stats_data = stats });
         }
+        // A room's match is over: its members are told the room waits for the next one.
+        foreach (RoomState room in match.Seats.Where(s => s.User != null).Select(s => RoomOf(s.User)).Where(r => r != null).Distinct().ToList())
+        {
+            BroadcastRoom(room);
+        }
     }
 }

@@ -472,7 +472,7 @@ public static partial class Program
                     tier_id = room.TierId,
                     countdown = countdown,
                     room_status = room.Starting ? room_status_changed.status_enum.GoToBuildPage
-                        : allSeatsReady ? room_status_changed.status_enum.AllSeatsReady : room_status_changed.status_enum.HostDataReady,
+                        : allSeatsReady ? room_status_changed.status_enum.AllSeatsReady : room_status_changed.status_enum.None,
                     joined_users = new List<string>(room.Joined),
                     invited_users = new List<string>(room.Invited),
                     playing_users = room.Starting ? room.StartAccepted.ToList() : new List<string>()

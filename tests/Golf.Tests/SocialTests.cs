@@ -92,6 +92,7 @@ public class SocialTests
             {
                 Assert.True(ServerStandIn.RunFramesUntil(() => NotificationsManager.Instance.CurrentNotification is FriendOnlineNotifData));
                 Assert.True(FriendsManager.Instance.UserFriends.IsAnyOnline);
+                Assert.True(FriendsManager.Instance.AllFriends[0].StatusDetails.IsChallengable);
                 Assert.Equal("Bob is online", NotificationsManager.Instance.GetComponentInChildren<FriendOnlineNotification>().GetComponentInChildren<UnityEngine.UI.Text>().text);
 
                 NotificationsManager.Instance.EnqueueNotification(new FriendChallengeHostChangedNotifData(bob.Id, 5, 2f));
@@ -155,6 +156,7 @@ public class SocialTests
                 List<Seat> seen = null;
                 room.OnUsersStatusUpdated += seats => seen = seats;
                 room.Challenge(bob.Id);
+                UIRoomPage page = UIManager.Instance.Show<UIRoomPage>();
 
                 Assert.True(ServerStandIn.RunFramesUntil(() => room.HasRoom && room.PlayerIsHost()));
                 Assert.Equal(Seat.State.Reserved, room.RoomSeats.Single(s => s.UserId == bob.Id).CurrentState);
@@ -164,6 +166,7 @@ public class SocialTests
                 bob.Send(new req { type = req.type_enum.ROOM_INVITE_RESPONSE, room_invite_response_data = new room_invite_response { accept = true, room_pid = roomId, user_id = bob.Id } });
                 Assert.True(ServerStandIn.RunFramesUntil(() => room.GetCurrentMatchStatus() == room_status_changed.status_enum.AllSeatsReady));
                 Assert.All(seen, s => Assert.Equal(Seat.State.Occupied, s.CurrentState));
+                Assert.True(ServerStandIn.RunFramesUntil(() => page.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == "Bob")));
 
                 Manager<ChatManager>.Instance.SendRoomChat(ChatManager.ChatIDs.GoodGame, ChatManager.ChatCategories.chat_host_room);
                 Assert.Equal((int)ChatManager.ChatIDs.GoodGame, bob.Wait(req.type_enum.CHAT_MESSAGE).chat_message_data.message_id);
