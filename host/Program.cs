@@ -3,7 +3,7 @@
 // them), runs the player loop, and passes on what a player or the system does, read from standard
 // input one command per line:
 //   tap TYPE.METHOD [NAME] [ARG]  the button handler a prefab wires, on the active component of TYPE
-//                          (on the object NAME, where several show); ARG: the value a widget sends with
+//                          (on the object NAME, where several show, or #N: the N-th shown); ARG: the value a widget sends with
 //                          it, e.g. the index of a picked drop-down item
 //   type TYPE.FIELD TEXT   the player types TEXT into the input field FIELD of the active TYPE
 //   drag x0 y0 x1 y1       pointer down, moved over frames, up (screen pixels)
@@ -421,8 +421,10 @@ public static class Program
 
     private static MonoBehaviour FindActive(string command, string typeName, string objectName)
     {
+        int nth = objectName != null && objectName.StartsWith("#") ? int.Parse(objectName.Substring(1)) : 1;
         MonoBehaviour component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
-            .FirstOrDefault(c => (c.GetType().Name == typeName || c.GetType().FullName == typeName) && (objectName == null || c.gameObject.name == objectName));
+            .Where(c => (c.GetType().Name == typeName || c.GetType().FullName == typeName) && (objectName == null || objectName.StartsWith("#") || c.gameObject.name == objectName))
+            .Skip(nth - 1).FirstOrDefault();
         if (component == null)
         {
             Debug.LogWarning(command + ": no active " + typeName + (objectName == null ? "" : " on " + objectName));

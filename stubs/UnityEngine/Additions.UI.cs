@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: members the game's UI uses, and the prefab outlines the stand-in builds its
 // placeholder prefabs from (a prefab is not written; Resources/<Name>.prefab, when shipped, lists the child objects
 // a prefab has and the game components on them, one "Child/Path: Type, Type" a line (": Type" for the prefab's own
-// object), and the inspector values of the prefab's component, one ".field[index].field = value" a line (an engine
+// object, "inactive" for a child the prefab keeps hidden), and the inspector values of the prefab's component, one ".field[index].field = value" a line (an engine
 // component's property too, e.g. a ScrollRect's content): a child path for an object reference, "Resources:Name" for a
 // referenced prefab, else the value).
 using System;
@@ -40,6 +40,7 @@ namespace UnityEngine
                 if (parts.Length < 2) continue;
                 foreach (string typeName in parts[1].Split(',').Select(t => t.Trim()).Where(t => t.Length > 0))
                 {
+                    if (typeName == "inactive") { parent.gameObject.SetActive(false); continue; }
                     Type type = TypeNamed(typeName);
                     if (type == null) throw new ArgumentException(file + ": no component type " + typeName);
                     parent.gameObject.AddComponent(type);
