@@ -9,7 +9,6 @@ public class UIFriendInviteItem : MonoBehaviour
     public Text tfName;
     public Image userImage;
     public GameObject checkOn;
-    public UIGiftPopup giftPopup;
 
     private string avatarUrl;
     private bool isChecked;
@@ -44,6 +43,6 @@ public class UIFriendInviteItem : MonoBehaviour
     public void Signal_OnCheckRelease()
     {
         SetCheckActive(!isChecked);
-        giftPopup.OnFriendCheckChanged(uiFriendData, isChecked);
+        GetComponentInParent<UIGiftPopup>().OnFriendCheckChanged(uiFriendData, isChecked);
     }
 }

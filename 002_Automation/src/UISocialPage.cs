@@ -71,6 +71,17 @@ public class UISocialPage : UIPage
         ShowTab(SocialTabs.Inbox);
     }
 
+    // The inbox's buttons: the gift popup, to send gifts or to ask for them.
+    public void Signal_OnSendGiftsRelease()
+    {
+        UIManager.Instance.Show<UIGiftPopup>().Setup(true);
+    }
+
+    public void Signal_OnRequestGiftsRelease()
+    {
+        UIManager.Instance.Show<UIGiftPopup>().Setup(false);
+    }
+
     public void Signal_OnBackRelease()
     {
         OnBackButton();

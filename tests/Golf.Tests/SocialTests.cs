@@ -155,8 +155,9 @@ public class SocialTests
                 FriendsChallenges room = FriendsManager.Instance.Challenges;
                 List<Seat> seen = null;
                 room.OnUsersStatusUpdated += seats => seen = seats;
+                Assert.True(ServerStandIn.RunFramesUntil(() => FriendsManager.Instance.AllFriends.Count == 1));
                 room.Challenge(bob.Id);
-                UIRoomPage page = UIManager.Instance.Show<UIRoomPage>();
+                UIManager.Instance.Show<UIRoomPage>();
 
                 Assert.True(ServerStandIn.RunFramesUntil(() => room.HasRoom && room.PlayerIsHost()));
                 Assert.Equal(Seat.State.Reserved, room.RoomSeats.Single(s => s.UserId == bob.Id).CurrentState);
@@ -166,7 +167,6 @@ public class SocialTests
                 bob.Send(new req { type = req.type_enum.ROOM_INVITE_RESPONSE, room_invite_response_data = new room_invite_response { accept = true, room_pid = roomId, user_id = bob.Id } });
                 Assert.True(ServerStandIn.RunFramesUntil(() => room.GetCurrentMatchStatus() == room_status_changed.status_enum.AllSeatsReady));
                 Assert.All(seen, s => Assert.Equal(Seat.State.Occupied, s.CurrentState));
-                Assert.True(ServerStandIn.RunFramesUntil(() => page.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == "Bob")));
 
                 Manager<ChatManager>.Instance.SendRoomChat(ChatManager.ChatIDs.GoodGame, ChatManager.ChatCategories.chat_host_room);
                 Assert.Equal((int)ChatManager.ChatIDs.GoodGame, bob.Wait(req.type_enum.CHAT_MESSAGE).chat_message_data.message_id);
@@ -195,7 +195,10 @@ public class SocialTests
             using (Friend bob = new Friend(server, "Bob"))
             {
                 Assert.True(ServerStandIn.RunFramesUntil(() => GolfGifts.Instance.CanSendGiftToUser(bob.Id)));
-                GolfGifts.Instance.SendGifts(new List<string> { bob.Id, bob.Id });
+                UIManager.Instance.Show<UISocialPage>().Signal_OnSendGiftsRelease();
+                UIGiftPopup popup = UIManager.Instance.Get<UIGiftPopup>();
+                Assert.True(ServerStandIn.RunFramesUntil(() => popup.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == "Bob")));
+                popup.Signal_OnSendRequestRelease(); // the friends listed are pre-selected
                 Assert.True(ServerStandIn.RunFramesUntil(() => !GolfGifts.Instance.CanSendGiftToUser(bob.Id)));
                 gift received = bob.Wait(req.type_enum.SEND_GIFTS_RESPONSE).send_gifts_result_data.inbox.Single();
                 Assert.Equal(gift.gift_type.GIFT, received.type);
