@@ -3,7 +3,7 @@
 // a prefab has and the game components on them, one "Child/Path: Type, Type" a line (": Type" for the prefab's own
 // object, "inactive" for a child the prefab keeps hidden), and the inspector values of the prefab's component, one ".field[index].field = value" a line (an engine
 // component's property too, e.g. a ScrollRect's content): a child path for an object reference, "Resources:Name" for a
-// referenced prefab, else the value).
+// referenced prefab, "missing" for a reference the prefab leaves empty, else the value).
 using System;
 using System.Collections;
 using System.Globalization;
@@ -107,6 +107,7 @@ namespace UnityEngine
                 Transform child = owner.transform.Find(value);
                 return child.GetComponent(type) ?? child.gameObject.AddComponent(type);
             }
+            if (value == "missing") { Object missing = (Object)Activator.CreateInstance(type, true); missing.destroyed = true; return missing; }
             if (type.IsEnum) return Enum.Parse(type, value);
             return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }

@@ -2,7 +2,7 @@
 // fields; here no scene exists, so when a behaviour wakes its missing references are filled the plain way:
 // a reference to a game component is found in its own hierarchy or the scene, anything else (and a
 // component that exists nowhere) is a blank placeholder object under the behaviour's GameObject; strings,
-// arrays, lists and [Serializable] classes are created empty, as Unity's serializer does; an animation clip stays unset.
+// arrays, lists and [Serializable] classes are created empty, as Unity's serializer does. A reference an outline gives as missing stays missing.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,7 +29,7 @@ namespace UnityEngine
             foreach (FieldInfo f in Serialized(owner.GetType()))
             {
                 object value = f.GetValue(owner);
-                if (value is Object && (Object)value != null) continue;
+                if (value is Object) continue;
                 if (value != null && !(value is Object) && !(value is ICollection && ((ICollection)value).Count == 0 && !(value is string))) continue;
                 object filled = Blank(f.FieldType, f.Name, owner, 0);
                 if (filled != null) f.SetValue(owner, filled);
@@ -91,7 +91,7 @@ namespace UnityEngine
 
         static object Placeholder(Type type, string name, MonoBehaviour owner)
         {
-            if (type == typeof(Object) || type == typeof(AnimationClip) || type.IsAbstract && !typeof(Component).IsAssignableFrom(type)) return null;
+            if (type == typeof(Object) || type.IsAbstract && !typeof(Component).IsAssignableFrom(type)) return null;
             if (!IsEngineType(type) && typeof(Component).IsAssignableFrom(type))
             {
                 Component existing = owner.gameObject.GetComponentInChildren(type) ?? owner.gameObject.GetComponentInParent(type)
