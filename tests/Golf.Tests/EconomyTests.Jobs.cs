@@ -216,6 +216,25 @@ public partial class EconomyTests
     }
 
     [Fact]
+    public void J16_AWonLookIsListedNewAndATapOnItEquipsIt()
+    {
+        Game();
+        PlayerData.Instance.UserProducts.UpdateProduct(3001, golf.user_info_update.type_enum.quantity_pickup, 1); // as a chest credits it
+        Tap("UIFooter.OnCustomizeButtonClicked");
+        Program.Command(new[] { "wait", "2" });
+        Tap("UICustomizationTabsPage.Signal_EffectsRelease");
+        MiniGolf.UI.UICustomizationItem trail = null;
+        Assert.True(Until(() => (trail = UnityEngine.Object.FindObjectsOfType<MiniGolf.UI.UICustomizationItem>().FirstOrDefault(i => i.ItemData != null && i.ItemData.ID == 3001)) != null));
+        Assert.True(trail.IsNewGO.activeSelf);
+        Assert.False(trail.EquippedObj.activeSelf);
+
+        trail.Signal_OnRelease();
+        Assert.True(Manager<PlayerCustomizationDataManager>.Get().IsEquipped(1, 3001));
+        Assert.True(trail.EquippedObj.activeSelf);
+        Assert.False(trail.IsNewGO.activeSelf);
+    }
+
+    [Fact]
     public void J21_AnOpenedChestCompletesTheFirstLevelWhoseRewardIsCollectedOnce()
     {
         Game();
