@@ -89,7 +89,7 @@ public static class MatchSettings
     }
 
     // A configuration row's number.
-    private static int Value(JsonElement row, string key)
+    public static int Value(JsonElement row, string key)
     {
         return row.GetProperty(key).GetProperty("_value").GetInt32();
     }

@@ -53,11 +53,11 @@ public static partial class Program
             foreach (JsonElement prize in MatchSettings.Configuration().GetProperty("leaderboardPrizes").EnumerateArray())
             {
                 if (prize.GetProperty("category").GetProperty("_value").GetString() == category
-                    && (category != "league" || prize.GetProperty("league").GetProperty("_value").GetInt32() == league))
+                    && (category != "league" || MatchSettings.Value(prize, "league") == league))
                 {
-                    table.Add((prize.GetProperty("placementMin").GetProperty("_value").GetInt32(), prize.GetProperty("placementMax").GetProperty("_value").GetInt32(),
+                    table.Add((MatchSettings.Value(prize, "placementMin"), MatchSettings.Value(prize, "placementMax"),
                         prize.GetProperty("currency").GetProperty("_value").GetString() == "HardCurrency" ? leaderboard_award.result_type.PREMIUM : leaderboard_award.result_type.SOFT,
-                        (uint)prize.GetProperty("amount").GetProperty("_value").GetInt32()));
+                        (uint)MatchSettings.Value(prize, "amount")));
                 }
             }
         }

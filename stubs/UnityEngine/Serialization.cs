@@ -30,7 +30,7 @@ namespace UnityEngine
             {
                 object value = f.GetValue(owner);
                 if (value is Object) continue;
-                if (value != null && !(value is Object) && !(value is ICollection && ((ICollection)value).Count == 0 && !(value is string))) continue;
+                if (value != null && !(value is ICollection && ((ICollection)value).Count == 0 && !(value is string))) continue;
                 object filled = Blank(f.FieldType, f.Name, owner, 0);
                 if (filled != null) f.SetValue(owner, filled);
             }
