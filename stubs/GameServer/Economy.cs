@@ -324,13 +324,13 @@ public static class Economy
     #endregion
 
     #region Bags
-    // Items of a bag: coins, sometimes gems, club cards (the rest), a ball power or an item.
+    // Items of a bag: coins, sometimes gems, club cards (the rest), a ball power or an item (not a default look, which every player has).
     public static List<item_won> DrawItems(User user, EconomyState s, int count, bool canGetRare)
     {
         List<item_won> items = new List<item_won>();
         var clubs = Rows("club").ToList();
         var powers = Rows("ballPowersList").ToList();
-        var others = Rows("customizationItems").Where(r => Int(r, "id") >= 2000 && (canGetRare || Get(r, "rarity") == "common")).ToList();
+        var others = Rows("customizationItems").Where(r => Int(r, "id") >= 2000 && Get(r, "default") != "true" && (canGetRare || Get(r, "rarity") == "common")).ToList();
         for (int i = 0; i < count; i++)
         {
             item_won item;

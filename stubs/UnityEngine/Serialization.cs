@@ -133,6 +133,8 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
                 {
                     if (f.DeclaringType.Assembly == typeof(Object).Assembly && (f.Name == "coroutines" || f.Name == "components")) continue;
+                    // A game field Unity does not serialize keeps the new instance's initial value, as in Unity.
+                    if (f.DeclaringType.Assembly != typeof(Object).Assembly && (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))) continue;
                     object v = f.GetValue(from);
                     if (v is IList && !(v is Array) && v.GetType().IsGenericType && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
                     {

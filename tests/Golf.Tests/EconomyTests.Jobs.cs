@@ -219,19 +219,19 @@ public partial class EconomyTests
     public void J16_AWonLookIsListedNewAndATapOnItEquipsIt()
     {
         Game();
-        PlayerData.Instance.UserProducts.UpdateProduct(3001, golf.user_info_update.type_enum.quantity_pickup, 1); // as a chest credits it
+        PlayerData.Instance.UserProducts.UpdateProduct(3102, golf.user_info_update.type_enum.quantity_pickup, 1); // a hole effect, the tab's last group, as a chest credits it
         Tap("UIFooter.OnCustomizeButtonClicked");
         Program.Command(new[] { "wait", "2" });
         Tap("UICustomizationTabsPage.Signal_EffectsRelease");
-        MiniGolf.UI.UICustomizationItem trail = null;
-        Assert.True(Until(() => (trail = UnityEngine.Object.FindObjectsOfType<MiniGolf.UI.UICustomizationItem>().FirstOrDefault(i => i.ItemData != null && i.ItemData.ID == 3001)) != null));
-        Assert.True(trail.IsNewGO.activeSelf);
-        Assert.False(trail.EquippedObj.activeSelf);
+        MiniGolf.UI.UICustomizationItem effect = null;
+        Assert.True(Until(() => (effect = UnityEngine.Object.FindObjectsOfType<MiniGolf.UI.UICustomizationItem>().FirstOrDefault(i => i.ItemData != null && i.ItemData.ID == 3102)) != null));
+        Assert.True(effect.IsNewGO.activeSelf);
+        Assert.False(effect.EquippedObj.activeSelf);
 
-        trail.Signal_OnRelease();
-        Assert.True(Manager<PlayerCustomizationDataManager>.Get().IsEquipped(1, 3001));
-        Assert.True(trail.EquippedObj.activeSelf);
-        Assert.False(trail.IsNewGO.activeSelf);
+        effect.Signal_OnRelease();
+        Assert.True(Manager<PlayerCustomizationDataManager>.Get().IsEquipped(1, 3102));
+        Assert.True(effect.EquippedObj.activeSelf);
+        Assert.False(effect.IsNewGO.activeSelf);
     }
 
     [Fact]
