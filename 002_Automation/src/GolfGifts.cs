@@ -133,6 +133,7 @@ public class GolfGifts : MonoBehaviour
         if (result.collected_soft_currency > 0)
         {
             PlayerData.Instance.CurrenciesData.AddSoftCurrency(result.collected_soft_currency);
+            UIManager.Instance.Get<UIHeader>().UpdateCurrency();
         }
 
         SetInbox(result.inbox);

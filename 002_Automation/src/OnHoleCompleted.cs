@@ -21,6 +21,11 @@ public class OnHoleCompleted : BaseCallbackHandler
         if (player != null)
         {
             player.SetTotalScore(data.points);
+            // In rush an opponent plays its holes alone: its time is the match time of its latest hole.
+            if (!player.IsPlayer() && GameManager.Instance.CurrentGameState == GameState.GameStateTypes.PlayingRush)
+            {
+                player.HoleInTime = GameManager.Instance.GetMatchTime() * 0.001f;
+            }
         }
     }
 

@@ -209,6 +209,7 @@ public class SocialTests
                 GolfGifts.Instance.CollectGift(GolfGifts.Instance.GetAllReceivedGifts()[0]);
                 Assert.True(ServerStandIn.RunFramesUntil(() => GolfGifts.Instance.GetAllReceivedGifts().Count == 0));
                 Assert.Equal(coins + 100, PlayerData.Instance.CurrenciesData.SoftCurrency);
+                Assert.Contains(UIManager.Instance.Get<UIHeader>().GetComponentsInChildren<UnityEngine.UI.Text>(true), t => t.text == DALTETEC.Core.StringUtils.FormatGroupSeparator(coins + 100));
             }
         }
     }
