@@ -258,13 +258,19 @@ public static partial class Program
         }
     }
 
-    private static void StartMatch(int tierId, int bots)
+    // A room's match (friendMatch) costs no fee and pays no prize: the client's room flow spends and credits nothing.
+    private static void StartMatch(int tierId, int bots, bool friendMatch = false)
     {
         List<User> queue = queuesByTier[tierId];
         Match match = new Match();
         match.Id = nextMatchId++;
         match.TierId = tierId;
         MatchSettings.ReadTier(match);
+        if (friendMatch)
+        {
+            match.Fee = 0;
+            match.Prizes = new int[0];
+        }
 
         foreach (User human in queue.Take(MatchSettings.MaxPlayers).ToList())
         {

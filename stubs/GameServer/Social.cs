@@ -672,7 +672,7 @@ public static partial class Program
         List<User> waiting;
         queuesByTier.TryGetValue(tierId, out waiting);
         queuesByTier[tierId] = room.Joined.Where(room.StartAccepted.Contains).Select(Find).ToList();
-        StartMatch(tierId, 0);
+        StartMatch(tierId, 0, true);
         if (waiting != null)
         {
             queuesByTier[tierId] = waiting;
