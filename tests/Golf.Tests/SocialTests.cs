@@ -157,7 +157,7 @@ public class SocialTests
                 room.OnUsersStatusUpdated += seats => seen = seats;
                 Assert.True(ServerStandIn.RunFramesUntil(() => FriendsManager.Instance.AllFriends.Count == 1));
                 room.Challenge(bob.Id);
-                UIManager.Instance.Show<UIRoomPage>();
+                UIRoomPage page = UIManager.Instance.Show<UIRoomPage>();
 
                 Assert.True(ServerStandIn.RunFramesUntil(() => room.HasRoom && room.PlayerIsHost()));
                 Assert.Equal(Seat.State.Reserved, room.RoomSeats.Single(s => s.UserId == bob.Id).CurrentState);
@@ -167,6 +167,7 @@ public class SocialTests
                 bob.Send(new req { type = req.type_enum.ROOM_INVITE_RESPONSE, room_invite_response_data = new room_invite_response { accept = true, room_pid = roomId, user_id = bob.Id } });
                 Assert.True(ServerStandIn.RunFramesUntil(() => room.GetCurrentMatchStatus() == room_status_changed.status_enum.AllSeatsReady));
                 Assert.All(seen, s => Assert.Equal(Seat.State.Occupied, s.CurrentState));
+                Assert.True(ServerStandIn.RunFramesUntil(() => page.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == "Bob")));
 
                 Manager<ChatManager>.Instance.SendRoomChat(ChatManager.ChatIDs.GoodGame, ChatManager.ChatCategories.chat_host_room);
                 Assert.Equal((int)ChatManager.ChatIDs.GoodGame, bob.Wait(req.type_enum.CHAT_MESSAGE).chat_message_data.message_id);
