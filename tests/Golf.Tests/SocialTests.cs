@@ -148,8 +148,7 @@ public class SocialTests
         using (ServerStandIn server = new ServerStandIn())
         {
             using (new Friend(server, "Bob")) { }
-            Boot(server);
-            LogInWithFacebook("Ann");
+            LogInWithFacebookFromTheMainPage(server);
             using (Friend bob = new Friend(server, "Bob"))
             {
                 FriendsChallenges room = FriendsManager.Instance.Challenges;
