@@ -222,6 +222,8 @@ public partial class EconomyTests
         PlayerData.Instance.UserProducts.UpdateProduct(3102, golf.user_info_update.type_enum.quantity_pickup, 1); // a hole effect, the tab's last group, as a chest credits it
         Tap("UIFooter.OnCustomizeButtonClicked");
         Program.Command(new[] { "wait", "2" });
+        // The clubs tab opens first: each of its four terrain sections shows its club.
+        Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<UIClubItem>().Where(i => i.ClubObj != null && i.gameObject.activeInHierarchy).Select(i => i.ClubObj.Terrain).Distinct().Count());
         Tap("UICustomizationTabsPage.Signal_EffectsRelease");
         MiniGolf.UI.UICustomizationItem effect = null;
         Assert.True(Until(() => (effect = UnityEngine.Object.FindObjectsOfType<MiniGolf.UI.UICustomizationItem>().FirstOrDefault(i => i.ItemData != null && i.ItemData.ID == 3102)) != null));
