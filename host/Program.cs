@@ -54,10 +54,11 @@ public static class Program
                 "CustomizationDownloadsManager", "ResourcesUnloaderManager", "DynamicImageCacher" },
         new[] { "UIManager", "UIManager", "UICamera3DManager", "UIFlyersRequestsManager", "GolfBackButton" },
         new[] { "GameplayManagers", "StageManager", "CameraManager", "CameraPlanesManager", "InputsManager", "InputProvider",
-                "InputCameraCircle", "InputBall",
+                "InputBall",
                 "EffectsManager", "MovingOBJManager", "GameAudioManager", "AudioRequestsManager", "UIParticlesManager",
                 "RenderTextureGenerator" },
         new[] { "GameplayManagers/CameraContainer", "CameraRotator", "CameraFollow" },
+        new[] { "GameplayManagers/CameraInput", "InputCameraCircle" },
         new[] { "GameplayManagers/CameraContainer/MainCamera", "Camera", "GameCamera" },
         new[] { "EconomyManagers", "ClubsManager", "BallPowerManager", "BoxesManager", "DealsManager", "GolfDailyDealsManager",
                 "SoftPurchasesManager", "LuckyShotManager", "FreeCoinsDataHandler", "CustomizationDataHolder",
@@ -151,6 +152,12 @@ public static class Program
         {
             go.SetActive(true);
         }
+        // The configuration files and bundles come from the server stand-in (GOLF_CONFIG_PORT, default 7780):
+        // a custom URL, as a tester sets one on the debug page.
+        string configPort = Environment.GetEnvironmentVariable("GOLF_CONFIG_PORT");
+        string configUrl = "http://127.0.0.1:" + (string.IsNullOrEmpty(configPort) ? "7780" : configPort);
+        BuildConfigurationHandling.ConfigurationData.SetCustomData(configUrl);
+        BuildConfigurationHandling.AssetBundlePathData.SetCustomData(configUrl);
     }
 
     private static void SetInspectorValues(Component component, int port, Dictionary<string, GameObject> objects)
@@ -281,8 +288,16 @@ public static class Program
         }
         else if (type.Name == "InputsManager")
         {
-            Set(component, "inputCameraCircle", component.GetComponent(type.Assembly.GetType("InputCameraCircle")));
+            Set(component, "inputCameraCircle", component.transform.Find("CameraInput").GetComponent(type.Assembly.GetType("InputCameraCircle")));
             Set(component, "inputBall", component.GetComponent(type.Assembly.GetType("InputBall")));
+        }
+        else if (type.Name == "InputCameraCircle")
+        {
+            // A gameplay object: it starts once the configuration is parsed, so its Start reads the configured values.
+            GameObject input = component.gameObject;
+            input.SetActive(false);
+            Component configuration = objects["ConfigurationManager"].GetComponent(type.Assembly.GetType("ConfigurationManager"));
+            configuration.GetType().GetEvent("ConfigurationFileProcessed").AddEventHandler(configuration, (Action)(() => input.SetActive(true)));
         }
         else if (type.Name == "CameraManager")
         {

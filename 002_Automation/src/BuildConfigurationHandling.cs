@@ -41,7 +41,7 @@ public static class BuildConfigurationHandling
 		
 		configDataId = "bcd_configuration_data";
 		defaultDataValue = new Dictionary<string, PredefinableString>();
-		defaultDataValue.Add("LIVE", new PredefinableString("http://127.0.0.1:7780", BuildConfigurationPredefinedSet.LIVE, BuildConfigurationPredefinedSet.TEST_BUNDLES));
+		defaultDataValue.Add("LIVE", new PredefinableString("https://v1-cdn.content.example", BuildConfigurationPredefinedSet.LIVE, BuildConfigurationPredefinedSet.TEST_BUNDLES));
 		
 		defaultDataValue.Add("LIVE https", new PredefinableString("https://v1-cdn.content.example"));
 		
@@ -51,7 +51,7 @@ public static class BuildConfigurationHandling
 		
 		configDataId = "bcd_asset_bundle_path_data";
 		defaultDataValue = new Dictionary<string, PredefinableString>();
-		defaultDataValue.Add("LIVE", new PredefinableString("http://127.0.0.1:7780", BuildConfigurationPredefinedSet.LIVE, BuildConfigurationPredefinedSet.TEST_CONFIG));
+		defaultDataValue.Add("LIVE", new PredefinableString("https://v1-cdn.content.example", BuildConfigurationPredefinedSet.LIVE, BuildConfigurationPredefinedSet.TEST_CONFIG));
 		
 		defaultDataValue.Add("LIVE https", new PredefinableString("https://v1-cdn.content.example"));
 		defaultDataValue.Add("LIVE no cdn", new PredefinableString("https://storage.content.example/live-configuration/v1", BuildConfigurationPredefinedSet.TEST_BUNDLES));

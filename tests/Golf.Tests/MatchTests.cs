@@ -203,6 +203,27 @@ public class MatchTests
     }
 
     [Fact]
+    public void J8_ASwipeTurnsTheCameraUnlessItStartsWithinTheConfiguredDistanceOfTheStillBallInRush()
+    {
+        using (ServerStandIn server = StartServer())
+        {
+            StartARushMatch(server);
+            Assert.True(ServerStandIn.RunFramesUntil(() => GameManager.Instance.CurrentGameState == GameState.GameStateTypes.PlayingRush
+                && !GameManager.Instance.IsInCountDown && InputsManager.Instance.InputCameraCircle.IsInputEnable, 30f));
+            Program.Command("wait 1".Split(' '));
+            UnityEngine.Transform camera = CameraManager.Instance.MainCamera.transform;
+            float yaw = camera.eulerAngles.y;
+
+            Program.Command("drag 740 715 740 500".Split(' ')); // 0.6 in from the ball (at 540, 715): within the configured 1.5 in
+            ServerStandIn.RunFramesUntil(() => false, 1f);
+            Assert.Equal(yaw, camera.eulerAngles.y, 1);
+
+            Program.Command("drag 540 1400 900 1400".Split(' '));
+            Assert.True(ServerStandIn.RunFramesUntil(() => UnityEngine.Mathf.Abs(UnityEngine.Mathf.DeltaAngle(yaw, camera.eulerAngles.y)) > 5f));
+        }
+    }
+
+    [Fact]
     public void J10_ABotOpponentPlaysItsRecordsIntoTheCupsAfterTheCountdownAndNeverShootsFromACup()
     {
         using (ServerStandIn server = StartServer())
