@@ -296,8 +296,7 @@ public static class Program
             // A gameplay object: it starts once the configuration is parsed, so its Start reads the configured values.
             GameObject input = component.gameObject;
             input.SetActive(false);
-            Component configuration = objects["ConfigurationManager"].GetComponent(type.Assembly.GetType("ConfigurationManager"));
-            configuration.GetType().GetEvent("ConfigurationFileProcessed").AddEventHandler(configuration, (Action)(() => input.SetActive(true)));
+            objects["ConfigurationManager"].GetComponent<ConfigurationManager>().ConfigurationFileProcessed += () => input.SetActive(true);
         }
         else if (type.Name == "CameraManager")
         {
