@@ -235,6 +235,7 @@ public class BoxesManager : Manager<BoxesManager>
         TimedBoxesSlots.Add(null);
 
         currentOpeningTimedBox = null;
+        currentTimedBoxReady = null;
 
         if (userTimedBoxesList == null || userTimedBoxesList.Count == 0)
         {
@@ -397,6 +398,11 @@ public class BoxesManager : Manager<BoxesManager>
         if (currentOpeningTimedBox == TimedBoxesSlots[tBox.slotId])
         {
             currentOpeningTimedBox = null;
+        }
+
+        if (currentTimedBoxReady == TimedBoxesSlots[tBox.slotId])
+        {
+            currentTimedBoxReady = null;
         }
 
         TimedBoxesSlots[tBox.slotId] = null;
