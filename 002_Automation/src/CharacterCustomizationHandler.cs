@@ -635,7 +635,7 @@ public class CharacterCustomizationHandler : MonoBehaviour
 		{
 			tmpSavedState.EquippedItems.Add(equippedItems[i]);
 		}
-		for (int i = 0; i < writeInstances.Count; i++)
+		for (int i = 0; writeInstances != null && i < writeInstances.Count; i++)
 		{
 			tmpSavedState.WriteInstances.Add(writeInstances[i]);
 		}
@@ -940,6 +940,11 @@ public class CharacterCustomizationHandler : MonoBehaviour
 			}
 
 			item = alternative;
+
+			if (IsEquipped(item))
+			{
+				return false;
+			}
 		}
 
 		if(recursionIds == null)
@@ -1351,6 +1356,7 @@ public class CharacterCustomizationHandler : MonoBehaviour
 	{
 		List<BlitRule> removedEnabledBlitRules = new List<BlitRule>();
 		List<BlitRule> clashingBlitRules = new List<BlitRule>();
+		List<BlitRule> pendingBlitRules = blitsToBeAdded.Skip(blitsToBeAddedIdx).ToList();
 
 		blitsToBeAdded.Clear();
 
@@ -1492,6 +1498,14 @@ public class CharacterCustomizationHandler : MonoBehaviour
 			if(!blitsToBeAdded.Contains(clashingBlitRules[i]))
 			{
 				blitsToBeAdded.Add(clashingBlitRules[i]);
+			}
+		}
+
+		for (int i = 0; i < pendingBlitRules.Count; i++)
+		{
+			if(currentlyEnabledBlitRules.Contains(pendingBlitRules[i]) && !blitsToBeAdded.Contains(pendingBlitRules[i]))
+			{
+				blitsToBeAdded.Add(pendingBlitRules[i]);
 			}
 		}
 
@@ -1686,8 +1700,8 @@ public class CharacterCustomizationHandler : MonoBehaviour
 		bool renderTextureCreated = false;
 		if (goRenderTexture == null)
 		{
-			int rtw = data.blitTexture.width;
-			int rth = data.blitTexture.height;
+			int rtw = data.blitTexture != null ? data.blitTexture.width : data.renderTextureMinSquare;
+			int rth = data.blitTexture != null ? data.blitTexture.height : data.renderTextureMinSquare;
 
 			if(data.renderTextureMinSquare > rtw && data.renderTextureMinSquare > rth)
 			{
@@ -1698,7 +1712,10 @@ public class CharacterCustomizationHandler : MonoBehaviour
             goRenderTexture = Manager<RenderTextureGenerator>.Get().GenerateRenderTexture(rtw, RenderTextureGeneratorGroups[rtGroupIndex]);
 			renderTextureCreated = true;
 
-			goRenderTexture.wrapMode = data.blitTexture.wrapMode;
+			if (data.blitTexture != null)
+			{
+				goRenderTexture.wrapMode = data.blitTexture.wrapMode;
+			}
 			// Mip maps
 			goRenderTexture.useMipMap = true;
 			goRenderTexture.autoGenerateMips = true;
@@ -2175,7 +2192,7 @@ public class CharacterCustomizationHandler : MonoBehaviour
 
                 for(int j = 0; j < modelInGame.RuntimeMaterialSharingGOs.Count; j++)
                 {
-					if(modelInGame.RuntimeMaterialSharingGOs[j].activeSelf)
+					if(modelInGame.RuntimeMaterialSharingGOs[j] != null && modelInGame.RuntimeMaterialSharingGOs[j].activeSelf)
                     {
 						Renderer renderer2 = modelInGame.RuntimeMaterialSharingGOs[j].GetComponent<Renderer>();
 						if(renderer2 == null)
