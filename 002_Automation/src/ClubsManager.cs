@@ -240,7 +240,11 @@ public class ClubsManager : Manager<ClubsManager>, AssetBundleDownloadsManager.I
 
     public void UpdateClubQuantity(int ID, int level, int quantity)
     {
-        Club ClubData = GetClub(ID);
+        Club ClubData;
+        if (!clubsDictionary.TryGetValue(ID, out ClubData))
+        {
+            return;
+        }
 
         if (ClubData != null)
         {
@@ -260,7 +264,8 @@ public class ClubsManager : Manager<ClubsManager>, AssetBundleDownloadsManager.I
 
     public void UpdateClubQuantityByQuantityId(int ID, int quantity)
     {
-        Club ClubData = GetClubByQuantityId(ID);
+        Club ClubData = null;
+        clubsByQuantityIdDictionary.TryGetValue(ID, out ClubData);
 
         if (ClubData != null)
         {
@@ -275,6 +280,7 @@ public class ClubsManager : Manager<ClubsManager>, AssetBundleDownloadsManager.I
         else
         {
             string message = "[CLUB ] UpdateClubQuantity failed --> Club not found " + ID;
+            return;
         }
 
         ClubData.updateSkillValues();
