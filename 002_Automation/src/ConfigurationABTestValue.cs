@@ -69,9 +69,9 @@ public class ConfigurationABTestValue
 		if (val == "1")
 			return true;
 		
-		if (val == "FALSE")
+		if (string.Equals(val, "FALSE", StringComparison.OrdinalIgnoreCase))
 			return false;
-		if (val == "TRUE")
+		if (string.Equals(val, "TRUE", StringComparison.OrdinalIgnoreCase))
 			return true;
 		
 		if (val.ToLowerInvariant().Contains("no") || val.ToLowerInvariant().Contains("false"))
