@@ -244,9 +244,10 @@ public class ConfigurationManager : MonoBehaviour
 
 		IsUploadingConfig = true;
         yield return latestRequest;
-		if (latestRequest.error == null)
+		int parsedLatestVersion;
+		if (latestRequest.error == null && int.TryParse(latestRequest.text, out parsedLatestVersion))
 		{
-			latestConfigVersion = int.Parse(latestRequest.text);
+			latestConfigVersion = parsedLatestVersion;
 
 			int currentDefaultVersion = DEFAULT_LATEST;
 			int currentStoredVersion = PlayerPrefs.GetInt(latestVersionId, DEFAULT_LATEST);

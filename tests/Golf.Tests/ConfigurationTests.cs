@@ -69,11 +69,11 @@ public class ConfigurationTests
     }
 
     /// <summary>Points the config URL at a folder serving the given version (the built-in files, one general value edited) and checks for it, as the debug page does.</summary>
-    static void CheckServedVersion(int version, bool withFiles, string maxPromoPopups)
+    static void CheckServedVersion(int version, bool withFiles, string maxPromoPopups, string latestText = null)
     {
         string folder = Path.Combine(Application.DataRoot, "served-" + version);
         Directory.CreateDirectory(Path.Combine(folder, version.ToString()));
-        File.WriteAllText(Path.Combine(folder, "latest.txt"), version.ToString());
+        File.WriteAllText(Path.Combine(folder, "latest.txt"), latestText ?? version.ToString());
         if (withFiles)
         {
             string resources = Path.Combine(RepoDir(), "002_Automation", "Resources");
@@ -126,6 +126,9 @@ public class ConfigurationTests
         Assert.Equal(31, config.GetUsedConfigurationVersion());
         Assert.Equal(1, config.GetMaxPromoPopupsPerSession());
         Assert.Equal(4, config.TiersConfigs.TiersConfigByID.Count);
+
+        CheckServedVersion(42, false, null, "<html>Service unavailable</html>");
+        Assert.Equal(31, config.GetUsedConfigurationVersion());
     }
 
     [Fact]
