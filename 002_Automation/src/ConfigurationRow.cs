@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class ConfigurationRow 
@@ -132,7 +133,7 @@ public class ConfigurationRow
     {
         string[] resRaw = GetString(varName).Split(new char[] { delimiter });
 
-        if (resRaw.Length == 0)
+        if (resRaw.Length == 0 || (resRaw.Length == 1 && resRaw[0] == ConfigurationRow.DEFAULT_STRING_VALUE))
         {
             return new float[0];
         }
@@ -141,7 +142,7 @@ public class ConfigurationRow
 
         for (int i = 0; i < resRaw.Length; i++)
         {
-            float.TryParse(resRaw[i], out result[i]);
+            float.TryParse(resRaw[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result[i]);
         }
 
         return result;
@@ -258,7 +259,7 @@ public class ConfigurationRow
             return new Rect(0, 270, 300, 150);
         }
         string[] s = rectString.Split(new char[] { ',' });
-        return new Rect(float.Parse(s[0]), float.Parse(s[1]), float.Parse(s[2]), float.Parse(s[3]));
+        return new Rect(float.Parse(s[0], CultureInfo.InvariantCulture), float.Parse(s[1], CultureInfo.InvariantCulture), float.Parse(s[2], CultureInfo.InvariantCulture), float.Parse(s[3], CultureInfo.InvariantCulture));
     }
 
     /// <summary>
@@ -277,7 +278,7 @@ public class ConfigurationRow
             return defaultVal;
         }
 
-        float.TryParse(strValue, out varValue);
+        float.TryParse(strValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out varValue);
 
         return varValue;
     }
@@ -335,7 +336,9 @@ public class ConfigurationRow
         if (abTestedValue == null)
         {
             string normalValue = GetString(varName);
-            Dictionary<string, object> abTestValues = rawValuesObject[varName] as Dictionary<string, object>;
+            object rawObject = null;
+            rawValuesObject.TryGetValue(varName, out rawObject);
+            Dictionary<string, object> abTestValues = rawObject as Dictionary<string, object>;
             if (abTestValues == null)
             {
                 abTestedValue = new ConfigurationABTestValue(abTest.ToString(), normalValue);
