@@ -28,14 +28,14 @@ public class FogSettings : MonoBehaviour {
 
 	void Start ()
 	{
-		RenderSettings.fog = true;
+		RenderSettings.fog = fog;
 		RenderSettings.fogColor = fogColor;
 		RenderSettings.haloStrength = haloStrength;
 		RenderSettings.flareStrength = flareStrength;
 
-		RenderSettings.fogMode = FogMode.Linear;
-		RenderSettings.fogStartDistance = 12f; //расстояние где будет включен туман от камеры
-		RenderSettings.fogEndDistance = 185f; //на какое расстояние будет виден туман
+		RenderSettings.fogMode = mode;
+		RenderSettings.fogStartDistance = start; //расстояние где будет включен туман от камеры
+		RenderSettings.fogEndDistance = end; //на какое расстояние будет виден туман
 	}
 
 }
