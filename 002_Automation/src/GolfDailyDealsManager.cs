@@ -100,7 +100,7 @@ public class GolfDailyDealsManager : DailyDealsManager
             if (offer.offerData.IsInappPurchase)
             {
                 BuyDealInapp(offer.offerData);
-                return false;
+                return true;
             }
 
             Manager<SoftPurchasesManager>.Instance.RequestSoftPurchase(dealId, 1, false, true);

@@ -2,12 +2,15 @@
 // reached: every product asked for is known at Price (GOLF_STORE_PRICE, default 0.99) in Currency,
 // and a purchase answers unpaid (PurchaseState.Failed, payment declined) unless Paid is set true,
 // which only a test does. A paid purchase gets a transaction id and the receipt "paid:<product>:<transaction>".
+// As a store's purchase dialog does, the answer comes on the next frame.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using Mit_InApps.Delegates;
 using Mit_InApps.Store;
 using Mit_InApps.Utils;
+using UnityEngine;
 
 public class StoreStandInImplementation : StoreImplementation
 {
@@ -67,6 +70,12 @@ public class StoreStandInImplementation : StoreImplementation
         {
             purchase.State = InAppPurchase.PurchaseState.Failed;
         }
+        ((MonoBehaviour)purchaseFlow).StartCoroutine(AnswerNextFrame(purchase));
+    }
+
+    IEnumerator AnswerNextFrame(InAppPurchase purchase)
+    {
+        yield return null;
         purchaseFlow.OnPurchaseFinished(purchase);
     }
 
