@@ -164,7 +164,7 @@ public class GolfNetworkManager : MonoBehaviour
         pCSrequestData.username = pLoginData.username;
         pCSrequestData.password = pLoginData.password;
         pCSrequestData.client_version = CLIENT_VERSION;
-        System.DateTime epochStart = System.DateTime.Now;
+        System.DateTime epochStart = System.DateTime.UtcNow;
         double secondsSince1970 = epochStart.Subtract(new System.DateTime(1970, 1, 1)).TotalSeconds;
         pCSrequestData.client_timestamp = (uint)secondsSince1970;
 
@@ -356,7 +356,12 @@ public class GolfNetworkManager : MonoBehaviour
                 UIManager.Instance.Get<UIMatchmaking>().OnBackButton();
             }
 
-            StopCoroutine(TryToConnect());
+            if (isTryToLoginWaiting && tryToConnectCoroutine != null)
+            {
+                StopCoroutine(tryToConnectCoroutine);
+                tryToConnectCoroutine = null;
+                reconnectStoppedOnPause = true;
+            }
             retryCounter = 0;
             isTryToLoginWaiting = false;
         }
@@ -377,6 +382,13 @@ public class GolfNetworkManager : MonoBehaviour
                     }                    
                 }
             }            
+
+            if (reconnectStoppedOnPause)
+            {
+                reconnectStoppedOnPause = false;
+                if (!isTryToLoginWaiting)
+                    tryToConnectCoroutine = StartCoroutine(TryToConnect());
+            }
         }
 
         if (GameManager.Instance != null && GameManager.Instance.SessionStateArrived)
@@ -572,6 +584,8 @@ public class GolfNetworkManager : MonoBehaviour
     int retryCounter = 0;
     float[] retryTimer = new float[] { 0.5f, 0.75f, 1f, 1.25f, 1.5f };
     bool isTryToLoginWaiting = false;
+    Coroutine tryToConnectCoroutine;
+    bool reconnectStoppedOnPause = false;
     public void TryToLoginToServer(bool resetCounter = false)
     {
         if (resetCounter)
@@ -609,7 +623,7 @@ public class GolfNetworkManager : MonoBehaviour
                 UIManager.Instance.Hide<UINetworkPopup>();
 
             UIConnectingPage.ShowConnectingMessage();
-            StartCoroutine(TryToConnect());
+            tryToConnectCoroutine = StartCoroutine(TryToConnect());
         }
 }
 
