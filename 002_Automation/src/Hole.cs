@@ -123,6 +123,8 @@ public class Hole : MonoBehaviour {
             HoleParticleFx.gameObject.SetActive(enabled);
         }
 
-        holeFlag.SetupGfx(enabled, CurrentLevelOffset);
+        if (holeFlag != null) {
+            holeFlag.SetupGfx(enabled, CurrentLevelOffset);
+        }
     }
 }
