@@ -99,7 +99,7 @@ public class HoleConfigHandler : ConfigHandler
 
                 allHoles.Add(holeConfig);
 
-                holeConfigsByName.Add(holeConfig.HolePrefabName, holeConfig);
+                holeConfigsByName.Add(holeConfig.HolePrefabName.ToLower(), holeConfig);
             }
         }
 
