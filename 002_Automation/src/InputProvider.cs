@@ -9,7 +9,7 @@ public class InputProvider : MonoBehaviour
 
 	void Awake() 
 	{
-        if (Instance != null) Destroy(gameObject);
+        if (Instance != null) { Destroy(gameObject); return; }
 		Instance = this;
 
         strategy = new InputProviderStrategyTouch(this);
