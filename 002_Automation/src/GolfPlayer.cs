@@ -533,9 +533,9 @@ public class GolfPlayer : MonoBehaviour
         if (IsPlayerOrBot() && ballRigidbody.useGravity && !isMagnetized && !IsInForceTrigger)
         {
             string pos = string.Empty;
-            pos += this.ballRigidbody.transform.position.x.ToString("F2") + "_";
-            pos += this.ballRigidbody.transform.position.y.ToString("F2") + "_";
-            pos += this.ballRigidbody.transform.position.z.ToString("F2");
+            pos += this.ballRigidbody.transform.position.x.ToString("F2", System.Globalization.CultureInfo.InvariantCulture) + "_";
+            pos += this.ballRigidbody.transform.position.y.ToString("F2", System.Globalization.CultureInfo.InvariantCulture) + "_";
+            pos += this.ballRigidbody.transform.position.z.ToString("F2", System.Globalization.CultureInfo.InvariantCulture);
 
             OnStopMoving.Send(this.ID + string.Empty, pos);
         }

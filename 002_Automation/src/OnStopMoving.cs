@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using golf;
 
@@ -49,9 +50,9 @@ public class OnStopMoving : BaseCallbackHandler
     private void Receive(object sender, NetworkEventHandler.OnMessageReceivedEventArgs e)
     {
         var data = e.response.stop_moving_data;
-        var x = float.Parse(data.position.Split('_')[0]);
-        var y = float.Parse(data.position.Split('_')[1]);
-        var z = float.Parse(data.position.Split('_')[2]);
+        var x = float.Parse(data.position.Split('_')[0], CultureInfo.InvariantCulture);
+        var y = float.Parse(data.position.Split('_')[1], CultureInfo.InvariantCulture);
+        var z = float.Parse(data.position.Split('_')[2], CultureInfo.InvariantCulture);
 
         var position = new Vector3(x, y, z);
         var playerId = data.match_id;
