@@ -271,9 +271,9 @@ public class ShotTrajectoryHandler : MonoBehaviour
 
             renderer.SetPoints(start, end);
 
-            while ((++lineIndex) < renderers.Count)
+            while (renderers.Count > lineIndex + 1)
             {
-                var r = renderers[lineIndex];
+                var r = renderers[lineIndex + 1];
                 RecycleLineRenderer(r);
                 renderers.Remove(r);
             }
