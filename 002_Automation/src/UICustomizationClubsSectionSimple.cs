@@ -141,6 +141,8 @@ public class UICustomizationClubsSectionSimple : UIScrollableArea
 
     private bool InstantiateClubsItem(int phase)
     {
+        if (phase >= allItemData.Count)
+            return true;
         int it = phase + 1;
         if (IsAlreadyIn(it))
             return phase >= allItemData.Count - 1;

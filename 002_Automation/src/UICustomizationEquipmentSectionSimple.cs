@@ -142,6 +142,8 @@ public class UICustomizationEquipmentSectionSimple : UIScrollableArea
 
 	private bool InstantiateItem(int phase)
 	{
+        if (phase >= allItemData.Count)
+            return true;
         int it = phase + 1;
         if (IsAlreadyIn(it))
             return phase >= allItemData.Count - 1;
