@@ -503,6 +503,7 @@ public class UICustomizationTabsPage : UIPage
             EquippedItemsGo.SetActive(true);
         }
         GolfAnalytics.Instance.OnCustomizationTabChange(CustomizationTabs.Skins);
+        AreaToBeShownAtStartUp = CharacterCustomizationModelSO.EquipmentUIGroups.skins.ToString();
 
         UpdateCachedScrollbar();
         UIManager.Instance.Get<UICurrencyFeedback>().StopFeedbackAnimation();
