@@ -120,7 +120,19 @@ public class UIEnhancedButton : Button, IPointerDownHandler, IPointerUpHandler, 
 			GameAudioManager.Instance.PlaySound("click");
 		}
 
+		base.onClick.Invoke();
 		onClick.Invoke();
+	}
+
+	public override void OnSubmit(BaseEventData eventData) {
+
+		bool canPress = IsActive() && IsInteractable();
+
+		base.OnSubmit(eventData);
+
+		if (canPress) {
+			onClick.Invoke();
+		}
 	}
 
 	private void AnimateBack() {

@@ -263,6 +263,7 @@ namespace UnityEngine.UI
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
         public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && interactable) onClick.Invoke(); }
+        public virtual void OnSubmit(BaseEventData eventData) { if (IsActive() && interactable) onClick.Invoke(); }
     }
 
     public partial class Toggle : Selectable, IPointerClickHandler
