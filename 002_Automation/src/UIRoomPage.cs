@@ -699,7 +699,7 @@ public class UIRoomPage : UIPage, IChatPage
         for (int i = 0; i < this.usersInRoom.Count; i++)
         {
             UIPlayerInfoItem.Data auxPlayerData = this.usersInRoom[i];
-			if (!string.IsNullOrEmpty(auxPlayerData.UserName))
+			if (!string.IsNullOrEmpty(auxPlayerData.UserId))
             {
 				auxPlayerData.UserName = UIPlayerInfoItem.FindPlayerName(auxPlayerData.UserId);
 			}
