@@ -23,6 +23,11 @@ public class UIShopDealDescriptionPopup : UIPopup, DealsManager.IDealsListener
         Manager<DealsManager>.Get().Subscribe(this);
         this.idxCard = idxCard;
         shopCard = Manager<DealsManager>.Get().GetThisDealCard(idxCard);
+        if (shopCard == null)
+        {
+            UIManager.Instance.Hide<UIShopDealDescriptionPopup>();
+            return;
+        }
         club = Manager<ClubsManager>.Instance.GetClub(shopCard.GetProductId());
 
         tfLeftLabel.text = LocalizationManager.Instance.GetLocaleString("cards_left_label");
