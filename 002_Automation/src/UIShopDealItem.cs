@@ -44,10 +44,10 @@ public class UIShopDealItem : UIShopPurchaseItem
 		clubItem.SetupForDeal(club, false, true);
 		TfProductPrice.text = StringUtils.FormatGroupSeparator(price);
 		ProductCurrencyIcon.sprite = DatabaseHandler.GetDatabaseOfType<SpriteDatabase>().Get<Sprite>(purchase.PurchaseCurrency == "cash" ? "sp_HardCurrency_1" : "sp_SoftCurrency_1");
-		StarParticle.gameObject.SetActive (clubRarityData.Rarity != CustomizationItemRarity.common && !SoldOutPanel.gameObject.activeInHierarchy);
-
         if (updateBuyableGfx)
             UpdateBuyableGfx(this.buyable);
+
+		StarParticle.gameObject.SetActive (clubRarityData.Rarity != CustomizationItemRarity.common && !SoldOutPanel.gameObject.activeInHierarchy);
 
         if (dealId != null)
         {
@@ -183,6 +183,12 @@ public class UIShopDealItem : UIShopPurchaseItem
 		if (buyable) {
 			//Can buy
 			SoldOutPanel.gameObject.SetActive (false);
+			CanvasGroup buyCg = GetComponent<CanvasGroup> ();
+			if (buyCg != null)
+			{
+				buyCg.interactable = true;
+				buyCg.blocksRaycasts = true;
+			}
 		} else {
 			//Sold Out
 			SoldOutPanel.gameObject.SetActive(true);
