@@ -151,6 +151,8 @@ public class UITransitionManager : MonoBehaviour
 		MovementDuration = currentStateData.duration;
 
 		DelayDuration = currentStateData.delayTimeBefore;
+		if (DelayDuration >= 0.0f)
+			startMovementTime = -1.0f;
 
 
 		isInTransition = true;
