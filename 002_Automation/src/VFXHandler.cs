@@ -36,8 +36,9 @@ public class VFXHandler : MonoBehaviour
         }
     }
 
-    void Destroy()
+    void OnDestroy()
     {
+        if (instance != this) return;
         Pool<VFXSandImpact>.DeRegister(x =>     Destroy(x.gameObject));
         Pool<VFXSandTrail>.DeRegister(x =>      Destroy(x.gameObject));
     }
