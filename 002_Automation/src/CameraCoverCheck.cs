@@ -97,12 +97,12 @@ public class CameraCoverCheck : MonoBehaviour
                 objectToSetTransparent[i].IsCovering = false;
         }
 
-        Collider[] MonCollider = Physics.OverlapSphere(transform.position, 0.1f, transparentObjLayerMask, QueryTriggerInteraction.Collide);
-        if (MonCollider.Length > 0)
+        Collider[] overlapping = Physics.OverlapSphere(transform.position, 0.1f, transparentObjLayerMask, QueryTriggerInteraction.Collide);
+        if (overlapping.Length > 0)
         {
-            if (MonCollider[0] == null)
+            if (overlapping[0] == null)
                 return;
-            CameraCoverObject tempObjectToAddInList = MonCollider[0].gameObject.GetComponent<CameraCoverObject>();
+            CameraCoverObject tempObjectToAddInList = overlapping[0].gameObject.GetComponent<CameraCoverObject>();
             if (tempObjectToAddInList)
             {
                 tempObjectToAddInList.IsCovering = true;

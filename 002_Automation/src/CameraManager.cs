@@ -222,7 +222,7 @@ public class CameraManager : Manager<CameraManager> {
         return gameCamera.CameraRotator.minPercentageThreshold;
     }
 
-    public bool EnableSlowMovementCheckRotator()
+    public bool IsSlowMovementCheckRotatorEnabled()
     {
         return gameCamera.CameraRotator.SlowMovementCheched;
     }

@@ -114,27 +114,27 @@ public class ClubsManager : Manager<ClubsManager>, AssetBundleDownloadsManager.I
         EquippedClubListByTerrainType.TryGetValue(terrType, out result);
         if (result == null)
         {
-            int ClubQuantityFallbackId = 500;
+            int fallbackClubId = 500;
             if (terrType == TerrainType.Grass)
             {
-                ClubQuantityFallbackId = 500;
+                fallbackClubId = 500;
             }
             else if (terrType == TerrainType.Sand)
             {
-                ClubQuantityFallbackId = 600;
+                fallbackClubId = 600;
             }
             else if (terrType == TerrainType.Ice)
             {
-                ClubQuantityFallbackId = 700;
+                fallbackClubId = 700;
             }
             else if (terrType == TerrainType.Jungle)
             {
-                ClubQuantityFallbackId = 812;
+                fallbackClubId = 812;
             }
 
-            if (clubsDictionary.ContainsKey(ClubQuantityFallbackId))
+            if (clubsDictionary.ContainsKey(fallbackClubId))
             {
-                return clubsDictionary[ClubQuantityFallbackId];
+                return clubsDictionary[fallbackClubId];
             }
             return clubsDictionary[500];
         }
@@ -329,8 +329,8 @@ public class ClubsManager : Manager<ClubsManager>, AssetBundleDownloadsManager.I
         else
         {
             ClubConfig InvalidClubData = GetClubConfig(clubId);
-            int kFallbackId = getFallbackId(InvalidClubData.Rarity);
-            clubData = this.usableClubsJsonsDictionary[kFallbackId];
+            int fallbackId = getFallbackId(InvalidClubData.Rarity);
+            clubData = this.usableClubsJsonsDictionary[fallbackId];
         }
 
         return clubData;
@@ -346,8 +346,8 @@ public class ClubsManager : Manager<ClubsManager>, AssetBundleDownloadsManager.I
         else
         {
             ClubConfig clubConfig = GetClubConfig(clubId);
-            int kFallbackId = getFallbackId(clubConfig.Rarity);
-            clubData = clubsDictionary[kFallbackId];
+            int fallbackId = getFallbackId(clubConfig.Rarity);
+            clubData = clubsDictionary[fallbackId];
         }
 
         return clubData;
@@ -515,7 +515,7 @@ public class ClubsManager : Manager<ClubsManager>, AssetBundleDownloadsManager.I
         WaitingUpdateData = true;
     }
 
-    public void OnUpgradeBallResults(int clubId)
+    public void OnUpgradeClubResult(int clubId)
     {
         Club club = GetClub(clubId);
         if (club.CostType == CostData.CurrencyTypes.SoftCurrency)

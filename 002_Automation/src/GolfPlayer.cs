@@ -1011,15 +1011,15 @@ public class GolfPlayer : MonoBehaviour
         }
 
         // if we are in slope 
-        var futurePositionOfSomef = ShotAngleCalcDistance;
+        var lookAheadDistance = ShotAngleCalcDistance;
         if (slopeAngle > 0)
         {
-            if (Physics.Raycast(ballRigidbody.position + dir * futurePositionOfSomef, Vector3.down, out hit, 1f))
+            if (Physics.Raycast(ballRigidbody.position + dir * lookAheadDistance, Vector3.down, out hit, 1f))
             {
                 ballPointFuture = hit.point;
             }
             //if we didnt hit ground, maybe we are hitting the ceiling
-            else if (Physics.Raycast(ballRigidbody.position + dir * futurePositionOfSomef, Vector3.up, out hit, 1f))
+            else if (Physics.Raycast(ballRigidbody.position + dir * lookAheadDistance, Vector3.up, out hit, 1f))
             {
                 ballPointFuture = hit.point;
             }

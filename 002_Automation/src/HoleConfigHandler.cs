@@ -30,7 +30,7 @@ public class HoleConfigHandler : ConfigHandler
         allHoles = new List<HoleConfig>();
 
 
-        System.Collections.Generic.List<ConfigurationRow> roms = ConfigurationParser.GetList("environments", "newEnvironments");
+        System.Collections.Generic.List<ConfigurationRow> environmentRows = ConfigurationParser.GetList("environments", "newEnvironments");
 
         int buildClientVersionId = 0;
 
@@ -44,7 +44,7 @@ public class HoleConfigHandler : ConfigHandler
             buildClientVersionId = ConfigurationManager.Instance.GetClientVersionId(GolfNetworkManager.CLIENT_VERSION);
         }
 
-        foreach (ConfigurationRow row in roms)
+        foreach (ConfigurationRow row in environmentRows)
         {
             EnvironmentConfig w = HoleConfigHandler.ParseEnvironmentConfig(row);
 
@@ -107,11 +107,11 @@ public class HoleConfigHandler : ConfigHandler
 
     public HoleConfig GetConfigForPrefabRegistering(string strLowername)
     {
-        foreach (KeyValuePair<int,HoleConfig> oneItrem in holesConfigByID)
+        foreach (KeyValuePair<int,HoleConfig> entry in holesConfigByID)
         {
-            if (oneItrem.Value.HolePrefabName.ToLower().Equals(strLowername))
+            if (entry.Value.HolePrefabName.ToLower().Equals(strLowername))
             {
-                return oneItrem.Value;
+                return entry.Value;
             }
         }
         return null;

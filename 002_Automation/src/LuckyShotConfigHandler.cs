@@ -56,27 +56,27 @@ public class LuckyShotConfigHandler : ConfigHandler
 
             try
             {
-                string valueAmount = row.GetString("PrizesType");
-                string keyAmount = row.GetString("PrizesAmount");
-                string SpriteIDs = row.GetString("PrizesIconID");
+                string prizeTypes = row.GetString("PrizesType");
+                string prizeAmounts = row.GetString("PrizesAmount");
+                string prizeIconIds = row.GetString("PrizesIconID");
 
                 List<KeyValuePair<string, int>> list = new List<KeyValuePair<string, int>>();
                 List<int> spriteIDs = new List<int>();
 
-                string[] arrSplit_0 = valueAmount.Split(',');
-                string[] arrSplit_1 = keyAmount.Split(',');
-                string[] arrSplit_2 = SpriteIDs.Split(',');
+                string[] types = prizeTypes.Split(',');
+                string[] amounts = prizeAmounts.Split(',');
+                string[] iconIds = prizeIconIds.Split(',');
 
-                if (arrSplit_1.Length != arrSplit_0.Length || arrSplit_2.Length != arrSplit_0.Length)
+                if (amounts.Length != types.Length || iconIds.Length != types.Length)
                 {
                     throw new UnityEngine.UnityException("Amount and Type are not of the same count!");
                 }
 
-                for (int i = 0; i < arrSplit_0.Length; i++)
+                for (int i = 0; i < types.Length; i++)
                 {
-                    string key = arrSplit_0[i];
-                    int value = int.Parse(arrSplit_1[i]);
-                    int value2 = int.Parse(arrSplit_2[i]);
+                    string key = types[i];
+                    int value = int.Parse(amounts[i]);
+                    int value2 = int.Parse(iconIds[i]);
 
                     KeyValuePair<string, int> newItem = new KeyValuePair<string, int>(key, value);
                     list.Add(newItem);

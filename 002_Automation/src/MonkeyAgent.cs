@@ -374,10 +374,10 @@ public class MonkeyAgent : FSM
                 maxError = MonkeyBrain.MaxTotalDistanceErrorIce;
             }
 
-            bool condition1 = aiShotsCount > owner.Brain.MaxAdditiveShots;
-            bool condition2 = owner.totalDistanceError > maxError && owner.hole.ConsiderDistanceError;
+            bool tooManyShots = aiShotsCount > owner.Brain.MaxAdditiveShots;
+            bool tooFarOff = owner.totalDistanceError > maxError && owner.hole.ConsiderDistanceError;
 
-            if (condition1 || condition2)
+            if (tooManyShots || tooFarOff)
             {
                 if (owner.DiscardedFromTesting != null)
                 {
@@ -603,10 +603,10 @@ public class MonkeyAgent : FSM
                 maxError = MonkeyBrain.MaxTotalDistanceErrorIce;
             }
 
-            bool condition1 = aiShotsCount > Brain.MaxAdditiveShots;
-            bool condition2 = totalDistanceError > maxError && hole.ConsiderDistanceError;
+            bool tooManyShots = aiShotsCount > Brain.MaxAdditiveShots;
+            bool tooFarOff = totalDistanceError > maxError && hole.ConsiderDistanceError;
 
-            if (condition1 || condition2)
+            if (tooManyShots || tooFarOff)
             {
                 if (DiscardedFromTesting != null)
                 {

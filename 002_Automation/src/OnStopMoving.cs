@@ -15,7 +15,7 @@ public class OnStopMoving : BaseCallbackHandler
 
     #region Public Methods
 
-    public static void Send(string userId, string position)
+    public static void Send(string playerId, string position)
     {
         if (TutorialManager.Instance.IsInState(typeof(FirstGameplayTutorial)))
         {
@@ -32,7 +32,7 @@ public class OnStopMoving : BaseCallbackHandler
             var packet_id = Mathf.RoundToInt(Time.time * 1000);
             var stop_moving_data = new stop_moving();
             stop_moving_data.packet_id = (uint) packet_id;
-            stop_moving_data.match_id = uint.Parse(userId);
+            stop_moving_data.match_id = uint.Parse(playerId);
             stop_moving_data.position = position;
 
             var req = new req();

@@ -20,7 +20,7 @@ public class OnUpgradeProduct : BaseCallbackHandler
 
 		if (result.result == golf.upgrade_product_result.result_enum.SUCCESS)
 		{
-			Manager<ClubsManager>.Instance.OnUpgradeBallResults (int.Parse(result.purchase_id));
+			Manager<ClubsManager>.Instance.OnUpgradeClubResult (int.Parse(result.purchase_id));
 		} else
 		{
 			Manager<ClubsManager>.Instance.OnUpgradeProductError(int.Parse(result.purchase_id));

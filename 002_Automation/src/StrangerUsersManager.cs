@@ -54,8 +54,8 @@ public class StrangerUsersManager : MonoBehaviour
                 continue;
             }
 
-            bool player = PlayerData.Instance.Id.Equals(users[i]);
-            if (player)
+            bool isLocalPlayer = PlayerData.Instance.Id.Equals(users[i]);
+            if (isLocalPlayer)
             {
                 continue;
             }

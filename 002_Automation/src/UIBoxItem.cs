@@ -167,14 +167,14 @@ public class UIBoxItem : MonoBehaviour
 
     public void UpdateTextOnOpening()
     {
-        float num = Manager<BoxesManager>.Get().CurrentOpeningTimedBoxTimer();
-        if (num < 0f || !Manager<BoxesManager>.Get().IsThereTimedBoxOpening())
+        float remainingSeconds = Manager<BoxesManager>.Get().CurrentOpeningTimedBoxTimer();
+        if (remainingSeconds < 0f || !Manager<BoxesManager>.Get().IsThereTimedBoxOpening())
         {
             this.tfTimer.text = "--:--:--";
         }
         else
         {
-            this.tfTimer.text = UIUtils.SecondsToTimeString(num, "0");
+            this.tfTimer.text = UIUtils.SecondsToTimeString(remainingSeconds, "0");
             this.tfPayToOpenButtonCostValue.text = Manager<BoxesManager>.Get().CurrentOpeningPrice().ToString();
         }
     }

@@ -271,12 +271,12 @@ public class UICard : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = false;
+		bool isDifferentRarity = false;
 		if (cardContent != null)
 		{
-			flag = cardContent.IsDifferentRarityLevel(defaultRarity);
+			isDifferentRarity = cardContent.IsDifferentRarityLevel(defaultRarity);
 		}
-		if (flag && tapCount != 1 && FromTimedBox)
+		if (isDifferentRarity && tapCount != 1 && FromTimedBox)
 		{
 			tapCount = 1;
 			IsRandomCard = false;
@@ -446,9 +446,9 @@ public class UICard : MonoBehaviour
 			floatingAnim = true;
 		}
 		base.transform.position = Vector3.Lerp(base.transform.position, destination.position, TimeManager.deltaTime * 2.75f);
-		float num = Vector3.Distance(base.transform.position, destination.position);
-		isInPosition = num <= 0.2f;
-		if (!revealEffectBeforeCheck && num < UnityEngine.Random.Range(0.2f, 0.8f) && num > 0f && dataReceived)
+		float distance = Vector3.Distance(base.transform.position, destination.position);
+		isInPosition = distance <= 0.2f;
+		if (!revealEffectBeforeCheck && distance < UnityEngine.Random.Range(0.2f, 0.8f) && distance > 0f && dataReceived)
 		{
 			if (!FromTimedBox)
 			{
@@ -467,6 +467,6 @@ public class UICard : MonoBehaviour
 				Anim.CrossFade("Card@Tap");
 			}
 		}
-		base.transform.rotation = Quaternion.Lerp(base.transform.rotation, destination.rotation, TimeManager.deltaTime * 7f * ((!(num < 0.1f)) ? 0.25f : 1f));
+		base.transform.rotation = Quaternion.Lerp(base.transform.rotation, destination.rotation, TimeManager.deltaTime * 7f * ((!(distance < 0.1f)) ? 0.25f : 1f));
 	}
 }

@@ -9,14 +9,14 @@ public class UICurrencyIconConfig : MonoBehaviour
     [SerializeField] private Text tfAmount;
     [SerializeField] private Image currencyIcon;
 
-    /// <param name="isC">The price is in game currency; otherwise it is a store price text.</param>
+    /// <param name="inGameCurrency">The price is in game currency; otherwise it is a store price text.</param>
     /// <param name="currency">"cash" for gems, else coins.</param>
     /// <param name="newActive">Whether the currency icon shows.</param>
-    public void SetupAndActivate(string text, bool isC = false, string currency = "", bool newActive = true)
+    public void SetupAndActivate(string text, bool inGameCurrency = false, string currency = "", bool newActive = true)
     {
         tfAmount.text = text;
-        currencyIcon.gameObject.SetActive(isC && newActive);
-        if (isC)
+        currencyIcon.gameObject.SetActive(inGameCurrency && newActive);
+        if (inGameCurrency)
         {
             currencyIcon.sprite = DatabaseHandler.GetDatabaseOfType<SpriteDatabase>().Get<Sprite>(currency == "cash" ? "sp_HardCurrency_1" : "sp_SoftCurrency_1");
         }

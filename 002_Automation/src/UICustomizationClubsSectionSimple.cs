@@ -46,10 +46,10 @@ public class UICustomizationClubsSectionSimple : UIScrollableArea
         RectTransform prefabRectTransform = UIClubItemPrefab.GetComponent<RectTransform>();
         elementSize = prefabRectTransform.sizeDelta;
 
-        var aux = ((allItemData.Count + columnCount - 1) / columnCount);
-        var height_minus_heights = (spacing.y * (aux - 1));
-        var auxsize = height_minus_heights + (aux * elementSize.y) + titleContainer.sizeDelta.y + footerContainer.sizeDelta.y;
-        myRectTransform.sizeDelta = new Vector2(myRectTransform.sizeDelta.x, auxsize);
+        var rowCount = ((allItemData.Count + columnCount - 1) / columnCount);
+        var spacingHeight = (spacing.y * (rowCount - 1));
+        var sectionHeight = spacingHeight + (rowCount * elementSize.y) + titleContainer.sizeDelta.y + footerContainer.sizeDelta.y;
+        myRectTransform.sizeDelta = new Vector2(myRectTransform.sizeDelta.x, sectionHeight);
 
 		tfSectionName.text = LocalizationManager.Instance.GetLocaleString("terrain_" + myTerrainType.ToString().ToLower() + "_tier");
 

@@ -47,10 +47,10 @@ public class UICustomizationEquipmentSectionSimple : UIScrollableArea
         RectTransform prefabRectTransform = UIItemPrefab.GetComponent<RectTransform>();
         elementSize = prefabRectTransform.sizeDelta;
 
-        var aux = ((allItemData.Count + columnCount - 1) / columnCount);
-        var height_minus_heights = (spacing.y * (aux - 1));
-        var auxsize = height_minus_heights + (aux * elementSize.y) + titleContainer.sizeDelta.y + footerContainer.sizeDelta.y;
-        myRectTransform.sizeDelta = new Vector2(myRectTransform.sizeDelta.x, auxsize);
+        var rowCount = ((allItemData.Count + columnCount - 1) / columnCount);
+        var spacingHeight = (spacing.y * (rowCount - 1));
+        var sectionHeight = spacingHeight + (rowCount * elementSize.y) + titleContainer.sizeDelta.y + footerContainer.sizeDelta.y;
+        myRectTransform.sizeDelta = new Vector2(myRectTransform.sizeDelta.x, sectionHeight);
 
 		tfSectionName.text = LocalizationManager.Instance.GetLocaleString("customizations_category_" + myType.ToString().ToLower());
 

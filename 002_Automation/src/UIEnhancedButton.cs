@@ -104,8 +104,8 @@ public class UIEnhancedButton : Button, IPointerDownHandler, IPointerUpHandler, 
 		lastClickTime = time;
 
 		// Force all buttons out of their press state
-		for (int skinNo = 0; skinNo < downStateButtons.Count; ++skinNo) {
-			downStateButtons[skinNo].AnimateBack();
+		for (int i = 0; i < downStateButtons.Count; ++i) {
+			downStateButtons[i].AnimateBack();
 		}
 
 		foreach (UIEnhancedButton button in downStateButtons) {

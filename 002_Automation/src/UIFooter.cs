@@ -196,15 +196,15 @@ public class UIFooter : UISharedObject, IPromoBadgeListener {
 
 	public void UpdateUpgradeCount (Club club)
 	{
-		var cupsWaitingCount = Manager<ClubsManager>.Instance.GetPossibleClubsUpgradeCount() + PlayerData.Instance.UserProducts.NewItemsCount();
-		if (cupsWaitingCount > 0)
+		var upgradeBadgeCount = Manager<ClubsManager>.Instance.GetPossibleClubsUpgradeCount() + PlayerData.Instance.UserProducts.NewItemsCount();
+		if (upgradeBadgeCount > 0)
 		{
 			if (!upgradeCountGO.activeSelf)
 			{
 				upgradeCountGO.SetActive(true);
 			}
 
-			tfUpgradeCount.text = cupsWaitingCount.ToString();
+			tfUpgradeCount.text = upgradeBadgeCount.ToString();
 		}
 		else if (upgradeCountGO.activeSelf)
 		{

@@ -272,20 +272,20 @@ public class UIGiftPopup : UIPopup, GolfGifts.FlowEventsListener
         int inviteFriendsLimit = ConfigurationManager.Instance.GeneralConfigs.GetIntValue("inviteFriendsLimit", 50);
 
         int totSelected = 0;
-        bool isOn2 = selectAllCheck.IsOn;
+        bool selectAll = selectAllCheck.IsOn;
         foreach (var pair in savedFriendInviteDictionary)
         {
-            bool isOn3 = isOn2;
-            if (isOn2 && totSelected + 1 > inviteFriendsLimit)
-                isOn3 = false;
+            bool selectFriend = selectAll;
+            if (selectAll && totSelected + 1 > inviteFriendsLimit)
+                selectFriend = false;
 
-            if (isOn3)
+            if (selectFriend)
                 totSelected++;
 
-            pair.Value.value = isOn3;
+            pair.Value.value = selectFriend;
         }
 
-        var atLeastOneSelected = isOn2 && savedFriendInviteDictionary.Count > 0;
+        var atLeastOneSelected = selectAll && savedFriendInviteDictionary.Count > 0;
 
         btSend.interactable = atLeastOneSelected;
         btSendActiveBg.SetActive(btSend.interactable);

@@ -304,13 +304,13 @@ public class UILeaderboardItem : MonoBehaviour, GolfGifts.FlowEventsListener
 
 		bool isInMyZone = friendData.StatusDetails.IsInSameDataCenter;
 		bool isChallengable = friendData.StatusDetails.IsChallengable;
-		bool isChallengeable = isInMyZone && FriendsManager.Instance.Challenges.CanInteractWithFriend(userId);
+		bool canChallengeNow = isInMyZone && FriendsManager.Instance.Challenges.CanInteractWithFriend(userId);
 		bool isOnline = friendData.StatusDetails.IsOnline;
 
 		// Challenge
 		if (isChallengable)
 		{
-			tfBtnChallenge.text = isChallengeable ? LocalizationManager.Instance.GetLocaleString("friends_challenge") : LocalizationManager.Instance.GetLocaleString("friends_button_sent");
+			tfBtnChallenge.text = canChallengeNow ? LocalizationManager.Instance.GetLocaleString("friends_challenge") : LocalizationManager.Instance.GetLocaleString("friends_button_sent");
 
 			btChallenge.gameObject.SetActive(true);
 			btChallenge.interactable = true;

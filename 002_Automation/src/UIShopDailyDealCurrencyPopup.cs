@@ -44,7 +44,7 @@ public class UIShopDailyDealCurrencyPopup : UIPopup, IDealsListener, GolfDailyDe
         if (DailyDeal.offerData.IsInappPurchase) {
             Price.SetupAndActivate(GolfInApps.Instance.GetPriceString(DailyDeal.offerData.InappPurchaseId), newActive: false);
         } else {
-            Price.SetupAndActivate(StringUtils.FormatGroupSeparator(DailyDeal.GetPrice()), isC: true, DailyDeal.GetCurrency());
+            Price.SetupAndActivate(StringUtils.FormatGroupSeparator(DailyDeal.GetPrice()), inGameCurrency: true, DailyDeal.GetCurrency());
         }
         string msg = null;
         msg = ((amount <= 10000) ? "sp_SoftCurrency_3" : ((amount <= 50000) ? "sp_SoftCurrency_4" : "sp_SoftCurrency_5"));

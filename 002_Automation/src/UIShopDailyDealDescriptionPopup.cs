@@ -94,7 +94,7 @@ public class UIShopDailyDealDescriptionPopup : UIPopup, IDealsListener, GolfDail
         if (DailyDeal.offerData.IsInappPurchase) {
             btPrice.SetupAndActivate(GolfInApps.Instance.GetPriceString(DailyDeal.offerData.InappPurchaseId), newActive: false);
         } else {
-            btPrice.SetupAndActivate(StringUtils.FormatGroupSeparator(DailyDeal.GetPrice()), isC: true, DailyDeal.GetCurrency());
+            btPrice.SetupAndActivate(StringUtils.FormatGroupSeparator(DailyDeal.GetPrice()), inGameCurrency: true, DailyDeal.GetCurrency());
         }
         instantiateOfferItem(OfferData.productId);
     }
@@ -171,18 +171,18 @@ public class UIShopDailyDealDescriptionPopup : UIPopup, IDealsListener, GolfDail
 
     public void SetupCardLeftLabelsData() {
         tfDescription.text = LocalizationManager.Instance.GetLocaleString("buy_one_card_label");
-        bool flag = DailyDeal.GetRemaining() <= 0;
-        if (flag) {
+        bool soldOut = DailyDeal.GetRemaining() <= 0;
+        if (soldOut) {
             tfNoMoreCard.text = LocalizationManager.Instance.GetLocaleString("no_cards_left_label");
             ActiveFinalStatus();
         } else {
             tfLeftCardAmount.text = "x" + DailyDeal.GetRemaining();
             tfLeftCardLabel.text = LocalizationManager.Instance.GetLocaleString("cards_left_label");
-            btPrice.SetupAndActivate(StringUtils.FormatGroupSeparator(DailyDeal.GetPrice()), isC: true, DailyDeal.GetCurrency());
+            btPrice.SetupAndActivate(StringUtils.FormatGroupSeparator(DailyDeal.GetPrice()), inGameCurrency: true, DailyDeal.GetCurrency());
         }
-        tfNoMoreCard.gameObject.SetActive(flag);
-        LeftCardTextsGO.gameObject.SetActive(!flag);
-        SharedGO.SetActive(!flag);
+        tfNoMoreCard.gameObject.SetActive(soldOut);
+        LeftCardTextsGO.gameObject.SetActive(!soldOut);
+        SharedGO.SetActive(!soldOut);
     }
 
     private void OnClubReleased(UIClubItem ClubItemReleased) {

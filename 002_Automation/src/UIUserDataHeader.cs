@@ -417,8 +417,8 @@ public class UIUserDataHeader : MonoBehaviour
 	{
 		if (ZoomedImageGo.activeSelf && openAnimationFlag)
 		{
-			float num = Time.time - openAnimationStartTime;
-			if (num > zoomedImageAnimDuration + closeButtonzoomedImageAnimDuration)
+			float elapsed = Time.time - openAnimationStartTime;
+			if (elapsed > zoomedImageAnimDuration + closeButtonzoomedImageAnimDuration)
 			{
 				openAnimationFlag = false;
 				if (!closeButtonCanvasGroup.interactable)

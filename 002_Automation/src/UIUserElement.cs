@@ -118,18 +118,18 @@ public class UIUserElement : MonoBehaviour
 		} else { //Filling with LevelUp
 
 			// First needed
-			int previewsExp = xpNeededForNextLevel - xpAux;
-			int secondExp = xpReward - previewsExp;
+			int xpToLevelUp = xpNeededForNextLevel - xpAux;
+			int secondExp = xpReward - xpToLevelUp;
 
 			//first fill
-			float newNormalValue = (float)previewsExp / (float)xpReward;
+			float newNormalValue = (float)xpToLevelUp / (float)xpReward;
 			aux = newNormalValue;
 			while (aux > 0f) {
 				aux -= TimeManager.deltaTime;
-				float newValue = DALTETEC.Math.DALTETECEasing.EaseInCubic(animTime - aux, normalValue, (float)previewsExp / (float)xpNeededForNextLevel, animTime);
+				float newValue = DALTETEC.Math.DALTETECEasing.EaseInCubic(animTime - aux, normalValue, (float)xpToLevelUp / (float)xpNeededForNextLevel, animTime);
 				ExpFill.fillAmount = newValue;
-				float exp = DALTETEC.Math.DALTETECEasing.EaseInCubic(animTime - aux, previewsExp, -previewsExp, animTime);
-				tfExp.text = Mathf.Clamp((int)exp, 0, previewsExp).ToString();
+				float exp = DALTETEC.Math.DALTETECEasing.EaseInCubic(animTime - aux, xpToLevelUp, -xpToLevelUp, animTime);
+				tfExp.text = Mathf.Clamp((int)exp, 0, xpToLevelUp).ToString();
 				yield return null;
 			}
 			tfExp.text = secondExp.ToString();

@@ -106,11 +106,11 @@ namespace MiniGolf.UI
 			}
 		}
 
-		public void OnPlayerQuit(GolfPlayer playerId)
+		public void OnPlayerQuit(GolfPlayer player)
 		{
-			var rankItem = RankItems[playerId.ID];
+			var rankItem = RankItems[player.ID];
 			rankItem.GetComponent<RectTransform>().SetParent(LeaderboardContainers[players.Count - 1], false);
-			players.Remove(playerId);
+			players.Remove(player);
 			rankItem.SetAsQuitted();
 			UpdateLeaderboard();
 
