@@ -136,7 +136,7 @@ public class ClubsManager : Manager<ClubsManager>, AssetBundleDownloadsManager.I
             {
                 return clubsDictionary[fallbackClubId];
             }
-            return clubsDictionary[500];
+            return clubsDictionary[kFallbackCommonID];
         }
 
         return result;

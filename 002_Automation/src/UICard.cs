@@ -445,7 +445,7 @@ public class UICard : MonoBehaviour
 			Anim.CrossFade("Card@Floating", 1f);
 			floatingAnim = true;
 		}
-		base.transform.position = Vector3.Lerp(base.transform.position, destination.position, TimeManager.deltaTime * 2.75f);
+		base.transform.position = Vector3.Lerp(base.transform.position, destination.position, TimeManager.deltaTime * MoveSpeed);
 		float distance = Vector3.Distance(base.transform.position, destination.position);
 		isInPosition = distance <= 0.2f;
 		if (!revealEffectBeforeCheck && distance < UnityEngine.Random.Range(0.2f, 0.8f) && distance > 0f && dataReceived)
@@ -467,6 +467,6 @@ public class UICard : MonoBehaviour
 				Anim.CrossFade("Card@Tap");
 			}
 		}
-		base.transform.rotation = Quaternion.Lerp(base.transform.rotation, destination.rotation, TimeManager.deltaTime * 7f * ((!(distance < 0.1f)) ? 0.25f : 1f));
+		base.transform.rotation = Quaternion.Lerp(base.transform.rotation, destination.rotation, TimeManager.deltaTime * RotSpeed * ((!(distance < 0.1f)) ? 0.25f : 1f));
 	}
 }
