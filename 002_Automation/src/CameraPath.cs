@@ -71,9 +71,7 @@ public class CameraPath : MonoBehaviour {
         Vector3 C         = position;
         Vector3 Csp       = C.GetSpPoint(A.transform.position, B.transform.position, out float grade);
         Csp.y = A.transform.position.y;
-        Vector3 mediaF    = Vector3.Lerp(A.transform.forward, B.transform.forward, grade);
-
-        return mediaF;
+        return Vector3.Lerp(A.transform.forward, B.transform.forward, grade);
     }
 
     public Vector3 GetPointToLookAtWhenInHole() {

@@ -221,10 +221,10 @@ public class CameraPlanesManager : MonoBehaviour
             var kData = m_kDatas.Peek();
             if( kData != null && kData.Status == CameraPlaneData.PlaneStatuses.Validated )
             {
-                var kDat = m_kDatas.Dequeue();
+                m_kDatas.Dequeue();
                 try 
                 {
-                    OnCameraInfo.Send(kDat.ID, kDat.Pos);
+                    OnCameraInfo.Send(kData.ID, kData.Pos);
                 } 
                 catch(Exception) {}
             }

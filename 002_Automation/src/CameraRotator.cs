@@ -99,9 +99,8 @@ public class CameraRotator : MonoBehaviour {
     public void UpdateCameraRotationWhileAiming(float value) {
         if (!rotationOnInputEnabled) return;
 
-        float valueReceived          = value;
-        float direction              = -Mathf.Sign(valueReceived);
-        float roationVelocityToApply = (Mathf.Abs(valueReceived) - 26) * (RotationSpeedWhileAiming * 0.001f);
+        float direction              = -Mathf.Sign(value);
+        float roationVelocityToApply = (Mathf.Abs(value) - 26) * (RotationSpeedWhileAiming * 0.001f);
         Vector3 angle                = new Vector3(Mathf.Clamp(roationVelocityToApply, 0, maxSpeed) * direction, 0, 0);
 
         transform.Rotate(Vector3.up * angle.x * rotationSpeedMult);

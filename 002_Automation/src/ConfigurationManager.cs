@@ -943,8 +943,7 @@ public class ConfigurationManager : MonoBehaviour
 
     public bool HasLastConfigDownloaded()
     {
-		bool ret = latestConfigVersion <= GetUsedConfigurationVersion();
-        return ret;
+		return latestConfigVersion <= GetUsedConfigurationVersion();
     }
 
     public bool CheckIfConfigHasChangedAndUpdateIfNeeded()

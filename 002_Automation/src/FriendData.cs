@@ -31,7 +31,7 @@ public class FriendData
     {
         this.StatusDetails = new FriendStatusDetails() {
             FacebookId          = friendInfo.facebook_id,
-            IsInSameDataCenter  = String.IsNullOrEmpty(friendInfo.user_id) ? false : true,
+            IsInSameDataCenter  = !String.IsNullOrEmpty(friendInfo.user_id),
             IsChallengable      = friendInfo.challengeable,
             IsOnline            = friendInfo.is_online
         };

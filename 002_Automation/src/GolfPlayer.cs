@@ -1271,8 +1271,7 @@ public class GolfPlayer : MonoBehaviour
 
                 var radAngle = randomValue * Mathf.PI / 180;
 
-                var newForwardTap = Vector3.RotateTowards(currentDirection, tappingDir, radAngle, 2).normalized;
-                return newForwardTap;
+                return Vector3.RotateTowards(currentDirection, tappingDir, radAngle, 2).normalized;
             }
         }
 

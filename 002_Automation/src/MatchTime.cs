@@ -48,8 +48,7 @@ public class MatchTime
     {
         get
         {
-            float matchTimeSec = (float)(matchTime.ElapsedMilliseconds * 0.001f);
-            return matchTimeSec;
+            return matchTime.ElapsedMilliseconds * 0.001f;
         }
     }
 

@@ -357,7 +357,7 @@ public class UILeaderboardLastWeekResultsPopup : UIPopup
 					}
 					else
 					{
-						go = Instantiate(LeaderboardItemPrefab, ScrollerController.transform.localPosition, Quaternion.identity) as GameObject;
+						go = Instantiate(LeaderboardItemPrefab, ScrollerController.transform.localPosition, Quaternion.identity);
 						go.name = "item" + (itemsCount + 1);
 						go.transform.SetParent(ScrollerContentTransform, false);
 
@@ -372,7 +372,7 @@ public class UILeaderboardLastWeekResultsPopup : UIPopup
 
 				if (i < totScrollerEntries)
 				{
-					leaderboard_entry entry = entries[(int)i];
+					leaderboard_entry entry = entries[i];
 
 					if (entry.user_id == PlayerData.Instance.Id || entry.facebook_id == PlayerData.Instance.Id)
 					{
@@ -398,7 +398,7 @@ public class UILeaderboardLastWeekResultsPopup : UIPopup
 			// player item
 			if (playerLeaderboardItem == null)
 			{
-				GameObject go = Instantiate(LeaderboardItemPrefab, PlayerLeaderboardItemParent.position, PlayerLeaderboardItemParent.rotation) as GameObject;
+				GameObject go = Instantiate(LeaderboardItemPrefab, PlayerLeaderboardItemParent.position, PlayerLeaderboardItemParent.rotation);
 				go.name = "player_item";
 				go.transform.SetParent(PlayerLeaderboardItemParent, false);
 				go.transform.localPosition = Vector3.zero;
@@ -416,7 +416,7 @@ public class UILeaderboardLastWeekResultsPopup : UIPopup
 				rt.sizeDelta = new Vector2(rt.sizeDelta.x, ScrollerController.itemSize);
 
 				////////////// TOP /////////////////
-				go = Instantiate(LeaderboardItemPrefab, PlayerLeaderboardItemTopParent.position, PlayerLeaderboardItemTopParent.rotation) as GameObject;
+				go = Instantiate(LeaderboardItemPrefab, PlayerLeaderboardItemTopParent.position, PlayerLeaderboardItemTopParent.rotation);
 				go.name = "player_item_top";
 				go.transform.SetParent(PlayerLeaderboardItemTopParent, false);
 				go.transform.localPosition = Vector3.zero;

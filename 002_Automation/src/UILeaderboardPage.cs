@@ -660,8 +660,8 @@ public class UILeaderboardPage : UIPage
             if (leaderboardCategory == LeaderboardCategories.League)
             {
                 int leagueIdx = (int)UserLeagueIdx;
-                amounts[i] = ConfigurationManager.Instance.LeaderboardsConfigs.GetLeaderboardLeaguePrizeAmount((int) leagueIdx, prizeIdx);
-                curTypes[i] = ConfigurationManager.Instance.LeaderboardsConfigs.GetLeaderboardLeaguePrizeType((int) leagueIdx, prizeIdx);
+                amounts[i] = ConfigurationManager.Instance.LeaderboardsConfigs.GetLeaderboardLeaguePrizeAmount(leagueIdx, prizeIdx);
+                curTypes[i] = ConfigurationManager.Instance.LeaderboardsConfigs.GetLeaderboardLeaguePrizeType(leagueIdx, prizeIdx);
                 minPlace[i] = ConfigurationManager.Instance.LeaderboardsConfigs.GetLeaderboardLeaguePrizePlacementMin(leagueIdx, prizeIdx);
                 maxPlace[i] = ConfigurationManager.Instance.LeaderboardsConfigs.GetLeaderboardLeaguePrizePlacementMax(leagueIdx, prizeIdx);
             }

@@ -273,7 +273,7 @@ public class UILuckyShotInGamePage : UIPage {
 					SetPrizeBox(isFree, i, boxConfig.Category, alread_won);
 				}
 			} else {
-				SetPrizeCurrency(isFree, i, type.ToLower() == "coins" ? true : false, amount, iconId, alread_won);
+				SetPrizeCurrency(isFree, i, type.ToLower() == "coins", amount, iconId, alread_won);
 			}
 		}
 		ResetColors();
