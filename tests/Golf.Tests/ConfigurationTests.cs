@@ -167,7 +167,7 @@ public class ConfigurationTests
     }
 
     [Fact]
-    public void J4_ALanguagePickedInThePanelIsKeptAndTheMainPageShowsItsTexts()
+    public void ALanguagePickedInThePanelIsKeptAndTheMainPageShowsItsTexts()
     {
         using (ServerStandIn languageServer = new ServerStandIn())
         {

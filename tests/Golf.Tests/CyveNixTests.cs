@@ -75,7 +75,7 @@ public class CyveNixTests
     }
 
     [Fact]
-    public void J22_TheSessionStartsTheStarterPromoItsPanelShowsOnTheMainPageAndBuyingAsksTheStore()
+    public void TheSessionStartsTheStarterPromoItsPanelShowsOnTheMainPageAndBuyingAsksTheStore()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
@@ -134,7 +134,7 @@ public class CyveNixTests
     }
 
     [Fact]
-    public void J29_TheSessionFetchesTheUsersConsentsAndAnAnswerIsKeptAfterARestart()
+    public void TheSessionFetchesTheUsersConsentsAndAnAnswerIsKeptAfterARestart()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
@@ -184,7 +184,7 @@ public class CyveNixTests
     }
 
     [Fact]
-    public void J30_TheUrgentNewsShowOverTheMainPageUntilClosedAndTheHeaderButtonOpensTheBoard()
+    public void TheUrgentNewsShowOverTheMainPageUntilClosedAndTheHeaderButtonOpensTheBoard()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
@@ -206,7 +206,7 @@ public class CyveNixTests
     }
 
     [Fact]
-    public void J31_AfterTheConfiguredSessionsAndGamesTheMainPageAsksForARatingOnce()
+    public void AfterTheConfiguredSessionsAndGamesTheMainPageAsksForARatingOnce()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
@@ -233,7 +233,7 @@ public class CyveNixTests
     }
 
     [Fact]
-    public void J32_TheOptionsPageAsksTheCompanyInfoServiceForEachPage()
+    public void TheOptionsPageAsksTheCompanyInfoServiceForEachPage()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
@@ -264,7 +264,7 @@ public class CyveNixTests
     }
 
     [Fact]
-    public void J33_TheSessionAndAShopVisitFromTheFooterAreWrittenWithTheUserAndAdjustHasTheLevel()
+    public void TheSessionAndAShopVisitFromTheFooterAreWrittenWithTheUserAndAdjustHasTheLevel()
     {
         using (ServerStandIn server = new ServerStandIn())
         {

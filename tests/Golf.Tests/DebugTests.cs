@@ -24,7 +24,7 @@ public class DebugTests
     }
 
     [Fact]
-    public void J34_TheDebugPageSwitchesConfigUrlAndServerSavesThemClearsPrefsAndGoesBackToLive()
+    public void TheDebugPageSwitchesConfigUrlAndServerSavesThemClearsPrefsAndGoesBackToLive()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
@@ -63,7 +63,7 @@ public class DebugTests
     }
 
     [Fact]
-    public void J34_TheTypedForceAndAngleOfThePhysicsDiagnosticsHitThePlayersBallInAMatch()
+    public void TheTypedForceAndAngleOfThePhysicsDiagnosticsHitThePlayersBallInAMatch()
     {
         using (ServerStandIn server = new ServerStandIn())
         {

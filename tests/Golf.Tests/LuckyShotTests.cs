@@ -30,7 +30,7 @@ public class LuckyShotTests
     }
 
     [Fact]
-    public void J12_FromTheMainPageAFreeShotThenAnUnpaidPurchaseThenAPaidOwnedShotWinTheirRingsPrizesAsTheServerKeepsThem()
+    public void FromTheMainPageAFreeShotThenAnUnpaidPurchaseThenAPaidOwnedShotWinTheirRingsPrizesAsTheServerKeepsThem()
     {
         using (ServerStandIn server = new ServerStandIn())
         {

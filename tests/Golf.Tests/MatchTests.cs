@@ -81,7 +81,7 @@ public class MatchTests
     }
 
     [Fact]
-    public void J9_AfterTheLastHoleTheRewardPageCreditsThePrizeOfTheRankAndItsXp()
+    public void AfterTheLastHoleTheRewardPageCreditsThePrizeOfTheRankAndItsXp()
     {
         using (ServerStandIn server = StartServer())
         {
@@ -107,7 +107,7 @@ public class MatchTests
     }
 
     [Fact]
-    public void J9_AQuickChatMessageReachesTheOtherPlayerOfTheMatchAndTheirsComesBack()
+    public void AQuickChatMessageReachesTheOtherPlayerOfTheMatchAndTheirsComesBack()
     {
         Environment.SetEnvironmentVariable("GOLF_BOT_WAIT_SECONDS", "3");
         using (ServerStandIn server = new ServerStandIn())
@@ -153,7 +153,7 @@ public class MatchTests
     }
 
     [Fact]
-    public void J7_ATierTheGuestCannotAffordOpensTheShopAndBackFromMatchmakingLeavesIt()
+    public void ATierTheGuestCannotAffordOpensTheShopAndBackFromMatchmakingLeavesIt()
     {
         Environment.SetEnvironmentVariable("GOLF_BOT_WAIT_SECONDS", "30");
         using (ServerStandIn server = new ServerStandIn())
@@ -180,7 +180,7 @@ public class MatchTests
     }
 
     [Fact]
-    public void J8_J17_APlayersDragInARushMatchWithABallPowerEquippedUsesItPutsTheBallInTheCupAndTheServerMovesOn()
+    public void APlayersDragInARushMatchWithABallPowerEquippedUsesItPutsTheBallInTheCupAndTheServerMovesOn()
     {
         using (ServerStandIn server = StartServer())
         {
@@ -203,7 +203,7 @@ public class MatchTests
     }
 
     [Fact]
-    public void J8_ASwipeTurnsTheCameraUnlessItStartsWithinTheConfiguredDistanceOfTheStillBallInRush()
+    public void ASwipeTurnsTheCameraUnlessItStartsWithinTheConfiguredDistanceOfTheStillBallInRush()
     {
         using (ServerStandIn server = StartServer())
         {
@@ -224,7 +224,7 @@ public class MatchTests
     }
 
     [Fact]
-    public void J10_ABotOpponentPlaysItsRecordsIntoTheCupsAfterTheCountdownAndNeverShootsFromACup()
+    public void ABotOpponentPlaysItsRecordsIntoTheCupsAfterTheCountdownAndNeverShootsFromACup()
     {
         using (ServerStandIn server = StartServer())
         {

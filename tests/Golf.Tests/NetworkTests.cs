@@ -28,7 +28,7 @@ public class NetworkTests
     }
 
     [Fact]
-    public void J2_AfterItsRetriesTheNetworkPopupReconnectsToTheServerBackAndALongPauseForcesANewSession()
+    public void AfterItsRetriesTheNetworkPopupReconnectsToTheServerBackAndALongPauseForcesANewSession()
     {
         ServerStandIn server = new ServerStandIn();
         StartTests.BootAsReturningGuest(server);

@@ -78,7 +78,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J23_AFriendComingOnlineIsToastedAndTheStatusSettingIsKept()
+    public void AFriendComingOnlineIsToastedAndTheStatusSettingIsKept()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
@@ -143,7 +143,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J24_AChallengedFriendJoinsTheRoomChatsAndTheMatchStarts()
+    public void AChallengedFriendJoinsTheRoomChatsAndTheMatchStarts()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
@@ -185,7 +185,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J25_AGiftReachesTheFriendsInboxOnceAndItsCoinsAreCollected()
+    public void AGiftReachesTheFriendsInboxOnceAndItsCoinsAreCollected()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
@@ -215,7 +215,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J26_WhenTheWeekEndsTheAwardOfTheOwnPlaceArrivesOnceWithLastWeeksBoard()
+    public void WhenTheWeekEndsTheAwardOfTheOwnPlaceArrivesOnceWithLastWeeksBoard()
     {
         Environment.SetEnvironmentVariable("GOLF_COMPETITION_SECONDS", "3");
         try
@@ -248,7 +248,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J27_AnotherPlayersProfileShowsTheirLevelRankAndXpAndGuestsTheDefaultAvatar()
+    public void AnotherPlayersProfileShowsTheirLevelRankAndXpAndGuestsTheDefaultAvatar()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
@@ -278,7 +278,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J28_AGuestUpgradedToFacebookKeepsItsProgressAndGetsTheLoginPrizeOnce()
+    public void AGuestUpgradedToFacebookKeepsItsProgressAndGetsTheLoginPrizeOnce()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
@@ -299,7 +299,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J9_EachLevelUpPopupCreditsThatLevelsAwardInItsOwnCurrency()
+    public void EachLevelUpPopupCreditsThatLevelsAwardInItsOwnCurrency()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
@@ -323,7 +323,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J28_TheReferralPopupNamesTheFriendsWhoJoinedAndTheBackKeyCollectsItsCoins()
+    public void TheReferralPopupNamesTheFriendsWhoJoinedAndTheBackKeyCollectsItsCoins()
     {
         using (ServerStandIn server = new ServerStandIn())
         {

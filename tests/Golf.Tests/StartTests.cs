@@ -6,7 +6,7 @@ using Xunit;
 public class StartTests
 {
     [Fact]
-    public void J1_AReturningGuestLogsInWithItsSavedTokenAndTheMainPageShowsItsBalances()
+    public void AReturningGuestLogsInWithItsSavedTokenAndTheMainPageShowsItsBalances()
     {
         using (ServerStandIn server = new ServerStandIn())
         {

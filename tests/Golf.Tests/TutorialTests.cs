@@ -16,7 +16,7 @@ public class TutorialTests
     }
 
     [Fact]
-    public void J11_ANewGuestPlaysThePracticeHoleThenMatchmakesWithTheTutorialStateSavedOnTheServer()
+    public void ANewGuestPlaysThePracticeHoleThenMatchmakesWithTheTutorialStateSavedOnTheServer()
     {
         using (ServerStandIn server = new ServerStandIn())
         {
@@ -40,7 +40,7 @@ public class TutorialTests
     }
 
     [Fact]
-    public void J11_LeavingTheMatchWithABotStartsTheTimedChestWalkthroughThatUnlocksAndOpensTheTutorialChest()
+    public void LeavingTheMatchWithABotStartsTheTimedChestWalkthroughThatUnlocksAndOpensTheTutorialChest()
     {
         using (ServerStandIn server = new ServerStandIn())
         {

@@ -6,7 +6,7 @@ using TorroLor.MUGOlf;
 using UnityEngine;
 using Xunit;
 
-// The economy jobs run from the start: the boot scene against the server stand-in, one game for
+// The economy tests run from the start: the boot scene against the server stand-in, one game for
 // all of them (the game's singletons live once per process).
 public partial class EconomyTests
 {
@@ -44,7 +44,7 @@ public partial class EconomyTests
     }
 
     [Fact]
-    public void J13_J14_AChestInItsSlotStartsItsTimerOpensForGemsAndItsCardsAreRevealedAndCreditedOnce()
+    public void AChestInItsSlotStartsItsTimerOpensForGemsAndItsCardsAreRevealedAndCreditedOnce()
     {
         Game();
         BoxesManager boxes = Manager<BoxesManager>.Get();
@@ -92,7 +92,7 @@ public partial class EconomyTests
     }
 
     [Fact]
-    public void J18_J15_ADealBoughtWithCoinsGivesClubCardsAndTheClubUpgradesForItsPrice()
+    public void ADealBoughtWithCoinsGivesClubCardsAndTheClubUpgradesForItsPrice()
     {
         Game();
         GolfDailyDealsManager deals = GolfDailyDealsManager.GetInstance;
@@ -116,7 +116,7 @@ public partial class EconomyTests
     }
 
     [Fact]
-    public void J18_ADealTheServerRefusesGivesTheGemsBack()
+    public void ADealTheServerRefusesGivesTheGemsBack()
     {
         Game();
         GolfDailyDealsManager deals = GolfDailyDealsManager.GetInstance;
@@ -129,7 +129,7 @@ public partial class EconomyTests
     }
 
     [Fact]
-    public void J19_J12_AStoreThatAnswersUnpaidGrantsNothingAndAPaidLuckyShotIsValidatedAndOwned()
+    public void AStoreThatAnswersUnpaidGrantsNothingAndAPaidLuckyShotIsValidatedAndOwned()
     {
         Game();
         string product = GolfInApps.Instance.GetGoldenShotProductId();
@@ -154,7 +154,7 @@ public partial class EconomyTests
     }
 
     [Fact]
-    public void J20_FreeCoinsCollectStartTheNextCountdownAndAWatchedVideoStepsTheProgressiveReward()
+    public void FreeCoinsCollectStartTheNextCountdownAndAWatchedVideoStepsTheProgressiveReward()
     {
         Game();
         FreeCoinsDataHandler free = FreeCoinsDataHandler.Instance;
@@ -184,7 +184,7 @@ public partial class EconomyTests
     }
 
     [Fact]
-    public void J16_J17_TheSessionsCollectionIsReadEachKindHoldsOneItemAndOwnedBallPowersEquip()
+    public void TheSessionsCollectionIsReadEachKindHoldsOneItemAndOwnedBallPowersEquip()
     {
         GameObject go = new GameObject("Customization");
         go.AddComponent<CharacterCustomizationManager>();
@@ -216,7 +216,7 @@ public partial class EconomyTests
     }
 
     [Fact]
-    public void J16_AWonLookIsListedNewAndATapOnItEquipsIt()
+    public void AWonLookIsListedNewAndATapOnItEquipsIt()
     {
         Game();
         PlayerData.Instance.UserProducts.UpdateProduct(3102, golf.user_info_update.type_enum.quantity_pickup, 1); // a hole effect, the tab's last group, as a chest credits it
@@ -237,7 +237,7 @@ public partial class EconomyTests
     }
 
     [Fact]
-    public void J21_AnOpenedChestCompletesTheFirstLevelWhoseRewardIsCollectedOnce()
+    public void AnOpenedChestCompletesTheFirstLevelWhoseRewardIsCollectedOnce()
     {
         Game();
         AchievementsManager achievements = AchievementsManager.Instance;
