@@ -1,7 +1,7 @@
 // The server stand-in's economy: per-user products, timed-bag slots, bags, soft purchases and shop
 // deals, club upgrades, in-app receipts, free bonus, rewarded-video tokens and progressive rewards,
 // lucky shot, perks. Prices, bag sizes, timers and prizes come from the game's own configuration
-// file (002_Automation/Resources/GameConfiguration.json, or GOLF_CONFIG_FILE).
+// file (Resources/GameConfiguration.json, or GOLF_CONFIG_FILE).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,7 +68,7 @@ public static class Economy
         }
         for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
         {
-            string candidate = Path.Combine(dir.FullName, "002_Automation", "Resources", "GameConfiguration.json");
+            string candidate = Path.Combine(dir.FullName, "Resources", "GameConfiguration.json");
             if (File.Exists(candidate))
             {
                 return candidate;

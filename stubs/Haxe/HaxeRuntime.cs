@@ -1,5 +1,5 @@
 // Stands in for the Haxe C# runtime and the generic halves of the Haxe-generated libraries (haxe std, hxsignal)
-// that the interface shells in 001_CyveNix name; declarations only, nothing here runs.
+// that the interface shells in src/ name; declarations only, nothing here runs.
 using System;
 
 namespace haxe.lang

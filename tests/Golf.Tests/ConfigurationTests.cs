@@ -38,7 +38,7 @@ public class ConfigurationTests
     {
         Application.DataRoot = Path.Combine(Path.GetTempPath(), "golf-config-tests", Guid.NewGuid().ToString("N"));
         PlayerPrefs.Reload();
-        Resources.Folder = Path.Combine(RepoDir(), "002_Automation", "Resources");
+        Resources.Folder = Path.Combine(RepoDir(), "Resources");
         if (UIManager.Instance == null) new GameObject("UIManager").AddComponent<UIManager>();
         if (GolfABTests.Instance == null) new GameObject("Services").AddComponent<GolfABTests>();
         if (GolfPom.Instance == null) new GameObject("GolfPom").AddComponent<GolfPom>();
@@ -76,7 +76,7 @@ public class ConfigurationTests
         File.WriteAllText(Path.Combine(folder, "latest.txt"), latestText ?? version.ToString());
         if (withFiles)
         {
-            string resources = Path.Combine(RepoDir(), "002_Automation", "Resources");
+            string resources = Path.Combine(RepoDir(), "Resources");
             foreach (string file in new[] { "ValueMap.json", "translations.xml", "TreatABTestConfiguration.xml", "PromoSystem.xml" })
                 File.Copy(Path.Combine(resources, file), Path.Combine(folder, version.ToString(), file), true);
             string json = File.ReadAllText(Path.Combine(resources, "GameConfiguration.json"))
