@@ -22,6 +22,10 @@ public static class DatabaseHandler
         if (!databases.TryGetValue(typeof(T), out database) || (database as Object) == null)
         {
             T created = Resources.Load<T>(typeof(T).Name);
+            if (created == null)
+            {
+                created = ScriptableObject.CreateInstance<T>();
+            }
             created.name = typeof(T).Name;
             databases[typeof(T)] = created;
             database = created;
