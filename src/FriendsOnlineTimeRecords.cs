@@ -53,7 +53,8 @@ public class FriendsOnlineTimeRecords
         long now = Now();
         for (int i = 0; i < recordsToUpdate.Count; i++)
         {
-            Stamp(recordsToUpdate[i], now);
+            OnlineTimeRecord record;
+            Stamp(recordsToUpdate[i], recordsById.TryGetValue(recordsToUpdate[i].Id ?? string.Empty, out record) ? record.ReceptionTimestamp : now);
         }
 
         for (int i = 0; i < onlineFriends.Count; i++)

@@ -130,6 +130,10 @@ public class SocialTests
         Assert.Equal(new[] { "3", "2" }, records.GetRecentlyOnlineFriends());
         Assert.True(records.GetSortingIndex("3") > records.GetSortingIndex("1"));
         Assert.Equal(0L, records.GetSortingIndex("unknown"));
+
+        // New details of a friend who is offline keep the time they were last seen.
+        records.UpdateRecords(new List<CoreUserDetails> { new CoreUserDetails("1", "Renamed") }, new List<FriendData>());
+        Assert.Equal(new[] { "3", "2" }, records.GetRecentlyOnlineFriends());
     }
 
     [Fact]
