@@ -24,10 +24,10 @@ public class UINetworkPopup : UIPopup
     {
         base.InvokeShowStart();
 
-        tfTitle.text = LocalizationManager.Instance.GetLocaleString("network_error_title");
         tfRetryLabel.text = LocalizationManager.Instance.GetLocaleString("network_error_retry");
         if (!banned)
         {
+            tfTitle.text = LocalizationManager.Instance.GetLocaleString("network_error_title");
             tfDescription.text = mex;
             retryButtonGo.SetActive(true);
         }
