@@ -315,6 +315,14 @@ public class AssetBundleDownloadsManager : MonoBehaviour
             {
                 Notify(l => l.OnPackageLoadInRAMStarted(packName));
                 AssetBundleManager.PreLoadAssetBundle(GetManifestName(), packName);
+                if (!AssetBundleManager.IsAssetBundleLoaded(GetManifestName(), packName))
+                {
+                    // The cached file is no bundle: it is dropped and the pack fails as a broken download does.
+                    AssetBundleManager.RemoveFromCache(GetManifestName(), packName);
+                    state.Downloaded = false;
+                    state.Failed = true;
+                    continue;
+                }
                 OnPackLoadedInRam(packName);
                 Notify(l => l.OnPackageLoadInRAMEnded(packName));
             }
